@@ -1,0 +1,6 @@
+/// <summary>
+/// Context をもたない FancyScrollView
+/// </summary>
+public class FancyScrollView<TData> : FancyScrollView<TData, FancyScrollViewNullContext>
+{
+}

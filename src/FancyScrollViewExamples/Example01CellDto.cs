@@ -1,0 +1,10 @@
+namespace FancyScrollViewExamples
+{
+    /// <summary>
+    /// Holds the text one cell shows.
+    /// </summary>
+    public class Example01CellDto
+    {
+        public string Message;
+    }
+}

@@ -1,0 +1,10 @@
+namespace FancyScrollViewExamples
+{
+    /// <summary>
+    /// Holds the text one paging cell shows.
+    /// </summary>
+    public class Example02CellDto
+    {
+        public string Message;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Context をもたない ScrollView 用の空の Context
+/// </summary>
+public sealed class FancyScrollViewNullContext
+{
+
+}

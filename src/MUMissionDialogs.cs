@@ -1,0 +1,18 @@
+using System;
+using MUMissionJWData;
+
+public class MUMissionDialogs:MUDialogs{
+        /// <summary>
+        /// ミッション達成ダイアログ
+        /// </summary>
+        public static void ShowMissionAllReward(string rewardText,Action okAction=null,Action cancelAction=null,Action completion=null){
+                MUMissionRewardDialogContent content = MUMissionRewardDialogContent.GetContent();
+		content.SetContent(rewardText);
+		MUContentDialog
+			.GetContentDialog(hasScroll: false, canCancel: true)
+			.ShowWithButton(title: "課題報酬受け取り", content: content,
+				ok: okAction,
+				okButtonTitle: "閉じる",
+				cancel: null, cancelButtonTitle: null, completion: null);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MUStory
+{
+	[System.Serializable]
+	public class StageIconData
+	{
+		public string costumeType;
+		public Sprite icon;
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Page type with no behaviour of its own beyond MUUIPagerPage.
+/// </summary>
+public class MUUITipsPage : MUUIPagerPage
+{   
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// None (0) means no edge.
+/// </summary>
+public enum UniWebViewTransitionEdge {
+	None = 0,
+	Top = 1,
+	Left= 2,
+	Bottom = 3,
+	Right = 4
+}
