@@ -1,7 +1,7 @@
 using UnityEngine;
 
 #if UNITY_ANDROID
-public static class JKAndroidPluginsUtil
+public static partial class JKAndroidPluginsUtil
 {
 	private static AndroidJavaClass _jkFeatureClass = null;
 	private static AndroidJavaClass jkFeatureClass {

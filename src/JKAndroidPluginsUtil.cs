@@ -1,7 +1,8 @@
 using UnityEngine;
 
-public static class JKAndroidPluginsUtil
+public static partial class JKAndroidPluginsUtil
 {
+#if !UNITY_ANDROID
 		/// <summary>
 		/// Android 空き容量取得.
 		/// </summary>
@@ -39,4 +40,5 @@ public static class JKAndroidPluginsUtil
 
 			 return memory;
 		}
+#endif
 }

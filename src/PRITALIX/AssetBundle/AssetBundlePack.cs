@@ -7,8 +7,6 @@ namespace PRITALIX.AssetBundle
 	using System.Text;
 	using System.Collections.Generic;
 
-	using JWAPI.Constant;
-
 	public static class Config
 	{
 		public const string AssetBundleDirectory = "AssetBundle";

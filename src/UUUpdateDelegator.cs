@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UUUpdateDelegator : UUEventDelegator
+{
+	void Update() {
+		InvokeEvent();
+	}
+}

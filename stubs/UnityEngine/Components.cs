@@ -1,0 +1,598 @@
+// Stand-in for the Unity engine: built-in components (Camera, audio, Animator, Animation, renderers, particles) without rendering or sound output.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public sealed class Camera : Behaviour
+	{
+		public float fieldOfView { get; set; } = 60f;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public RenderTexture targetTexture { get; set; }
+		public int pixelWidth => (int)(Screen.width * rect.width);
+		public int pixelHeight => (int)(Screen.height * rect.height);
+		public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
+		public float aspect { get; set; } = (float)Screen.width / Screen.height;
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Object o in Runtime.AllObjects(typeof(Camera), false))
+					if (((Camera)o)._enabled && ((Camera)o).CompareTag("MainCamera"))
+						return (Camera)o;
+				return null;
+			}
+		}
+
+		public static Camera current => main;
+
+		public static Camera[] allCameras
+		{
+			get
+			{
+				var list = new List<Camera>();
+				foreach (Object o in Runtime.AllObjects(typeof(Camera), false))
+					if (((Camera)o)._enabled)
+						list.Add((Camera)o);
+				return list.ToArray();
+			}
+		}
+
+		public static int allCamerasCount => allCameras.Length;
+
+		public void Render() { }
+
+		Vector2 Half => orthographic ? new Vector2(orthographicSize * aspect, orthographicSize) : Vector2.zero;
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 p = transform.InverseTransformPoint(position);
+			if (orthographic)
+				return new Vector3(p.x / Half.x * 0.5f + 0.5f, p.y / Half.y * 0.5f + 0.5f, p.z);
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * p.z;
+			return new Vector3(h == 0f ? 0.5f : p.x / (h * aspect) * 0.5f + 0.5f, h == 0f ? 0.5f : p.y / h * 0.5f + 0.5f, p.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Vector3 local;
+			if (orthographic)
+				local = new Vector3((position.x - 0.5f) * 2f * Half.x, (position.y - 0.5f) * 2f * Half.y, position.z);
+			else
+			{
+				float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * position.z;
+				local = new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z);
+			}
+			return transform.TransformPoint(local);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
+		public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
+		public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			Vector3 v = ScreenToViewportPoint(position);
+			if (orthographic)
+				return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
+			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
+			return new Ray(transform.position, far - transform.position);
+		}
+
+		public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(ViewportToScreenPoint(position));
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+
+	public sealed class AudioSource : Behaviour
+	{
+		double _time;
+		double _delay;
+		bool _playing;
+		bool _paused;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public int priority { get; set; } = 128;
+		public float spatialBlend { get; set; }
+		public float panStereo { get; set; }
+		public bool ignoreListenerPause { get; set; }
+		public bool isPlaying => _playing && !_paused;
+		public float time { get => (float)_time; set => _time = value; }
+		public int timeSamples { get => clip == null ? 0 : (int)(_time * clip.frequency); set => _time = clip == null ? 0 : (double)value / clip.frequency; }
+
+		internal override void OnAttached() => Runtime.AddTicking(this);
+
+		public void Play() => Play(0.0);
+		public void Play(ulong delay) => Play(delay / 44100.0);
+		public void PlayDelayed(float delay) => Play((double)delay);
+		public void PlayScheduled(double time) => Play(0.0);
+
+		void Play(double delay)
+		{
+			_time = 0;
+			_delay = delay;
+			_paused = false;
+			_playing = clip != null;
+		}
+
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+
+		public void Stop()
+		{
+			_playing = false;
+			_paused = false;
+			_time = 0;
+		}
+
+		public void Pause() => _paused = _playing;
+		public void UnPause() => _paused = false;
+
+		internal override void OnTick(float dt)
+		{
+			if (!_playing || _paused)
+				return;
+			if (_delay > 0)
+			{
+				_delay -= dt;
+				return;
+			}
+			_time += dt * pitch;
+			float length = clip != null ? clip.length : 0f;
+			if (_time < length)
+				return;
+			if (loop && length > 0f)
+				_time %= length;
+			else
+				Stop();
+		}
+	}
+
+	public struct AnimatorStateInfo
+	{
+		public int fullPathHash;
+		public int shortNameHash;
+		public float normalizedTime;
+		public float length;
+		public float speed;
+		public float speedMultiplier;
+		public int tagHash;
+		public bool loop;
+
+		public int nameHash => fullPathHash;
+		public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash || Animator.StringToHash(name) == fullPathHash;
+		public bool IsTag(string tag) => Animator.StringToHash(tag) == tagHash;
+	}
+
+	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
+		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
+	}
+
+	public sealed class Animator : Behaviour
+	{
+		RuntimeAnimatorController _controller;
+		internal readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
+		internal readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
+		internal readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
+		internal readonly HashSet<int> _triggers = new HashSet<int>();
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get => _controller;
+			set
+			{
+				_controller = value;
+				_controller?.Bind(this);
+			}
+		}
+
+		public float speed { get; set; } = 1f;
+		public bool applyRootMotion { get; set; }
+		public AnimatorCullingMode cullingMode { get; set; }
+		public AnimatorUpdateMode updateMode { get; set; }
+		public bool isInitialized => _controller != null && _gameObject != null && _gameObject.activeInHierarchy;
+		public bool hasBoundPlayables => _controller != null;
+		public int layerCount => 1;
+		public bool keepAnimatorControllerStateOnDisable { get; set; }
+
+		internal override void OnAttached() => Runtime.AddTicking(this);
+		internal override void OnTick(float dt) => _controller?.Step(this, dt * speed);
+
+		public static int StringToHash(string name)
+		{
+			unchecked
+			{
+				uint h = 2166136261;
+				foreach (char c in name ?? "")
+					h = (h ^ c) * 16777619;
+				return (int)h;
+			}
+		}
+
+		void Changed(int id) => _controller?.OnParameterChanged(this, id);
+
+		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+		public void SetTrigger(int id) { _triggers.Add(id); Changed(id); }
+		public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
+		public void ResetTrigger(int id) => _triggers.Remove(id);
+		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
+		public void SetBool(int id, bool value) { _bools[id] = value; Changed(id); }
+		public bool GetBool(string name) => GetBool(StringToHash(name));
+		public bool GetBool(int id) => _bools.TryGetValue(id, out bool v) && v;
+		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+		public void SetInteger(int id, int value) { _ints[id] = value; Changed(id); }
+		public int GetInteger(string name) => GetInteger(StringToHash(name));
+		public int GetInteger(int id) => _ints.TryGetValue(id, out int v) ? v : 0;
+		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
+		public void SetFloat(int id, float value) { _floats[id] = value; Changed(id); }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
+		public float GetFloat(string name) => GetFloat(StringToHash(name));
+		public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
+
+		public void Play(string stateName) => Play(StringToHash(stateName), -1, float.NegativeInfinity);
+		public void Play(string stateName, int layer) => Play(StringToHash(stateName), layer, float.NegativeInfinity);
+		public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
+		public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
+		public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
+		public void Play(int stateNameHash, int layer, float normalizedTime) => _controller?.Play(this, stateNameHash, layer, normalizedTime);
+		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, 0f);
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
+		public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateHashName, layer, normalizedTimeOffset);
+		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, 0f);
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => _controller?.GetCurrentState(this, layerIndex) ?? default;
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => _controller?.GetNextState(this, layerIndex) ?? default;
+		public bool IsInTransition(int layerIndex) => _controller != null && _controller.IsInTransition(this, layerIndex);
+		public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
+		public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
+		public void SetLayerWeight(int layerIndex, float weight) { }
+
+		public T GetBehaviour<T>() where T : StateMachineBehaviour
+		{
+			T[] all = GetBehaviours<T>();
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
+		{
+			var list = new List<T>();
+			if (_controller != null)
+				foreach (StateMachineBehaviour b in _controller.GetBehaviours(this))
+					if (b is T t)
+						list.Add(t);
+			return list.ToArray();
+		}
+
+		public void Rebind() => _controller?.Bind(this);
+		public void Update(float deltaTime) => _controller?.Step(this, deltaTime);
+	}
+
+	public sealed class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public float speed = 1f;
+		public float time;
+		public float weight;
+		public bool enabled;
+		public WrapMode wrapMode;
+		public float length => clip != null ? clip.length : 0f;
+		public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
+	}
+
+	public sealed class Animation : Behaviour, IEnumerable<AnimationState>
+	{
+		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
+		AnimationState _playing;
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+		public bool isPlaying => _playing != null;
+
+		public AnimationState this[string name] => _states.TryGetValue(name, out AnimationState s) ? s : null;
+
+		internal override void OnAttached() => Runtime.AddTicking(this);
+
+		public void AddClip(AnimationClip clip, string newName) => _states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
+		public void RemoveClip(string clipName) => _states.Remove(clipName);
+		public int GetClipCount() => _states.Count;
+		public bool IsPlaying(string name) => _playing != null && _playing.name == name;
+
+		public bool Play() => clip != null ? Play(clip.name) : false;
+		public bool Play(PlayMode mode) => Play();
+
+		public bool Play(string animation)
+		{
+			if (!_states.TryGetValue(animation, out AnimationState s))
+			{
+				if (clip == null || clip.name != animation)
+					return false;
+				AddClip(clip, animation);
+				s = _states[animation];
+			}
+			s.time = 0f;
+			s.enabled = true;
+			_playing = s;
+			return true;
+		}
+
+		public bool Play(string animation, PlayMode mode) => Play(animation);
+		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation);
+		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers) { Play(animation); return this[animation]; }
+		public void Stop() => _playing = null;
+		public void Stop(string name) { if (IsPlaying(name)) _playing = null; }
+		public void Sample() { }
+		public void Rewind() { if (_playing != null) _playing.time = 0f; }
+
+		internal override void OnTick(float dt)
+		{
+			if (_playing == null)
+				return;
+			_playing.time += dt * _playing.speed;
+			WrapMode mode = _playing.wrapMode != WrapMode.Default ? _playing.wrapMode : wrapMode;
+			if (_playing.time >= _playing.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever)
+				_playing = null;
+		}
+
+		public IEnumerator<AnimationState> GetEnumerator() => _states.Values.GetEnumerator();
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+
+	public class Renderer : Component
+	{
+		Material _instance;
+		Material[] _shared = new Material[0];
+		bool _enabled = true;
+
+		public bool enabled { get => _enabled; set => _enabled = value; }
+		public bool isVisible => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public int sortingLayerID { get; set; }
+		public bool receiveShadows { get; set; } = true;
+		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+		public Material sharedMaterial
+		{
+			get => _shared.Length > 0 ? _shared[0] : null;
+			set
+			{
+				_shared = new[] { value };
+				_instance = null;
+			}
+		}
+
+		public Material material
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					Material shared = sharedMaterial;
+					_instance = shared != null ? new Material(shared) { name = shared.name + " (Instance)" } : new Material();
+					_shared = _shared.Length > 0 ? _shared : new Material[1];
+					_shared[0] = _instance;
+				}
+				return _instance;
+			}
+			set
+			{
+				sharedMaterial = value;
+				_instance = value;
+			}
+		}
+
+		public Material[] sharedMaterials { get => (Material[])_shared.Clone(); set { _shared = (Material[])value.Clone(); _instance = null; } }
+		public Material[] materials { get { _ = material; return (Material[])_shared.Clone(); } set => sharedMaterials = value; }
+	}
+
+	public sealed class MeshRenderer : Renderer { }
+
+	public sealed class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh { get; set; }
+		public Transform[] bones { get; set; } = new Transform[0];
+		public Transform rootBone { get; set; }
+		public bool updateWhenOffscreen { get; set; }
+		public float GetBlendShapeWeight(int index) => 0f;
+		public void SetBlendShapeWeight(int index, float value) { }
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
+		public bool flipX { get; set; }
+		public bool flipY { get; set; }
+		public Vector2 size { get; set; }
+	}
+
+	public sealed class TrailRenderer : Renderer
+	{
+		public float time { get; set; } = 5f;
+		public void Clear() { }
+	}
+
+	public sealed class LineRenderer : Renderer
+	{
+		Vector3[] _positions = new Vector3[0];
+		public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, value); }
+		public float startWidth { get; set; } = 1f;
+		public float endWidth { get; set; } = 1f;
+		public Color startColor { get; set; } = Color.white;
+		public Color endColor { get; set; } = Color.white;
+		public bool useWorldSpace { get; set; } = true;
+		public void SetPosition(int index, Vector3 position) => _positions[index] = position;
+		public Vector3 GetPosition(int index) => _positions[index];
+		public void SetPositions(Vector3[] positions) => _positions = (Vector3[])positions.Clone();
+	}
+
+	public sealed class ParticleSystemRenderer : Renderer { }
+
+	public sealed class MeshFilter : Component
+	{
+		Mesh _mesh;
+		public Mesh sharedMesh { get; set; }
+		public Mesh mesh { get => _mesh ??= sharedMesh ?? new Mesh(); set => _mesh = sharedMesh = value; }
+	}
+
+	public sealed class TextMesh : Component
+	{
+		public string text { get; set; } = "";
+		public Color color { get; set; } = Color.white;
+		public int fontSize { get; set; }
+		public float characterSize { get; set; } = 1f;
+		public Font font { get; set; }
+	}
+
+	public sealed class Projector : Behaviour
+	{
+		public Material material { get; set; }
+		public float orthographicSize { get; set; } = 10f;
+		public bool orthographic { get; set; }
+	}
+
+	public enum LightType { Spot, Directional, Point, Area }
+
+	public sealed class Light : Behaviour
+	{
+		public LightType type { get; set; } = LightType.Point;
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
+		public float range { get; set; } = 10f;
+	}
+
+	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+
+	public sealed class ParticleSystem : Component
+	{
+		double _time;
+		bool _playing;
+		bool _paused;
+
+		public struct MainModule
+		{
+			readonly ParticleSystem _ps;
+			internal MainModule(ParticleSystem ps) { _ps = ps; }
+			public float duration { get => _ps.duration; set => _ps.duration = value; }
+			public bool loop { get => _ps.loop; set => _ps.loop = value; }
+			public Color startColor { get => _ps.startColor; set => _ps.startColor = value; }
+			public float startSize { get => _ps.startSize; set => _ps.startSize = value; }
+			public float startLifetime { get => _ps.startLifetime; set => _ps.startLifetime = value; }
+			public float simulationSpeed { get => _ps.playbackSpeed; set => _ps.playbackSpeed = value; }
+			public bool playOnAwake { get => _ps.playOnAwake; set => _ps.playOnAwake = value; }
+		}
+
+		public MainModule main => new MainModule(this);
+		public float duration { get; set; } = 5f;
+		public bool loop { get; set; } = true;
+		public bool playOnAwake { get; set; } = true;
+		public Color startColor { get; set; } = Color.white;
+		public float startSize { get; set; } = 1f;
+		public float startLifetime { get; set; } = 5f;
+		public float startSpeed { get; set; } = 5f;
+		public float playbackSpeed { get; set; } = 1f;
+		public float time { get => (float)_time; set => _time = value; }
+		public bool isPlaying => _playing && !_paused;
+		public bool isPaused => _paused;
+		public bool isStopped => !_playing;
+		public bool isEmitting => isPlaying;
+		public int particleCount => 0;
+
+		internal override void OnAttached() => Runtime.AddTicking(this);
+
+		internal override void OnTick(float dt)
+		{
+			if (!_playing || _paused)
+				return;
+			_time += dt * playbackSpeed;
+			if (!loop && _time >= duration)
+				_playing = false;
+		}
+
+		IEnumerable<ParticleSystem> Tree(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+
+		public void Play() => Play(true);
+
+		public void Play(bool withChildren)
+		{
+			foreach (ParticleSystem ps in Tree(withChildren))
+			{
+				if (!ps._paused)
+					ps._time = 0;
+				ps._playing = true;
+				ps._paused = false;
+			}
+		}
+
+		public void Stop() => Stop(true);
+		public void Stop(bool withChildren) => Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
+
+		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+		{
+			foreach (ParticleSystem ps in Tree(withChildren))
+			{
+				ps._playing = false;
+				ps._paused = false;
+			}
+		}
+
+		public void Pause() => Pause(true);
+
+		public void Pause(bool withChildren)
+		{
+			foreach (ParticleSystem ps in Tree(withChildren))
+				ps._paused = ps._playing;
+		}
+
+		public void Clear() { }
+		public void Clear(bool withChildren) { }
+		public void Simulate(float t, bool withChildren = true, bool restart = true) => _time = restart ? t : _time + t;
+		public void Emit(int count) { }
+		public bool IsAlive() => _playing;
+		public bool IsAlive(bool withChildren) => _playing;
+	}
+}

@@ -1,0 +1,205 @@
+// Stand-in for the Unity engine: Time, Application, Screen, SystemInfo and Debug on this machine (an Android device of 1920x1080).
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Unknown = 42 }
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Time
+	{
+		static float s_fixedDeltaTime = (float)Runtime.FrameSeconds;
+
+		public static float timeScale { get; set; } = 1f;
+		public static float deltaTime => (float)(Runtime.FrameSeconds * timeScale);
+		public static float unscaledDeltaTime => (float)Runtime.FrameSeconds;
+		public static float smoothDeltaTime => deltaTime;
+		public static float fixedDeltaTime { get => s_fixedDeltaTime; set => s_fixedDeltaTime = value; }
+		public static float fixedUnscaledDeltaTime => s_fixedDeltaTime;
+		public static float maximumDeltaTime { get; set; } = 0.3333333f;
+		public static float time => (float)Runtime.s_time;
+		public static float fixedTime => (float)Runtime.s_time;
+		public static float unscaledTime => (float)Runtime.s_unscaledTime;
+		public static float realtimeSinceStartup => (float)Runtime.s_unscaledTime;
+		public static float timeSinceLevelLoad => (float)(Runtime.s_time - SceneManagement.SceneManager.s_loadTime);
+		public static int frameCount => Runtime.s_frame;
+		public static int captureFramerate { get; set; }
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+		public static event LogCallback logMessageReceivedThreaded;
+
+		static string DataRoot
+		{
+			get
+			{
+				string root = Environment.GetEnvironmentVariable("MU_DATA");
+				return string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "mu-data") : root;
+			}
+		}
+
+		static string Dir(params string[] parts)
+		{
+			string dir = Path.Combine(new[] { DataRoot }.Concat(parts).ToArray());
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static bool isEditor => false;
+		public static bool isMobilePlatform => true;
+		public static bool isPlaying => true;
+		public static bool isFocused => true;
+		public static string version { get; set; } = "1.0.0";
+		public static string unityVersion => "5.6.0f3";
+		public static string bundleIdentifier => identifier;
+		public static string identifier => "jp.co.weltavan.mu";
+		public static string productName => "MU";
+		public static string companyName => "Weltavan";
+		public static string persistentDataPath => Dir("files");
+		public static string temporaryCachePath => Dir("cache");
+		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
+		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
+		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
+		public static bool isQuitting { get; private set; }
+
+		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+
+		public static void Quit()
+		{
+			if (isQuitting)
+				return;
+			isQuitting = true;
+			Runtime.Broadcast("OnApplicationQuit", null);
+		}
+
+		internal static void Reset()
+		{
+			isQuitting = false;
+			logMessageReceived = null;
+			logMessageReceivedThreaded = null;
+		}
+
+		internal static void Log(string condition, string stackTrace, LogType type)
+		{
+			logMessageReceived?.Invoke(condition, stackTrace, type);
+			logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width => 1920;
+		public static int height => 1080;
+		public static float dpi => 320f;
+		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static bool fullScreen { get; set; } = true;
+		public static Rect safeArea => new Rect(0f, 0f, width, height);
+		public static void SetResolution(int width, int height, bool fullscreen) { }
+	}
+
+	public struct Resolution
+	{
+		public int width;
+		public int height;
+		public int refreshRate;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel => "Stand-in Android device";
+		public static string deviceName => Environment.MachineName;
+		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+		public static DeviceType deviceType => DeviceType.Handheld;
+		public static string operatingSystem => "Android OS 7.0 / API-24";
+		public static int systemMemorySize => 4096;
+		public static int graphicsMemorySize => 1024;
+		public static int processorCount => Environment.ProcessorCount;
+		public static string graphicsDeviceName => "Stand-in GPU";
+		public static bool supportsVibration => false;
+		public static int maxTextureSize => 4096;
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild => true;
+
+		static void Write(LogType type, string text, string stack = "")
+		{
+			string prefix = type == LogType.Log ? "[log] " : type == LogType.Warning ? "[warning] " : "[error] ";
+			Console.Out.WriteLine(prefix + text);
+			Application.Log(text, stack, type);
+		}
+
+		static string Text(object message) => message == null ? "Null" : message.ToString();
+
+		public static void Log(object message) => Write(LogType.Log, Text(message));
+		public static void Log(object message, Object context) => Log(message);
+		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+		public static void LogFormat(Object context, string format, params object[] args) => LogFormat(format, args);
+		public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
+		public static void LogWarning(object message, Object context) => LogWarning(message);
+		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+		public static void LogWarningFormat(Object context, string format, params object[] args) => LogWarningFormat(format, args);
+		public static void LogError(object message) => Write(LogType.Error, Text(message));
+		public static void LogError(object message, Object context) => LogError(message);
+		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+		public static void LogErrorFormat(Object context, string format, params object[] args) => LogErrorFormat(format, args);
+
+		public static void LogException(Exception exception)
+		{
+			string stack = exception.StackTrace ?? "";
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (stack.Length > 0 ? "\n" + stack : ""), stack);
+		}
+
+		public static void LogException(Exception exception, Object context) => LogException(exception);
+
+		public static void Assert(bool condition)
+		{
+			if (!condition)
+				Write(LogType.Assert, "Assertion failed");
+		}
+
+		public static void Assert(bool condition, object message)
+		{
+			if (!condition)
+				Write(LogType.Assert, Text(message));
+		}
+
+		public static void Assert(bool condition, object message, Object context) => Assert(condition, message);
+		public static void AssertFormat(bool condition, string format, params object[] args) => Assert(condition, string.Format(format, args));
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
+		public static void Break() { }
+	}
+}

@@ -1,0 +1,61 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems event data (BaseEventData, PointerEventData).
+namespace UnityEngine.EventSystems
+{
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+		public virtual bool used => m_Used;
+		public virtual void Use() { m_Used = true; }
+		public virtual void Reset() { m_Used = false; }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		readonly EventSystem _eventSystem;
+
+		public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
+
+		public GameObject selectedObject
+		{
+			get => _eventSystem != null ? _eventSystem.currentSelectedGameObject : null;
+			set { if (_eventSystem != null) _eventSystem.SetSelectedGameObject(value, this); }
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; pointerId = -1; }
+
+		public GameObject pointerEnter { get; set; }
+		public GameObject lastPress { get; private set; }
+		public GameObject rawPointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public bool eligibleForClick { get; set; }
+		public int pointerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public float clickTime { get; set; }
+		public int clickCount { get; set; }
+		public Vector2 scrollDelta { get; set; }
+		public bool useDragThreshold { get; set; }
+		public bool dragging { get; set; }
+		public InputButton button { get; set; }
+
+		GameObject _pointerPress;
+		public GameObject pointerPress
+		{
+			get => _pointerPress;
+			set
+			{
+				if (_pointerPress == value) return;
+				lastPress = _pointerPress;
+				_pointerPress = value;
+			}
+		}
+
+		public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
+	}
+}

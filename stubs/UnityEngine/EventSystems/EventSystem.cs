@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine: UnityEngine.EventSystems.EventSystem, selection and the host's taps (down, up, click as Unity's input module sends them).
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+	public class EventSystem : UIBehaviour
+	{
+		static readonly List<EventSystem> _enabledSystems = new List<EventSystem>();
+		static readonly List<EventSystem> _allSystems = new List<EventSystem>();
+
+		[System.NonSerialized] GameObject _currentSelected;
+		[System.NonSerialized] bool _selectionGuard;
+
+		public static EventSystem current
+		{
+			get => _enabledSystems.Count > 0 ? _enabledSystems[0] : null;
+			set
+			{
+				int index = _enabledSystems.IndexOf(value);
+				if (index < 0) return;
+				_enabledSystems.RemoveAt(index);
+				_enabledSystems.Insert(0, value);
+			}
+		}
+
+		public GameObject currentSelectedGameObject => _currentSelected;
+		public bool alreadySelecting => _selectionGuard;
+
+		protected override void Awake() { base.Awake(); _allSystems.Add(this); }
+		protected override void OnEnable() { base.OnEnable(); _enabledSystems.Add(this); }
+		protected override void OnDisable() { _enabledSystems.Remove(this); base.OnDisable(); }
+		protected override void OnDestroy() { _allSystems.Remove(this); base.OnDestroy(); }
+
+		public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+		{
+			if (_selectionGuard)
+			{
+				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+				return;
+			}
+			_selectionGuard = true;
+			_currentSelected = selected;
+			_selectionGuard = false;
+		}
+
+		public bool IsPointerOverGameObject() => false;
+		public bool IsPointerOverGameObject(int pointerId) => false;
+
+		public static void Tap(GameObject go) => Tap(go, go != null ? (Vector2)go.transform.position : Vector2.zero);
+
+		public static void Tap(GameObject go, Vector2 screenPosition)
+		{
+			string blocked = TapBlockedReason(go);
+			if (blocked != null)
+			{
+				Debug.LogWarning("Tap on " + (go != null ? go.name : "null") + " ignored: " + blocked);
+				return;
+			}
+			EventSystem es = current;
+			PointerEventData ped = new PointerEventData(es)
+			{
+				pointerId = 0,
+				button = PointerEventData.InputButton.Left,
+				position = screenPosition,
+				pressPosition = screenPosition,
+				delta = Vector2.zero,
+				eligibleForClick = true,
+				useDragThreshold = true,
+				clickCount = 1,
+			};
+			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, ped, ExecuteEvents.pointerDownHandler);
+			if (pressed == null) pressed = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+			ped.pointerPress = pressed;
+			ped.rawPointerPress = go;
+			ped.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+
+			ExecuteEvents.Execute(ped.pointerPress, ped, ExecuteEvents.pointerUpHandler);
+			GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+			if (ped.pointerPress == clickHandler && ped.eligibleForClick)
+				ExecuteEvents.Execute(ped.pointerPress, ped, ExecuteEvents.pointerClickHandler);
+			if (ped.pointerDrag != null && ped.dragging)
+				ExecuteEvents.Execute(ped.pointerDrag, ped, ExecuteEvents.endDragHandler);
+			ped.dragging = false;
+			ped.eligibleForClick = false;
+			ped.pointerPress = null;
+			ped.rawPointerPress = null;
+			ped.pointerDrag = null;
+		}
+
+		static string TapBlockedReason(GameObject go)
+		{
+			if (go == null) return "no such object";
+			if (!go.activeInHierarchy) return "the object is inactive";
+			if (_allSystems.Count > 0 && current == null) return "the EventSystem is disabled";
+			for (Transform t = go.transform; t != null; t = t.parent)
+			{
+				bool ignoreParents = false;
+				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+				{
+					if (!g.enabled) continue;
+					if (!g.blocksRaycasts) return "a CanvasGroup above it does not block raycasts";
+					if (g.ignoreParentGroups) ignoreParents = true;
+				}
+				if (ignoreParents) break;
+			}
+			return null;
+		}
+	}
+}

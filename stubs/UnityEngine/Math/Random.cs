@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine: UnityEngine.Random, Unity's xorshift128 generator with a fixed start seed so runs repeat.
+using System;
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static uint _x, _y, _z, _w;
+		static int _seed;
+
+		static Random() { InitState(0); }
+
+		public static void InitState(int seed)
+		{
+			_seed = seed;
+			_x = (uint)seed;
+			_y = _x * 1812433253u + 1u;
+			_z = _y * 1812433253u + 1u;
+			_w = _z * 1812433253u + 1u;
+		}
+		[Obsolete("Deprecated. Use InitState() function or Random.state property instead.")]
+		public static int seed { get => _seed; set => InitState(value); }
+
+		static uint Next()
+		{
+			uint t = _x ^ (_x << 11);
+			_x = _y; _y = _z; _z = _w;
+			_w = _w ^ (_w >> 19) ^ t ^ (t >> 8);
+			return _w;
+		}
+
+		public static float value => (Next() & 0x7FFFFFu) / 8388607f;
+		public static float Range(float min, float max) => min + (max - min) * value;
+		public static int Range(int min, int max)
+		{
+			if (min < max) return (int)(min + Next() % (uint)((long)max - min));
+			if (min > max) return (int)(min - Next() % (uint)((long)min - max));
+			return min;
+		}
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				float angle = Range(0f, Mathf.PI * 2f), radius = Mathf.Sqrt(value);
+				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
+			}
+		}
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				float z = Range(-1f, 1f), angle = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(1f - z * z);
+				return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
+			}
+		}
+		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
+		public static Quaternion rotation
+		{
+			get
+			{
+				float u1 = value, u2 = Range(0f, Mathf.PI * 2f), u3 = Range(0f, Mathf.PI * 2f);
+				float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
+				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
+			}
+		}
+		public static Quaternion rotationUniform => rotation;
+	}
+}

@@ -1,0 +1,387 @@
+// Stand-in for the Unity engine: WWW, WWWForm and UnityEngine.Networking.UnityWebRequest, real HTTP through System.Net.Http, done on the frame after the answer.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	internal sealed class HttpAnswer
+	{
+		public long code;
+		public byte[] body = new byte[0];
+		public Dictionary<string, string> headers = new Dictionary<string, string>();
+		public string error;
+	}
+
+	internal static class Http
+	{
+		static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { UseCookies = false }) { Timeout = Timeout.InfiniteTimeSpan };
+
+		internal static Task<HttpAnswer> Send(string url, string method, byte[] body, Dictionary<string, string> headers, int timeoutSeconds)
+		{
+			if (url.StartsWith("file://") || (!url.Contains("://") && url.Length > 0))
+				return Task.FromResult(ReadFile(url.StartsWith("file://") ? url.Substring(7) : url));
+			return SendAsync(url, method, body, headers, timeoutSeconds);
+		}
+
+		static HttpAnswer ReadFile(string path)
+		{
+			path = Uri.UnescapeDataString(path);
+			if (!File.Exists(path))
+				return new HttpAnswer { error = "Couldn't open file " + path };
+			return new HttpAnswer { code = 0, body = File.ReadAllBytes(path) };
+		}
+
+		static async Task<HttpAnswer> SendAsync(string url, string method, byte[] body, Dictionary<string, string> headers, int timeoutSeconds)
+		{
+			var answer = new HttpAnswer();
+			try
+			{
+				using (var request = new HttpRequestMessage(new HttpMethod(method), url))
+				using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds > 0 ? timeoutSeconds : 100)))
+				{
+					if (body != null)
+						request.Content = new ByteArrayContent(body);
+					foreach (var kv in headers)
+						if (!request.Headers.TryAddWithoutValidation(kv.Key, kv.Value) && request.Content != null)
+						{
+							request.Content.Headers.Remove(kv.Key);
+							request.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
+						}
+					using (HttpResponseMessage response = await s_client.SendAsync(request, cts.Token).ConfigureAwait(false))
+					{
+						answer.code = (long)response.StatusCode;
+						answer.body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+						foreach (var h in response.Headers)
+							answer.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+						foreach (var h in response.Content.Headers)
+							answer.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+						if (!response.IsSuccessStatusCode)
+							answer.error = (int)response.StatusCode + " " + response.ReasonPhrase;
+					}
+				}
+			}
+			catch (OperationCanceledException)
+			{
+				answer.error = "Request timeout";
+			}
+			catch (HttpRequestException e)
+			{
+				answer.error = "Cannot connect to destination host (" + e.Message + ")";
+			}
+			return answer;
+		}
+
+		internal static HttpAnswer Await(Task<HttpAnswer> task)
+		{
+			if (!task.Wait(TimeSpan.FromSeconds(120)))
+				return new HttpAnswer { error = "Request timeout" };
+			return task.Result;
+		}
+	}
+
+	public sealed class WWWForm
+	{
+		readonly List<(string name, byte[] data, string file, string mime)> _fields = new List<(string, byte[], string, string)>();
+		bool _multipart;
+		readonly string _boundary = "----stand-in-boundary-7a1c";
+
+		public void AddField(string fieldName, string value) => _fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
+		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
+
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+		{
+			_multipart = true;
+			_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
+		}
+
+		public Dictionary<string, string> headers => new Dictionary<string, string>
+		{
+			["Content-Type"] = _multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded",
+		};
+
+		public byte[] data
+		{
+			get
+			{
+				if (!_multipart)
+				{
+					var parts = new List<string>();
+					foreach (var f in _fields)
+						parts.Add(Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)));
+					return Encoding.UTF8.GetBytes(string.Join("&", parts));
+				}
+				var ms = new MemoryStream();
+				foreach (var f in _fields)
+				{
+					string head = "--" + _boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\""
+						+ (f.file != null ? "; filename=\"" + f.file + "\"\r\nContent-Type: " + f.mime : "") + "\r\n\r\n";
+					byte[] h = Encoding.UTF8.GetBytes(head);
+					ms.Write(h, 0, h.Length);
+					ms.Write(f.data, 0, f.data.Length);
+					ms.Write(new byte[] { 13, 10 }, 0, 2);
+				}
+				byte[] end = Encoding.UTF8.GetBytes("--" + _boundary + "--\r\n");
+				ms.Write(end, 0, end.Length);
+				return ms.ToArray();
+			}
+		}
+	}
+
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly List<WWW> s_pending = new List<WWW>();
+
+		readonly Task<HttpAnswer> _task;
+		HttpAnswer _answer;
+
+		public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" }) { }
+
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			_task = Http.Send(url, postData == null ? "GET" : "POST", postData, headers ?? new Dictionary<string, string>(), 0);
+			s_pending.Add(this);
+		}
+
+		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
+
+		internal static void CompletePending()
+		{
+			WWW[] pending = s_pending.ToArray();
+			s_pending.Clear();
+			foreach (WWW w in pending)
+				w._answer = Http.Await(w._task);
+		}
+
+		internal static void Reset() => s_pending.Clear();
+
+		public string url { get; }
+		public bool isDone => _answer != null;
+		public float progress => isDone ? 1f : 0f;
+		public float uploadProgress => isDone ? 1f : 0f;
+		public int bytesDownloaded => _answer?.body.Length ?? 0;
+		public override bool keepWaiting => !isDone;
+		public string error => _answer?.error;
+		public byte[] bytes => _answer?.body ?? new byte[0];
+		public int size => bytes.Length;
+		public string text => Encoding.UTF8.GetString(bytes);
+		public Dictionary<string, string> responseHeaders => _answer?.headers ?? new Dictionary<string, string>();
+		public AssetBundle assetBundle => isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null;
+		public AudioClip audioClip => GetAudioClip();
+		public AudioClip GetAudioClip(bool threeD = false, bool stream = false) => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
+		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => GetAudioClip();
+
+		public Texture2D texture
+		{
+			get
+			{
+				var t = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+
+		public Texture2D textureNonReadable => texture;
+		public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
+		public void Dispose() => s_pending.Remove(this);
+
+		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
+		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
+	}
+
+	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
+}
+
+namespace UnityEngine.Networking
+{
+	public class DownloadHandler : IDisposable
+	{
+		byte[] _data;
+		public bool isDone { get; private set; }
+		public byte[] data => _data;
+		public string text => _data == null ? null : Encoding.UTF8.GetString(_data);
+		internal virtual void Receive(byte[] bytes, string url)
+		{
+			_data = bytes;
+			isDone = true;
+		}
+		public void Dispose() { }
+	}
+
+	public sealed class DownloadHandlerBuffer : DownloadHandler
+	{
+		public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
+	}
+
+	public sealed class DownloadHandlerTexture : DownloadHandler
+	{
+		public DownloadHandlerTexture() { }
+		public DownloadHandlerTexture(bool readable) { }
+		public Texture2D texture { get; private set; }
+
+		internal override void Receive(byte[] bytes, string url)
+		{
+			base.Receive(bytes, url);
+			texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
+			texture.LoadImage(bytes);
+		}
+
+		public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
+	}
+
+	public class UploadHandler : IDisposable
+	{
+		public byte[] data { get; protected set; }
+		public string contentType { get; set; }
+		public void Dispose() { }
+	}
+
+	public sealed class UploadHandlerRaw : UploadHandler
+	{
+		public UploadHandlerRaw(byte[] data) { this.data = data; }
+	}
+
+	public class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+		public UnityWebRequest webRequest { get; internal set; }
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+		public const string kHttpVerbGET = "GET";
+		public const string kHttpVerbHEAD = "HEAD";
+		public const string kHttpVerbPOST = "POST";
+		public const string kHttpVerbPUT = "PUT";
+		public const string kHttpVerbCREATE = "CREATE";
+		public const string kHttpVerbDELETE = "DELETE";
+
+		static readonly List<UnityWebRequest> s_pending = new List<UnityWebRequest>();
+
+		readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
+		Task<HttpAnswer> _task;
+		HttpAnswer _answer;
+		UnityWebRequestAsyncOperation _operation;
+
+		public UnityWebRequest() : this(null, kHttpVerbGET) { }
+		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
+		public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
+
+		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+		{
+			this.url = url;
+			this.method = method;
+			this.downloadHandler = downloadHandler;
+			this.uploadHandler = uploadHandler;
+		}
+
+		public string url { get; set; }
+		public Uri uri { get => new Uri(url); set => url = value.ToString(); }
+		public string method { get; set; }
+		public int timeout { get; set; }
+		public bool chunkedTransfer { get; set; }
+		public bool useHttpContinue { get; set; } = true;
+		public int redirectLimit { get; set; } = 32;
+		public DownloadHandler downloadHandler { get; set; }
+		public UploadHandler uploadHandler { get; set; }
+		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+		public bool disposeUploadHandlerOnDispose { get; set; } = true;
+		public bool isDone => _answer != null;
+		public bool isModifiable => _task == null;
+		public long responseCode => _answer?.code ?? 0;
+		public string error => _answer == null ? null : _answer.error;
+		public bool isNetworkError => _answer != null && _answer.code == 0 && _answer.error != null;
+		public bool isHttpError => _answer != null && _answer.code >= 400;
+		public bool isError => isNetworkError;
+		public Result result => _answer == null ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success;
+		public float downloadProgress => isDone ? 1f : _task == null ? -1f : 0f;
+		public float uploadProgress => isDone ? 1f : _task == null ? -1f : 0f;
+		public ulong downloadedBytes => (ulong)(_answer?.body.Length ?? 0);
+		public ulong uploadedBytes => (ulong)(uploadHandler?.data?.Length ?? 0);
+
+		public void SetRequestHeader(string name, string value) => _headers[name] = value;
+		public string GetRequestHeader(string name) => _headers.TryGetValue(name, out string v) ? v : null;
+		public string GetResponseHeader(string name) => _answer != null && _answer.headers.TryGetValue(name.ToUpperInvariant(), out string v) ? v : null;
+		public Dictionary<string, string> GetResponseHeaders() => _answer?.headers;
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			if (_operation != null)
+				return _operation;
+			var headers = new Dictionary<string, string>(_headers);
+			if (uploadHandler?.contentType != null && !headers.ContainsKey("Content-Type"))
+				headers["Content-Type"] = uploadHandler.contentType;
+			_task = Http.Send(url, method, uploadHandler?.data, headers, timeout);
+			_operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			s_pending.Add(this);
+			return _operation;
+		}
+
+		public AsyncOperation Send() => SendWebRequest();
+
+		internal static void CompletePending()
+		{
+			UnityWebRequest[] pending = s_pending.ToArray();
+			s_pending.Clear();
+			foreach (UnityWebRequest r in pending)
+			{
+				r._answer = Http.Await(r._task);
+				r.downloadHandler?.Receive(r._answer.body, r.url);
+				r._operation.Finish();
+			}
+		}
+
+		internal static void Reset() => s_pending.Clear();
+
+		public void Abort()
+		{
+			if (_answer != null || _task == null)
+				return;
+			s_pending.Remove(this);
+			_answer = new HttpAnswer { error = "Request aborted" };
+			_operation.Finish();
+		}
+
+		public void Dispose() => s_pending.Remove(this);
+
+		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+		public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+		public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+		public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
+
+		public static UnityWebRequest Post(string uri, string postData)
+		{
+			byte[] data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData));
+			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(data) { contentType = "application/x-www-form-urlencoded" });
+		}
+
+		public static UnityWebRequest Post(string uri, WWWForm formData)
+		{
+			var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
+			foreach (var kv in formData.headers)
+				request.SetRequestHeader(kv.Key, kv.Value);
+			return request;
+		}
+
+		public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
+		{
+			var form = new WWWForm();
+			foreach (var kv in formFields)
+				form.AddField(kv.Key, kv.Value);
+			return Post(uri, form);
+		}
+
+		public static string EscapeURL(string s) => WWW.EscapeURL(s);
+		public static string UnEscapeURL(string s) => WWW.UnEscapeURL(s);
+	}
+}

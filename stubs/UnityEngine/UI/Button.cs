@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine: UnityEngine.UI.Button, invoking onClick on a click while active and interactable.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+		void Press()
+		{
+			if (!IsActive() || !IsInteractable()) return;
+			m_OnClick.Invoke();
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left) return;
+			Press();
+		}
+	}
+}

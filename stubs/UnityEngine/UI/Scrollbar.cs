@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine: UnityEngine.UI.Scrollbar, a 0..1 value with a handle.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Scrollbar : Selectable
+	{
+		[Serializable]
+		public class ScrollEvent : UnityEvent<float> { }
+
+		[SerializeField] RectTransform m_HandleRect;
+		[SerializeField] float m_Value;
+		[SerializeField] float m_Size = 0.2f;
+		[SerializeField] int m_NumberOfSteps;
+		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
+
+		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
+		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
+		public int numberOfSteps { get => m_NumberOfSteps; set => m_NumberOfSteps = value; }
+		public float value
+		{
+			get => m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value;
+			set => Set(value);
+		}
+
+		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
+
+		void Set(float input, bool sendCallback = true)
+		{
+			float current = m_Value;
+			m_Value = Mathf.Clamp01(input);
+			if (current == value) return;
+			if (sendCallback) m_OnValueChanged.Invoke(value);
+		}
+	}
+}

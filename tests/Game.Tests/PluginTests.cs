@@ -1,0 +1,30 @@
+// Tests of the plug-in stand-ins' own rules: the CRI cue list read from the acb bytes.
+using System.Text;
+using Xunit;
+
+public class PluginTests
+{
+	[Fact]
+	public void AcbTextGivesItsCuesWithLengths()
+	{
+		CriAtom.AddCueSheet("rhythm", Encoding.UTF8.GetBytes("click_loop 1000\r\nbgm_01\t90500\n\n"), null, null);
+
+		var cues = CriAtom.GetAcb("rhythm").GetCueInfoList();
+
+		Assert.Equal(2, cues.Length);
+		Assert.Equal("click_loop", cues[0].name);
+		Assert.Equal(1000, cues[0].length);
+		Assert.Equal("bgm_01", cues[1].name);
+		Assert.Equal(90500, cues[1].length);
+	}
+
+	[Fact]
+	public void UnknownAcbGivesNoCues()
+	{
+		CriAtom.AddCueSheet("binary", new byte[] { 0x40, 0x55, 0x54, 0x46, 0xff, 0xfe, 0x00, 0x0a }, null, null);
+		CriAtom.AddCueSheet("blank", new byte[0], null, null);
+
+		Assert.Empty(CriAtom.GetAcb("binary").GetCueInfoList());
+		Assert.Empty(CriAtom.GetAcb("blank").GetCueInfoList());
+	}
+}
