@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using PRITALIX.UUResources;
+using static UUResources;
 
 public class UUTestAssetBundle : MonoBehaviour
 {
@@ -35,7 +35,7 @@ public class UUTestAssetBundle : MonoBehaviour
             }));
         }
 
-        PRITALIX.UUResources.RequestGroup.LoadGroup(requests.ToArray(), "https://dev.example/debug/upload/", LoadMode.Both, result =>
+        UUResources.RequestGroup.LoadGroup(requests.ToArray(), "https://dev.example/debug/upload/", LoadMode.Both, result =>
         {
             if (result.assets != null)
             {

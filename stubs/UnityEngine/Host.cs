@@ -93,7 +93,7 @@ namespace UnityEngine
 			GameObject go = Find(name);
 			if (go == null)
 				return "no active object named " + name;
-			EventSystem.Tap(go);
+			Guard(() => EventSystem.Tap(go));
 			return "tapped " + PathOf(go);
 		}
 
@@ -103,8 +103,20 @@ namespace UnityEngine
 			InputField field = go != null ? go.GetComponent<InputField>() : null;
 			if (field == null)
 				return "no active InputField named " + name;
-			field.Type(text);
+			Guard(() => field.Type(text));
 			return "typed into " + PathOf(go);
+		}
+
+		static void Guard(Action action)
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 
 		public static List<string> Call(string method, string name = null)

@@ -110,7 +110,7 @@ namespace UnityEngine
 			GameObject clone = Serializer.CloneTree(source, map);
 			clone.name = source.name + "(Clone)";
 			if (parent != null)
-				clone._transform.SetParent(parent, worldStays);
+				clone._transform.SetParentRaw(parent, worldStays);
 			else
 				SceneManagement.SceneManager.AddRoot(clone);
 			if (pose.HasValue)

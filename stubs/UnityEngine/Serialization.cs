@@ -13,6 +13,8 @@ namespace UnityEngine
 	internal static class Serializer
 	{
 		const int MaxDepth = 5;
+		const int MaxCreated = 2000;
+		static int s_created;
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Assembly s_engine = typeof(Object).Assembly;
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
@@ -68,9 +70,15 @@ namespace UnityEngine
 			return RuntimeHelpers.GetUninitializedObject(t);
 		}
 
-		internal static void Fill(Component c) => Fill(c, c._gameObject, 0, new List<Type> { c.GetType() });
+		internal static void Fill(Component c) => Fill(c, c._gameObject);
 
-		internal static void Fill(object target, GameObject owner) => Fill(target, owner, 0, new List<Type> { target.GetType() });
+		internal static void Fill(object target, GameObject owner)
+		{
+			s_created = 0;
+			Fill(target, owner, 0, new List<Type> { target.GetType() });
+			if (s_created > MaxCreated)
+				Debug.LogWarning("Serialized fill of " + target.GetType().Name + " stopped after " + MaxCreated + " objects");
+		}
 
 		static void Fill(object target, GameObject owner, int depth, List<Type> chain)
 		{
@@ -109,7 +117,7 @@ namespace UnityEngine
 				return null;
 			if (typeof(Object).IsAssignableFrom(ft))
 			{
-				if (owner == null || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract)
+				if (owner == null || !(ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) || ft.IsAbstract || ++s_created > MaxCreated)
 					return null;
 				GameObject child = NewChild(owner, name);
 				if (ft == typeof(GameObject))

@@ -251,6 +251,15 @@ public class EngineTests : IDisposable
 	}
 
 	[Fact]
+	public void GameSettingAssetLoads()
+	{
+		var setting = Resources.Load<MUGameSetting>(MUGameSetting.AssetName);
+		Assert.StartsWith("http://127.0.0.1:", setting.apiDirection.path);
+		Assert.Single(setting.serverApiInfo.apiDirections);
+		Assert.Null(setting.debugDeviceId);
+	}
+
+	[Fact]
 	public void ScenesLoadFromTheTableOnTheNextFrame()
 	{
 		var loaded = new List<string>();

@@ -1,5 +1,7 @@
-// Tests of the plug-in stand-ins' own rules: the CRI cue list read from the acb bytes.
+// Tests of the plug-in stand-ins' own rules: the CRI cue list read from the acb bytes, cue time on the frame clock, a tween's end.
 using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PluginTests
@@ -26,5 +28,36 @@ public class PluginTests
 
 		Assert.Empty(CriAtom.GetAcb("binary").GetCueInfoList());
 		Assert.Empty(CriAtom.GetAcb("blank").GetCueInfoList());
+	}
+
+	[Fact]
+	public void CueTimeFollowsTheFrameClockAndEndsAfterItsLength()
+	{
+		Host.Reset();
+		CriAtom.AddCueSheet("se", Encoding.UTF8.GetBytes("tap 1000"), null, null);
+		var player = new CriAtomExPlayer();
+		player.SetCue(CriAtom.GetAcb("se"), "tap");
+		player.Start();
+
+		Host.RunSeconds(0.5f);
+		Assert.Equal(500, player.GetTime());
+		Assert.Equal(CriAtomExPlayer.Status.Playing, player.GetStatus());
+
+		Host.RunSeconds(0.5f);
+		Assert.Equal(CriAtomExPlayer.Status.PlayEnd, player.GetStatus());
+	}
+
+	[Fact]
+	public void TweenEndsExactlyOnItsTarget()
+	{
+		Host.Reset();
+		var image = new GameObject("fade").AddComponent<Image>();
+		var tween = uTools.uTweenAlpha.Begin(image.gameObject, 0.5f, 0f, 0.3f, 1f);
+		tween.easeType = uTools.EaseType.easeInQuart;
+
+		Host.RunSeconds(0.5f);
+
+		Assert.Equal(1f, tween.alpha);
+		Assert.Equal(1f, image.color.a);
 	}
 }
