@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 using uTools;
 
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// Shows a speaker name and a line of text, and fades and scales itself in and out through its
@@ -136,7 +136,7 @@ public class MUADUITalkWindow : MonoBehaviour
 					ROOT_PATH + name,
 					result =>
 					{
-						if ( result.code == ResponseCode.RES_SUCCESS )
+						if ( result.code == ResultCode.Success )
 							_imageNameList.Add( new ImageName( result.asset as Sprite ) );
 					}
 				)

@@ -44,7 +44,7 @@ public class MUCharacterStoryActor : MUBaseCanvas
         requests.Add(new UUResources.Request<GameObject>
                      (ROOT_PATH + name + "_00100",
                       (UUResources.Result<GameObject> result) => {
-                          if (result.code == UUResources.Result<GameObject>.Code.Success) {
+                          if (result.code == UUResources.ResultCode.Success) {
 
                               GameObject go = Instantiate(result.asset, Vector3.zero, Quaternion.identity) as GameObject;
                               var skeletonGraphic = go.GetComponent<SkeletonGraphic>();

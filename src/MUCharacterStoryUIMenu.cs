@@ -88,7 +88,7 @@ public class MUCharacterStoryUIMenu : MUBaseCanvas
                 requests.Add(new UUResources.Request<Texture2D>
                              (string.Format("{0}{1}", ROOT_PATH,name),
                              (UUResources.Result<Texture2D> result) => {
-                                 if (result.code == UUResources.Result<Texture2D>.Code.Success)
+                                 if (result.code == UUResources.ResultCode.Success)
                                  {
                                      Vector2 sizeX = new Vector2(result.asset.width, result.asset.height);
                                      Sprite sprite = Sprite.Create(result.asset,new Rect(Vector2.zero, sizeX),Vector2.one / 2);
@@ -115,7 +115,7 @@ public class MUCharacterStoryUIMenu : MUBaseCanvas
             requests.Add(new UUResources.Request<Texture2D>
                         (string.Format("{0}{1}", ROOT_PATH,name),
                         (UUResources.Result<Texture2D> result) => {
-                            if (result.code == UUResources.Result<Texture2D>.Code.Success)
+                            if (result.code == UUResources.ResultCode.Success)
                             {
                                 Vector2 sizeX = new Vector2(result.asset.width, result.asset.height);
                                 Sprite sprite = Sprite.Create(result.asset,new Rect(Vector2.zero, sizeX),Vector2.one / 2);
@@ -204,7 +204,7 @@ public class MUCharacterStoryUIMenu : MUBaseCanvas
         // Goes home only when there is no previous scene to return to.
         if (!MUGameManager.instance.GoBackToPrevScene())
         {
-            MUGameManager.instance.ChangeScene(MUSceneID.Home,MUSceneTransitionType.QuickStar, MUSceneTransitionType.Fade, true);
+            MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar, true);
         }
     }
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// Tap-timing calibration. The player taps along with a looping clip whose beat is half the clip

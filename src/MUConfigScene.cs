@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// Options screen. The scene data, when given, is the float scroll position of the options content,
@@ -50,7 +50,7 @@ public class MUConfigScene : MUScene
                 // With no earlier scene to return to, go to Home instead.
                 if (MUGameManager.instance.GoBackToPrevScene() == false)
                 {
-                    MUGameManager.instance.ChangeScene(MUSceneID.Home, MUSceneTransitionType.QuickStar);
+                    MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar);
                 }
             });
     }
@@ -61,7 +61,7 @@ public class MUConfigScene : MUScene
         _dcConfig.OnCancel();
         if (MUGameManager.instance.GoBackToPrevScene() == false)
         {
-            MUGameManager.instance.ChangeScene(MUSceneID.Home, MUSceneTransitionType.QuickStar);
+            MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar);
         }
     }
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Weltavan.UilKit;
-using Weltavan.UilKit.UI;
 using UnityEngine.UI;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Weltavan.UilKit;
 using System;
 using System.Collections.Generic;
 using uTools;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Gacha.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using MUTutorialMessages;
 
 /// <summary>
 /// Screen state lives in two actor infos. info is the saved outfit and siminfo is a scratch copy

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UU.GUIAnimator;
 using PRITALIX;
 
 public class MUCostumeSortToggle : MUUITabButtonBase

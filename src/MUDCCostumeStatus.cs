@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Event.AnniversaryResult.UI;
-using DG.Tweening;
 using UnityEngine.Events;
-using Gacha.UI;
 
 // 衣装強化の衣装情報部分の表示
 public class MUDCCostumeStatus : MUDialogContent

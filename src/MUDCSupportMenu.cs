@@ -1,5 +1,4 @@
 using Weltavan.ServerApi.SApis.MUServerApisInheritingData;
-using Weltavan.ServerApi.SApis.MUServerApisMyPage;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1258,13 +1258,12 @@ public class MUGameManager : MonoBehaviour
 		public bool StartTransition(string nextSceneName, object data, MUSceneTransitionType transitionType, bool pushHistory, System.Action completion)
 		{
 			// Transition types without a loading scene fall back to a plain single-mode load with
-			// no history push, no completion callback and no progress.
+			// no history push and no progress.
 			this._loadingSceneName = GetLoadingSceneName(transitionType);
 			if (this._loadingSceneName == null)
 			{
-				// The completion is never called on this path, so DoChangeScene's _sceneTransition
-				// stays set and ChangeScene ignores every later request.
 				SceneManager.LoadScene(nextSceneName, LoadSceneMode.Single);
+				completion();
 				return false;
 			}
 			this._completion = completion;

@@ -140,7 +140,7 @@ public class MUHomeBalloonButton : MonoBehaviour {
 
 			buttonDirection.Normalize();
 			_line.transform.position = ballonPos + buttonDirection * buttonRadius;
-			_line.transform.localEulerAngles = new Vector3(0f, 0f, (Mathf.Atan2(buttonDirection.y, buttonDirection.x)).ToDeg());
+			_line.transform.localEulerAngles = new Vector3(0f, 0f, PRITALIX.MathExt.ToDeg(Mathf.Atan2(buttonDirection.y, buttonDirection.x)));
 			_line.rectTransform.SetWidth(len);
 		} else {
 			_line.gameObject.SetActive(false);

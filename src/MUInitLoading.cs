@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using PRITALIX;
-using UU.UI;
 using UnityEngine.UI;
 
 public class MUInitLoading : MonoBehaviour {

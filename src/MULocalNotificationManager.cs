@@ -169,7 +169,7 @@ public static class MULocalNotificationManager
 
 		private static void WriteLocalNotification()
 		{
-				FileUtility.WritePersistentString( SAVE_DICTIONARY, SAVE_FILE , localNotifiyDataDictionary.GetJson() , encrypt: true, overwrite: true);
+				FileUtility.WritePersistentString( SAVE_DICTIONARY, SAVE_FILE , localNotifiyDataDictionary.GetJson() , encrypt: true, noBackup: true);
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 using uTools;
-using UUResources;
+using static UUResources;
 
 public class MUMainMenu : MonoBehaviour
 {
@@ -105,7 +105,7 @@ public class MUMainMenu : MonoBehaviour
 
 		PRIVITRAResources.LoadChara( sdChar.charID + "/" + sdChar.charID + "_normal", result =>
 		{
-			if ( result.code == ResponseCode.RES_SUCCESS )
+			if ( result.code == ResultCode.Success )
 			{
 				sprite = result.asset as Sprite;
 			}

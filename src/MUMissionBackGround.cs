@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UU.Debug;
 using UnityEngine;
 
 public class MUMissionBackGround : MUBaseCanvas

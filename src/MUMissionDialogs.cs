@@ -9,10 +9,10 @@ public class MUMissionDialogs:MUDialogs{
                 MUMissionRewardDialogContent content = MUMissionRewardDialogContent.GetContent();
 		content.SetContent(rewardText);
 		MUContentDialog
-			.GetContentDialog(hasScroll: false, canCancel: true)
+			.GetContentDialog(systemDialog: false, only: true)
 			.ShowWithButton(title: "課題報酬受け取り", content: content,
-				ok: okAction,
-				okButtonTitle: "閉じる",
-				cancel: null, cancelButtonTitle: null, completion: null);
+				okAction: okAction,
+				okText: "閉じる",
+				cancelAction: null, cancelText: null, completion: null);
 	}
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using UU.DebugDialog;
-using UU.Debug;
 using MUMissionJWData;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using UU.Debug;
 using UnityEngine.UI;
 using Weltavan.ServerApi.SApis;
 using MUMissionJWData;
@@ -314,7 +313,7 @@ public class MUMIssionManager : MUScene
                                     // reloads the currently selected one.
                                     this.CallMissionApi(() =>
                                     {
-                                        this.ForceUpdateMissionData(_topMenuCanvas.currentToggle.ToString());
+                                        this.ForceUpdateMissionData(_topMenuCanvas.currentToggle.name);
                                     }, "all");
                                 }, null, null);
                             }
@@ -331,7 +330,7 @@ public class MUMIssionManager : MUScene
     {
         if (!MUGameManager.instance.GoBackToPrevScene())
         {
-            MUGameManager.instance.ChangeScene(MUSceneID.Home, MUSceneTransitionType.QuickStar, MUSceneTransitionType.Fade, true);
+            MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar, true);
         }
     }
 }

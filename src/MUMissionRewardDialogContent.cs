@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UU.UnityExtensions;
 
 public class MUMissionRewardDialogContent: MUDialogContent {
     [SerializeField]

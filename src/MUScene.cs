@@ -71,6 +71,7 @@ public class MUScene : UUMonoBehaviour {
         s_mainInstance = this;
 
         MUGameManager.instance.UpdateResolution(gameObject, true);
+        if (!MUGameManager.instance.isTransitioningScene) this.DelayActionWithFrameCount(StartSetupScene);
     }
 
     #endregion messages

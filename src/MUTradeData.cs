@@ -2,7 +2,6 @@ using UnityEngine;
 using PRITALIX;
 using System.Collections.Generic;
 using System;
-using MyCore;
 
 /// <summary>
 /// Request and response shapes for the exchange API, plus the view data for the list and dialogs.

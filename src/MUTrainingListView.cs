@@ -1,5 +1,4 @@
 using Weltavan;
-using Weltavan.MUDialogPreset;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;

@@ -121,7 +121,7 @@ public class MUUIUserStatus : MonoBehaviour
                 {
                     // Example: 125 seconds becomes a span of 0:02:05 before formatting.
                     TimeSpan timeSpan = new TimeSpan(0, 0, recoverySec);
-                    _ticketNextText.text = "あと " + timeSpan.ToStringUUFormat();
+                    _ticketNextText.text = "あと " + timeSpan.ToString();
                     _ticketRecoverySec = recoverySec;
                 }
                 else
@@ -161,19 +161,19 @@ public class MUUIUserStatus : MonoBehaviour
 
     void OnEnneAdd()
     {
-        UnityEngine.Debug.Log(UUDebug.ToLog());
+        UnityEngine.Debug.Log(UUDebug.ToLog(""));
 		MUShopDialog.ShowShopItemListDialog(MUShopJWData.DisplayType.Ennu);
     }
 
     void OnTicketAdd()
     {
 		MUShopDialog.ShowShopItemListDialog(MUShopJWData.DisplayType.Ticket);
-        UnityEngine.Debug.Log(UUDebug.ToLog());
+        UnityEngine.Debug.Log(UUDebug.ToLog(""));
     }
 
     void OnTacaratAdd()
     {
         MUShopDialog.ShowShopItemListDialog(MUShopJWData.DisplayType.Takaratto);
-        UnityEngine.Debug.Log(UUDebug.ToLog());
+        UnityEngine.Debug.Log(UUDebug.ToLog(""));
     }
 };

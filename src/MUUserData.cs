@@ -141,7 +141,7 @@ public class MUUserData : PRITALIX.JWData {
 	} 
 
 	public void SetActorData(MUChara.ID actorId, MUActorData data) {
-		if (actorId == MUChara.ID.None) {
+		if (actorId == MUChara.ID.Unknown) {
 			return;
 		}
 		// Maps an ID to a slot, e.g. Ayari, one after Momo, lands at index 1; an ID past the array
@@ -157,7 +157,7 @@ public class MUUserData : PRITALIX.JWData {
 	}
 
 	public MUActorData GetActorData(MUChara.ID actorId) {
-		if (actorId == MUChara.ID.None) {
+		if (actorId == MUChara.ID.Unknown) {
 			return null;
 		}
 		int indexOfActors = (int)actorId - 1;
@@ -208,7 +208,7 @@ public class MUUserData : PRITALIX.JWData {
 					}
 				}
 			}
-			if (_favoriteActorId == MUChara.ID.None) {
+			if (_favoriteActorId == MUChara.ID.Unknown) {
 				_favoriteActorId = MUChara.ID.Momo;
 			}
 		} else {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using PRITALIX;
-using UU.UI;
 
 public class MUWWWIndicator : MonoBehaviour {
 

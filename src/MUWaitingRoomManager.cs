@@ -260,7 +260,7 @@ public class MUWaitingRoomManager : MUScene
             case ViewStatus.Top:
                 if (!MUGameManager.instance.GoBackToPrevScene())
                 {
-                    MUGameManager.instance.ChangeScene(MUSceneID.Home, MUSceneTransitionType.QuickStar, MUSceneTransitionType.Fade, true);
+                    MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar, true);
                 }
                 break;
 

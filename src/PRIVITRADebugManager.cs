@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UUResources;
+using static UUResources;
 using uTools;
 
 public class PRIVITRADebugManager : MUScene

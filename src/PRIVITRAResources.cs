@@ -2,7 +2,7 @@ using UnityEngine;
 
 using uTools;
 
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// Folders for adventure assets. Sound effects load from "Audio/SE/" instead of the adventure root.

@@ -146,7 +146,7 @@ public class PRIVITRAScene : MUScene {
 				// home.
 				MUGameManager.instance.ChangeScene(MUSceneID.Mission, null, MUSceneTransitionType.QuickStar, false);	
 			} else if (!MUGameManager.instance.GoBackToPrevScene (_csSetupData)) {
-				MUGameManager.instance.ChangeScene(MUSceneID.Home, MUSceneTransitionType.QuickStar,MUSceneTransitionType.Fade, true);
+				MUGameManager.instance.ChangeScene(MUSceneID.Home, null, MUSceneTransitionType.QuickStar, true);
 			}
 		});
 	}

@@ -8,8 +8,8 @@ using UnityEngine;
 /// </summary>
 public static class UUStandardAnimation
 {
-	static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { return a + ( b - a ) * t; }
-	static float Lerp( float a, float b, float t ) { return a + ( b - a ) * t; }
+	static Vector3 Lerp( Vector3 a, Vector3 b, float t ) { return a * ( 1f - t ) + b * t; }
+	static float Lerp( float a, float b, float t ) { return a * ( 1f - t ) + b * t; }
 
 	static List<UUUpdate> Bounce<T>( float duration, T from, T to, Func<T, T, float, T> lerp, Action<T> action, float[] ratios, bool reverse ) {
 		var points = new List<T> { from };

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UU.Debug;
-using MUItemData;
+using static MUItemData;
 
 namespace MUMissionJWData{
     // jsonファイルの型定義

@@ -36,7 +36,8 @@ namespace PRITALIX
 
 		public EnumInfosWithKey(params EnumInfoWithKey<T>[] infos)
 		{
-			foreach (var info in infos) {
+			foreach (var info in infos)
+			{
 				_keys[info.key] = info;
 				_values[info.intValue] = info;
 				_valueDictionary[info.key] = info.value;
@@ -73,6 +74,11 @@ namespace PRITALIX
 		{
 			var info = this[value];
 			return info != null ? info.name : string.Empty;
+		}
+
+		public string GetName(T value)
+		{
+			return GetName(Convert.ToInt32(value));
 		}
 	}
 }

@@ -18,7 +18,8 @@ namespace PRITALIX
 			get
 			{
 				int count = 0;
-				foreach (var group in Values) {
+				foreach (var group in Values)
+				{
 					count += group.Count;
 				}
 				return count;
@@ -29,8 +30,10 @@ namespace PRITALIX
 		{
 			get
 			{
-				foreach (var group in Values) {
-					foreach (var value in group.Values) {
+				foreach (var group in Values)
+				{
+					foreach (var value in group.Values)
+					{
 						yield return value;
 					}
 				}
@@ -40,7 +43,8 @@ namespace PRITALIX
 		public bool TryGetValue(string groupKey, string key, out T value)
 		{
 			Dictionary<string, T> group;
-			if (TryGetValue(groupKey, out group)) {
+			if (TryGetValue(groupKey, out group))
+			{
 				return group.TryGetValue(key, out value);
 			}
 			value = default(T);
@@ -50,7 +54,8 @@ namespace PRITALIX
 		public void Add(string groupKey, string key, T value)
 		{
 			Dictionary<string, T> group;
-			if (!TryGetValue(groupKey, out group)) {
+			if (!TryGetValue(groupKey, out group))
+			{
 				group = new Dictionary<string, T>();
 				Add(groupKey, group);
 			}

@@ -13,19 +13,13 @@ namespace PRITALIX
 	/// <summary>
 	/// A JSON array of JWData records.
 	/// </summary>
-	public class JWDataList<T> : JWData, JWDataCollectionReader<T>, IList<T> where T : JWData, new()
+	public class JWDataList<T> : JWData, JWDataCollectionReader<T> where T : JWData, new()
 	{
 		protected List<T> _list = new List<T>();
 
 		public int Count { get { return _list.Count; } }
 
-		public bool IsReadOnly { get { return false; } }
-
-		public T this[int index]
-		{
-			get { return _list[index]; }
-			set { _list[index] = value; }
-		}
+		public T this[int index] { get { return _list[index]; } }
 
 		public T At(int index)
 		{
@@ -44,10 +38,12 @@ namespace PRITALIX
 
 		public void AddRange(IEnumerable<T> items)
 		{
-			if (items == null) {
+			if (items == null)
+			{
 				return;
 			}
-			foreach (T t in items) {
+			foreach (T t in items)
+			{
 				Add(t);
 			}
 		}
@@ -62,11 +58,6 @@ namespace PRITALIX
 			_list.Clear();
 		}
 
-		public bool Contains(T item) { return _list.Contains(item); }
-		public int IndexOf(T item) { return _list.IndexOf(item); }
-		public void Insert(int index, T item) { _list.Insert(index, item); }
-		public void RemoveAt(int index) { Remove(_list[index]); }
-		public void CopyTo(T[] array, int index) { _list.CopyTo(array, index); }
 
 		public IEnumerator<T> GetEnumerator() { return _list.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return _list.GetEnumerator(); }
@@ -74,7 +65,8 @@ namespace PRITALIX
 		public override bool ReadJsonObject(object jsonObject, JWData parent)
 		{
 			var list = ReadList<T>(jsonObject as IList, parent);
-			if (list == null) {
+			if (list == null)
+			{
 				return false;
 			}
 			Clear();
@@ -109,7 +101,8 @@ namespace PRITALIX
 		public override void Add(T item)
 		{
 			T old;
-			if (_dictionary.TryGetValue(item.id, out old)) {
+			if (_dictionary.TryGetValue(item.id, out old))
+			{
 				_list.Remove(old);
 			}
 			_dictionary[item.id] = item;
@@ -119,7 +112,8 @@ namespace PRITALIX
 		public override bool Remove(T item)
 		{
 			T old;
-			if (item == null || !_dictionary.TryGetValue(item.id, out old)) {
+			if (item == null || !_dictionary.TryGetValue(item.id, out old))
+			{
 				return false;
 			}
 			_dictionary.Remove(item.id);
@@ -141,7 +135,8 @@ namespace PRITALIX
 		public override bool ReadJsonObject(object jsonObject, JWData parent)
 		{
 			var dictionary = jsonObject as IDictionary;
-			if (dictionary == null) {
+			if (dictionary == null)
+			{
 				return false;
 			}
 			Clear();
@@ -152,7 +147,8 @@ namespace PRITALIX
 		internal override object ToJsonObject()
 		{
 			var dictionary = new Dictionary<string, object>();
-			foreach (T t in _list) {
+			foreach (T t in _list)
+			{
 				dictionary[t.id.ToString()] = t.ToJsonObject();
 			}
 			return dictionary;

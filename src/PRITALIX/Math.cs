@@ -11,7 +11,8 @@ namespace PRITALIX
 		{
 			Vector2 direction = lineEnd - lineStart;
 			float sqrLength = Vector2.Dot(direction, direction);
-			if (sqrLength <= 0f) {
+			if (sqrLength <= 0f)
+			{
 				return Vector2.Distance(point, lineStart);
 			}
 			float t = Vector2.Dot(point - lineStart, direction) / sqrLength;

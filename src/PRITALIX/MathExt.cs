@@ -2,7 +2,7 @@ namespace PRITALIX
 {
 	public static class MathExt
 	{
-		public const float Deg2Rad = (float)(System.Math.PI / 180.0);
+		const float Deg2Rad = (float)(System.Math.PI / 180.0);
 
 		public static float ToRad(float deg)
 		{
@@ -26,9 +26,12 @@ namespace PRITALIX
 		public static float ShortestAngleDeg(float from, float to)
 		{
 			float delta = (to - from) % 360f;
-			if (delta > 180f) {
+			if (delta > 180f)
+			{
 				delta -= 360f;
-			} else if (delta < -180f) {
+			}
+			else if (delta < -180f)
+			{
 				delta += 360f;
 			}
 			return from + delta;

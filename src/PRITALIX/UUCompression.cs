@@ -16,8 +16,10 @@ namespace PRITALIX
 
 		public static byte[] Compress(byte[] bytes)
 		{
-			using (var output = new MemoryStream()) {
-				using (var gzip = new GZipStream(output, CompressionLevel.Optimal)) {
+			using (var output = new MemoryStream())
+			{
+				using (var gzip = new GZipStream(output, CompressionLevel.Optimal))
+				{
 					gzip.Write(bytes, 0, bytes.Length);
 				}
 				return output.ToArray();
@@ -27,7 +29,8 @@ namespace PRITALIX
 		public static byte[] Decompress(byte[] bytes)
 		{
 			using (var gzip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress))
-			using (var output = new MemoryStream()) {
+			using (var output = new MemoryStream())
+			{
 				gzip.CopyTo(output);
 				return output.ToArray();
 			}

@@ -14,7 +14,9 @@ namespace GameServer
 		private const int NAME_EMPTY = 400, NAME_LENGTH = 401, NAME_FORBIDDEN = 402;
 		private const int CONVERSION_DAY = 700, GIVED_LOGIN_BONUS = 800, EVENT_NOT_IN_SESSION = 1011;
 		private const int SHOP_OUT_OF_TERM = 2001, SHOP_LIMIT = 2002, MISSION_ACCEPT_INVALID = 3001, TRAINING_COUNT_OVER = 8001;
+		private const int GEM_LACK = 20, ITEM_LIMIT = 500, SHOP_TICKET_MAX = 2004, PURCHASE_DATA_ERROR = 9001;
 		private const int TAKEOVER_PW_INVALID = 9101, TAKEOVER_DEVICE_INVALID = 9102, USER_NOT_EXISTS = 9103, TAKEOVER_USER_PLAYING = 9109, TAKEOVER_NOT_EXIST = 9110;
+		private const int FRIEND_FOLLOW_MAX = 11001, FRIEND_FOLLOWER_MAX = 11002, FRIEND_ALREADY_FOLLOW = 11003, FRIEND_NOT_FOLLOW = 11004;
 		
 		private void Register()
 		{
@@ -187,6 +189,44 @@ namespace GameServer
 					ItemJson(Find("items", "items", "itemId", ToInt(i["itemId"])), "num", ToInt(i["num"])))) });
 			}, false);
 			
+			// ---- presents and shop ----
+			Api("Present/List", c => O("list", Presents(c.user).Select(p => (JsonNode)PresentJson(p))));
+			Api("Present/Receive", c =>
+			{
+				JsonNode p = Presents(c.user).FirstOrDefault(x => ToInt(x["presentId"]) == c.Int("presentId"));
+				if (p == null) return Fail(c, NOT_FOUND_USER_DATA);
+				if (!Receivable(c.user, p)) return Fail(c, ITEM_LIMIT);
+				return O("item", Receive(c.user, p));
+			});
+			Api("Present/ReceiveAll", c =>
+			{
+				List<JsonNode> done = Presents(c.user).Where(p => Receivable(c.user, p)).ToList();
+				return O("count", done.Count, "list", done.Select(p => Receive(c.user, p)).ToList());
+			});
+			Api("Shop/List", c => O("list", A("items", "shop").Where(s => (string)s["displayType"] == c.Str("displayType"))));
+			Api("Shop/Buy", c =>
+			{
+				JsonNode s = Find("items", "shop", "shopItemId", c.Int("shopItemId"));
+				if (s == null) return Fail(c, NOT_FOUND_MASTER);
+				User u = c.user;
+				int price = ToInt(s["price"]), num = ToInt(s["num"]);
+				if ((string)s["priceType"] == "money")
+				{
+					if (string.IsNullOrEmpty(c.Str("receipt"))) return Fail(c, PURCHASE_DATA_ERROR);
+					u.paidTacarat += num;
+				}
+				else
+				{
+					if (u.freeTacarat + u.paidTacarat < price) return Fail(c, GEM_LACK);
+					if ((string)s["displayType"] == "ticket" && u.ticket + num > u.ticketMax) return Fail(c, SHOP_TICKET_MAX);
+					int free = Math.Min(price, u.freeTacarat);
+					u.freeTacarat -= free;
+					u.paidTacarat -= price - free;
+					Grant(u, (string)s["displayType"] == "ennu" ? "money" : "ticket", 0, num);
+				}
+				return UserJson(u, false);
+			});
+			
 			// ---- missions ----
 			Api("Mission/MissionList", c =>
 			{
@@ -336,14 +376,7 @@ namespace GameServer
 			{
 				User u;
 				if (!_users.TryGetValue(c.Int("profileUserId"), out u)) return Fail(c, NOT_FOUND_USER_DATA);
-				JsonObject actor = u.actors[u.favoriteActorId];
-				List<int> worn = actor["costumes"].AsArray().Select(ToInt).ToList();
-				return O("profile", O(
-					"nickname", u.name, "comment", u.comment, "following", false, "followed", false,
-					"costumes", worn.Select(id => Costume(id)).Where(m => m != null),
-					"favoriteActor", O("actorId", u.favoriteActorId,
-						"rhythm", actor["rhythm"]["param"], "technique", actor["technique"]["param"], "physical", actor["physical"]["param"], "charisma", actor["charisma"]["param"],
-						"costumes", worn)));
+				return O("profile", PlayerJson(c.user, u));
 			});
 			Api("Profile/SetFavoriteActor", c =>
 			{
@@ -370,7 +403,7 @@ namespace GameServer
 			Api("MUServerApisInheritingData/CreateId", c =>
 			{
 				string id;
-				do id = Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant(); while (_users.Values.Any(u => u.takeOverId == id));
+				do id = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant(); while (_users.Values.Any(u => u.takeOverId == id));
 				c.user.takeOverId = id;
 				c.user.takeOverPassword = null;
 				return O("id", id);
@@ -402,16 +435,45 @@ namespace GameServer
 				
 				return null;
 			}, false);
+			
+			// ---- friends ----
+			foreach (JsonNode p in A("friends", "players"))
+			{
+				User npc = NewUser("player-" + p["userId"], "android", (string)p["name"], ToInt(p["userId"]));
+				npc.rank = ToInt(p["rank"]);
+				npc.favoriteActorId = ToInt(p["favoriteActorId"]);
+				npc.comment = (string)p["comment"];
+			}
+			
+			Api("Friend/Search", c =>
+			{
+				User u;
+				if (!_users.TryGetValue(c.Int("userId"), out u)) return Fail(c, NOT_FOUND_USER_DATA);
+				return O("user", PlayerJson(c.user, u));
+			});
+			Api("Friend/FollowList", c => O("list", c.user.follows.Select(id => (JsonNode)PlayerJson(c.user, _users[id]))));
+			Api("Friend/FollowerList", c => O("list", _users.Values.Where(u => u.follows.Contains(c.user.id)).Select(u => (JsonNode)PlayerJson(c.user, u))));
+			Api("Friend/Follow", c =>
+			{
+				User u;
+				if (!_users.TryGetValue(c.Int("userId"), out u) || u == c.user) return Fail(c, NOT_FOUND_USER_DATA);
+				if (c.user.follows.Contains(u.id)) return Fail(c, FRIEND_ALREADY_FOLLOW);
+				if (c.user.follows.Count >= ToInt(M("friends")["followMax"])) return Fail(c, FRIEND_FOLLOW_MAX);
+				if (_users.Values.Count(x => x.follows.Contains(u.id)) >= ToInt(M("friends")["followerMax"])) return Fail(c, FRIEND_FOLLOWER_MAX);
+				c.user.follows.Add(u.id);
+				return null;
+			});
+			Api("Friend/Unfollow", c => c.user.follows.Remove(c.Int("userId")) ? null : Fail(c, FRIEND_NOT_FOLLOW));
 		}
 		
 		// ---- state ----
 		
-		private User NewUser(string device, string os, string name)
+		private User NewUser(string device, string os, string name, int userId = 0)
 		{
 			JsonNode start = M("misc")["start"];
 			User u = new User
 			{
-				id = _nextUserId++, deviceId = device, os = os, name = name, agreedPolicy = policyVersion,
+				id = userId != 0 ? userId : _nextUserId++, deviceId = device, os = os, name = name, agreedPolicy = policyVersion,
 				enne = ToInt(start["enne"]), ticket = ToInt(start["ticket"]), ticketMax = ToInt(start["ticketMax"]),
 				freeTacarat = ToInt(start["freeTacarat"]), paidTacarat = ToInt(start["paidTacarat"]),
 			};
@@ -419,6 +481,11 @@ namespace GameServer
 			foreach (KeyValuePair<string, JsonNode> item in start["items"].AsObject())
 			{
 				u.items[int.Parse(item.Key)] = ToInt(item.Value);
+			}
+			
+			foreach (JsonNode p in start["presents"]?.AsArray() ?? new JsonArray())
+			{
+				u.presents.Add(p.DeepClone());
 			}
 			
 			foreach (JsonNode a in A("actors", "actors"))
@@ -436,7 +503,27 @@ namespace GameServer
 			
 			_users[u.id] = u;
 			_devices[device] = u;
+			
+			foreach (JsonNode p in A("friends", "players").Where(p => (bool)p["followsNew"]))
+			{
+				User npc;
+				if (_users.TryGetValue(ToInt(p["userId"]), out npc) && npc != u) npc.follows.Add(u.id);
+			}
+			
 			return u;
+		}
+		
+		/// <summary>A player as another sees them (MUProfileJWData.ProfileData, MUFriendJWData.FollowerData): following is the viewer's follow, followed theirs.</summary>
+		private JsonObject PlayerJson(User viewer, User u)
+		{
+			JsonObject actor = u.actors[u.favoriteActorId];
+			List<int> worn = actor["costumes"].AsArray().Select(ToInt).ToList();
+			return O("userId", u.id, "nickname", u.name, "level", u.rank, "comment", u.comment,
+				"following", viewer.follows.Contains(u.id), "followed", u.follows.Contains(viewer.id),
+				"costumes", worn.Select(id => Costume(id)).Where(m => m != null),
+				"favoriteActor", O("actorId", u.favoriteActorId,
+					"rhythm", actor["rhythm"]["param"], "technique", actor["technique"]["param"], "physical", actor["physical"]["param"], "charisma", actor["charisma"]["param"],
+					"costumes", worn));
 		}
 		
 		private static JsonObject Status(JsonNode param)
@@ -489,6 +576,39 @@ namespace GameServer
 			case "gem": u.freeTacarat += num; break;
 			default: u.items[id] = Have(u, id) + num; break;
 			}
+		}
+		
+		/// <summary>The user's presents, each given a presentId and a recievedDate when first listed.</summary>
+		private static List<JsonNode> Presents(User u)
+		{
+			int next = u.presents.Select(p => ToInt(p["presentId"])).DefaultIfEmpty(0).Max();
+			foreach (JsonNode p in u.presents.Where(p => p["presentId"] == null))
+			{
+				p["presentId"] = ++next;
+				p["recievedDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			}
+			return u.presents;
+		}
+		
+		private static JsonObject PresentJson(JsonNode p)
+		{
+			return O("presentId", p["presentId"], "name", p["name"], "note", p["summary"], "num", p["num"], "resourceId", p["resourceId"],
+				"itemType", p["contentKind"], "itemId", p["contentId"], "islimit", p["expireDate"] != null, "expireDate", p["expireDate"], "recievedDate", p["recievedDate"]);
+		}
+		
+		/// <summary>Currencies always fit; an item fits while its count stays within the item's limitNum.</summary>
+		private bool Receivable(User u, JsonNode p)
+		{
+			JsonNode item = Find("items", "items", "itemId", ToInt(p["contentId"]));
+			return item == null || Have(u, ToInt(p["contentId"])) + ToInt(p["num"]) <= ToInt(item["limitNum"]);
+		}
+		
+		/// <summary>Grants a present, removes it from the box and answers it as the game's PresentItemData (have = the amount received).</summary>
+		private static JsonObject Receive(User u, JsonNode p)
+		{
+			Grant(u, (string)p["contentKind"], ToInt(p["contentId"]), ToInt(p["num"]));
+			u.presents.Remove(p);
+			return O("resourceId", p["resourceId"], "itemType", p["contentKind"], "itemId", p["contentId"], "have", p["num"], "name", p["name"]);
 		}
 		
 		private static void Count(User u, string counter)

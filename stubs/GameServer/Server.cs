@@ -30,7 +30,7 @@ namespace GameServer
 			public readonly Dictionary<int, int> items = new Dictionary<int, int>(), grades = new Dictionary<int, int>(), bought = new Dictionary<int, int>();
 			public readonly Dictionary<string, int> counters = new Dictionary<string, int>(), trainingRuns = new Dictionary<string, int>();
 			public readonly Dictionary<int, string> novels = new Dictionary<int, string>();
-			public readonly HashSet<int> claimed = new HashSet<int>();
+			public readonly HashSet<int> claimed = new HashSet<int>(), follows = new HashSet<int>();
 			public readonly List<JsonNode> presents = new List<JsonNode>();
 		}
 		

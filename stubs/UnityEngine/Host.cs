@@ -90,11 +90,26 @@ namespace UnityEngine
 
 		public static string Tap(string name)
 		{
-			GameObject go = Find(name);
+			GameObject go = Find(name) ?? FindShowing(name);
 			if (go == null)
 				return "no active object named " + name;
 			Guard(() => EventSystem.Tap(go));
 			return "tapped " + PathOf(go);
+		}
+
+		/// <summary>The first active object whose Text shows exactly this text: what a player sees and taps.</summary>
+		static GameObject FindShowing(string text)
+		{
+			foreach (GameObject root in SceneManager.AllRoots(true))
+				foreach (Transform t in root._transform.Walk())
+				{
+					if (!t._gameObject.activeInHierarchy)
+						continue;
+					Text label = t._gameObject.GetComponent<Text>();
+					if (label != null && label.enabled && label.text == text)
+						return t._gameObject;
+				}
+			return null;
 		}
 
 		public static string Type(string name, string text)
@@ -177,14 +192,36 @@ namespace UnityEngine
 					GameObject go = t._gameObject;
 					if (!go.activeInHierarchy)
 						continue;
-					foreach (Component c in go._components)
+					foreach (Component c in go._components.ToArray())
 					{
 						string value = Shown(c);
 						if (value != null)
 							lines.Add(PathOf(go) + ": " + value);
+						foreach (string gui in Gui(c))
+							lines.Add(PathOf(go) + ": " + gui);
 					}
 				}
 			return lines;
+		}
+
+		static List<string> Gui(Component c)
+		{
+			var shown = new List<string>();
+			if (!(c is MonoBehaviour b) || !b.enabled || c._destroyed)
+				return shown;
+			MethodInfo m = Runtime.FindMethod(c.GetType(), "OnGUI", null);
+			if (m == null || m.GetParameters().Length != 0)
+				return shown;
+			GUILayout.s_shown = shown;
+			try
+			{
+				Runtime.Call(c, m);
+			}
+			finally
+			{
+				GUILayout.s_shown = null;
+			}
+			return shown;
 		}
 
 		static string Shown(Component c)

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine: immediate-mode drawing (GL, GUILayout), which draws nothing here (OnGUI is never called).
+// Stand-in for the Unity engine: immediate-mode drawing (GL, GUILayout); GL draws nothing, and OnGUI is called only when the host looks at the screen, its labels and buttons becoming lines.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class GL
@@ -23,8 +25,16 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) => false;
+		internal static List<string> s_shown;
+
+		public static void Label(string text, params GUILayoutOption[] options) => s_shown?.Add(text.Replace("\n", "\\n"));
+
+		public static bool Button(string text, params GUILayoutOption[] options)
+		{
+			s_shown?.Add("[" + text + "]");
+			return false;
+		}
+
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no device input: taps come from the host through EventSystems), physics queries that hit nothing, LayerMask.
+// Stand-in for the Unity engine: Input (no device input: taps come from the host through EventSystems and hold mouse button 0 down for the next frame), physics queries that hit nothing, LayerMask.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,8 +33,9 @@ namespace UnityEngine
 		public static Touch[] touches => new Touch[0];
 		public static Vector3 acceleration => Vector3.zero;
 		public static Touch GetTouch(int index) => throw new System.ArgumentOutOfRangeException(nameof(index));
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
+		internal static int s_pressFrame = -1;
+		public static bool GetMouseButton(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
 		public static bool GetMouseButtonUp(int button) => false;
 		public static bool GetKey(KeyCode key) => false;
 		public static bool GetKey(string name) => false;

@@ -77,6 +77,9 @@ namespace UnityEngine
 				if (c != null)
 					made.Add((c, e));
 			}
+			foreach (var (c, e) in made)
+				foreach (string json in e.values)
+					Serializer.ApplyLocalReferences(c, json, c._gameObject);
 			foreach (var (c, _) in made)
 				if (!(c is Transform))
 					Serializer.Fill(c);

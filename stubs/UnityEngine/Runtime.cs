@@ -49,6 +49,7 @@ namespace UnityEngine
 			s_destroyQueue.Clear();
 			s_delayedDestroy.Clear();
 			s_frame = 0;
+			Input.s_pressFrame = -1;
 			s_time = s_unscaledTime = 0;
 			s_inEndOfFrame = false;
 			Time.timeScale = 1f;

@@ -370,6 +370,8 @@ namespace UnityEngine
 			if (e.ValueKind == JsonValueKind.String)
 			{
 				string path = e.GetString();
+				if (path.StartsWith("./"))
+					return Local(owner, path.Substring(2), t);
 				if (typeof(Component).IsAssignableFrom(t))
 					return (Resources.Load(path, typeof(GameObject)) as GameObject)?.GetComponent(t);
 				return Resources.Load(path, t);
@@ -398,6 +400,54 @@ namespace UnityEngine
 			if (asset != null)
 				Apply(asset, e, owner);
 			return asset;
+		}
+
+		/// <summary>A "./path" value: the object at that path below the prefab's (or scene object's) root.</summary>
+		static Object Local(GameObject owner, string path, Type t)
+		{
+			if (owner == null)
+				return null;
+			Transform root = owner._transform;
+			while (root._parent != null)
+				root = root._parent;
+			Transform found = path.Length == 0 ? root : root.Find(path);
+			if (found == null)
+			{
+				Debug.LogWarning("No object at ./" + path + " in " + root.name);
+				return null;
+			}
+			if (t == typeof(GameObject) || t == typeof(Object))
+				return found._gameObject;
+			if (typeof(Transform).IsAssignableFrom(t))
+				return t.IsInstanceOfType(found) ? found : null;
+			return found.GetComponent(t);
+		}
+
+		/// <summary>Sets only the "./path" references of a prefab line's values, before the fill, so no child is made for them.</summary>
+		internal static void ApplyLocalReferences(object target, string json, GameObject owner)
+		{
+			using (JsonDocument doc = JsonDocument.Parse(json, JsonOptions))
+				ApplyLocalReferences(target, doc.RootElement, owner);
+		}
+
+		static void ApplyLocalReferences(object target, JsonElement obj, GameObject owner)
+		{
+			if (obj.ValueKind != JsonValueKind.Object)
+				return;
+			foreach (JsonProperty p in obj.EnumerateObject())
+			{
+				FieldInfo f = FindField(target.GetType(), p.Name);
+				if (f == null)
+					continue;
+				if (p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("./") && typeof(Object).IsAssignableFrom(f.FieldType))
+					f.SetValue(target, Local(owner, p.Value.GetString().Substring(2), f.FieldType));
+				else if (p.Value.ValueKind == JsonValueKind.Object && IsSerializableClass(f.FieldType) && !f.FieldType.IsValueType)
+				{
+					object inner = f.GetValue(target) ?? New(f.FieldType);
+					ApplyLocalReferences(inner, p.Value, owner);
+					f.SetValue(target, inner);
+				}
+			}
 		}
 
 		internal static void ApplyGameObject(GameObject go, JsonElement e)

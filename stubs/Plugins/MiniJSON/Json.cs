@@ -1,4 +1,4 @@
-// Stand-in for MiniJSON (Calvin Rien's Json.cs): same object model, parsing and writing by System.Text.Json.
+// Stand-in for the MiniJSON plug-in: its object model (Dictionary<string, object>, List<object>, string, long, double, bool, null), read and written by System.Text.Json.
 using System;
 using System.Collections;
 using System.Collections.Generic;

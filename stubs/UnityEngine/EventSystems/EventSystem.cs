@@ -57,6 +57,7 @@ namespace UnityEngine.EventSystems
 				Debug.LogWarning("Tap on " + (go != null ? go.name : "null") + " ignored: " + blocked);
 				return;
 			}
+			Input.s_pressFrame = Runtime.s_frame + 1;
 			EventSystem es = current;
 			PointerEventData ped = new PointerEventData(es)
 			{

@@ -415,6 +415,8 @@ namespace Weltavan.ActionPart.Stage
 
 		protected override void PropertyProcess(PRITALIX.JWData.PropertyProcessor proc, PRITALIX.JWData parent)
 		{
+			proc.Property("name", ref name, string.Empty);
+			proc.Property("disabled", ref disabled, false);
 			proc.DataProperty<RowData>("rows", ref rows, this);
 		}
 

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// アクションボタンの見た目. 押された状態を一定時間表示する.
+/// </summary>
+public class MUACUIActionButton : MonoBehaviour
+{
+	[SerializeField]
+	private GameObject _pressed;
+
+	private UULoopHandle _release;
+
+	public void InvokeTap(float duration)
+	{
+		UULoopHandle.Remove(ref _release);
+		_pressed.SetActive(true);
+		_release = this.DelayActionWithSeconds(() => {
+			_release = null;
+			_pressed.SetActive(false);
+		}, duration);
+	}
+}

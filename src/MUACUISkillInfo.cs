@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ヘッダーのスキル情報.
+/// </summary>
+public class MUACUISkillInfo : MonoBehaviour
+{
+}

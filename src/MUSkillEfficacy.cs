@@ -1,0 +1,5 @@
+/// <summary>
+/// スキルの効果.
+/// </summary>
+public class MUSkillEfficacy {
+}
