@@ -219,7 +219,7 @@ public class MUACSOMarkHold : MUACStageElement
         _markHold.onHit -= OnHitHoldMark;
         // A hit below Bad counts as a miss, so the release mark is missed right away and no hold
         // starts.
-        if (hitLevel < MUNotesHitLevel.Bad)
+        if (hitLevel < MUNotesHitLevel.Good)
         {
             _markRelease.Miss();
         }

@@ -59,6 +59,7 @@ public class MUACSORope : MUACStageElement
     private Mesh _mesh;
     private float _deflectionBounce;
     private MUACActorController _getOnAvatar;
+    private int _successLayer;
 
     private static Vector3[] CreateVertices(float l, float h, float wp = 0, float wpy = 0)
     {
@@ -139,7 +140,7 @@ public class MUACSORope : MUACStageElement
                 this.DelayFixedActionWithFrameCount(() =>
                 {
                     GetOffRope();
-                    MUACScene.instance.CaptureObject(Weltavan.ActionPart.Stage.ElementType.Rope, MUNotesHitLevel.Perfect);
+                    MUACScene.instance.CaptureObject(Weltavan.ActionPart.Stage.ElementType.Rope, MUNotesHitLevel.Perfect, _successLayer);
                 }, 1);
             }
             UpdateDeflection();
@@ -165,8 +166,9 @@ public class MUACSORope : MUACStageElement
         }
     }
 
-    public void Init(MUBounds1 bounds, float y, float height, int length)
+    public void Init(MUBounds1 bounds, float y, float height, int length, int successLayer)
     {
+        _successLayer = successLayer;
         transform.SetLocalPositionXY(bounds.min, y);
         _edgeCollider.enabled = true;
         _getOnAvatar = null;
@@ -201,13 +203,13 @@ public class MUACSORope : MUACStageElement
         // Jumping off leaves the collider on and listens for landing again, so the rope can be
         // mounted a second time.
         GetOffRope(false);
-        MUACScene.instance.CaptureObject(Weltavan.ActionPart.Stage.ElementType.Rope, MUNotesHitLevel.Perfect);
+        MUACScene.instance.CaptureObject(Weltavan.ActionPart.Stage.ElementType.Rope, MUNotesHitLevel.Perfect, _successLayer);
     }
 
     void OnGetMark(MUNotesHitLevel hitLevel)
     {
         // A mark with no hit level drops the runner off the rope.
-        if (hitLevel == MUNotesHitLevel.None)
+        if (hitLevel == MUNotesHitLevel.Miss)
         {
             GetOffRope();
         }

@@ -10,6 +10,11 @@ public class MUACUIActionButton : MonoBehaviour
 
 	private UULoopHandle _release;
 
+	void Awake()
+	{
+		_pressed.SetActive(false);
+	}
+
 	public void InvokeTap(float duration)
 	{
 		UULoopHandle.Remove(ref _release);

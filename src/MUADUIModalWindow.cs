@@ -148,7 +148,7 @@ public class MUADUIModalWindow : MonoBehaviour {
 	
 	IEnumerator coSelectModalWindow ()
 	{
-		_isSelecting	=	true;
+		_isSelecting	=	_selectButtonList.Count != 0;
 		while (_isSelecting) {
 			foreach(var button in _selectButtonList){
 				// A pressed button is detected by it becoming non-interactable; since all buttons

@@ -201,7 +201,7 @@ public class MUADUITalkWindow : MonoBehaviour
 		return null;
 	}
 
-	List<string> charNameList;
+	List<string> charNameList = new List<string>();
 
 	#endregion
 

@@ -13,6 +13,11 @@ public class MUActionButton : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 	public event Action onPress;
 	public event Action onUp;
 
+	void Awake()
+	{
+		_pressed.SetActive(false);
+	}
+
 	public void OnPointerDown(PointerEventData eventData)
 	{
 		InvokePress();

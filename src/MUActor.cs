@@ -1031,7 +1031,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject
         return new UUResources.RequestGroup(requests.ToArray(), (res) =>
         {
             // Any result other than Finished discards the whole set and passes null to completion.
-            if (res.code != UUResources.ResultCode.Finished)
+            if (res.code != UUResources.ResultCode.Success)
             {
                 // failed
                 resourceSet = null;

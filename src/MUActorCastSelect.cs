@@ -294,7 +294,7 @@ public class MUActorCastSelect : MUBaseCanvas
         foreach (Transform children in _parent.transform)
         {
             MUActorController actor = children.GetComponent<MUActorController>();
-            if (actor.charaId == (MUChara.ID) actorId)
+            if (actor.charaId == actorId)
             {
                 return actor.actor;
             }

@@ -125,7 +125,7 @@ public class MUConfigRhythmTimingScene : MUScene
 
     private void StartSampling()
     {
-        _audio.Play();
+        _audio.Play(0, true);
         // One beat is half the clip length, so the clip holds two beats.
         _rhythmTime = _audio.GetLength(0) * 0.5f;
         // A fresh list is made each time, so a retry does not keep taps from the previous round.

@@ -144,7 +144,7 @@ public class MUMakeCostumeManager : MUScene
                             System.IO.Path.Combine("icon", item.resourceId),
                             r =>
                             {
-                                if(r.code == UUResources.Result<Texture2D>.Code.Success)
+                                if(r.code == UUResources.ResultCode.Success)
                                 {
                                     Vector2 textureSize = new Vector2(r.asset.width, r.asset.height);
                                     Sprite spriteTmp = Sprite.Create(r.asset, new Rect(Vector2.zero,textureSize),Vector2.one / 2);
@@ -201,7 +201,7 @@ public class MUMakeCostumeManager : MUScene
                             System.IO.Path.Combine("icon", id),
                             r =>
                             {
-                                if (r.code == UUResources.Result<Texture2D>.Code.Success)
+                                if (r.code == UUResources.ResultCode.Success)
                                 {
                                     Vector2 textureSize = new Vector2(r.asset.width, r.asset.height);
                                     Sprite spriteTmp = Sprite.Create(r.asset, new Rect(Vector2.zero, textureSize), Vector2.one / 2);
@@ -317,7 +317,7 @@ public class MUMakeCostumeManager : MUScene
                                 item.resourceId,
                                 r =>
                                 {
-                                    if (r.code == UUResources.Result<Texture2D>.Code.Success)
+                                    if (r.code == UUResources.ResultCode.Success)
                                     {
                                         Vector2 textureSize = new Vector2(r.asset.width, r.asset.height);
                                         Sprite spriteTmp = Sprite.Create(r.asset, new Rect(Vector2.zero, textureSize), Vector2.one / 2);
@@ -356,7 +356,7 @@ public class MUMakeCostumeManager : MUScene
                             id,
                             r =>
                             {
-                                if (r.code == UUResources.Result<Texture2D>.Code.Success)
+                                if (r.code == UUResources.ResultCode.Success)
                                 {
                                     Vector2 textureSize = new Vector2(r.asset.width, r.asset.height);
                                     Sprite spriteTmp = Sprite.Create(r.asset, new Rect(Vector2.zero, textureSize), Vector2.one / 2);

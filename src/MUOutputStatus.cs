@@ -1,24 +1,23 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// 出演時のステータス: アクターの値に衣装、シリーズボーナス、属性、イベントスペシャルを加えたもの
+/// 出演時のステータス: アクターの値に衣装、シリーズボーナス、属性を加えたもの (イベントスペシャルは MUOutputStatusEventSpecial.cs)
 /// </summary>
-public static class MUOutputStatus
+public static partial class MUOutputStatus
 {
 	/// <summary>
 	/// 公演の属性と同じ属性の衣装に加える割合
 	/// </summary>
 	public const float attrBonusRate = 0.1f;
 
-	public class Status
+	public partial class Status
 	{
 		public int rhythm;
 		public int technique;
 		public int physical;
 		public int charisma;
 
-		public Status( MUActorData actor, List<int> costumeIds, MUCostumeSettingJWData.CostumeSettingSeriesListInfo series, MUStarAttr attr,
-			PRITALIX.JWDataList<MUSelectPerformanceJWData.EventSpecialData> eventSpecials = null )
+		public Status( MUActorData actor, List<int> costumeIds, MUCostumeSettingJWData.CostumeSettingSeriesListInfo series, MUStarAttr attr )
 		{
 			if( actor != null )
 			{
@@ -40,21 +39,6 @@ public static class MUOutputStatus
 				technique += (int)( costume.technique * rate );
 				physical += (int)( costume.physical * rate );
 				charisma += (int)( costume.charisma * rate );
-
-				if( eventSpecials == null )
-				{
-					continue;
-				}
-				foreach( var special in eventSpecials )
-				{
-					if( special.costumeId == id )
-					{
-						rhythm += special.rhythm;
-						technique += special.technique;
-						physical += special.physical;
-						charisma += special.perform;
-					}
-				}
 			}
 
 			if( series != null )

@@ -45,7 +45,7 @@ public class MUPresentBoxDCList : MUDialogContent
     /// </summary>
     public void SetContent(List<MUHomePresentBoxListItemView.PresentItemInfo> itemList)
     {
-        SetContent(itemList);
+        SetContent(new List<MUUIListItemView.Info>(itemList));
     }
 }
 

@@ -28,7 +28,7 @@ public class MUPresentReceiveDialogContent : MUDialogContent
              	new UUResources.Request<Texture2D>( Path.Combine("icon", data.resourceId ), new UUResources.OnCompletion<Texture2D>(delegate(UUResources.Result<Texture2D> result) {
                     // The sprite is replaced only on a successful load; otherwise the icon keeps
                     // whatever sprite it already had.
-                    if (UUResources.Result.ErrorCode.Success == result.code)
+                    if (UUResources.ResultCode.Success == result.code)
                 	{
             			var size = new Vector2(result.asset.width, result.asset.height);
             			// The rect spans the whole texture and the pivot is its centre.
@@ -53,7 +53,7 @@ public class MUPresentReceiveDialogContent : MUDialogContent
             // have is cast to int for the currency fields.
             MUGameManager.instance.ownUserData.freeTacarat += (int)data.have;
         }
-        else if (data.itemType == MUItemData.ItemType.Heal || data.itemType == MUItemData.ItemType.rMaterial)
+        else if (data.itemType == MUItemData.ItemType.Material || data.itemType == MUItemData.ItemType.rMaterial)
         {           
             var data_array = MUGameManager.instance.ownUserData.items;
             var test = data_array.FirstOrDefault(t => t.itemId == data.itemId);
@@ -79,7 +79,7 @@ public class MUPresentReceiveDialogContent : MUDialogContent
         UUResources.RequestGroup.LoadGroup(
             new List<UUResources.IRequest>() { 
              	new UUResources.Request<Texture2D>( Path.Combine("icon", GetResourceid(data) ), new UUResources.OnCompletion<Texture2D>(delegate(UUResources.Result<Texture2D> result) {
-                    if (UUResources.Result.ErrorCode.Success == result.code)
+                    if (UUResources.ResultCode.Success == result.code)
                 	{
             			var size = new Vector2(result.asset.width, result.asset.height);
             			var sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, size), Vector2.one/2);

@@ -211,7 +211,7 @@ public class MUProfileTop : MUBaseCanvas {
 			// Stats are computed from the local favourite actor data together with the costume IDs
 			// in the profile response.
 			MUOutputStatus.Status attr = new MUOutputStatus.Status(actor, pd.favoriteActor.costumes, masterSeriesInfo,
-				MUStarAttr.None, (PRITALIX.JWDataList<MUSelectPerformanceJWData.EventRenditionData.EventSpecialData>)null);
+				MUStarAttr.None, (PRITALIX.JWDataList<MUSelectPerformanceJWData.EventSpecialData>)null);
 			this.rhythm = attr.rhythm.ToString();
 			this.technique = attr.technique.ToString();
 			this.physical = attr.physical.ToString();

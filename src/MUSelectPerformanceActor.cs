@@ -512,8 +512,8 @@ public class MUSelectPerformanceActor : MUBaseCanvas
 		}
 		else
 		{
-			MUActorAppearance.Elements appearanceDetacher = null;
-			MUActorAppearance.Elements appearanceMain = null;
+			MUActorAppearance.Elements appearanceDetacher;
+			MUActorAppearance.Elements appearanceMain;
 			MUActorAppearances appearancesList = new MUActorAppearances();
 			MUCostumeMasterData appearanceMasterDataDetacher = MUCostumeMasterData.cache.AtId(singerData.costumes[0]);
 			MUCostumeMasterData appearanceMasterDataMain = MUCostumeMasterData.cache.AtId(singerData.costumes[1]);
@@ -553,8 +553,8 @@ public class MUSelectPerformanceActor : MUBaseCanvas
 		}
 		else
 		{
-			MUActorAppearance.Elements appearanceDetacher = null;
-			MUActorAppearance.Elements appearanceMain = null;
+			MUActorAppearance.Elements appearanceDetacher;
+			MUActorAppearance.Elements appearanceMain;
 			MUActorAppearances appearancesList = new MUActorAppearances();
 			MUCostumeMasterData appearanceMasterDataDetacher = MUCostumeMasterData.cache.AtId(costumeId[0]);
 			MUCostumeMasterData appearanceMasterDataMain = MUCostumeMasterData.cache.AtId(costumeId[1]);

@@ -21,7 +21,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 		content.SetContent(singerIdList, currentSingerId);
 		// The selected id is read from the content when OK is pressed, not when the dialog opens,
 		// so it reflects the final choice.
-		GetContentDialog(false, true).ShowWithButton("シンガー選択", content, () => { if (okAction != null) okAction(content.selectSingerId); }, "決定", cancelAction, "閉じる", completion);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("シンガー選択", content, () => { if (okAction != null) okAction(content.selectSingerId); }, "決定", cancelAction, "閉じる", completion);
 	}
 
 
@@ -37,7 +37,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 	{
 		MUSelectPerformanceSingerDialogContent content = MUSelectPerformanceSingerDialogContent.GetContent();
 		content.SetContent(singerIdList, currentSingerId);
-		GetContentDialog(false, true).ShowWithButton("キャスト選択", content, () => { if (okAction != null) okAction(content.selectSingerId); }, "選択", cancelAction, "閉じる", completion);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("キャスト選択", content, () => { if (okAction != null) okAction(content.selectSingerId); }, "選択", cancelAction, "閉じる", completion);
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 		content.SetContent(bannerImg, list, cancelAction);
 		// The OK button leaves the scene for costume creation; the close button runs an empty
 		// action, and cancelAction goes only to the content.
-		GetContentDialog(false, true).ShowWithButton("特効衣装リスト", content, () => { MUGame.ChangeScene(MUSceneID.CreateCostume, MUSceneTransitionType.QuickStar); }, "ガチャで入手", () => { }, "閉じる", null);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("特効衣装リスト", content, () => { MUGame.ChangeScene(MUSceneID.CreateCostume, MUSceneTransitionType.QuickStar); }, "ガチャで入手", () => { }, "閉じる", null);
 	}
 
 	/// <summary>
@@ -65,7 +65,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 		MUSelectPerformanceShowStartDialogContent content = MUSelectPerformanceShowStartDialogContent.GetContent();
 		content.SetContent(unit);
 		// action is called without a null check, so callers must always pass one.
-		GetContentDialog(false, true).ShowWithButton("公演確認", content, () => { action(); }, "公演スタート", () => { }, "戻る", null);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("公演確認", content, () => { action(); }, "公演スタート", () => { }, "戻る", null);
 	}
 
 	/// <summary>
@@ -76,7 +76,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 	{
 		MUSelectPerformanceStatusDetailDialogContent content = MUSelectPerformanceStatusDetailDialogContent.GetContent();
 		content.SetContent(performerId, seriesList, attr);
-		GetContentDialog(false, true).ShowWithButton("ステータス詳細", content, () => { }, "閉じる", null, null, null);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("ステータス詳細", content, () => { }, "閉じる", null, null, null);
 	}
 
 	/// <summary>
@@ -86,7 +86,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 	{
 		MUEventStoryBoostItemDialogContent content = MUEventStoryBoostItemDialogContent.GetContent();
 		content.SetContent();
-		GetContentDialog(false, true).ShowWithButton("イベントブースト確認", content, () => { }, "閉じる", null, null, null);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("イベントブースト確認", content, () => { }, "閉じる", null, null, null);
 	}
 
 	/// <summary>
@@ -96,7 +96,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 	{
 		MUEventStoryUseBoostItemDialogContent content = MUEventStoryUseBoostItemDialogContent.GetContent();
 		content.SetContent(data, sp);
-		GetContentDialog(false, true).ShowWithButton("ブーストアイテム使用確認", content, () =>
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("ブーストアイテム使用確認", content, () =>
 		 {
 			 // The response callback does nothing; the used-item dialog opens from the completion
 			 // callback once the request finishes.
@@ -116,7 +116,7 @@ public class MUSelectPerformanceDialogs : MUDialogs
 	{
 		MUEventStoryUsedBoostItemDialogContent content = MUEventStoryUsedBoostItemDialogContent.GetContent();
 		content.SetContent(data, sp);
-		GetContentDialog(false, true).ShowWithButton("ブーストアイテム使用確認", content, () => { }, "OK", null, null, null);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("ブーストアイテム使用確認", content, () => { }, "OK", null, null, null);
 	}
 
 	/// <summary>
@@ -132,6 +132,6 @@ public class MUSelectPerformanceDialogs : MUDialogs
 		content.SetContent(sp, devoteVal, currentPoint);
 		// The close button does nothing itself; the caller's follow-up runs only through
 		// completion.
-		GetContentDialog(false, true).ShowWithButton("差し入れ", content, () => { }, "閉じる", null, null, completion);
+		MUContentDialog.GetContentDialog(false, true).ShowWithButton("差し入れ", content, () => { }, "閉じる", null, null, completion);
 	}
 }

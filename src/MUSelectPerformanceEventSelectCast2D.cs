@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// スコアイベント用の公演選択画面でのメインキャスト3Dプレハブクラス

@@ -64,7 +64,7 @@ public class MUSelectPerformanceEventStoryItemListView : MUUIListItemView
 		{
 			_button.interactable = true;
 
-			if(state.data.status == MUSelectPerformanceJWData.EventNovelData.BUTTON_STATE.NEW_NOEVEL)
+			if(state.data.status == MUSelectPerformanceJWData.EventNovelData.BUTTON_STATE.YET)
 			{
 				_isLock.gameObject.SetActive(true);
 				_isLock.sprite = _newImage;

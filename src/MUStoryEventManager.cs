@@ -78,7 +78,7 @@ public class MUStoryEventManager : MUScene
       {
           // Compares the local clock with the event end date. Once the end date has passed, the
           // scene only shows the closed dialog and returns to the story top.
-          if (System.DateTime.Now > _rendition.endDate)
+          if (_rendition == null || System.DateTime.Now > _rendition.endDate)
           {
               progress(1);
               _hideImage.SetActive(true);
@@ -347,7 +347,6 @@ public class MUStoryEventManager : MUScene
                     else if (responce.code == 1011)
                     {
                         _rendition = null;
-                        completion();
                     }
 
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using XExt;
 
 /// <summary>
 /// Panel that shows one outfit reward. Every field is written through ItemDetailWindow, which owns

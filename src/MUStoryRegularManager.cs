@@ -336,7 +336,7 @@ public class MUStoryRegularManager : MUScene {
 											   (UUResources.OnCompletion<UnityEngine.Object>)((UUResources.Result<UnityEngine.Object> result) => {
 					// The mission dialog opens only when every resource loads; otherwise nothing
 					// is shown.
-					if (result.code == UUResources.Result.Code.Succeed)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						MUDialogs.ShowSongMissions(missionData.missionDataList);
 						return;

@@ -91,7 +91,7 @@ public class MUStoryRehearsalManager : MUScene {
 					completion();
 				}, string.Empty);
 			},
-			pv => progress(0.1f + pv * 0.9f), requestsOnTheWay: 5);
+			pv => progress(0.1f + pv * 0.9f), loadCapacity_: 5);
 		});
 		// These run at once, before either request returns, so the top menu is already visible
 		// during loading.
@@ -295,7 +295,7 @@ public class MUStoryRehearsalManager : MUScene {
 			missionData.missionDataList.AddResourcesRequests(requests);
 			UUResources.RequestGroup.LoadGroup(requests.ToArray(),
 			               result => { 	MUDialogs.ShowSongMissions(missionData.missionDataList,null,null);},
-			               requestsOnTheWay:5);
+			               loadCapacity_:5);
 		});
 	
 

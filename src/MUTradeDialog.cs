@@ -1,5 +1,4 @@
 using UnityEngine;
-using MyCore;
 using Weltavan.ServerApi.SApis.LoginBonus;
 using UnityEngine.UI;
 using System;

@@ -94,7 +94,7 @@ public class MUTradeScene : MUScene
 			li.itemcount = item.saleCount;
 			li.itemdetail = item.description;
 			texrequests.Add(new UUResources.Request<Texture2D> (Path.Combine ("icon", item.reward.resourceid), result => {
-				if (result.code == UUResources.Result<Texture2D>.Code.Complete) {
+				if (result.code == UUResources.ResultCode.Success) {
 					li.itemicon = result.asset.ToSprite ();
 				}
 			}));

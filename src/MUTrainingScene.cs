@@ -132,8 +132,8 @@ public class MUTrainingScene : MUScene
 	public void OnPressCastSelectButton()
 	{
 		MUCastSelectDialog.GetContentDialog(false).ShowWithButton("キャスト選択",
-			onPresentPositiveButton :() => { this._castSelectCanvas.SetDrawMode(true, null, this.charaid); },
-			onRespondPositiveButton :() =>
+			finishPlayShowAction :() => { this._castSelectCanvas.SetDrawMode(true, null, this.charaid); },
+			changeAction :() =>
 			{
                 this.charaid = this._castSelectCanvas.GetAppearance().chara;
                 CastChange();
@@ -141,8 +141,8 @@ public class MUTrainingScene : MUScene
                 this._castSelectCanvas.SetDrawMode(false, null, 0);
 
             },
-			onPresentNeutralButton :() => { this._castSelectCanvas.SetDrawMode(false, null, 0); },
-			onRespondNeutralButton :null);
+			closeAction :() => { this._castSelectCanvas.SetDrawMode(false, null, 0); },
+			completion :null);
 	}
 
 
@@ -190,7 +190,7 @@ public class MUTrainingScene : MUScene
         {
             UUResources.RequestGroup.LoadGroup(new UUResources.IRequest[] {
             new UUResources.Request<UnityEngine.GameObject>(Getcharaidtopath(charaid), r=> {
-                if (r.code == UUResources.ResultCode.Successful)
+                if (r.code == UUResources.ResultCode.Success)
                 {
                     // Only successful loads are cached; after a failure the next switch tries
                     // again.
@@ -198,7 +198,7 @@ public class MUTrainingScene : MUScene
                     _charawindow.SetInfo(actordata, r.asset);
                 }
             }) },
-            group: "actor2d");
+            basePath_: "actor2d");
         }
 
         MUServerApi.instance.InvokeWWW(new MUServerApisTraining.TrainingActorList(data: senddata, onResponse: (api, responce) =>

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using uTools;
-using UUResources;
+using static UUResources;
 
 /// <summary>
 /// Main menu portrait and talk handling. Unlike MUMainMenu, it picks targets with a 3D raycast from
@@ -131,7 +131,7 @@ public class MUUIMainMenuCharactersContainer : MonoBehaviour
 		Sprite sp = null;
 		PRIVITRAResources.LoadChara( sdc.charID + "/" + sdc.charID + "_normal", result =>
 		{
-			if ( result.code == ResponseCode.RES_SUCCESS )
+			if ( result.code == ResultCode.Success )
 				sp = result.asset as Sprite;
 		} );
 		while ( sp == null )

@@ -1,15 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-#if FOR_QADEV_RELEASE
-using JWSettingRelease;
-#else
-using JWSetting;
-#endif
 using PRITALIX;
 using UnityEngine.Events;
 using PRITALIX.AssetBundle;
-using JWAPI.Constant;
-using VC;
 
 public class MUUIMenuV1 : MonoBehaviour
 {

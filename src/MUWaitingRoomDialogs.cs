@@ -14,7 +14,7 @@ public class MUWaitingRoomDialogs : MUDialogs
 			completion (content.selectedId);
 		};
 
-		MUContentDialog.GetContentDialog (detail:true).ShowWithButton ("キャラ選択", content, onOk ,"決定" ,()=>{}, "戻る");
+		MUContentDialog.GetContentDialog (only:true).ShowWithButton ("キャラ選択", content, onOk ,"決定" ,()=>{}, "戻る");
 	}
 
 

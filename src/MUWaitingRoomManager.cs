@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using MUWaitingRoomJWData;
 using PRITALIX;
-using UU.Marvelous;
 
 public class MUWaitingRoomManager : MUScene
 {

@@ -62,7 +62,7 @@ public class MenuTest : MonoBehaviour
 			_talk = new MUADUITalk( _charaPrefab.charInfo.name, talkList[rand] );
 			StartCoroutine( _talk.coTalkStart( 0.02f, _window ) );
 
-			StartCoroutine( _charaPrefab.coPlayEmotion( "anger" ) );
+			StartCoroutine( _charaPrefab.coPlayEmotion( "anger", 0 ) );
 		}
 
 	}

@@ -222,7 +222,7 @@ public class PRIVITRADebugManager : MUScene
         {
             list.Add(new Request<GameObject>(Path.Combine("actor2d", costume), delegate(Result<GameObject> result)
             {
-                if (result.code == ResultCode.OK)
+                if (result.code == ResultCode.Success)
                 {
                     _characterPrefabList.Add(result.asset);
                 }
@@ -238,7 +238,7 @@ public class PRIVITRADebugManager : MUScene
         {
             list.Add(new Request<Texture2D>(Path.Combine("bg2d", bg), delegate(Result<Texture2D> result)
             {
-                if (result.code == ResultCode.OK)
+                if (result.code == ResultCode.Success)
                 {
                     // The full texture becomes one sprite with its pivot at the centre, named
                     // after the texture so that backgrounds can be looked up by name.
@@ -260,7 +260,7 @@ public class PRIVITRADebugManager : MUScene
         {
             list.Add(new Request<AudioClip>(Path.Combine("voice", voice), delegate(Result<AudioClip> result)
             {
-                if (result.code == ResultCode.OK)
+                if (result.code == ResultCode.Success)
                 {
                     Debug.Log(result.asset.name);
                     _voiceList.Add(result.asset);
@@ -284,7 +284,7 @@ public class PRIVITRADebugManager : MUScene
         {
             list.Add(new Request<AudioClip>(Path.Combine("sound", sound), delegate(Result<AudioClip> result)
             {
-                if (result.code == ResultCode.OK)
+                if (result.code == ResultCode.Success)
                 {
                     _soundList.Add(result.asset);
                 }
@@ -416,7 +416,7 @@ public class PRIVITRADebugManager : MUScene
         _loadScriptName = "mock";
         PRIVITRAResources.LoadText(_loadScriptName + "0", delegate(Result<TextAsset> result)
         {
-            if (result.code == ResultCode.OK)
+            if (result.code == ResultCode.Success)
             {
                 Init(result.asset.text, "main");
             }
@@ -1086,7 +1086,7 @@ public class PRIVITRADebugManager : MUScene
         // empty stays empty and no lines are found.
         PRIVITRAResources.LoadText(_loadScriptName, delegate(Result<TextAsset> result)
         {
-            if (result.code == ResultCode.OK)
+            if (result.code == ResultCode.Success)
             {
                 empty = result.asset.text;
             }
@@ -2260,7 +2260,7 @@ public class PRIVITRADebugManager : MUScene
             Material mate2 = _uiColorContainer.GetMaterialColor(charaInfo.colorType);
             if (isFaceChange)
             {
-                StartCoroutine(target2.coSetFace(uitalk.charInfo.face, _fadeSpeed));
+                StartCoroutine(target2.coSetFace(uitalk.charInfo.face, _fadeSpeed, 0f));
             }
             else
             {
@@ -2284,7 +2284,7 @@ public class PRIVITRADebugManager : MUScene
             Material mate3 = _uiColorContainer.GetMaterialColor(charaInfo.colorType);
             if (isFaceChange)
             {
-                StartCoroutine(target.coSetFace(uitalk.charInfo.face, _fadeSpeed));
+                StartCoroutine(target.coSetFace(uitalk.charInfo.face, _fadeSpeed, 0f));
             }
             else
             {
@@ -2459,7 +2459,7 @@ public class PRIVITRADebugManager : MUScene
             }
         }
 
-        yield return StartCoroutine(_characters.transform.FindChild(ci.name).GetComponent<MUADUICharInfo>().coDeleteObject(_fadeSpeed));
+        yield return StartCoroutine(_characters.transform.FindChild(ci.name).GetComponent<MUADUICharInfo>().coDeleteObject(_fadeSpeed, 0f));
         _showCharacter.Remove(_characters.transform.FindChild(ci.name).gameObject);
     }
 
@@ -2488,7 +2488,7 @@ public class PRIVITRADebugManager : MUScene
             {
                 // Each fade-out starts without being awaited, and the entry is removed from the
                 // list straight away. A single wait below covers all of them together.
-                StartCoroutine(_characters.transform.FindChild(ci.name).GetComponent<MUADUICharInfo>().coDeleteObject(duration));
+                StartCoroutine(_characters.transform.FindChild(ci.name).GetComponent<MUADUICharInfo>().coDeleteObject(duration, 0f));
                 _showCharacter.Remove(_characters.transform.FindChild(ci.name).gameObject);
             }
         }
@@ -2549,7 +2549,7 @@ public class PRIVITRADebugManager : MUScene
             yield return StartCoroutine(coUpdateCharacterPos());
         }
 
-        yield return StartCoroutine(obj.GetComponent<MUADUICharInfo>().coFadeIn(_fadeSpeed));
+        yield return StartCoroutine(obj.GetComponent<MUADUICharInfo>().coFadeIn(_fadeSpeed, 0f));
     }
 
     /// <summary>
@@ -2710,11 +2710,11 @@ public class PRIVITRADebugManager : MUScene
             _uiColorContainer.UpdateColor(showCharacter);
             if (showCharacter.name == name)
             {
-                showCharacter.GetComponent<MUADUICharInfo>().SetColor(isActive: true, duration, delay);
+                showCharacter.GetComponent<MUADUICharInfo>().SetColor(istalk: true, duration, delay);
             }
             else
             {
-                showCharacter.GetComponent<MUADUICharInfo>().SetColor(isActive: false, duration, delay);
+                showCharacter.GetComponent<MUADUICharInfo>().SetColor(istalk: false, duration, delay);
             }
         }
     }
@@ -2729,11 +2729,11 @@ public class PRIVITRADebugManager : MUScene
         {
             if (TryGetObject(nameList, showCharacter.name))
             {
-                showCharacter.GetComponent<MUADUICharInfo>().SetColor(isActive: true, duration, delay);
+                showCharacter.GetComponent<MUADUICharInfo>().SetColor(istalk: true, duration, delay);
             }
             else
             {
-                showCharacter.GetComponent<MUADUICharInfo>().SetColor(isActive: false, duration, delay);
+                showCharacter.GetComponent<MUADUICharInfo>().SetColor(istalk: false, duration, delay);
             }
         }
     }

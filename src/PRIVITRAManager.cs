@@ -232,7 +232,7 @@ public class PRIVITRAManager : MonoBehaviour
 				string current2 = enumerator2.Current;
 				list.Add(new UUResources.Request<GameObject>(Path.Combine("actor2d", current2), delegate(UUResources.Result<GameObject> result)
 				{
-					if (result.code == UUResources.ResultCode.OK)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						this._characterPrefabList.Add(result.asset);
 					}
@@ -246,7 +246,7 @@ public class PRIVITRAManager : MonoBehaviour
 				string current3 = enumerator3.Current;
 				list.Add(new UUResources.Request<Texture2D>(Path.Combine("bg2d", current3), delegate(UUResources.Result<Texture2D> result)
 				{
-					if (result.code == UUResources.ResultCode.OK)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						Vector2 vector = new Vector2((float)result.asset.width, (float)result.asset.height);
 						Sprite sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, vector), Vector2.one / 2f);
@@ -264,7 +264,7 @@ public class PRIVITRAManager : MonoBehaviour
 				string current4 = enumerator4.Current;
 				list.Add(new UUResources.Request<AudioClip>(Path.Combine("voice", current4), delegate(UUResources.Result<AudioClip> result)
 				{
-					if (result.code == UUResources.ResultCode.OK)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						this._voiceList.Add(result.asset);
 					}
@@ -279,7 +279,7 @@ public class PRIVITRAManager : MonoBehaviour
 				string current5 = enumerator5.Current;
 				list.Add(new UUResources.Request<AudioClip>(Path.Combine("sound", current5), delegate(UUResources.Result<AudioClip> result)
 				{
-					if (result.code == UUResources.ResultCode.OK)
+					if (result.code == UUResources.ResultCode.Success)
 					{
 						this._soundList.Add(result.asset);
 					}
@@ -317,7 +317,7 @@ public class PRIVITRAManager : MonoBehaviour
 		this._databaseList = new List<string>();
 		requests.Add(new UUResources.RequestCompletionControl<TextAsset>(Path.Combine("scenario", this._scriptName), delegate(UUResources.Result<TextAsset> result, Action<float> progressAction, Action completionAction)
 		{
-			if (result.code == UUResources.ResultCode.OK)
+			if (result.code == UUResources.ResultCode.Success)
 			{
 				this.Init(result.asset.text, "main");
 				this.LoadResources(0.1f, progressAction, completionAction);
@@ -973,18 +973,15 @@ public class PRIVITRAManager : MonoBehaviour
 	private void ReplacePart(string rootName)
 	{
 		string text = string.Empty;
-		// The text is read right after LoadGroup returns. Only a result delivered within that call
+		// The text is read right after LoadText returns. Only a result delivered within that call
 		// feeds the split below.
-		UUResources.RequestGroup.LoadGroup(new List<UUResources.IRequest>
+		PRIVITRAResources.LoadText(this._scriptName, delegate(UUResources.Result<TextAsset> result)
 		{
-			new UUResources.Request<TextAsset>("AdventurePart/txt/" + this._scriptName, delegate(UUResources.Result<TextAsset> result)
+			if (result.code == UUResources.ResultCode.Success)
 			{
-				if (result.code == UUResources.ResultCode.OK)
-				{
-					text = result.asset.text;
-				}
-			}, null)
-		}.ToArray(), string.Empty, UUResources.LoadMode.Both, null, null, null, 5);
+				text = result.asset.text;
+			}
+		});
 		bool flag = false;
 		List<string> list = new List<string>(text.Split(new string[]
 		{

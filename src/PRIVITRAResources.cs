@@ -5,12 +5,13 @@ using uTools;
 using static UUResources;
 
 /// <summary>
-/// Folders for adventure assets. Sound effects load from "Audio/SE/" instead of the adventure root.
+/// Folders for adventure assets. Scripts load from "scenario/" and sound effects from "Audio/SE/"
+/// instead of the adventure root.
 /// </summary>
 public class PRIVITRAResources : MUResources
 {
 	static public void LoadText( string name, OnCompletion<TextAsset> completion ) =>
-		Load<TextAsset>( RootPath + "txt/" + name, completion );
+		Load<TextAsset>( "scenario/" + name, completion );
 	static public void LoadChara( string name, OnCompletion<Sprite> completion ) =>
 		Load<Sprite>( RootPath + "chara/" + name, completion );
 	/// <summary>

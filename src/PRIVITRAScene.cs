@@ -77,7 +77,7 @@ public class PRIVITRAScene : MUScene {
 				(pv) => {
 					progress.Invoke(pv);
 				},
-				asyncMax:5
+				loadCapacity_:5
 			);
 		} else {
 			// それ以外
@@ -101,7 +101,7 @@ public class PRIVITRAScene : MUScene {
 								// remaining 90%: pv 0.5 shows 0.55.
 								progress.Invoke(0.1f + pv * 0.9f);
 							},
-							asyncMax:5
+							loadCapacity_:5
 						);
 					}
 				)

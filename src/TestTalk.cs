@@ -17,7 +17,7 @@ public class TestTalk : MonoBehaviour
     void Start()
     {
 		BriviTia.ModalWindowData modalData = new BriviTia.ModalWindowData();
-		string s = "select:hoge|hige,root:01|02";
+		string s = "select=hoge|hige,root=01|02";
 		var list = new List<string>( s.Split( ',' ) );
 		modalData = BriviTia.ModalWindowData.CreateModalWindowData( list );
 		// selectList and rootList are expected to be paired by index.

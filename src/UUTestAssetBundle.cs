@@ -35,7 +35,7 @@ public class UUTestAssetBundle : MonoBehaviour
             }));
         }
 
-        UUResources.RequestGroup.LoadGroup(requests.ToArray(), "https://dev.example/debug/upload/", LoadMode.Both, result =>
+        UUResources.RequestGroup.LoadGroup(requests.ToArray(), MUGameSetting.instance.apiDirection.path + "files/debug/upload/", LoadMode.Both, result =>
         {
             if (result.assets != null)
             {

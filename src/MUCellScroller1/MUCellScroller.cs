@@ -1,4 +1,3 @@
-using ObjectPool;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1026,4 +1026,159 @@ namespace MUSelectPerformanceJWData
             proc.EnumProperty<MUChara.ID>("singerId", ref this._singerId);
         }
     }
+
+    public class RepertoireListData : PRITALIX.JWData
+    {
+        private List<RepertoireData> _repertoireList;
+        private PlayLastLogData _logData;
+
+        public List<RepertoireData> repertoireList { get { return this._repertoireList; } }
+        public PlayLastLogData logData { get { return this._logData; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.DataProperty<RepertoireData>("repertoireList", ref this._repertoireList, this); // レパートリー一覧
+            proc.DataProperty<PlayLastLogData>("logData", ref this._logData, this); // 前回の公演
+        }
+    }
+
+    public class RepertoireData : PRITALIX.JWData
+    {
+        private int _repertoireId;
+        private int _repertoireMissionId;
+        private int _eventRenditionId;
+        private MUStarAttr _starAttr;
+        private string _singerList;
+        private List<int> _performerList;
+        private MusicData _music;
+
+        public int repertoireId { get { return this._repertoireId; } }
+        public int repertoireMissionId { get { return this._repertoireMissionId; } }
+        public int eventRenditionId { get { return this._eventRenditionId; } }
+        public MUStarAttr starAttr { get { return this._starAttr; } }
+        public string singerList { get { return this._singerList; } }
+        public MusicData music { get { return this._music; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.Property("repertoireId", ref this._repertoireId, 0); // レパートリーID
+            proc.Property("repertoireMissionId", ref this._repertoireMissionId, 0); // 楽曲課題ID
+            proc.Property("eventRenditionId", ref this._eventRenditionId, 0); // イベント固有パフォーマンスID (0:通常)
+            proc.ValueFromStringProperty<MUStarAttr>("starAttr", ref this._starAttr, MUStarAttrUtil.Infos.valueDictionary); // 属性
+            proc.Property("singerList", ref this._singerList, string.Empty); // シンガーID (カンマ区切り)
+            proc.Property("performerList", ref this._performerList); // 出演済みの演者ID
+            proc.DataProperty<MusicData>("music", ref this._music, this); // 楽曲
+        }
+
+        public List<int> GetSingerList()
+        {
+            List<int> list = new List<int>();
+            foreach (string id in this._singerList.Split(','))
+            {
+                int n;
+                if (int.TryParse(id, out n))
+                    list.Add(n);
+            }
+            return list;
+        }
+
+        public List<int> GetPerformerList()
+        {
+            return this._performerList ?? new List<int>();
+        }
+    }
+
+    public class MusicData : PRITALIX.JWData
+    {
+        private string _title;
+        private List<StageData> _stageList;
+
+        public string title { get { return this._title; } }
+        public List<StageData> stageList { get { return this._stageList; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.Property("title", ref this._title, string.Empty); // 曲名
+            proc.DataProperty<StageData>("stageList", ref this._stageList, this); // 難易度別のステージ
+        }
+    }
+
+    public class PlayLastLogData : PRITALIX.JWData
+    {
+        private int _repertoireId;
+        private int _performerId;
+        private int _singerId;
+
+        public int repertoireId { get { return this._repertoireId; } }
+        public int performerId { get { return this._performerId; } }
+        public int singerId { get { return this._singerId; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.Property("repertoireId", ref this._repertoireId, 0); // 0:前回の公演なし
+            proc.Property("performerId", ref this._performerId, 0);
+            proc.Property("singerId", ref this._singerId, 0);
+        }
+    }
+
+    /// <summary>
+    /// A singer as the event reads it: singerId stays the server's text, compared with the
+    /// repertoire's singerList.
+    /// </summary>
+    public class PlayNPCSingerData : PRITALIX.JWData
+    {
+        private string _singerId;
+        private int _singerOwnerId;
+        private int _singerOwnerRank;
+        private string _singerOwnerName;
+        private List<int> _costumes;
+        private MUSinger.Type _singerType;
+
+        public string singerId { get { return this._singerId; } }
+        public int singerOwnerId { get { return this._singerOwnerId; } }
+        public int singerOwnerRank { get { return this._singerOwnerRank; } }
+        public string singerOwnerName { get { return this._singerOwnerName; } }
+        public List<int> costumes { get { return this._costumes; } }
+        public MUSinger.Type singerType { get { return this._singerType; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.Property("singerId", ref this._singerId, string.Empty);
+            proc.Property("singerOwnerId", ref this._singerOwnerId, 0);
+            proc.Property("singerOwnerRank", ref this._singerOwnerRank, 0);
+            proc.Property("singerOwnerName", ref this._singerOwnerName, string.Empty);
+            proc.Property("costumes", ref this._costumes);
+            proc.ValueFromStringProperty<MUSinger.Type>("singerType", ref this._singerType, MUSinger.Infos.valueDictionary);
+        }
+    }
+
+    /// <summary>
+    /// An event special costume from the event list: wearing it adds these values.
+    /// </summary>
+    public class EventSpecialData : PRITALIX.JWData
+    {
+        private int _costumeId;
+        private int _rhythm;
+        private int _technique;
+        private int _physical;
+        private int _perform;
+        private string _name;
+
+        public int costumeId { get { return this._costumeId; } }
+        public int rhythm { get { return this._rhythm; } }
+        public int technique { get { return this._technique; } }
+        public int physical { get { return this._physical; } }
+        public int perform { get { return this._perform; } }
+        public string name { get { return this._name; } }
+
+        protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
+        {
+            proc.Property("costumeId", ref this._costumeId, 0);
+            proc.Property("rhythm", ref this._rhythm, 0);
+            proc.Property("technique", ref this._technique, 0);
+            proc.Property("physical", ref this._physical, 0);
+            proc.Property("perform", ref this._perform, 0);
+            proc.Property("name", ref this._name, string.Empty);
+        }
+    }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PRITALIX;
-using UU.Marvelous;
 
 namespace MUWaitingRoomJWData
 {

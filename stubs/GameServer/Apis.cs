@@ -86,7 +86,7 @@ namespace GameServer
 				data["index"] = u.bonusIndex;
 				return data;
 			});
-			Api("AssetBundle/List", c => M("misc")["assetBundles"], false);
+			Api("AssetBundle/List", c => AssetBundleList(), false);
 			Api("LoadingScreen/List", c => O("result", M("misc")["loadingScreens"].AsArray().Where(s => (string)s["purpose"] == c.Str("purpose"))), false);
 			Api("Page", c =>
 			{
@@ -100,11 +100,11 @@ namespace GameServer
 			Api("Voice/SituationList", c => O("result", M("misc")["voices"].AsArray().Where(v => (string)v["situation"] == c.Str("situation"))), false);
 			
 			// ---- actors and costumes ----
-			Api("Actor/List", c => O("list", A("actors", "profiles").Select(p => O("actorId", p["actorId"], "idx", p["idx"], "unlocked", 1, "name", p["name"]))));
+			Api("Actor/List", c => O("list", A("actors", "profiles").Select(p => O("actorId", p["actorId"], "idx", p["idx"], "unlocked", p["unlocked"] != null ? ToInt(p["unlocked"]) : 1, "name", p["name"]))));
 			Api("CastList/ActorMainList", c => O("list", A("actors", "profiles").Select(p =>
 			{
 				JsonObject o = Clone(p);
-				o["unlocked"] = 1;
+				o["unlocked"] = p["unlocked"] != null ? ToInt(p["unlocked"]) : 1;
 				o["favor"] = Favor(c.user, ToInt(p["actorId"]));
 				o["unread"] = 0;
 				return (JsonNode)o;
@@ -134,6 +134,61 @@ namespace GameServer
 					"musicList", room["music"].AsArray().Where(m => ToInt(m["actorId"]) == actorId),
 					"voiceList", room["voices"].AsArray().Where(v => ToInt(v["actorId"]) == actorId),
 					"costumeList", O("tops", worn.Count > 1 ? worn[0] : 0, "bottoms", worn.Count > 1 ? worn[1] : 0, "set", worn.Count == 1 ? worn[0] : 0)));
+			});
+			
+			// ---- costume gacha ----
+			Api("CostumeGacha/SeriesList", c => O("seriesList", A("costumes", "gachaSeries").Select(g => (JsonNode)Clone(g, "lineup", "materialGroupId"))));
+			Api("CostumeGacha/Draw", c =>
+			{
+				User u = c.user;
+				JsonNode series = A("costumes", "gachaSeries").FirstOrDefault(g => g["gachaButtonList"].AsArray().Any(b => ToInt(b["gachaId"]) == c.Int("gachaId")));
+				if (series == null) return Fail(c, NOT_FOUND_MASTER);
+				JsonNode button = series["gachaButtonList"].AsArray().First(b => ToInt(b["gachaId"]) == c.Int("gachaId"));
+				int cost = (bool)button["isFirstFree"] && !u.gachaDrawn.Contains(c.Int("gachaId")) ? 0 : ToInt(button["mainUseAmount"]);
+				if (u.freeTacarat + u.paidTacarat < cost) return Fail(c, GEM_LACK);
+				
+				int fromFree = Math.Min(cost, u.freeTacarat);
+				u.freeTacarat -= fromFree;
+				u.paidTacarat -= cost - fromFree;
+				u.gachaDrawn.Add(c.Int("gachaId"));
+				Count(u, "gacha");
+				
+				// Each draw picks from the series lineup by weight; a costume drawn again rises a grade (ten more levels) up to grade 3, past that its series' materials come instead.
+				JsonArray lineup = series["lineup"].AsArray(), drawn = new JsonArray(), grades = new JsonArray(), materials = new JsonArray();
+				for (int i = 0; i < ToInt(button["drawCount"]); i++)
+				{
+					int pick = _random.Next(lineup.Sum(l => ToInt(l["weight"])));
+					JsonNode entry = lineup.First(l => (pick -= ToInt(l["weight"])) < 0);
+					int costumeId = ToInt(entry["costumeId"]);
+					JsonObject costume;
+					
+					if (!u.costumes.TryGetValue(costumeId, out costume))
+					{
+						costume = AddCostume(u, costumeId);
+						u.grades[costumeId] = 1;
+					}
+					else
+					{
+						int before = u.grades.GetValueOrDefault(costumeId, 1), after = Math.Min(before + 1, 3);
+						u.grades[costumeId] = after;
+						costume["maxLevel"] = ToInt(costume["maxLevel"]) + (after - before) * 10;
+						grades.Add(O("costumeId", costumeId, "before", ToInt(costume["maxLevel"]) - (after - before) * 10, "after", costume["maxLevel"]));
+						
+						foreach (JsonNode m in after == before ? ContentGroup(ToInt(series["materialGroupId"]))?["itemList"]?.AsArray() ?? new JsonArray() : new JsonArray())
+						{
+							JsonNode item = Find("items", "items", "itemId", ToInt(m["itemId"]));
+							Grant(u, (string)item["itemType"], ToInt(m["itemId"]), ToInt(m["num"]));
+							materials.Add(O("itemId", m["itemId"], "itemType", item["itemType"], "name", item["name"], "resourceId", item["resourceId"], "num", m["num"]));
+						}
+					}
+					
+					drawn.Add(costume.DeepClone());
+				}
+				
+				return O("result", O(
+					"masterList", drawn.Select(d => ToInt(d["costumeId"])).Distinct().Select(id => Costume(id)),
+					"costumeList", drawn, "gradeList", grades, "givedMaterialList", materials, "extraBonusList", new JsonArray(),
+					"freeTacarat", u.freeTacarat, "paidTacarat", u.paidTacarat));
 			});
 			
 			// ---- make costume, items ----
@@ -284,6 +339,7 @@ namespace GameServer
 			
 			// ---- stories ----
 			Api("Novel/Actor/List", c => O("list", A("stories", "novels").Where(n => ToInt(n["actorId"]) == c.Int("actorId")).Select(n => (JsonNode)NovelJson(c.user, n, true))));
+			Api("Novel/Event/List", c => O("list", A("stories", "novels").Where(n => c.Int("eventRenditionId") != 0 && ToInt(n["eventRenditionId"]) == c.Int("eventRenditionId")).Select(n => (JsonNode)NovelJson(c.user, n, false))));
 			Api("Novel/Start", c =>
 			{
 				JsonNode n = Find("stories", "novels", "novelNo", c.Int("novelNo"));
@@ -310,6 +366,8 @@ namespace GameServer
 				return data;
 			});
 			Api("Play/Event/Info", c => InTerm(M("stories")["eventRendition"]) ? M("stories")["eventRendition"] : Fail(c, EVENT_NOT_IN_SESSION));
+			Api("Play/Event/Reward", c => M("stories")["eventReward"]);
+			Api("Play/Event/BoostItemList", c => O("list", A("items", "items").Where(i => (string)i["itemType"] == "boost").Select(i => (JsonNode)ItemJson(i, "num", Have(c.user, ToInt(i["itemId"]))))));
 			Api("Play/Event/UseBoostItem", c =>
 			{
 				int itemId = c.Int("itemId");
@@ -322,7 +380,24 @@ namespace GameServer
 				List<JsonNode> singers = A("stories", "singers").Where(s => c.Int("singerId") == 0 || ToInt(s["singerId"]) == c.Int("singerId")).ToList();
 				return singers.Count == 0 ? Fail(c, NOT_FOUND_MASTER, O("list", new JsonArray())) : O("list", singers);
 			});
-			Api("Play/Mission", c => M("stories")["songMissions"][c.Int("repertoireMissionId").ToString()] ?? Fail(c, NOT_FOUND_MASTER));
+			Api("Play/Mission", c =>
+			{
+				JsonNode master = M("stories")["songMissions"][c.Int("repertoireMissionId").ToString()];
+				if (master == null) return Fail(c, NOT_FOUND_MASTER);
+				// A mission is got once the record reaches its value; the first answer that shows it got marks it new and grants its reward.
+				JsonObject data = Clone(master), set = data["missionDataList"].AsObject();
+				foreach (var (list, record) in new[] { ("scoreList", "maxScore"), ("comboList", "maxCombo"), ("playList", "playCount") })
+				{
+					for (int i = 0; i < set[list].AsArray().Count; i++)
+					{
+						JsonNode m = set[list][i];
+						m["isGet"] = ToInt(set[record]) >= ToInt(m["value"]);
+						m["isNewGet"] = (bool)m["isGet"] && c.user.songMissions.Add(c.Int("repertoireMissionId") + "/" + list + "/" + i);
+						if ((bool)m["isNewGet"]) Grant(c.user, "material", ToInt(m["reward"]["itemId"]), ToInt(m["reward"]["num"]));
+					}
+				}
+				return data;
+			});
 			
 			// ---- training ----
 			Api("MUServerApisTraining/TrainingActorGet", c => O("actorid", c.user.trainingActorId));
@@ -448,7 +523,7 @@ namespace GameServer
 			Api("Friend/Search", c =>
 			{
 				User u;
-				if (!_users.TryGetValue(c.Int("userId"), out u)) return Fail(c, NOT_FOUND_USER_DATA);
+				if (!_users.TryGetValue(c.Int("friendUserId"), out u)) return Fail(c, NOT_FOUND_USER_DATA);
 				return O("user", PlayerJson(c.user, u));
 			});
 			Api("Friend/FollowList", c => O("list", c.user.follows.Select(id => (JsonNode)PlayerJson(c.user, _users[id]))));
@@ -456,14 +531,14 @@ namespace GameServer
 			Api("Friend/Follow", c =>
 			{
 				User u;
-				if (!_users.TryGetValue(c.Int("userId"), out u) || u == c.user) return Fail(c, NOT_FOUND_USER_DATA);
+				if (!_users.TryGetValue(c.Int("friendUserId"), out u) || u == c.user) return Fail(c, NOT_FOUND_USER_DATA);
 				if (c.user.follows.Contains(u.id)) return Fail(c, FRIEND_ALREADY_FOLLOW);
 				if (c.user.follows.Count >= ToInt(M("friends")["followMax"])) return Fail(c, FRIEND_FOLLOW_MAX);
 				if (_users.Values.Count(x => x.follows.Contains(u.id)) >= ToInt(M("friends")["followerMax"])) return Fail(c, FRIEND_FOLLOWER_MAX);
 				c.user.follows.Add(u.id);
 				return null;
 			});
-			Api("Friend/Unfollow", c => c.user.follows.Remove(c.Int("userId")) ? null : Fail(c, FRIEND_NOT_FOLLOW));
+			Api("Friend/Unfollow", c => c.user.follows.Remove(c.Int("friendUserId")) ? null : Fail(c, FRIEND_NOT_FOLLOW));
 		}
 		
 		// ---- state ----
@@ -495,7 +570,7 @@ namespace GameServer
 					"rhythm", Status(a["rhythm"]), "technique", Status(a["technique"]), "physical", Status(a["physical"]), "charisma", Status(a["charisma"]),
 					"costumes", a["costumes"]);
 				
-				foreach (JsonNode costume in a["costumes"].AsArray())
+				foreach (JsonNode costume in a["costumes"].AsArray().Concat(a["owned"]?.AsArray() ?? new JsonArray()))
 				{
 					AddCostume(u, ToInt(costume));
 				}
@@ -675,14 +750,16 @@ namespace GameServer
 			u.presents.Add(m["reward"].DeepClone());
 		}
 		
-		private static string NovelStatus(User u, JsonNode n)
+		/// <summary>A novel is locked below its unlockValue: the actor's favor ("favor") or the event's points ("point").</summary>
+		private string NovelStatus(User u, JsonNode n)
 		{
 			string status;
 			if (u.novels.TryGetValue(ToInt(n["novelNo"]), out status)) return status;
-			return (string)n["unlockType"] == "favor" && Favor(u, ToInt(n["actorId"])) < ToInt(n["unlockValue"]) ? "locked" : "yet";
+			int have = (string)n["unlockType"] == "favor" ? Favor(u, ToInt(n["actorId"])) : (string)n["unlockType"] == "point" ? ToInt(M("stories")["eventRendition"]["point"]["now"]) : int.MaxValue;
+			return have < ToInt(n["unlockValue"]) ? "locked" : "yet";
 		}
 		
-		private static JsonObject NovelJson(User u, JsonNode n, bool reward)
+		private JsonObject NovelJson(User u, JsonNode n, bool reward)
 		{
 			JsonObject o = reward ? Clone(n, "actorId") : Clone(n, "actorId", "reward");
 			o["status"] = NovelStatus(u, n);

@@ -30,7 +30,8 @@ namespace GameServer
 			public readonly Dictionary<int, int> items = new Dictionary<int, int>(), grades = new Dictionary<int, int>(), bought = new Dictionary<int, int>();
 			public readonly Dictionary<string, int> counters = new Dictionary<string, int>(), trainingRuns = new Dictionary<string, int>();
 			public readonly Dictionary<int, string> novels = new Dictionary<int, string>();
-			public readonly HashSet<int> claimed = new HashSet<int>(), follows = new HashSet<int>();
+			public readonly HashSet<int> claimed = new HashSet<int>(), follows = new HashSet<int>(), gachaDrawn = new HashSet<int>();
+			public readonly HashSet<string> songMissions = new HashSet<string>();
 			public readonly List<JsonNode> presents = new List<JsonNode>();
 		}
 		
@@ -69,6 +70,7 @@ namespace GameServer
 		private HttpListener _listener;
 		private Thread _thread;
 		private int _nextUserId = 100001;
+		private readonly Random _random = new Random(1);
 		
 		public Server(string dataDir = null)
 		{
@@ -80,6 +82,7 @@ namespace GameServer
 			}
 			
 			policyVersion = (int)M("misc")["policyVersion"];
+			BuildPacks();
 			Register();
 		}
 		
@@ -237,6 +240,10 @@ namespace GameServer
 				}
 				
 				Write(hc, answer == null ? 404 : 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(answer ?? "{}"));
+			}
+			else if (path.StartsWith("/assetbundle/") && _packs.ContainsKey(path.Substring("/assetbundle/".Length)))
+			{
+				Write(hc, 200, "application/octet-stream", _packs[path.Substring("/assetbundle/".Length)]);
 			}
 			else if (path.StartsWith("/page/"))
 			{

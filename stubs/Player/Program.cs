@@ -62,6 +62,16 @@ static class Program
 				Host.RunFrame();
 			}
 			break;
+		case "drag":
+			string[] d = words.Count > 2 ? words[2].Split(' ') : new string[0];
+			if (arg1 == null || d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx) || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+				Console.WriteLine("usage: drag NAME DX DY");
+			else
+			{
+				Console.WriteLine(Host.Drag(arg1, dx, dy));
+				Host.RunFrame();
+			}
+			break;
 		case "type":
 			if (words.Count < 2)
 				Console.WriteLine("usage: type NAME TEXT");
@@ -91,7 +101,7 @@ static class Program
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine("unknown command: " + words[0] + " (wait, tap, call, type, screen, quit)");
+			Console.WriteLine("unknown command: " + words[0] + " (wait, tap, drag, call, type, screen, quit)");
 			break;
 		}
 		return true;

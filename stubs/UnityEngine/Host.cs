@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the host's side of the player (scene table, frames, reset, and the typed input: tap, type, call, screen).
+// Stand-in for the Unity engine: the host's side of the player (scene table, frames, reset, and the typed input: tap, drag, type, call, screen).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,6 +25,7 @@ namespace UnityEngine
 			Networking.UnityWebRequest.Reset();
 			AssetBundle.Reset();
 			Application.Reset();
+			Input.s_mousePosition = Vector3.zero;
 		}
 
 		public static void AddResourceFolder(string path) => Resources.s_folders.Add(path);
@@ -112,10 +113,25 @@ namespace UnityEngine
 			return null;
 		}
 
+		public static string Drag(string name, float dx, float dy)
+		{
+			GameObject go = Find(name);
+			if (go == null)
+				return "no active object named " + name;
+			Guard(() => EventSystem.Drag(go, new Vector2(dx, dy), 10, Runtime.RunFrame));
+			return "dragged " + PathOf(go);
+		}
+
 		public static string Type(string name, string text)
 		{
 			GameObject go = Find(name);
 			InputField field = go != null ? go.GetComponent<InputField>() : null;
+			Slider slider = go != null ? go.GetComponent<Slider>() : null;
+			if (field == null && slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+			{
+				Guard(() => slider.value = value);
+				return "slid " + PathOf(go) + " to " + slider.value.ToString(CultureInfo.InvariantCulture);
+			}
 			if (field == null)
 				return "no active InputField named " + name;
 			Guard(() => field.Type(text));
@@ -137,7 +153,10 @@ namespace UnityEngine
 		public static List<string> Call(string method, string name = null)
 		{
 			var done = new List<string>();
-			GameObject named = name != null ? Find(name) : null;
+			GameObject named = name != null ? Find(name) ?? FindShowing(name) : null;
+			GameObject owner = named;
+			while (owner != null && !Array.Exists(owner.GetComponents<MonoBehaviour>(), b => PublicMethod(b.GetType(), method) != null))
+				owner = owner._transform._parent?._gameObject;
 			foreach (GameObject root in SceneManager.AllRoots(false))
 				foreach (Transform t in root._transform.Walk())
 				{
@@ -149,6 +168,8 @@ namespace UnityEngine
 							continue;
 						MethodInfo m = PublicMethod(c.GetType(), method);
 						if (m == null || !TryArgument(m, name, named, out object[] args))
+							continue;
+						if (args.Length == 0 && name != null && t._gameObject != (owner ?? named))
 							continue;
 						Runtime.Call(c, m, args);
 						done.Add(c.GetType().Name + "." + method + " on " + PathOf(t._gameObject));
@@ -235,6 +256,7 @@ namespace UnityEngine
 			case Image i: return i.sprite != null ? "<" + i.sprite.name + ">" : null;
 			case Toggle g: return g.isOn ? "(on)" : "(off)";
 			case Slider s: return "{" + s.value.ToString(CultureInfo.InvariantCulture) + "}";
+			case Graphic g when g.GetType().Assembly != typeof(Graphic).Assembly && g.mainTexture != null: return "<" + g.mainTexture.name + ">";
 			default: return null;
 			}
 		}

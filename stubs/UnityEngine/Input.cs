@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no device input: taps come from the host through EventSystems and hold mouse button 0 down for the next frame), physics queries that hit nothing, LayerMask.
+// Stand-in for the Unity engine: Input (no device input: taps and drags come from the host through EventSystems; a tap holds mouse button 0 down for the next frame, a drag moves the mouse position), physics queries (2D ray and line casts hit edge colliders; the rest hit nothing), LayerMask.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,7 +24,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static Vector3 mousePosition => Vector3.zero;
+		internal static Vector3 s_mousePosition;
+		public static Vector3 mousePosition => s_mousePosition;
 		public static bool anyKey => false;
 		public static bool anyKeyDown => false;
 		public static int touchCount => 0;
@@ -109,10 +110,40 @@ namespace UnityEngine
 		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 		public static Collider2D OverlapPoint(Vector2 point) => null;
 		public static Collider2D OverlapPoint(Vector2 point, int layerMask) => null;
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) => default;
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => default;
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask = -5) => default;
+		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) => Linecast(start, end, Physics.DefaultRaycastLayers);
+		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => Cast(start, end - start, 1f, layerMask);
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity);
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask = -5) => Cast(origin, direction.normalized, distance, layerMask);
+
+		// Casts against the edges of active, enabled EdgeCollider2Ds only: the nearest crossing within maxT lengths of dir.
+		static RaycastHit2D Cast(Vector2 origin, Vector2 dir, float maxT, int layerMask)
+		{
+			RaycastHit2D best = default;
+			foreach (Object o in Runtime.AllObjects(typeof(EdgeCollider2D), false))
+			{
+				var c = (EdgeCollider2D)o;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				Vector2[] p = c.points;
+				for (int i = 0; i + 1 < p.Length; i++)
+				{
+					Vector2 a = c.transform.TransformPoint(p[i] + c.offset);
+					Vector2 e = (Vector2)c.transform.TransformPoint(p[i + 1] + c.offset) - a;
+					float den = dir.x * e.y - dir.y * e.x;
+					if (Mathf.Abs(den) < 1e-6f)
+						continue;
+					Vector2 w = a - origin;
+					float t = (w.x * e.y - w.y * e.x) / den;
+					float s = (w.x * dir.y - w.y * dir.x) / den;
+					if (t < 0f || t > maxT || s < 0f || s > 1f)
+						continue;
+					maxT = t;
+					Vector2 normal = new Vector2(-e.y, e.x).normalized;
+					best = new RaycastHit2D { point = origin + dir * t, normal = Vector2.Dot(normal, dir) > 0f ? -normal : normal, distance = t * dir.magnitude, collider = c };
+				}
+			}
+			return best;
+		}
 	}
 
 	public class Collider : Component

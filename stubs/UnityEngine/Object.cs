@@ -118,6 +118,9 @@ namespace UnityEngine
 				clone._transform.position = pose.Value.Item1;
 				clone._transform.rotation = pose.Value.Item2;
 			}
+			foreach (var pair in map)
+				if (pair.Key is Component && Serializer.s_none.TryGetValue(pair.Key, out HashSet<System.Reflection.FieldInfo> none))
+					Serializer.s_none.AddOrUpdate(pair.Value, none);
 			foreach (Object o in map.Values)
 				if (o is Component c && !(c is Transform))
 					Serializer.Fill(c);

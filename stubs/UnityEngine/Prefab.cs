@@ -66,7 +66,12 @@ namespace UnityEngine
 			{
 				GameObject go = e.path.Length == 0 ? root : Child(root, e.path);
 				if (e.typeName.Length == 0)
+				{
+					foreach (string json in e.values)
+						using (JsonDocument doc = JsonDocument.Parse(json, Serializer.JsonOptions))
+							Serializer.ApplyGameObject(go, doc.RootElement);
 					continue;
+				}
 				Type t = TypeResolver.Find(e.typeName);
 				if (t == null || !typeof(Component).IsAssignableFrom(t))
 				{

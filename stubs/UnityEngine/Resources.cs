@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources (prefab, asset and text data files beside the build; blank placeholders for art and sound), ScriptableObject, TextAsset.
+// Stand-in for the Unity engine: Resources (prefab, asset, animator controller and text data files beside the build; blank placeholders for art and sound), ScriptableObject, TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +51,8 @@ namespace UnityEngine
 				return Cached(file, () => LoadPrefab(file, LastPart(path)));
 			if (type == typeof(GameObject))
 				return null;
+			if (typeof(RuntimeAnimatorController).IsAssignableFrom(type) && (file = FindFile(path, ".controller")) != null)
+				return Cached(file, () => AnimatorControllerData.Load(File.ReadAllText(file), LastPart(path)));
 			if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
 			{
 				if ((file = FindFile(path, ".asset")) != null)

@@ -337,6 +337,14 @@ namespace UnityEngine.SceneManagement
 			return all;
 		}
 
-		internal static IEnumerable<GameObject> ActiveRoots() => s_active == null ? new GameObject[0] : s_active.roots.ToArray();
+		internal static IEnumerable<GameObject> ActiveRoots()
+		{
+			var roots = new List<GameObject>();
+			if (s_active != null)
+				roots.AddRange(s_active.roots);
+			if (s_dontDestroy != null)
+				roots.AddRange(s_dontDestroy.roots);
+			return roots;
+		}
 	}
 }

@@ -15,6 +15,7 @@ namespace UnityEngine
 		const int MaxDepth = 5;
 		const int MaxCreated = 2000;
 		static int s_created;
+		internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<FieldInfo>> s_none = new System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<FieldInfo>>();
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Assembly s_engine = typeof(Object).Assembly;
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
@@ -88,6 +89,8 @@ namespace UnityEngine
 			{
 				object v = f.GetValue(target);
 				Type ft = f.FieldType;
+				if (v == null && s_none.TryGetValue(target, out HashSet<FieldInfo> none) && none.Contains(f))
+					continue;
 				if (v == null)
 				{
 					v = Default(ft, f.Name, owner, depth, chain);
@@ -423,7 +426,7 @@ namespace UnityEngine
 			return found.GetComponent(t);
 		}
 
-		/// <summary>Sets only the "./path" references of a prefab line's values, before the fill, so no child is made for them.</summary>
+		/// <summary>Sets only the "./path" references of a prefab line's values, before the fill, so no child is made for them; a null reference is left empty (Unity's None).</summary>
 		internal static void ApplyLocalReferences(object target, string json, GameObject owner)
 		{
 			using (JsonDocument doc = JsonDocument.Parse(json, JsonOptions))
@@ -439,7 +442,9 @@ namespace UnityEngine
 				FieldInfo f = FindField(target.GetType(), p.Name);
 				if (f == null)
 					continue;
-				if (p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("./") && typeof(Object).IsAssignableFrom(f.FieldType))
+				if (p.Value.ValueKind == JsonValueKind.Null && typeof(Object).IsAssignableFrom(f.FieldType))
+					s_none.GetOrCreateValue(target).Add(f);
+				else if (p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("./") && typeof(Object).IsAssignableFrom(f.FieldType))
 					f.SetValue(target, Local(owner, p.Value.GetString().Substring(2), f.FieldType));
 				else if (p.Value.ValueKind == JsonValueKind.Object && IsSerializableClass(f.FieldType) && !f.FieldType.IsValueType)
 				{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems.EventSystem, selection and the host's taps (down, up, click as Unity's input module sends them).
+// Stand-in for the Unity engine: UnityEngine.EventSystems.EventSystem, selection and the host's taps and drags (down, up, click, drag as Unity's input module sends them).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -86,6 +86,39 @@ namespace UnityEngine.EventSystems
 			ped.eligibleForClick = false;
 			ped.pointerPress = null;
 			ped.rawPointerPress = null;
+			ped.pointerDrag = null;
+		}
+
+		/// <summary>Presses at the screen's centre, drags by delta in the given number of steps (the mouse position follows; step runs between moves), then releases.</summary>
+		public static void Drag(GameObject go, Vector2 delta, int steps, System.Action step)
+		{
+			string blocked = TapBlockedReason(go);
+			if (blocked != null)
+			{
+				Debug.LogWarning("Drag on " + (go != null ? go.name : "null") + " ignored: " + blocked);
+				return;
+			}
+			Vector2 from = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+			PointerEventData ped = new PointerEventData(current) { pointerId = 0, button = PointerEventData.InputButton.Left, position = from, pressPosition = from, useDragThreshold = true };
+			Input.s_mousePosition = from;
+			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, ped, ExecuteEvents.pointerDownHandler);
+			ped.pointerPress = pressed;
+			ped.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(go);
+			ExecuteEvents.Execute(ped.pointerDrag, ped, ExecuteEvents.beginDragHandler);
+			ped.dragging = true;
+			for (int i = 1; i <= steps; i++)
+			{
+				Vector2 position = from + delta * ((float)i / steps);
+				ped.delta = position - ped.position;
+				ped.position = position;
+				Input.s_mousePosition = position;
+				ExecuteEvents.Execute(ped.pointerDrag, ped, ExecuteEvents.dragHandler);
+				step?.Invoke();
+			}
+			ExecuteEvents.Execute(ped.pointerDrag, ped, ExecuteEvents.endDragHandler);
+			ExecuteEvents.Execute(pressed, ped, ExecuteEvents.pointerUpHandler);
+			ped.dragging = false;
+			ped.pointerPress = null;
 			ped.pointerDrag = null;
 		}
 

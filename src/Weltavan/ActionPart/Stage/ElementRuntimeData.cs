@@ -667,7 +667,8 @@ namespace Weltavan.ActionPart.Stage
 			soRope.Init(bounds,
 				y,
 				_height * sectionController.sequenceData.Scale.y,
-				_length);
+				_length,
+				_successLayer);
 
 			return soRope;
 		}

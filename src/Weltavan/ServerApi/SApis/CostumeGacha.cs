@@ -20,3 +20,38 @@ namespace Weltavan.ServerApi.SApis.CostumeGacha
 		}
 	}
 }
+
+namespace Weltavan.ServerApi.SApis.CostumeGacha
+{
+	public class SeriesList : SApi
+	{
+		public SeriesList(UUServerApi.OnResponse onResponse) : base(onResponse)
+		{
+		}
+		
+		public override string name
+		{
+			get { return "CostumeGacha/SeriesList"; }
+		}
+	}
+	
+	public class Draw : SApi
+	{
+		private int _gachaId;
+		
+		public Draw(int gachaId, UUServerApi.OnResponse onResponse) : base(onResponse)
+		{
+			_gachaId = gachaId;
+		}
+		
+		public override string name
+		{
+			get { return "CostumeGacha/Draw"; }
+		}
+		
+		public override string json
+		{
+			get { return SApiJson.Object("gachaId", _gachaId); }
+		}
+	}
+}

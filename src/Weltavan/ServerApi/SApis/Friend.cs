@@ -16,7 +16,7 @@ namespace Weltavan.ServerApi.SApis.Friend
 		
 		public override string json
 		{
-			get { return SApiJson.Object("userId", _userId); }
+			get { return SApiJson.Object("friendUserId", _userId); }
 		}
 	}
 	
@@ -60,7 +60,7 @@ namespace Weltavan.ServerApi.SApis.Friend
 		
 		public override string json
 		{
-			get { return SApiJson.Object("userId", _userId); }
+			get { return SApiJson.Object("friendUserId", _userId); }
 		}
 	}
 	
@@ -80,7 +80,7 @@ namespace Weltavan.ServerApi.SApis.Friend
 		
 		public override string json
 		{
-			get { return SApiJson.Object("userId", _userId); }
+			get { return SApiJson.Object("friendUserId", _userId); }
 		}
 	}
 }

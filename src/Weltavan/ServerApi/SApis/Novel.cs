@@ -63,3 +63,26 @@ namespace Weltavan.ServerApi.SApis.Novel.Actor
 		}
 	}
 }
+
+namespace Weltavan.ServerApi.SApis.Novel.Event
+{
+	public class List : SApi
+	{
+		private int _eventRenditionId;
+		
+		public List(int eventRenditionId, UUServerApi.OnResponse onResponse) : base(onResponse)
+		{
+			_eventRenditionId = eventRenditionId;
+		}
+		
+		public override string name
+		{
+			get { return "Novel/Event/List"; }
+		}
+		
+		public override string json
+		{
+			get { return SApiJson.Object("eventRenditionId", _eventRenditionId); }
+		}
+	}
+}

@@ -96,6 +96,30 @@ namespace Weltavan.ServerApi.SApis.Play.Event
 		}
 	}
 	
+	public class Reward : SApi
+	{
+		public Reward(UUServerApi.OnResponse onResponse) : base(onResponse)
+		{
+		}
+		
+		public override string name
+		{
+			get { return "Play/Event/Reward"; }
+		}
+	}
+	
+	public class BoostItemList : SApi
+	{
+		public BoostItemList(UUServerApi.OnResponse onResponse) : base(onResponse)
+		{
+		}
+		
+		public override string name
+		{
+			get { return "Play/Event/BoostItemList"; }
+		}
+	}
+	
 	public class UseBoostItem : SApi
 	{
 		private int _itemId;

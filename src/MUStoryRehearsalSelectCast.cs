@@ -1,0 +1,6 @@
+/// <summary>
+/// リハーサルのキャスト選択
+/// </summary>
+public class MUStoryRehearsalSelectCast : MUStoryRegularSelectCast
+{
+}
