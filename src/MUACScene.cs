@@ -102,13 +102,17 @@ public class MUACScene : MUScene
 		if (music == null)
 		{
 			Debug.LogError("no stage data: " + stageName);
-			completion();
+			completion?.Invoke();
 			return;
 		}
 
 		foreach (ElementType type in Enum.GetValues(typeof(ElementType)))
 		{
 			_elementManager.AddPrefab(type.ToString(), Resources.Load<GameObject>(ElementPath + type));
+		}
+		if (_startData != null && _startData.performerId != MUChara.ID.Unknown)
+		{
+			_actor.appearances = MUGameManager.instance.ownUserData.GetActorAppearances(_startData.performerId);
 		}
 		_actor.speed = sequence.Scale.x;
 		_sectionController.onCreateElement += OnCreateElement;
@@ -131,8 +135,8 @@ public class MUACScene : MUScene
 		}
 		_ui.onPause += OnPause;
 
-		progress(1.0f);
-		completion();
+		progress?.Invoke(1.0f);
+		completion?.Invoke();
 	}
 
 	public override void StartScene()
@@ -300,8 +304,8 @@ public class MUACScene : MUScene
 		_audio.Stop();
 		StopSEHolding();
 		MUDialogs.Show("ライブ終了",
-			string.Format("{0}\nSCORE {1}\nMAX COMBO {2}\nPERFECT {3} / EXCELLENT {4} / GOOD {5} / MISS {6}",
-				_startData != null ? _startData.stageDisplayName : string.Empty,
+			string.Format("{0}SCORE {1}\nMAX COMBO {2}\nPERFECT {3} / EXCELLENT {4} / GOOD {5} / MISS {6}",
+				_startData != null && !string.IsNullOrEmpty(_startData.stageDisplayName) ? _startData.stageDisplayName + "\n" : string.Empty,
 				MUScore.GetDisplayString(_playData.score),
 				_playData.maxCombo,
 				_playData.GetHitCount(MUNotesHitLevel.Perfect),

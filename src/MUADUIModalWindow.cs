@@ -148,6 +148,7 @@ public class MUADUIModalWindow : MonoBehaviour {
 	
 	IEnumerator coSelectModalWindow ()
 	{
+		_selectResult	=	string.Empty;
 		_isSelecting	=	_selectButtonList.Count != 0;
 		while (_isSelecting) {
 			foreach(var button in _selectButtonList){

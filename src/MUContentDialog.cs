@@ -33,7 +33,7 @@ public class MUContentDialog : MUDialog {
 		// The Cancel button is created only when a cancel action or text is passed;
 		// content.OnCancel always runs before the caller's action.
 		var cancelButtonInfo = (cancelAction != null || cancelText != null) ? new ButtonInfo(ButtonInfo.Type.Cancel, cancelText != null ? cancelText : "Cancel", MUDialogButton.ColorType.Red, () => { content.OnCancel(); if (cancelAction != null) { cancelAction(); } }) : null;
-		// The OK button is blue when a Cancel button sits beside it and red when it stands alone.
+		// The OK button is green when a Cancel button sits beside it and red when it stands alone.
 		var okButtonInfo = new ButtonInfo(ButtonInfo.Type.Ok, okText != null ? okText : "OK", (cancelButtonInfo != null) ? MUDialogButton.ColorType.Green : MUDialogButton.ColorType.Red, () => { content.OnOk(); if (okAction != null) { okAction(); } });
 
 		Show(title, content, (cancelButtonInfo != null) ? new[] { cancelButtonInfo, okButtonInfo } : new[] { okButtonInfo }, completion);

@@ -88,8 +88,10 @@ public class MUDCInheritingData : MUDialogContent
 
         // The first callback handles a server response with an error code, the second runs on
         // success; only codes 9110 and 9109 get a message here.
+        int code = 0;
         MUServerApi.instance.InvokeWWW(new TakeOverData(jsonSendData, (api, responce) =>
         {
+            code = responce.code;
             if (responce.code == 9110)
             {
                 MUDialogs.Show("引き継ぎ失敗", "引き継ぎに失敗しました。\n「引き継ぎコード」及び「パスワード」が\n正しいものが入力されているかご確認ください。",
@@ -109,6 +111,7 @@ public class MUDCInheritingData : MUDialogContent
                    
         }), () =>
         {
+            if (code != 0) return;
             // The game manager is re-initialised after a successful transfer so that the redeemed
             // account's data gets loaded.
             MUGameManager.instance.Init(delegate (int responseCode, int policyVersion)

@@ -39,6 +39,10 @@ public class MULoginBonusAnimationManagerBase : MUScene
             return;
         }
         _aggregate = bonus.aggregate;
+        MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.User.GeneralInfo((api, response) =>
+        {
+            MUGameManager.instance.ownUserData.ReadJsonObject(response.data, null);
+        }));
 
         var requests = new List<UUResources.IRequest>();
         foreach (var item in bonus.items)

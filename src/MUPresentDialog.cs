@@ -71,20 +71,21 @@ public static class MUPresentDialog
         {
             if (response.code != 0)
                 return;
-            MUDialogContent content;
-            if (SafeValue.GetInt(response.data as System.Collections.IDictionary, "count", 0) == 0)
-            {
-                var errorContent = MUPresentReceiveErrorDialogContent.GetContent();
-                errorContent.SetContent();
-                content = errorContent;
-            }
-            else
-            {
-                content = MUPresentBulkReceiveDialogContent.GetContent();
-            }
+            int count = SafeValue.GetInt(response.data as System.Collections.IDictionary, "count", 0);
             MUServerApi.instance.InvokeWWW(new Weltavan.ServerApi.SApis.User.GeneralInfo((api2, response2) =>
             {
                 MUGameManager.instance.ownUserData.ReadJsonObject(response2.data, null);
+                MUDialogContent content;
+                if (count == 0)
+                {
+                    var errorContent = MUPresentReceiveErrorDialogContent.GetContent();
+                    errorContent.SetContent();
+                    content = errorContent;
+                }
+                else
+                {
+                    content = MUPresentBulkReceiveDialogContent.GetContent();
+                }
                 MUContentDialog.GetContentDialog().ShowWithButton("一括受け取り", content, () => ShowPresentListDialog(completion), "OK");
             }));
         }));

@@ -63,7 +63,7 @@ public static class MUShopDialog
             if (paid)
                 InvokeBuy(item, receipt);
             else
-                MUDialogs.Show("購入", "購入が完了しませんでした");
+                MUDialogs.Show("ショップ", "購入が完了しませんでした");
         });
     }
 
@@ -75,16 +75,16 @@ public static class MUShopDialog
             {
                 case 0:
                     MUGameManager.instance.ownUserData.ReadJsonObject(response.data, null);
-                    MUDialogs.Show("購入", item.name + "を購入しました");
+                    MUDialogs.Show("ショップ", item.name + "を購入しました");
                     break;
                 case MUServerApi.ResponseCode.GEM_LACK:
-                    MUDialogs.Show("購入", "タカラットが足りません");
+                    MUDialogs.Show("ショップ", "タカラットが足りません");
                     break;
                 case MUServerApi.ResponseCode.SHOP_TICKET_MAX:
-                    MUDialogs.Show("購入", "チケットはこれ以上持てません");
+                    MUDialogs.Show("ショップ", "チケットはこれ以上持てません");
                     break;
                 default:
-                    MUDialogs.Show("購入", "購入できませんでした");
+                    MUDialogs.Show("ショップ", "購入できませんでした");
                     break;
             }
         }));

@@ -527,9 +527,9 @@ public class MUStoryEventManager : MUScene
                 // The reward icon of the first combo mission is loaded together with the mission
                 // resources, before the mission dialog is shown.
                 requests.Add(
-                    new UUResources.Request<Sprite>(
+                    new UUResources.Request<Texture2D>(
                         System.IO.Path.Combine("icon", musicMissionData.missionDataList.comboList[0].reward.resourceId),
-                        (UUResources.Result<Sprite> result) => { }
+                        (UUResources.Result<Texture2D> result) => { }
                     )
                 );
 

@@ -328,7 +328,7 @@ public class MUStoryRegularManager : MUScene {
 			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
 			// The first combo reward's icon is requested with the mission resources; an empty
 			// combo list throws here.
-			requests.Add(new UUResources.Request<Sprite>(
+			requests.Add(new UUResources.Request<Texture2D>(
 				Path.Combine("icon", missionData.missionDataList.comboList[0].reward.resourceId),
 				(result) => {}));
 			missionData.missionDataList.AddResourcesRequests(requests);

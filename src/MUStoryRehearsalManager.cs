@@ -289,7 +289,7 @@ public class MUStoryRehearsalManager : MUScene {
 		},()=>{
 			List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
 			// Assumes at least one combo mission exists; an empty combo list throws here.
-			requests.Add (new UUResources.Request<Sprite> (System.IO.Path.Combine("icon",missionData.missionDataList.comboList[0].reward.resourceId),
+			requests.Add (new UUResources.Request<Texture2D> (System.IO.Path.Combine("icon",missionData.missionDataList.comboList[0].reward.resourceId),
 			                                               result => { })); 
 
 			missionData.missionDataList.AddResourcesRequests(requests);

@@ -54,10 +54,10 @@ public static class UUStandardAnimation
 	}
 
 	/// <summary>
-	/// Moves from from to to along a parabola that rises height above the straight line at the
-	/// middle.
+	/// Moves from from to to as a thrown body under gravity (negative is down), leaving and landing
+	/// on the straight line: 0.2 s under -200 rises 1 unit at the middle.
 	/// </summary>
-	public static UUUpdate GetJump( float duration, float delay, Vector3 from, Vector3 to, float height, Action<Vector3> action, Action<bool> completion = null ) {
-		return UUAnimation.NewLinear( duration, delay, t => action( Lerp( from, to, t ) + Vector3.up * ( height * 4f * t * ( 1f - t ) ) ), completion );
+	public static UUUpdate GetJump( float duration, float delay, Vector3 from, Vector3 to, float gravity, Action<Vector3> action, Action<bool> completion = null ) {
+		return UUAnimation.NewLinear( duration, delay, t => action( Lerp( from, to, t ) + Vector3.up * ( -0.5f * gravity * duration * duration * t * ( 1f - t ) ) ), completion );
 	}
 }

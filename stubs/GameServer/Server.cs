@@ -202,14 +202,19 @@ namespace GameServer
 				{
 					Serve(hc);
 				}
-				catch (Exception e)
+				catch (Exception e) when (listener.IsListening)
 				{
 					Console.Error.WriteLine("[GameServer] " + e);
 					hc.Response.StatusCode = 500;
 				}
+				catch (Exception)
+				{
+					break;
+				}
 				finally
 				{
-					hc.Response.Close();
+					if (listener.IsListening)
+						hc.Response.Close();
 				}
 			}
 		}

@@ -109,6 +109,7 @@ namespace UnityEngine
 	{
 		double _time;
 		double _delay;
+		double _oneShot;
 		bool _playing;
 		bool _paused;
 
@@ -122,7 +123,7 @@ namespace UnityEngine
 		public float spatialBlend { get; set; }
 		public float panStereo { get; set; }
 		public bool ignoreListenerPause { get; set; }
-		public bool isPlaying => _playing && !_paused;
+		public bool isPlaying => (_playing || _oneShot > 0) && !_paused;
 		public float time { get => (float)_time; set => _time = value; }
 		public int timeSamples { get => clip == null ? 0 : (int)(_time * clip.frequency); set => _time = clip == null ? 0 : (double)value / clip.frequency; }
 
@@ -141,8 +142,8 @@ namespace UnityEngine
 			_playing = clip != null;
 		}
 
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+		public void PlayOneShot(AudioClip clip, float volumeScale) => _oneShot = Math.Max(_oneShot, clip != null && pitch > 0f ? clip.length / pitch : 0f);
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
@@ -151,13 +152,16 @@ namespace UnityEngine
 			_playing = false;
 			_paused = false;
 			_time = 0;
+			_oneShot = 0;
 		}
 
-		public void Pause() => _paused = _playing;
+		public void Pause() => _paused = _playing || _oneShot > 0;
 		public void UnPause() => _paused = false;
 
 		internal override void OnTick(float dt)
 		{
+			if (!_paused && _oneShot > 0)
+				_oneShot -= dt;
 			if (!_playing || _paused)
 				return;
 			if (_delay > 0)
@@ -169,10 +173,10 @@ namespace UnityEngine
 			float length = clip != null ? clip.length : 0f;
 			if (_time < length)
 				return;
-			if (loop && length > 0f)
-				_time %= length;
-			else
+			if (!loop)
 				Stop();
+			else if (length > 0f)
+				_time %= length;
 		}
 	}
 

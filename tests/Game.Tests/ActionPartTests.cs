@@ -1,9 +1,28 @@
-// Tests of what the action part's show rests on: hit levels, score and combo, the music clock, the rhythm offset setting and the action buttons.
+// Tests of the action part (issue 9): hit levels, score and combo, the music clock, the rhythm offset, the action buttons, stage data building the stage, judging taps against marks, and the show run as the player runs it.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.Json.Nodes;
+using PRITALIX;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using Weltavan.ActionPart.Stage;
 using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>A story scene root for the show test: no BGM, no login.</summary>
+public class ActionPartTestStory : MUScene
+{
+	public override string bgmName => null;
+
+	public override bool needInit => false;
+}
 
 public class ActionPartTests : IDisposable
 {
@@ -13,9 +32,18 @@ public class ActionPartTests : IDisposable
 			Environment.SetEnvironmentVariable("MU_DATA", Path.Combine(Path.GetTempPath(), "mu-actionpart-tests-" + Environment.ProcessId));
 	}
 
+	private readonly List<string> _data = new List<string>();
+	private GameServer.Server _server;
+
 	public ActionPartTests() => Host.Reset();
 
-	public void Dispose() => Host.Reset();
+	public void Dispose()
+	{
+		Host.Reset();
+		_server?.Stop();
+		foreach (string data in _data)
+			try { Directory.Delete(data, true); } catch (IOException) { }
+	}
 
 	// Hit levels
 
@@ -191,5 +219,296 @@ public class ActionPartTests : IDisposable
 		Assert.True(Host.Find("_green").transform.Find("_pressed").gameObject.activeSelf);
 		Host.RunSeconds(0.25f);
 		Assert.False(Host.Find("_green").transform.Find("_pressed").gameObject.activeSelf);
+	}
+
+	// Stage data
+
+	const string StageJson = @"{
+		""music"": ""music_001"", ""scale"": [8, 0.5], ""layers"": [""bonus""],
+		""steps"": [
+			{""section"": ""intro"", ""layers"": [
+				{""rows"": [
+					{""row"": [{""type"": [""Rhythm""]}, {""type"": [""Floor""], ""y"": 2, ""values"": [""2""]}]},
+					{""row"": [{""type"": [""Action""], ""y"": 2, ""values"": [""Red""]}]},
+					{""row"": [{""type"": [""Hold""], ""values"": [""Green"", ""2"", ""2""]}]},
+					{""row"": [{""type"": [""Unknown""]}]}
+				]},
+				{""name"": ""bonus"", ""disabled"": true, ""rows"": [
+					{""row"": [{""type"": [""Jump""]}]},
+					{""row"": [{""type"": [""Slope""], ""values"": [""4"", ""1""]}]}
+				]}
+			]},
+			{""section"": ""A"", ""layers"": [
+				{""name"": ""bonus"", ""disabled"": true, ""rows"": [{""row"": [{""type"": [""Rhythm""]}]}]}
+			]},
+			{""section"": ""nowhere"", ""layers"": [{""rows"": [{""row"": [{""type"": [""Rhythm""]}]}]}]}
+		]}";
+
+	static SectionController BuildStage(string json, out SequenceData sequence)
+	{
+		var elementManager = new ElementManager();
+		foreach (ElementType type in Enum.GetValues(typeof(ElementType)))
+			elementManager.AddPrefab(type.ToString(), Resources.Load<GameObject>("ActionPart/Element/" + type));
+		sequence = JWData.CreateWithJsonString<SequenceData>(json);
+		var music = Resources.Load<GameObject>("ActionPart/Music/music_001").GetComponent<MUMusic>();
+		var stage = new GameObject("stage").AddComponent<SectionController>();
+		stage.Setup(sequence, music, elementManager);
+		stage.Build();
+		return stage;
+	}
+
+	static string Describe(MUACStageElement e) => string.Format(CultureInfo.InvariantCulture, "{0} {1:0.##},{2:0.##}", e.elementType, e.transform.position.x, e.transform.position.y);
+
+	[Fact]
+	public void StageDataBuildsItsElementsAlongTheMusicSections()
+	{
+		var stage = BuildStage(StageJson, out SequenceData sequence);
+
+		Assert.Equal(new Vector2(8, 0.5f), sequence.Scale);
+		Assert.Equal(1, sequence.namedLayerCount);
+		Assert.Equal(0, sequence.GetLayerIndex("bonus"));
+		Assert.Equal("bonus", sequence.Steps[0].Layers[1].Name);
+		Assert.True(sequence.Steps[0].Layers[1].Disabled);
+		Assert.Equal(new[] { 1.0f, 5.0f, 9.0f, 13.0f, 17.0f }, stage.musicSections.Select(s => s.startTime));
+		Assert.Equal(4.0f, stage.musicSections[0].Length);
+		Assert.Equal(2, stage.musicSections[0].BarCount);
+		Assert.Null(sequence.Steps[2].MusicSection);
+
+		// intro starts at 1 s, 8 per second: x 8 to 40, four cells of 8; marks stand 1.4 above
+		// their y, and y is scaled by 0.5.
+		Assert.Equal(new[] { "Rhythm 8,1.4", "Floor 8,1", "Action 16,2.4", "Hold 24,1.4" }, stage.elements.Select(Describe));
+		var hold = (MUACSOMarkHold)stage.elements.Last();
+		Assert.Equal(16.0f, hold.length);
+		Assert.Equal(new[] { "Action 24,1.4", "ActionRelease 40,2.4" }, stage.GetComponentsInChildren<MUACSOMark>().Where(m => m.transform.parent == stage.transform && !(m is MUACSORhythm) && m.transform.position.x >= 24).Select(Describe));
+		Assert.Equal(2, stage.GetComponentsInChildren<MUACStageElement>().Count(e => e.elementType == ElementType.None && e.transform.parent.GetComponent<MUACSOFloor>() != null));
+
+		stage.EnableLayer(sequence.GetLayerIndex("bonus"), 30.0f);
+		Assert.Equal(new[] { "Rhythm 40,1.4" }, stage.elements.Skip(4).Select(Describe));
+		stage.EnableLayer(sequence.GetLayerIndex("bonus"), 0.0f);
+		Assert.Equal(new[] { "Rhythm 40,1.4", "Jump 8,1.4", "Slope 24,0" }, stage.elements.Skip(4).Select(Describe));
+	}
+
+	// Judging
+
+	static (MUACActorController actor, List<string> hits) Runner()
+	{
+		var actor = new GameObject("runner").AddComponent<MUACActorController>();
+		actor.speed = 8.0f;
+		return (actor, new List<string>());
+	}
+
+	static MUACSOMark Mark(ElementType type, float x, List<string> hits, MUActAttr attr = MUActAttr.None)
+	{
+		var mark = Object.Instantiate(Resources.Load<GameObject>("ActionPart/Element/" + type)).GetComponent<MUACSOMark>();
+		mark.Init(x, 1.4f, attr);
+		mark.onHit += (type, slot, a, m, level) => hits.Add(type + " " + slot + " " + (int)level);
+		return mark;
+	}
+
+	[Theory]
+	[InlineData(0.0f, "Rhythm Center 3")]
+	[InlineData(-0.03f, "Rhythm Center 3")]
+	[InlineData(0.06f, "Rhythm Center 3")]
+	[InlineData(-0.07f, "Rhythm Center 2")]
+	[InlineData(0.09f, "Rhythm Center 2")]
+	[InlineData(-0.12f, "Rhythm Center 1")]
+	[InlineData(0.14f, "Rhythm Center 1")]
+	[InlineData(0.15f, "Rhythm Center 0")]
+	[InlineData(-0.19f, "Rhythm Center 0")]
+	[InlineData(0.21f, "Rhythm Unknown 0")]
+	[InlineData(-0.21f, null)]
+	public void ATapIsJudgedByItsTimeFromTheMark(float late, string hit)
+	{
+		var (actor, hits) = Runner();
+		Mark(ElementType.Rhythm, 8.0f, hits);
+		actor.Run(8.0f + late * 8.0f, 0.0f);
+		actor.Press(MUActAttr.None);
+		actor.Press(MUActAttr.None);
+		Assert.Equal(hit == null ? new string[0] : new[] { hit }, hits);
+	}
+
+	[Fact]
+	public void TheRhythmOffsetShiftsTheJudging()
+	{
+		var (actor, hits) = Runner();
+		Mark(ElementType.Rhythm, 8.0f, hits);
+		actor.Run(8.0f + 0.08f * 8.0f, 0.0f);
+		actor.Press(MUActAttr.None);
+		MUACConfig.RhythmOffset.value = 0.08f;
+		try
+		{
+			Mark(ElementType.Rhythm, 16.0f, hits);
+			Mark(ElementType.Rhythm, 24.0f, hits);
+			actor.Run(16.0f + 0.08f * 8.0f, 0.0f);
+			actor.Press(MUActAttr.None);
+			actor.Run(24.0f, 0.0f);
+			actor.Press(MUActAttr.None);
+			Assert.Equal(new[] { "Rhythm Center 2", "Rhythm Center 3", "Rhythm Center 2" }, hits);
+		}
+		finally
+		{
+			MUACConfig.RhythmOffset.value = 0.0f;
+		}
+	}
+
+	[Fact]
+	public void ColourMarksTakeTheirButtonAndPassedMarksAreMissed()
+	{
+		var (actor, hits) = Runner();
+		Mark(ElementType.Action, 8.0f, hits, MUActAttr.Red);
+		Mark(ElementType.Action, 8.0f, hits, MUActAttr.Green);
+		Mark(ElementType.Rhythm, 12.0f, hits);
+		actor.Run(8.0f, 0.0f);
+		actor.Press(MUActAttr.Yellow);
+		actor.Press(MUActAttr.Green);
+		Assert.Equal(new[] { "Action Right 3" }, hits);
+		actor.Run(9.7f, 0.0f);
+		Assert.Equal(new[] { "Action Right 3", "Action Unknown 0" }, hits);
+		actor.Run(13.7f, 0.0f);
+		Assert.Equal("Rhythm Unknown 0", hits.Last());
+	}
+
+	[Fact]
+	public void AJumpMarkHitMakesTheRunnerJump()
+	{
+		var (actor, hits) = Runner();
+		var jumps = 0;
+		actor.onJumped += () => jumps++;
+		Mark(ElementType.Jump, 8.0f, hits);
+		actor.Run(8.0f, 0.0f);
+		actor.Press(MUActAttr.None);
+		Assert.Equal(new[] { "Jump Center 3" }, hits);
+		Assert.Equal(1, jumps);
+	}
+
+	// The show, run as the player runs it
+
+	/// <summary>The taps of a perfect play of stage_011, in music seconds: button name, and the up time of a hold.</summary>
+	static readonly (float time, string button, float up)[] PerfectPlay =
+	{
+		(1.0f, "_main", 0), (2.0f, "_main", 0), (2.5f, "_red", 0), (4.0f, "_green", 0), (4.5f, "_main", 0),
+		(5.0f, "_yellow", 6.0f), (6.5f, "_main", 0), (8.5f, "_main", 0), (10.0f, "_main", 0), (11.0f, "_main", 0),
+		(11.5f, "_red", 0), (12.0f, "_main", 0), (12.5f, "_main", 0), (13.0f, "_main", 0), (14.0f, "_yellow", 0),
+		(15.0f, "_main", 0), (16.0f, "_green", 0),
+	};
+
+	static string FindUp(string relative, [CallerFilePath] string source = "")
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, relative)))
+				return Path.Combine(dir.FullName, relative);
+		throw new FileNotFoundException(relative);
+	}
+
+	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
+
+	/// <summary>
+	/// The server stand-in in-process, with a user for a fresh device id, so the show's scene logs
+	/// in as it does when the manager is not yet initialized.
+	/// </summary>
+	private void ReturningPlayer()
+	{
+		_data.Add(Path.Combine(Path.GetTempPath(), "mu-actionpart-tests-" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("MU_DATA", _data[_data.Count - 1]);
+		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
+			Static(typeof(PRITALIX.AndroidUtil), field, null);
+		Static(typeof(MUDeviceId), "_id", null);
+		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
+		_server?.Stop();
+		_server = new GameServer.Server();
+		_server.Start(GameServer.Server.PortFromGameSetting());
+		var body = new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" };
+		using (var http = new HttpClient())
+			Assert.Contains("\"code\":0", http.PostAsync(_server.baseUrl + "api/method/User/Create", new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
+		MUStorageParam<MUTutorialParam>.Write("Step", 2);
+	}
+
+	static void RunUntil(Func<bool> done, float seconds = 30f)
+	{
+		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
+			Host.RunFrame();
+		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Host.Screen()));
+	}
+
+	/// <summary>
+	/// Starts the show from a story scene as its start button does, presses each button on the
+	/// first frame at or after its time plus late (holding a hold's button until its up time),
+	/// and returns the result dialog's lines.
+	/// </summary>
+	private List<string> PlayShow(float late)
+	{
+		ReturningPlayer();
+		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
+		Host.RegisterScene("StoryRegular", typeof(ActionPartTestStory));
+		SceneManager.LoadScene("StoryRegular");
+		Host.RunSeconds(1f);
+		var start = new MUACStartData { stageName = "stage_011", stageDisplayName = "はじまりの歌", difficulty = MUStageDifficulty.Type.Easy, performerId = MUChara.ID.Waon };
+		MUGameManager.instance.ChangeScene(MUSceneID.ActionPart, start, MUSceneTransitionType.ActionPart);
+		RunUntil(() => MUACScene.instance != null && MUACScene.instance.isPlaying);
+
+		var scene = MUACScene.instance;
+		Assert.Equal((int)MUChara.ID.Waon, scene.actor.charaId);
+		var taps = new List<(float time, string button, float up)>(PerfectPlay);
+		var ups = new List<(float time, string button)>();
+		const float halfFrame = 0.5f / 60f;
+		while (scene.isPlaying)
+		{
+			Host.RunFrame();
+			float t = scene.musicTime.time - late + halfFrame;
+			foreach (var tap in taps.FindAll(p => p.time <= t))
+			{
+				taps.Remove(tap);
+				var button = Host.Find(tap.button).GetComponent<MUActionButton>();
+				if (tap.up > 0)
+				{
+					button.InvokePress();
+					ups.Add((tap.up, tap.button));
+				}
+				else
+					Assert.StartsWith("tapped", Host.Tap(tap.button));
+			}
+			foreach (var up in ups.FindAll(p => p.time <= t))
+			{
+				ups.Remove(up);
+				Host.Find(up.button).GetComponent<MUActionButton>().InvokeUp();
+			}
+		}
+		Assert.Empty(taps);
+		RunUntil(() => Host.Screen().Any(line => line.Contains("SCORE")));
+		return Host.Screen();
+	}
+
+	[Fact]
+	public void APerfectPlayScoresEveryMarkTheRopeAndTheCoinsThenGoesBack()
+	{
+		var screen = PlayShow(0.0f);
+		Assert.Contains(screen, line => line.EndsWith(": はじまりの歌\\nSCORE 22,810\\nMAX COMBO 19\\nPERFECT 19 / EXCELLENT 0 / GOOD 0 / MISS 0"));
+		Assert.Contains("ActionPart/_ui/_textScore: 0022810", screen);
+		Assert.Contains("ActionPart/_ui/_textCoinCount: 6", screen);
+		Assert.Contains("ActionPart/_ui/_textMagicalBoxCount2: 1", screen);
+		Assert.Contains("ActionPart/_ui/_uiComboCount/_count: 19", screen);
+
+		Assert.StartsWith("tapped", Host.Tap("OK"));
+		RunUntil(() => SceneManager.GetActiveScene().name == "StoryRegular" && !MUGameManager.instance.isTransitioningScene);
+		Assert.Null(MUACScene.instance);
+	}
+
+	[Fact]
+	public void LateTapsLoseTheirPerfectsUnlessTheRhythmOffsetTakesThemIn()
+	{
+		var screen = PlayShow(0.09f);
+		Assert.Contains(screen, line => line.Contains("SCORE 16,927") && line.Contains("PERFECT 1 / EXCELLENT 18 / GOOD 0 / MISS 0"));
+
+		Host.Reset();
+		MUACConfig.RhythmOffset.value = 0.09f;
+		try
+		{
+			screen = PlayShow(0.09f);
+			Assert.Contains(screen, line => line.Contains("SCORE 22,810") && line.Contains("PERFECT 19 / EXCELLENT 0"));
+		}
+		finally
+		{
+			MUACConfig.RhythmOffset.value = 0.0f;
+		}
 	}
 }

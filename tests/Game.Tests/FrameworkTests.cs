@@ -311,7 +311,7 @@ public class FrameworkTests : IDisposable
 		Assert.Equal(Vector3.zero, back.Last());
 
 		var jump = new List<Vector3>();
-		Run(UUStandardAnimation.GetJump(1f, 0f, Vector3.zero, Vector3.right, 2f, jump.Add));
+		Run(UUStandardAnimation.GetJump(1f, 0f, Vector3.zero, Vector3.right, -16f, jump.Add));
 		Assert.Equal(2f, jump[1].y, 4);
 		Assert.Equal(Vector3.right, jump.Last());
 

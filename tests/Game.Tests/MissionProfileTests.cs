@@ -23,13 +23,19 @@ public abstract class GameJobTest : IDisposable
 	protected GameJobTest()
 	{
 		NewDevice();
-		Host.Reset();
+		StartApp();
 		LocalNotification.Reset();
+		_server = new GameServer.Server();
+		_server.Start(GameServer.Server.PortFromGameSetting());
+	}
+
+	/// <summary>Starts the game afresh, as the player does: nothing kept from an earlier run but the files of MU_DATA.</summary>
+	protected void StartApp()
+	{
+		Host.Reset();
 		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
 		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
 		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
-		_server = new GameServer.Server();
-		_server.Start(GameServer.Server.PortFromGameSetting());
 	}
 
 	public void Dispose()
@@ -75,13 +81,25 @@ public abstract class GameJobTest : IDisposable
 		return (int)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["userId"];
 	}
 
-	/// <summary>Logs in from the title as the player does, and stays on the title.</summary>
-	protected void LogIn()
+	/// <summary>Opens the scene and logs in there as the game manager does after the title.</summary>
+	protected void LogIn(string scene)
 	{
 		_server.loginBonus = false;
-		Load("Title");
-		Host.Call("StartGame");
+		Load(scene);
+		MUGameManager.instance.Init(null);
 		RunUntil(() => MUGameManager.instance.ownUserData.userId != 0);
+	}
+
+	/// <summary>Pages through a first-visit tutorial slide and closes it.</summary>
+	protected void CloseSlides(int pages)
+	{
+		for (int page = 1; page < pages; page++)
+		{
+			RunUntil(() => Shows(page + "/" + pages));
+			Host.Call("OnPushNextArrow");
+		}
+		RunUntil(() => Shows(pages + "/" + pages) && Shows("閉じる"));
+		Tap("閉じる");
 	}
 
 	protected List<string> Screen() => Host.Screen();
@@ -97,8 +115,10 @@ public abstract class GameJobTest : IDisposable
 		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
 	}
 
+	/// <summary>Taps once the dialogs have settled (a hiding dialog still shows its old buttons).</summary>
 	protected void Tap(string name)
 	{
+		Host.RunSeconds(0.5f);
 		Assert.StartsWith("tapped", Host.Tap(name));
 		Host.RunFrame();
 	}
@@ -112,6 +132,101 @@ public abstract class GameJobTest : IDisposable
 
 public class MissionProfileTests : GameJobTest
 {
+	private bool Requested(string scene) => _scenes.Contains(scene) || Logged("Scene '" + scene + "' couldn't be loaded");
+
+	private static bool Interactable(string label) => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().First(t => t.text == label).GetComponentInParent<UnityEngine.UI.Button>().interactable;
+
+	private void TypeAndCheck(string field, string text)
+	{
+		Assert.StartsWith("typed", Host.Type(field, text));
+		Host.Call("OnValueChanged");
+	}
+
+	/// <summary>A call the user makes elsewhere in the game (before this scene logs in again).</summary>
+	private int UserCall(int userId, string api, JsonObject args)
+	{
+		args["userId"] = userId.ToString();
+		args["accessToken"] = (string)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["accessToken"];
+		return (int)Call(api, args)["code"];
+	}
+
+	[Fact]
+	public void MissionTabsAcceptOneClaimAllAndJumpToTheMissionsScene()
+	{
+		int userId = ReturningPlayer();
+		Assert.Equal(0, UserCall(userId, "MUServerApisEditCostume/ActorSetCostume", new JsonObject { ["actorid"] = 1, ["costumeids"] = new JsonArray(1001) }));
+		Load("Mission");
+		CloseSlides(2);
+		RunUntil(() => Shows("ログインしよう") && Shows("衣装を着替えよう"));
+		Assert.Contains("Mission/Top/Tabs/normal/Badge/Number: 1", Screen());
+		Assert.Equal(2, Screen().Count(line => line.EndsWith("Button/Label: 受け取り")));
+
+		Host.Call("OnPushButton", "受け取り");
+		RunUntil(() => Shows("課題達成"));
+		Assert.False(Shows("ログインしよう"));
+		Tap("OK");
+
+		Host.Call("OnPushAllGetRewardButton");
+		RunUntil(() => Shows("課題報酬受け取り"));
+		Assert.Contains(Screen(), line => line.Contains("タカラット × <color=orange>20</color>"));
+		Tap("閉じる");
+		RunUntil(() => !Shows("衣装を着替えよう"));
+		Assert.DoesNotContain(Screen(), line => line.Contains("Tabs/normal/Badge"));
+		Host.Call("OnPushAllGetRewardButton");
+		RunUntil(() => Shows("達成したミッションがありません"));
+		Tap("閉じる");
+
+		Tap("daily");
+		Host.Call("OnPushChangeMissionType", "daily");
+		RunUntil(() => Shows("トレーニングしよう"));
+		Host.Call("OnPushButton", "チャレンジ");
+		RunUntil(() => Requested("Training"));
+	}
+
+	[Fact]
+	public void TakeOverIssuesACodeWithAPasswordThenANewDeviceRedeemsItAtTheTitle()
+	{
+		int userId = ReturningPlayer("引き継ぎ元");
+		LogIn("Config");
+		MUDCMenuDialog menu = UUMonoBehaviour.InstantiateAndGetComponent<MUDCMenuDialog>("Dialog/MUDCMenuDialog");
+		menu.OnTakeOverTop();
+		UnityEngine.Object.Destroy(menu.gameObject);
+		CloseSlides(2);
+		RunUntil(() => Shows("コード発行"));
+		Tap("コード発行");
+		RunUntil(() => Shows("パスワードを入力してください"));
+		string code = Screen().First(line => line.Contains("/Code: ")).Split(": ")[1];
+		Assert.Equal(16, code.Length);
+		TypeAndCheck("PasswordInput", "pass");
+		Assert.True(Shows("パスワードの文字数を８文字以上にしてください"));
+		Assert.False(Interactable("設定"));
+		TypeAndCheck("PasswordInput", "password1");
+		TypeAndCheck("PasswordAgainInput", "password2");
+		Assert.True(Shows("パスワードと確認用パスワードが違います"));
+		Assert.False(Interactable("設定"));
+		TypeAndCheck("PasswordAgainInput", "password1");
+		Assert.True(Interactable("設定"));
+		Tap("設定");
+		RunUntil(() => Shows("password1") && Shows(code));
+
+		NewDevice();
+		StartApp();
+		Load("Title");
+		Host.Call("OnTakeOver");
+		RunUntil(() => Shows("引き継ぎコード入力"));
+		TypeAndCheck("CodeInput", code);
+		TypeAndCheck("PassInput", "password9");
+		Tap("決定");
+		RunUntil(() => Shows("引き継ぎ失敗"));
+		Tap("再入力");
+		RunUntil(() => Shows("[" + code + "]") && !Shows("引き継ぎ失敗"));
+		TypeAndCheck("PassInput", "password1");
+		Tap("決定");
+		RunUntil(() => Shows("引き継ぎ成功"));
+		Tap("閉じる");
+		RunUntil(() => Requested("Home"));
+		Assert.Equal(userId, MUGameManager.instance.ownUserData.userId);
+	}
 }
 
 public class FriendServerTests : IClassFixture<GameServerFixture>

@@ -45,10 +45,7 @@ public class StartTests : IDisposable
 	public StartTests()
 	{
 		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
+		ResetStatics();
 		StartTestScene.s_started = 0;
 		Host.Reset();
 		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
@@ -61,7 +58,18 @@ public class StartTests : IDisposable
 	{
 		Host.Reset();
 		_server?.Stop();
+		ResetStatics();
 		try { Directory.Delete(_data, true); } catch (IOException) { }
+	}
+
+	/// <summary>The game's caches of the device's paths, id and settings, so each test starts as a fresh install.</summary>
+	private static void ResetStatics()
+	{
+		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
+			Static(typeof(PRITALIX.AndroidUtil), field, null);
+		Static(typeof(MUDeviceId), "_id", null);
+		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
+		Static(typeof(MUGameSetting), "s_instance", null);
 	}
 
 	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);

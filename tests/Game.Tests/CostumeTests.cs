@@ -1,0 +1,357 @@
+// Tests of the cast list, costume setting, costume gacha, make costume and training (issue 7), run as the player runs them with the server stand-in in-process; then the rules of the costume sort and filter, the costume change and the output status.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class CostumeTests : IDisposable
+{
+	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-costume-tests-" + Guid.NewGuid().ToString("N"));
+	private readonly List<string> _log = new List<string>();
+	private readonly GameServer.Server _server = new GameServer.Server();
+
+	public CostumeTests()
+	{
+		Environment.SetEnvironmentVariable("MU_DATA", _data);
+		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
+			typeof(PRITALIX.AndroidUtil).GetField(field, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+		typeof(MUDeviceId).GetField("_id", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+		Host.Reset();
+		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
+		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
+		_server.Start(GameServer.Server.PortFromGameSetting());
+	}
+
+	public void Dispose()
+	{
+		Host.Reset();
+		_server.Stop();
+		try { Directory.Delete(_data, true); } catch (IOException) { }
+		File.AppendAllLines("/tmp/ct/log.txt", _log.Select(l => "### " + l));
+		Assert.DoesNotContain(_log, line => line.Contains("Exception"));
+	}
+
+	private static string FindUp(string relative, [CallerFilePath] string source = "")
+	{
+		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, relative)))
+				return Path.Combine(dir.FullName, relative);
+		throw new FileNotFoundException(relative);
+	}
+
+	private JsonNode Call(string api, JsonObject body)
+	{
+		using (var http = new HttpClient())
+			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	/// <summary>The player's data as the server keeps it (a login of its own, at the end of a test).</summary>
+	private JsonNode ServerUser()
+	{
+		string token = (string)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["accessToken"];
+		return Call("Actor/Status", new JsonObject { ["accessToken"] = token })["data"];
+	}
+
+	/// <summary>A returning player logs in at the title, as the title's start does before it goes home.</summary>
+	private void LogIn()
+	{
+		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
+		SceneManager.LoadScene("Title");
+		Host.RunSeconds(1f);
+		int code = -9;
+		MUGameManager.instance.Init((c, policy) => code = c);
+		RunUntil(() => code == 0);
+	}
+
+	/// <summary>Changes to the scene as the game's menus do, then closes its first-visit tutorial slides.</summary>
+	private void Open(MUSceneID scene, object data = null)
+	{
+		MUGame.ChangeScene(scene, data, MUSceneTransitionType.QuickStar);
+		RunUntil(() => SceneManager.GetActiveScene().name == scene.ToString() && !MUGameManager.instance.isTransitioningScene);
+		Host.RunSeconds(1f);
+		if (Shows("閉じる"))
+		{
+			Tap("閉じる");
+			Host.RunSeconds(1f);
+		}
+	}
+
+	private List<string> Screen() => Host.Screen();
+
+	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
+
+	private void RunUntil(Func<bool> done, float seconds = 20f)
+	{
+		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
+			Host.RunFrame();
+		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
+	}
+
+	private void Tap(string name)
+	{
+		Assert.StartsWith("tapped", Host.Tap(name));
+		Host.RunFrame();
+	}
+
+	private void Call(string method, string name = null)
+	{
+		Assert.NotEmpty(Host.Call(method, name));
+		Host.RunFrame();
+	}
+
+	private static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
+
+	private static void Select(MUUIListViewController list, int index)
+	{
+		list.GetComponentsInChildren<MUUIListItemView>()[index].GetComponent<Button>().onClick.Invoke();
+		Host.RunFrame();
+	}
+
+	[Fact]
+	public void CastListGreysLockedActorsThenShowsTheSelectedActorWithVoiceAndOpensItsCostumes()
+	{
+		LogIn();
+		Open(MUSceneID.CastSetting);
+		var rows = Find<MUCastListTopMenu>().GetComponentsInChildren<MUCastListActorListItemView>();
+		Assert.Equal(8, rows.Length);
+		Assert.Equal(new[] { true, true, true, true, true, true, false, false }, rows.Select(r => r.GetComponent<Button>().enabled));
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), rows[7].GetComponent<Image>().color);
+
+		Call("OnPushCastSelect", "ayari");
+		Host.RunSeconds(1f);
+		Assert.False(Find<MUCastListTopMenu>() != null);
+		Assert.Equal(2, Find<MUCastListActor>().currentId);
+		Assert.Contains("CastSetting/Select/Image: <ayari_00100>", Screen());
+		Call("OnPushVoiceButton");
+		Assert.True(Shows("任せて"));
+
+		Call("OnPushEditCostume");
+		RunUntil(() => SceneManager.GetActiveScene().name == "EditCostume" && !MUGameManager.instance.isTransitioningScene);
+		Host.RunSeconds(1f);
+		Assert.Equal(2, Find<MUCostumeSettingScene>().info.actorid);
+	}
+
+	[Fact]
+	public void CostumeSettingPreviewsEquipsSortsShowsDetailAndChangesCast()
+	{
+		LogIn();
+		Open(MUSceneID.EditCostume, 1);
+		var scene = Find<MUCostumeSettingScene>();
+		Assert.Equal(new List<int> { 1001 }, scene.info.currentcostumesid);
+		Assert.True(Shows("スタンダードトップス"));
+
+		Tap("MUCostumeWindowInfo(Clone)");
+		Host.RunSeconds(1f);
+		Assert.Equal(new List<int> { 1004, 1005 }, scene.siminfo.GetCostumeidList());
+		Assert.True(Find<MUCostumeComparisonStatusWindow>().GetComponentInChildren<MUUIButton>().interactable);
+		Tap("_changeButton");
+		RunUntil(() => MUGameManager.instance.ownUserData.GetActorData(1).costumes.SequenceEqual(new[] { 1004, 1005 }));
+		Host.RunSeconds(1f);
+
+		Call("SortTest");
+		Host.RunSeconds(1f);
+		Call("FilterRarityChange", "FilterRarityFour");
+		Tap("決定");
+		Host.RunSeconds(1f);
+		Assert.Empty(Object.FindObjectsOfType<MUCostumeWindowInfo>());
+		Call("SortTest");
+		Host.RunSeconds(1f);
+		Call("FilterRarityChange", "FilterAllRarity");
+		Tap("決定");
+		Host.RunSeconds(1f);
+
+		Tap("_detailButton");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("衣装詳細"));
+		Assert.True(Shows("きらめき リズムが少し上がる"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		Call("OnPressCastSelectButton");
+		Host.RunSeconds(1f);
+		Call("OnPushRightArrow");
+		Host.RunSeconds(1f);
+		Tap("選択");
+		Host.RunSeconds(1f);
+		Assert.NotEqual(1, scene.info.actorid);
+		Assert.Equal(new JsonArray(1004, 1005).ToJsonString(), ServerUser()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString());
+	}
+
+	[Fact]
+	public void CostumeGachaRefusesAMultiDrawWithoutTacaratThenDrawsSkipsAndShowsTheResult()
+	{
+		LogIn();
+		Open(MUSceneID.CreateCostume);
+		Assert.True(Shows("30") && Shows("300"));
+		Call("OnPushNextGachaWindow");
+		Host.RunSeconds(1f);
+		Call("OnPushPrevGachaWindow");
+		Host.RunSeconds(1f);
+
+		Tap("Multi");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("タカラットが不足しています"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		int owned = MUGameManager.instance.ownUserData.costumes.Count;
+		Tap("Single");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("タカラットを30個使って1回引きますか？\\n所持 100→70"));
+		Tap("引く");
+		RunUntil(() => Find<MUCostumeGachaCompletionManager>() != null);
+		Call("Skip");
+		RunUntil(() => Find<MUCostumeGachaResult>() != null && Find<MUCostumeGachaResult>().GetComponentsInChildren<MUItemIcon>().Length == 1);
+		Assert.Equal(70, MUGameManager.instance.ownUserData.tacarat);
+		Assert.Equal(owned + 1, MUGameManager.instance.ownUserData.costumes.Count);
+		Assert.Equal(70, (int)ServerUser()["freeTacarat"]);
+	}
+
+	[Fact]
+	public void MakeCostumeSpendsMaterialsShowsTheCompletionAndRefusesARecipeWithoutEnough()
+	{
+		LogIn();
+		Open(MUSceneID.MakeCostume);
+		Call("OnPushMakeCostumeButton");
+		Host.RunSeconds(1f);
+		Tap("1");
+		Call("OnPushRarityButton", "1");
+		Assert.True(Shows("フリルトップス"));
+
+		for (int made = 0; made < 2; made++)
+		{
+			Select(Find<MUMakeCostumeCreateCostume>().GetComponentInChildren<MUUIListViewController>(), 0);
+			Call("OnPushMakeButton", "_lvc");
+			Host.RunSeconds(1f);
+			Tap("作製");
+			RunUntil(() => Find<MUCreateCostumeCompletionManager>() != null);
+			Host.RunSeconds(1f);
+			Tap("MUCreateCostumeCompletionManager(Clone)");
+			RunUntil(() => Shows("作製完了"));
+			Tap("閉じる");
+			Host.RunSeconds(3f);
+		}
+		Assert.NotNull(MUGameManager.instance.ownUserData.costumes.AtId(1002));
+		Assert.Equal(1, MUGameManager.instance.ownUserData.items.AtId(11).have);
+
+		Select(Find<MUMakeCostumeCreateCostume>().GetComponentInChildren<MUUIListViewController>(), 0);
+		Call("OnPushMakeButton", "_lvc");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("作製できません"));
+		Assert.Equal(1, MUGameManager.instance.ownUserData.items.AtId(11).have);
+	}
+
+	[Fact]
+	public void TrainingRaisesStatusAndSpendsEnneUnlocksAStoryThenRefusesPastTheDailyCount()
+	{
+		LogIn();
+		Open(MUSceneID.Training, 1);
+		var list = Find<MUTrainingListView>().GetComponentInChildren<MUUIListViewController>();
+		Assert.Equal(5, list.itemInfosCount);
+		Select(list, 0);
+		Call("OnSelectListItem");
+		Host.RunSeconds(0.5f);
+		Assert.Equal(7, list.itemInfosCount);
+
+		var messages = new List<string>();
+		for (int run = 0; run < 4; run++)
+		{
+			Select(list, 1);
+			Call("OnSelectListItem");
+			Host.RunSeconds(1f);
+			Tap("実行");
+			Host.RunSeconds(0.5f);
+			for (int second = 0; second < 10; second++)
+			{
+				messages.AddRange(new[] { "実行可能回数を超えています", "「第2話 約束」が解放されました" }.Where(Shows));
+				if (Shows("閉じる"))
+					Tap("閉じる");
+				Host.RunSeconds(1f);
+			}
+			if (run == 0)
+			{
+				Assert.Equal(9900, MUGameManager.instance.ownUserData.enne);
+				Assert.Equal(111, MUGameManager.instance.ownUserData.GetActorData(1).rhythm);
+			}
+		}
+		Assert.Equal(new[] { "「第2話 約束」が解放されました", "実行可能回数を超えています" }, messages);
+		Assert.Equal(9700, MUGameManager.instance.ownUserData.enne);
+	}
+
+	private static MUCostumeData Costume(int id, int actor, ulong appearance, int rarity, string attribute, int rhythm, int series = 1)
+	{
+		var master = PRITALIX.JWData.Create<MUCostumeMasterData>(new Dictionary<string, object>
+		{
+			["costumeId"] = (long)id, ["name"] = "c" + id, ["resourceId"] = "ch" + appearance, ["attribute"] = attribute, ["rarity"] = (long)rarity,
+			["actorId"] = (long)actor, ["seriesId"] = (long)series, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L,
+		});
+		MUCostumeMasterData.AddCache(PRITALIX.JWData.Create<PRITALIX.JWDataList<MUCostumeMasterData>>(new List<object> { new Dictionary<string, object> { ["costumeId"] = (long)id, ["name"] = "c" + id, ["resourceId"] = "ch" + appearance, ["attribute"] = attribute, ["rarity"] = (long)rarity, ["actorId"] = (long)actor, ["seriesId"] = (long)series, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L } }));
+		return PRITALIX.JWData.Create<MUCostumeData>(new Dictionary<string, object> { ["costumeId"] = (long)id, ["level"] = (long)id % 10, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L });
+	}
+
+	[Fact]
+	public void SortAndFilterKeepTheActorsCostumesOfTheTabInTheChosenOrder()
+	{
+		Host.Reset();
+		PlayerPrefs.DeleteAll();
+		var sort = new GameObject("sort").AddComponent<MUCostumeSortFilter>();
+		var all = new List<MUCostumeWindowInfo.CostumeWindowInfo>
+		{
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(1, 1, 1001001201, 2, "sora", 30)),
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(2, 1, 1002001201, 4, "mizu", 10)),
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(3, 1, 1003001201, 3, "sora", 20)),
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(4, 1, 1004001301, 4, "sora", 40)),
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(5, 2, 2005001201, 4, "sora", 50)),
+			new MUCostumeWindowInfo.CostumeWindowInfo(Costume(6, 1, 1006001101, 1, "hibiki", 60)),
+		};
+		var data = new MUCostumeSortFilter.SortData();
+		int[] Ids(MUCostumeWindowInfo.CostumeType type) => sort.GetSortFilteredCostumesData(all, data, 1, type).Select(c => c.basedata.id).ToArray();
+
+		Assert.Equal(new[] { 2, 3, 1 }, Ids(MUCostumeWindowInfo.CostumeType.Tops));
+		Assert.Equal(new[] { 4 }, Ids(MUCostumeWindowInfo.CostumeType.Bottoms));
+		Assert.Equal(new[] { 6 }, Ids(MUCostumeWindowInfo.CostumeType.Set));
+
+		data.sort = (int)MUCostumeSortToggle.CostumeSortFilterType.SortLow;
+		data.sorttype = (int)MUCostumeSortToggle.CostumeSortFilterType.SortRhythm;
+		Assert.Equal(new[] { 2, 3, 1 }, Ids(MUCostumeWindowInfo.CostumeType.Tops));
+		data.sort = (int)MUCostumeSortToggle.CostumeSortFilterType.SortHigh;
+		Assert.Equal(new[] { 1, 3, 2 }, Ids(MUCostumeWindowInfo.CostumeType.Tops));
+
+		data.filterattribute = (int)MUCostumeSortToggle.CostumeSortFilterType.FilterElementSora;
+		Assert.Equal(new[] { 1, 3 }, Ids(MUCostumeWindowInfo.CostumeType.Tops));
+		data.rarityfilter = (int)MUCostumeSortToggle.CostumeSortFilterType.FilterRarityThree;
+		Assert.Equal(new[] { 3 }, Ids(MUCostumeWindowInfo.CostumeType.Tops));
+
+		data.Apply();
+		var kept = new MUCostumeSortFilter.SortData();
+		Assert.Equal((data.sort, data.sorttype, data.rarityfilter, data.filterattribute), (kept.sort, kept.sorttype, kept.rarityfilter, kept.filterattribute));
+	}
+
+	[Fact]
+	public void OutputStatusAddsCostumesTheMatchingAttributeAndTheSeriesBonus()
+	{
+		Host.Reset();
+		var own = MUGameManager.instance.ownUserData;
+		own.SafeAddCostume(Costume(11, 1, 1001001201, 2, "sora", 30, 7));
+		own.SafeAddCostume(Costume(12, 1, 1001001301, 2, "mizu", 20, 7));
+		var actor = PRITALIX.JWData.Create<MUActorData>(new Dictionary<string, object> { ["actorId"] = 1L, ["rhythm"] = new Dictionary<string, object> { ["param"] = 100L } });
+		var series = PRITALIX.JWData.Create<MUCostumeSettingJWData.CostumeSettingSeriesListInfo>(new Dictionary<string, object> { ["costumeseriesid"] = 7L, ["rhythm"] = 5L, ["charisma"] = 3L });
+
+		var plain = new MUOutputStatus.Status(actor, new List<int> { 11, 12 }, null, MUStarAttr.None);
+		Assert.Equal((150, 20, 20, 20), (plain.rhythm, plain.technique, plain.physical, plain.charisma));
+		var bonus = new MUOutputStatus.Status(actor, new List<int> { 11, 12 }, series, MUStarAttr.Sora);
+		Assert.Equal((158, 21, 21, 24), (bonus.rhythm, bonus.technique, bonus.physical, bonus.charisma));
+		var unknown = new MUOutputStatus.Status(null, new List<int> { 99 }, null, MUStarAttr.None);
+		Assert.Equal(0, unknown.rhythm + unknown.technique + unknown.physical + unknown.charisma);
+	}
+}
