@@ -8,16 +8,12 @@ public class MUContentGroup
 {
 	public class ContentGroupList : JWData
 	{
-		private int _contentGroupId;
 		private List<MUItemData> _itemList = new List<MUItemData>();
-
-		public override int id => _contentGroupId;
 
 		public List<MUItemData> itemList => _itemList;
 
 		protected override void PropertyProcess( PropertyProcessor proc, JWData parent )
 		{
-			proc.Property( "contentGroupId", ref _contentGroupId, 0 );
 			proc.DataProperty<MUItemData>( "itemList", ref _itemList, this );
 		}
 	}

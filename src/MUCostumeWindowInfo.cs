@@ -21,10 +21,6 @@ public class MUCostumeWindowInfo : MUUIListItemView
 		public bool isSelect;
 		public bool isSetBonus;
 
-		public CostumeWindowInfo()
-		{
-		}
-
 		public CostumeWindowInfo(MUCostumeData data)
 		{
 			basedata = data;

@@ -8,7 +8,7 @@ public static partial class MUOutputStatus
 	/// <summary>
 	/// 公演の属性と同じ属性の衣装に加える割合
 	/// </summary>
-	public const float attrBonusRate = 0.1f;
+	const float attrBonusRate = 0.1f;
 
 	public partial class Status
 	{

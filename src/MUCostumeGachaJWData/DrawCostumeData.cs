@@ -14,7 +14,6 @@ namespace MUCostumeGachaJWData
 		public List<ResultData> givedMaterialList = new List<ResultData>();
 		public List<ExtraBonus> extraBonusList = new List<ExtraBonus>();
 		public int freeTacarat;
-		public int paidTacarat;
 		public MUItemData itemData;
 
 		public class GradeData : JWData
@@ -22,8 +21,6 @@ namespace MUCostumeGachaJWData
 			public int costumeId;
 			public int before;
 			public int after;
-
-			public override int id => costumeId;
 
 			protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 			{
@@ -40,8 +37,6 @@ namespace MUCostumeGachaJWData
 			public string name;
 			public string resourceId;
 			public int num;
-
-			public override int id => itemId;
 
 			protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 			{
@@ -76,7 +71,6 @@ namespace MUCostumeGachaJWData
 			proc.DataProperty("givedMaterialList", ref givedMaterialList, this);
 			proc.DataProperty("extraBonusList", ref extraBonusList, this);
 			proc.Property("freeTacarat", ref freeTacarat, 0);
-			proc.Property("paidTacarat", ref paidTacarat, 0);
 			proc.DataProperty("itemData", ref itemData, this);
 		}
 	}

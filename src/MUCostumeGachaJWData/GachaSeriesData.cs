@@ -17,8 +17,6 @@ namespace MUCostumeGachaJWData
 		public List<GachaButtonData> gachaButtonList = new List<GachaButtonData>();
 		public GachaMainCostumeData mainCostumeData = new GachaMainCostumeData();
 
-		public override int id => seriesId;
-
 		protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 		{
 			proc.Property("seriesId", ref seriesId, 0);
@@ -40,8 +38,6 @@ namespace MUCostumeGachaJWData
 		public bool isFirstFree;
 		public int mainUseAmount;
 		public MUItemData itemData;
-
-		public override int id => gachaId;
 
 		protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 		{
@@ -72,8 +68,6 @@ namespace MUCostumeGachaJWData
 		{
 			public int costumeId;
 
-			public override int id => costumeId;
-
 			protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 			{
 				proc.Property("costumeId", ref costumeId, 0);
@@ -94,16 +88,6 @@ namespace MUCostumeGachaJWData
 		protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
 		{
 			proc.DataProperty("seriesList", ref seriesList, this);
-		}
-	}
-
-	public class DrawSendData : JWData
-	{
-		public int gachaId;
-
-		protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
-		{
-			proc.Property("gachaId", ref gachaId);
 		}
 	}
 }

@@ -35,8 +35,6 @@ namespace MUCostumeSettingJWData
         public int physical;
         public int charisma;
 
-        public override int id => costumeseriesid;
-
         protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
         {
             proc.Property("costumeseriesid", ref costumeseriesid, 0);

@@ -44,7 +44,6 @@ namespace MUMakeCostumeJWData
     {
         public int recipeId;
         public int costumeId;
-        public int actorId;
         public string name;
         public string resourceId;
         public int rarity;
@@ -56,16 +55,12 @@ namespace MUMakeCostumeJWData
             public int itemId;
             public int num;
 
-            public override int id => itemId;
-
             protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
             {
                 proc.Property("itemId", ref itemId, 0);
                 proc.Property("num", ref num, 0);
             }
         }
-
-        public override int id => recipeId;
 
         public Sprite GetSprite(string spriteName)
         {
@@ -76,7 +71,6 @@ namespace MUMakeCostumeJWData
         {
             proc.Property("recipeId", ref recipeId, 0);
             proc.Property("costumeId", ref costumeId, 0);
-            proc.Property("actorId", ref actorId, 0);
             proc.Property("name", ref name, string.Empty);
             proc.Property("resourceId", ref resourceId, string.Empty);
             proc.Property("rarity", ref rarity, 0);

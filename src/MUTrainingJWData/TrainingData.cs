@@ -54,8 +54,6 @@ namespace MUTrainingJWData
         public int useMoney;
         public bool isspecialtraining;
 
-        public override int id => trainingId;
-
         protected override void PropertyProcess(PropertyProcessor proc, JWData parent)
         {
             proc.Property("trainingId", ref trainingId, 0);

@@ -337,28 +337,6 @@ public class AdvTests : IDisposable
 	[Fact]
 	public void TheSampleAndTestScenesStartByClassNameWithoutErrors()
 	{
-		Host.RegisterScenes(string.Join("\n",
-			"Particle: Particle",
-			"Particle: ParticleSystem",
-			"MyScrollViewScene: MyScrollViewScene",
-			"	spList = [\"AdventurePart/chara/nao/nao_normal\"]",
-			"MenuTest: MenuTest",
-			"	_window = \"./Window\"",
-			"MenuTest/Window: MUADUITalkWindow",
-			"MenuTest/Window: CanvasGroup",
-			"TestTalk: MUADUIModalWindow",
-			"	_basePrefab = \"AdventurePart/choiceButton\"",
-			"TestTalk/Test: TestTalk",
-			"	_modal = \"./\"",
-			"MUMainMenu: MUMainMenu",
-			"	_Character = \"./Character\"",
-			"	_talkWindow = \"./Window\"",
-			"	_talkSpeed = 0.02",
-			"	_sdCharList = [{\"_charID\": \"nao\", \"_charName\": \"蜜目　凪緒\", \"_talkList\": [\"こんにちは\"]}]",
-			"MUMainMenu/Character: MUADUICharInfo",
-			"MUMainMenu/Character: Image",
-			"MUMainMenu/Window: MUADUITalkWindow",
-			"MUMainMenu/Window: CanvasGroup"));
 		var shown = new Dictionary<string, List<string>>();
 		foreach (string name in new[] { "MUDTestScene", "MenuTest", "TestTalk", "UUTestAssetBundle", "TestTouchPosition", "Particle", "DrawLines", "SampleInfo",
 			"MUMainMenu", "MUSDCharacter", "MUBaseScene", "ButtonLog", "MUKeyEvent", "UIMoveController", "UIMoveControllerPointer", "UICutinButton", "BGController",

@@ -37,7 +37,6 @@ public class CostumeTests : IDisposable
 		Host.Reset();
 		_server.Stop();
 		try { Directory.Delete(_data, true); } catch (IOException) { }
-		File.AppendAllLines("/tmp/ct/log.txt", _log.Select(l => "### " + l));
 		Assert.DoesNotContain(_log, line => line.Contains("Exception"));
 	}
 
@@ -288,14 +287,15 @@ public class CostumeTests : IDisposable
 		Assert.Equal(9700, MUGameManager.instance.ownUserData.enne);
 	}
 
+	/// <summary>An owned costume whose master record (resource "ch" + appearance) is in the master cache.</summary>
 	private static MUCostumeData Costume(int id, int actor, ulong appearance, int rarity, string attribute, int rhythm, int series = 1)
 	{
-		var master = PRITALIX.JWData.Create<MUCostumeMasterData>(new Dictionary<string, object>
+		var master = new Dictionary<string, object>
 		{
 			["costumeId"] = (long)id, ["name"] = "c" + id, ["resourceId"] = "ch" + appearance, ["attribute"] = attribute, ["rarity"] = (long)rarity,
 			["actorId"] = (long)actor, ["seriesId"] = (long)series, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L,
-		});
-		MUCostumeMasterData.AddCache(PRITALIX.JWData.Create<PRITALIX.JWDataList<MUCostumeMasterData>>(new List<object> { new Dictionary<string, object> { ["costumeId"] = (long)id, ["name"] = "c" + id, ["resourceId"] = "ch" + appearance, ["attribute"] = attribute, ["rarity"] = (long)rarity, ["actorId"] = (long)actor, ["seriesId"] = (long)series, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L } }));
+		};
+		MUCostumeMasterData.AddCache(PRITALIX.JWData.Create<PRITALIX.JWDataList<MUCostumeMasterData>>(new List<object> { master }));
 		return PRITALIX.JWData.Create<MUCostumeData>(new Dictionary<string, object> { ["costumeId"] = (long)id, ["level"] = (long)id % 10, ["rhythm"] = (long)rhythm, ["technique"] = 10L, ["physical"] = 10L, ["charisma"] = 10L });
 	}
 

@@ -78,16 +78,27 @@ public abstract class GameJobTest : IDisposable
 	{
 		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = name, ["inviteCode"] = "" })["code"]);
 		MUStorageParam<MUTutorialParam>.Write("Step", 2);
+		UserCall("Conversion/Check", new JsonObject());
 		return (int)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["userId"];
 	}
 
-	/// <summary>Opens the scene and logs in there as the game manager does after the title.</summary>
+	/// <summary>A call the user makes elsewhere in the game, before this run logs in again; its code.</summary>
+	protected int UserCall(string api, JsonObject args)
+	{
+		JsonNode login = Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"];
+		args["userId"] = ((int)login["userId"]).ToString();
+		args["accessToken"] = (string)login["accessToken"];
+		return (int)Call(api, args)["code"];
+	}
+
+	/// <summary>Opens the scene and logs in there as the title does.</summary>
 	protected void LogIn(string scene)
 	{
 		_server.loginBonus = false;
 		Load(scene);
-		MUGameManager.instance.Init(null);
-		RunUntil(() => MUGameManager.instance.ownUserData.userId != 0);
+		bool done = false;
+		MUGameManager.instance.InitWithAssetBundle((code, policyVersion) => done = true, null);
+		RunUntil(() => done);
 	}
 
 	/// <summary>Pages through a first-visit tutorial slide and closes it.</summary>
@@ -100,6 +111,14 @@ public abstract class GameJobTest : IDisposable
 		}
 		RunUntil(() => Shows(pages + "/" + pages) && Shows("閉じる"));
 		Tap("閉じる");
+	}
+
+	/// <summary>Logs in, then moves to the scene as the game's buttons do.</summary>
+	protected void Open(MUSceneID scene)
+	{
+		LogIn("Config");
+		MUGame.ChangeScene(scene);
+		RunUntil(() => _scenes.Last() == scene.ToString() && !MUGameManager.instance.isTransitioningScene);
 	}
 
 	protected List<string> Screen() => Host.Screen();
@@ -142,28 +161,20 @@ public class MissionProfileTests : GameJobTest
 		Host.Call("OnValueChanged");
 	}
 
-	/// <summary>A call the user makes elsewhere in the game (before this scene logs in again).</summary>
-	private int UserCall(int userId, string api, JsonObject args)
-	{
-		args["userId"] = userId.ToString();
-		args["accessToken"] = (string)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["accessToken"];
-		return (int)Call(api, args)["code"];
-	}
-
 	[Fact]
 	public void MissionTabsAcceptOneClaimAllAndJumpToTheMissionsScene()
 	{
-		int userId = ReturningPlayer();
-		Assert.Equal(0, UserCall(userId, "MUServerApisEditCostume/ActorSetCostume", new JsonObject { ["actorid"] = 1, ["costumeids"] = new JsonArray(1001) }));
-		Load("Mission");
+		ReturningPlayer();
+		Assert.Equal(0, UserCall("MUServerApisEditCostume/ActorSetCostume", new JsonObject { ["actorid"] = 1, ["costumeids"] = new JsonArray(1001) }));
+		Open(MUSceneID.Mission);
 		CloseSlides(2);
 		RunUntil(() => Shows("ログインしよう") && Shows("衣装を着替えよう"));
 		Assert.Contains("Mission/Top/Tabs/normal/Badge/Number: 1", Screen());
 		Assert.Equal(2, Screen().Count(line => line.EndsWith("Button/Label: 受け取り")));
 
 		Host.Call("OnPushButton", "受け取り");
-		RunUntil(() => Shows("課題達成"));
-		Assert.False(Shows("ログインしよう"));
+		RunUntil(() => Shows("課題達成") && !Shows("ログインしよう"));
+		Assert.Contains("Mission/Top/Tabs/normal/Badge/Number: 1", Screen());
 		Tap("OK");
 
 		Host.Call("OnPushAllGetRewardButton");
@@ -181,6 +192,16 @@ public class MissionProfileTests : GameJobTest
 		RunUntil(() => Shows("トレーニングしよう"));
 		Host.Call("OnPushButton", "チャレンジ");
 		RunUntil(() => Requested("Training"));
+	}
+
+	[Fact]
+	public void ProfileChangesTheFavouriteTheNameAndTheCommentAndShowsACostume()
+	{
+		int userId = ReturningPlayer();
+		Open(MUSceneID.Profile);
+		CloseSlides(2);
+		RunUntil(() => Shows("ID:" + userId));
+		Assert.Fail(string.Join("\n", Screen()) + string.Join("\n", _log));
 	}
 
 	[Fact]
