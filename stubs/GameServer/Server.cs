@@ -205,7 +205,7 @@ namespace GameServer
 				catch (Exception e) when (listener.IsListening)
 				{
 					Console.Error.WriteLine("[GameServer] " + e);
-					hc.Response.StatusCode = 500;
+					Quietly(() => hc.Response.StatusCode = 500);
 				}
 				catch (Exception)
 				{
@@ -213,9 +213,20 @@ namespace GameServer
 				}
 				finally
 				{
-					if (listener.IsListening)
-						hc.Response.Close();
+					Quietly(hc.Response.Close);
 				}
+			}
+		}
+		
+		/// <summary>Runs a step on a response the client or Stop may already have closed.</summary>
+		private static void Quietly(Action step)
+		{
+			try
+			{
+				step();
+			}
+			catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException || e is HttpListenerException)
+			{
 			}
 		}
 		

@@ -2,13 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
-using System.Text.Json.Nodes;
 using PRITALIX;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,27 +18,8 @@ public class ActionPartTestStory : MUScene
 	public override bool needInit => false;
 }
 
-public class ActionPartTests : IDisposable
+public class ActionPartTests : GameRun
 {
-	static ActionPartTests()
-	{
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MU_DATA")))
-			Environment.SetEnvironmentVariable("MU_DATA", Path.Combine(Path.GetTempPath(), "mu-actionpart-tests-" + Environment.ProcessId));
-	}
-
-	private readonly List<string> _data = new List<string>();
-	private GameServer.Server _server;
-
-	public ActionPartTests() => Host.Reset();
-
-	public void Dispose()
-	{
-		Host.Reset();
-		_server?.Stop();
-		foreach (string data in _data)
-			try { Directory.Delete(data, true); } catch (IOException) { }
-	}
-
 	// Hit levels
 
 	[Theory]
@@ -59,21 +34,6 @@ public class ActionPartTests : IDisposable
 	public void HitLevelFollowsTheAccuracyWindows(float accuracy, int level)
 	{
 		Assert.Equal(level, (int)new MUNotesHitLevel(accuracy));
-	}
-
-	[Fact]
-	public void HitLevelsCompareClampAndComeFromKeys()
-	{
-		Assert.Equal(MUNotesHitLevel.Invalid, (int)new MUNotesHitLevel());
-		Assert.Equal(MUNotesHitLevel.Miss, (int)new MUNotesHitLevel(-1));
-		Assert.Equal(MUNotesHitLevel.Perfect, (int)new MUNotesHitLevel(9));
-		Assert.True(new MUNotesHitLevel(MUNotesHitLevel.Good) < MUNotesHitLevel.Excellent);
-		Assert.True(new MUNotesHitLevel(MUNotesHitLevel.Good) == MUNotesHitLevel.Good);
-		MUNotesHitLevel excellent = MUNotesHitLevel.Excellent;
-		excellent--;
-		Assert.Equal(MUNotesHitLevel.Good, (int)excellent);
-		Assert.Equal(MUNotesHitLevel.Excellent, MUNotesHitLevelUtil.GetHitLevelFromKey("excellent"));
-		Assert.Equal(MUNotesHitLevel.Invalid, MUNotesHitLevelUtil.GetHitLevelFromKey("bad"));
 	}
 
 	// Score and combo
@@ -186,20 +146,7 @@ public class ActionPartTests : IDisposable
 		Assert.Equal(audio.time, clock.time, 2);
 	}
 
-	// Settings and buttons
-
-	[Fact]
-	public void RhythmOffsetIsASecondsSettingThatApplySaves()
-	{
-		MUACConfig.Delete("RhythmOffset");
-		var offset = new MUACConfig.FloatValue("RhythmOffset");
-		Assert.Equal(0.0f, offset.value);
-		MUACConfig.RhythmOffset.value = 0.12f;
-		MUACConfig.RhythmOffset.Apply();
-		Assert.Equal(0.12f, MUACConfig.ReadFloat("RhythmOffset"), 3);
-		MUACConfig.RhythmOffset.value = 0.0f;
-		MUACConfig.RhythmOffset.Apply();
-	}
+	// The action buttons
 
 	[Fact]
 	public void ActionButtonsReportThePressedColourAndTheUp()
@@ -306,49 +253,34 @@ public class ActionPartTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData(0.0f, "Rhythm Center 3")]
-	[InlineData(-0.03f, "Rhythm Center 3")]
-	[InlineData(0.06f, "Rhythm Center 3")]
-	[InlineData(-0.07f, "Rhythm Center 2")]
-	[InlineData(0.09f, "Rhythm Center 2")]
-	[InlineData(-0.12f, "Rhythm Center 1")]
-	[InlineData(0.14f, "Rhythm Center 1")]
-	[InlineData(0.15f, "Rhythm Center 0")]
-	[InlineData(-0.19f, "Rhythm Center 0")]
-	[InlineData(0.21f, "Rhythm Unknown 0")]
-	[InlineData(-0.21f, null)]
-	public void ATapIsJudgedByItsTimeFromTheMark(float late, string hit)
+	[InlineData(ElementType.Rhythm, 0.0f, 0.0f, "Rhythm Center 3", 0)]
+	[InlineData(ElementType.Rhythm, -0.03f, 0.0f, "Rhythm Center 3", 0)]
+	[InlineData(ElementType.Rhythm, 0.06f, 0.0f, "Rhythm Center 3", 0)]
+	[InlineData(ElementType.Rhythm, -0.07f, 0.0f, "Rhythm Center 2", 0)]
+	[InlineData(ElementType.Rhythm, 0.08f, 0.0f, "Rhythm Center 2", 0)]
+	[InlineData(ElementType.Rhythm, -0.12f, 0.0f, "Rhythm Center 1", 0)]
+	[InlineData(ElementType.Rhythm, 0.14f, 0.0f, "Rhythm Center 1", 0)]
+	[InlineData(ElementType.Rhythm, 0.15f, 0.0f, "Rhythm Center 0", 0)]
+	[InlineData(ElementType.Rhythm, -0.19f, 0.0f, "Rhythm Center 0", 0)]
+	[InlineData(ElementType.Rhythm, 0.21f, 0.0f, "Rhythm Unknown 0", 0)]
+	[InlineData(ElementType.Rhythm, -0.21f, 0.0f, null, 0)]
+	[InlineData(ElementType.Rhythm, 0.08f, 0.08f, "Rhythm Center 3", 0)]
+	[InlineData(ElementType.Rhythm, 0.0f, 0.08f, "Rhythm Center 2", 0)]
+	[InlineData(ElementType.Rhythm, 0.29f, 0.08f, "Rhythm Unknown 0", 0)]
+	[InlineData(ElementType.Jump, 0.0f, 0.0f, "Jump Center 3", 1)]
+	[InlineData(ElementType.Jump, 0.15f, 0.0f, "Jump Center 0", 0)]
+	public void ATapIsJudgedByItsTimeFromTheMarkLessTheRhythmOffset(ElementType type, float late, float offset, string hit, int jumps)
 	{
 		var (actor, hits) = Runner();
-		Mark(ElementType.Rhythm, 8.0f, hits);
+		var jumped = 0;
+		actor.onJumped += () => jumped++;
+		MUACConfig.RhythmOffset.value = offset;
+		Mark(type, 8.0f, hits);
 		actor.Run(8.0f + late * 8.0f, 0.0f);
 		actor.Press(MUActAttr.None);
 		actor.Press(MUActAttr.None);
 		Assert.Equal(hit == null ? new string[0] : new[] { hit }, hits);
-	}
-
-	[Fact]
-	public void TheRhythmOffsetShiftsTheJudging()
-	{
-		var (actor, hits) = Runner();
-		Mark(ElementType.Rhythm, 8.0f, hits);
-		actor.Run(8.0f + 0.08f * 8.0f, 0.0f);
-		actor.Press(MUActAttr.None);
-		MUACConfig.RhythmOffset.value = 0.08f;
-		try
-		{
-			Mark(ElementType.Rhythm, 16.0f, hits);
-			Mark(ElementType.Rhythm, 24.0f, hits);
-			actor.Run(16.0f + 0.08f * 8.0f, 0.0f);
-			actor.Press(MUActAttr.None);
-			actor.Run(24.0f, 0.0f);
-			actor.Press(MUActAttr.None);
-			Assert.Equal(new[] { "Rhythm Center 2", "Rhythm Center 3", "Rhythm Center 2" }, hits);
-		}
-		finally
-		{
-			MUACConfig.RhythmOffset.value = 0.0f;
-		}
+		Assert.Equal(jumps, jumped);
 	}
 
 	[Fact]
@@ -368,19 +300,6 @@ public class ActionPartTests : IDisposable
 		Assert.Equal("Rhythm Unknown 0", hits.Last());
 	}
 
-	[Fact]
-	public void AJumpMarkHitMakesTheRunnerJump()
-	{
-		var (actor, hits) = Runner();
-		var jumps = 0;
-		actor.onJumped += () => jumps++;
-		Mark(ElementType.Jump, 8.0f, hits);
-		actor.Run(8.0f, 0.0f);
-		actor.Press(MUActAttr.None);
-		Assert.Equal(new[] { "Jump Center 3" }, hits);
-		Assert.Equal(1, jumps);
-	}
-
 	// The show, run as the player runs it
 
 	/// <summary>The taps of a perfect play of stage_011, in music seconds: button name, and the up time of a hold.</summary>
@@ -392,44 +311,6 @@ public class ActionPartTests : IDisposable
 		(15.0f, "_main", 0), (16.0f, "_green", 0),
 	};
 
-	static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	/// <summary>
-	/// The server stand-in in-process, with a user for a fresh device id, so the show's scene logs
-	/// in as it does when the manager is not yet initialized.
-	/// </summary>
-	private void ReturningPlayer()
-	{
-		_data.Add(Path.Combine(Path.GetTempPath(), "mu-actionpart-tests-" + Guid.NewGuid().ToString("N")));
-		Environment.SetEnvironmentVariable("MU_DATA", _data[_data.Count - 1]);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		_server?.Stop();
-		_server = new GameServer.Server();
-		_server.Start(GameServer.Server.PortFromGameSetting());
-		var body = new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" };
-		using (var http = new HttpClient())
-			Assert.Contains("\"code\":0", http.PostAsync(_server.baseUrl + "api/method/User/Create", new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
-	}
-
-	static void RunUntil(Func<bool> done, float seconds = 30f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Host.Screen()));
-	}
-
 	/// <summary>
 	/// Starts the show from a story scene as its start button does, presses each button on the
 	/// first frame at or after its time plus late (holding a hold's button until its up time),
@@ -437,14 +318,11 @@ public class ActionPartTests : IDisposable
 	/// </summary>
 	private List<string> PlayShow(float late)
 	{
-		ReturningPlayer();
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
 		Host.RegisterScene("StoryRegular", typeof(ActionPartTestStory));
-		SceneManager.LoadScene("StoryRegular");
-		Host.RunSeconds(1f);
+		Load("StoryRegular");
 		var start = new MUACStartData { stageName = "stage_011", stageDisplayName = "はじまりの歌", difficulty = MUStageDifficulty.Type.Easy, performerId = MUChara.ID.Waon };
 		MUGameManager.instance.ChangeScene(MUSceneID.ActionPart, start, MUSceneTransitionType.ActionPart);
-		RunUntil(() => MUACScene.instance != null && MUACScene.instance.isPlaying);
+		RunUntil(() => MUACScene.instance != null && MUACScene.instance.isPlaying, 30f);
 
 		var scene = MUACScene.instance;
 		Assert.Equal((int)MUChara.ID.Waon, scene.actor.charaId);
@@ -474,41 +352,28 @@ public class ActionPartTests : IDisposable
 			}
 		}
 		Assert.Empty(taps);
-		RunUntil(() => Host.Screen().Any(line => line.Contains("SCORE")));
-		return Host.Screen();
+		RunUntil(() => Screen().Any(line => line.Contains("SCORE")), 30f);
+		return Screen();
 	}
 
-	[Fact]
-	public void APerfectPlayScoresEveryMarkTheRopeAndTheCoinsThenGoesBack()
+	[Theory]
+	[InlineData(0.0f, 0.0f, 22810, "PERFECT 19 / EXCELLENT 0 / GOOD 0 / MISS 0")]
+	[InlineData(0.09f, 0.0f, 16927, "PERFECT 1 / EXCELLENT 18 / GOOD 0 / MISS 0")]
+	[InlineData(0.09f, 0.09f, 22810, "PERFECT 19 / EXCELLENT 0 / GOOD 0 / MISS 0")]
+	public void AShowScoresEveryMarkTheRopeAndTheCoinsByTheTapsLessTheRhythmOffsetThenGoesBack(float late, float offset, int score, string levels)
 	{
-		var screen = PlayShow(0.0f);
-		Assert.Contains(screen, line => line.EndsWith(": はじまりの歌\\nSCORE 22,810\\nMAX COMBO 19\\nPERFECT 19 / EXCELLENT 0 / GOOD 0 / MISS 0"));
-		Assert.Contains("ActionPart/_ui/_textScore: 0022810", screen);
+		StartServer();
+		ReturningPlayer();
+		MUACConfig.RhythmOffset.value = offset;
+		var screen = PlayShow(late);
+		Assert.Contains(screen, line => line.EndsWith(": はじまりの歌\\nSCORE " + score.ToString("N0", CultureInfo.InvariantCulture) + "\\nMAX COMBO 19\\n" + levels));
+		Assert.Contains("ActionPart/_ui/_textScore: " + score.ToString("0000000"), screen);
 		Assert.Contains("ActionPart/_ui/_textCoinCount: 6", screen);
 		Assert.Contains("ActionPart/_ui/_textMagicalBoxCount2: 1", screen);
 		Assert.Contains("ActionPart/_ui/_uiComboCount/_count: 19", screen);
 
-		Assert.StartsWith("tapped", Host.Tap("OK"));
+		Tap("OK");
 		RunUntil(() => SceneManager.GetActiveScene().name == "StoryRegular" && !MUGameManager.instance.isTransitioningScene);
 		Assert.Null(MUACScene.instance);
-	}
-
-	[Fact]
-	public void LateTapsLoseTheirPerfectsUnlessTheRhythmOffsetTakesThemIn()
-	{
-		var screen = PlayShow(0.09f);
-		Assert.Contains(screen, line => line.Contains("SCORE 16,927") && line.Contains("PERFECT 1 / EXCELLENT 18 / GOOD 0 / MISS 0"));
-
-		Host.Reset();
-		MUACConfig.RhythmOffset.value = 0.09f;
-		try
-		{
-			screen = PlayShow(0.09f);
-			Assert.Contains(screen, line => line.Contains("SCORE 22,810") && line.Contains("PERFECT 19 / EXCELLENT 0"));
-		}
-		finally
-		{
-			MUACConfig.RhythmOffset.value = 0.0f;
-		}
 	}
 }

@@ -3,95 +3,22 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class AdvTests : IDisposable
+public class AdvTests : GameRun
 {
 	private const string Window = "AdventurePart/Manager/TalkWindow/";
 
-	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-adv-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly List<string> _log = new List<string>();
-	private readonly List<string> _errors = new List<string>();
-	private readonly List<string> _scenes = new List<string>();
-	private readonly GameServer.Server _server = new GameServer.Server();
-
 	public AdvTests()
 	{
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		Host.Reset();
 		Directory.CreateDirectory(Path.Combine(_data, "Resources", "scenario"));
 		Host.AddResourceFolder(Path.Combine(_data, "Resources"));
-		MetapsAnalyticsScript.trackedEvents.Clear();
-		Application.logMessageReceived += (text, stack, type) =>
-		{
-			_log.Add(text);
-			if (type == LogType.Error || type == LogType.Exception)
-				_errors.Add(text);
-		};
-		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
-		_server.Start(GameServer.Server.PortFromGameSetting());
+		StartServer();
 		_server.loginBonus = false;
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
-
-	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	private static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	private JsonNode Call(string api, JsonObject body)
-	{
-		body["deviceId"] = MUDeviceId.id;
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
-	}
-
-	private List<string> Screen() => Host.Screen();
-
-	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	private string Shown(string path) => Screen().Where(line => line.StartsWith(path + ": ")).Select(line => line.Substring(path.Length + 2)).FirstOrDefault();
-
-	private void RunUntil(Func<bool> done, float seconds = 20f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
-	}
-
-	private void Tap(string name)
-	{
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
-	}
-
-	private void Call(string method, string name = null)
-	{
-		Assert.NotEmpty(Host.Call(method, name));
-		Host.RunFrame();
 	}
 
 	/// <summary>Waits until the player waits for a tap, taps empty space as a player does to go on, and lets the next entry play.</summary>
@@ -109,19 +36,12 @@ public class AdvTests : IDisposable
 	{
 		if (script.Length > 0)
 			File.WriteAllText(Path.Combine(_data, "Resources", "scenario", data.storyValue + ".txt"), string.Join("\n", script) + "\n");
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
-		SceneManager.LoadScene("Title");
-		Host.RunFrame();
-		MUGameManager.instance.ChangeScene(MUSceneID.AdventurePart, data);
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart && !MUGameManager.instance.isTransitioningScene);
-		Host.RunSeconds(1f);
+		ReturningPlayer();
+		Load("Title");
+		ChangeScene(MUSceneID.AdventurePart, data);
 	}
 
 	private static MUCharacterStoryManager.SetupData Story(string name) => new MUCharacterStoryManager.SetupData { characterID = 1, storyValue = name, novelNo = string.Empty, name = "テスト" };
-
-	/// <summary>The scene was loaded, or its load was asked for while the scene has no root class yet.</summary>
-	private bool Requested(string scene) => _scenes.Contains(scene) || _log.Any(l => l.Contains("Scene '" + scene + "' couldn't be loaded"));
 
 	private List<string> LogEntries() => Screen().Where(l => l.StartsWith("AdventurePart/Manager/Log/Content/")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToList();
 
@@ -273,7 +193,7 @@ public class AdvTests : IDisposable
 		RunUntil(() => Shows("ええ、行きましょう。\\n"));
 		Assert.Equal("<nao_00100/egao>", Shown("AdventurePart/Manager/Characters/蜜目　凪緒"));
 		Next();
-		RunUntil(() => _log.Any(l => l.Contains("Scene 'Mission'")) || _scenes.Contains("Mission"));
+		RunUntil(() => Requested("Mission"));
 		Assert.False(Audio() != null && Audio().bgm.CurrentAudioSource.isPlaying);
 	}
 
@@ -308,8 +228,7 @@ public class AdvTests : IDisposable
 	[Fact]
 	public void TheDebugPlayerListsTheScriptsPlaysOneAndReturnsToTheList()
 	{
-		SceneManager.LoadScene("DebugADVPart");
-		Host.RunSeconds(1f);
+		Load("DebugADVPart");
 		Assert.True(Shows("st0100010"));
 
 		Tap("st0100010");

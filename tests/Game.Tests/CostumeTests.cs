@@ -1,12 +1,6 @@
-// Tests of the cast list, costume setting, costume gacha, make costume and training (issue 7), run as the player runs them with the server stand-in in-process; then the rules of the costume sort and filter, the costume change and the output status.
-using System;
+// Tests of the cast list, costume setting, costume gacha, make costume and training (issue 7), run as the player runs them with the server stand-in in-process; then the rules of the costume sort and filter and of the output status.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,98 +8,36 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class CostumeTests : IDisposable
+public class CostumeTests : GameRun
 {
-	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-costume-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly List<string> _log = new List<string>();
-	private readonly GameServer.Server _server = new GameServer.Server();
-
-	public CostumeTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			typeof(PRITALIX.AndroidUtil).GetField(field, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
-		typeof(MUDeviceId).GetField("_id", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
-		Host.Reset();
-		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
-		_server.Start(GameServer.Server.PortFromGameSetting());
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-		Assert.DoesNotContain(_log, line => line.Contains("Exception"));
-	}
-
-	private static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	private JsonNode Call(string api, JsonObject body)
-	{
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
+		var errors = _errors.ToList();
+		base.Dispose();
+		Assert.DoesNotContain(errors, line => line.Contains("Exception"));
 	}
 
 	/// <summary>The player's data as the server keeps it (a login of its own, at the end of a test).</summary>
 	private JsonNode ServerUser()
 	{
-		string token = (string)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["accessToken"];
+		string token = (string)Call("General/Login", new JsonObject())["data"]["accessToken"];
 		return Call("Actor/Status", new JsonObject { ["accessToken"] = token })["data"];
 	}
 
-	/// <summary>A returning player logs in at the title, as the title's start does before it goes home.</summary>
-	private void LogIn()
-	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		SceneManager.LoadScene("Title");
-		Host.RunSeconds(1f);
-		int code = -9;
-		MUGameManager.instance.Init((c, policy) => code = c);
-		RunUntil(() => code == 0);
-	}
-
-	/// <summary>Changes to the scene as the game's menus do, then closes its first-visit tutorial slides.</summary>
+	/// <summary>A returning player (the server in-process) opens the scene as the game's menus do, logging in on the way; first-visit tutorial slides are closed.</summary>
 	private void Open(MUSceneID scene, object data = null)
 	{
-		MUGame.ChangeScene(scene, data, MUSceneTransitionType.QuickStar);
-		RunUntil(() => SceneManager.GetActiveScene().name == scene.ToString() && !MUGameManager.instance.isTransitioningScene);
-		Host.RunSeconds(1f);
-		if (Shows("閉じる"))
+		if (_server == null)
 		{
-			Tap("閉じる");
+			StartServer();
+			ReturningPlayer();
+		}
+		ChangeScene(scene, data, MUSceneTransitionType.QuickStar);
+		while (Shows("閉じる") || Shows("次へ"))
+		{
+			Tap(Shows("次へ") ? "次へ" : "閉じる");
 			Host.RunSeconds(1f);
 		}
-	}
-
-	private List<string> Screen() => Host.Screen();
-
-	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	private void RunUntil(Func<bool> done, float seconds = 20f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
-	}
-
-	private void Tap(string name)
-	{
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
-	}
-
-	private void Call(string method, string name = null)
-	{
-		Assert.NotEmpty(Host.Call(method, name));
-		Host.RunFrame();
 	}
 
 	private static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
@@ -119,7 +51,6 @@ public class CostumeTests : IDisposable
 	[Fact]
 	public void CastListGreysLockedActorsThenShowsTheSelectedActorWithVoiceAndOpensItsCostumes()
 	{
-		LogIn();
 		Open(MUSceneID.CastSetting);
 		var rows = Find<MUCastListTopMenu>().GetComponentsInChildren<MUCastListActorListItemView>();
 		Assert.Equal(8, rows.Length);
@@ -143,7 +74,6 @@ public class CostumeTests : IDisposable
 	[Fact]
 	public void CostumeSettingPreviewsEquipsSortsShowsDetailAndChangesCast()
 	{
-		LogIn();
 		Open(MUSceneID.EditCostume, 1);
 		var scene = Find<MUCostumeSettingScene>();
 		Assert.Equal(new List<int> { 1001 }, scene.info.currentcostumesid);
@@ -183,43 +113,57 @@ public class CostumeTests : IDisposable
 		Tap("選択");
 		Host.RunSeconds(1f);
 		Assert.NotEqual(1, scene.info.actorid);
+
+		Open(MUSceneID.Home);
+		MUHomeActor favorite = Object.FindObjectsOfType<MUHomeActor>().First(a => a.favoriteActor);
+		Assert.Equal(new ulong[] { 1001001201, 1001001301 }, new[] { favorite.appearances[0].id, favorite.appearances[1].id });
 		Assert.Equal(new JsonArray(1004, 1005).ToJsonString(), ServerUser()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString());
 	}
 
 	[Fact]
-	public void CostumeGachaRefusesAMultiDrawWithoutTacaratThenDrawsSkipsAndShowsTheResult()
+	public void CostumeGachaPagesDrawsAMultiSkipsToTheResultThenRefusesASingleWithoutTacarat()
 	{
-		LogIn();
 		Open(MUSceneID.CreateCostume);
-		Assert.True(Shows("30") && Shows("300"));
+		Assert.True(Shows("30") && Shows("90") && Shows("0") && Shows("250"));
 		Call("OnPushNextGachaWindow");
 		Host.RunSeconds(1f);
+		Assert.Equal(2, Find<MUCostumeGachaTopMenu>().GetCurrentGachaOrderNo());
 		Call("OnPushPrevGachaWindow");
 		Host.RunSeconds(1f);
 
+		int owned = MUGameManager.instance.ownUserData.costumes.Count;
 		Tap("Multi");
 		Host.RunSeconds(1f);
-		Assert.True(Shows("タカラットが不足しています"));
-		Tap("閉じる");
-		Host.RunSeconds(1f);
-
-		int owned = MUGameManager.instance.ownUserData.costumes.Count;
-		Tap("Single");
-		Host.RunSeconds(1f);
-		Assert.True(Shows("タカラットを30個使って1回引きますか？\\n所持 100→70"));
+		Assert.True(Shows("タカラットを90個使って3回引きますか？\\n所持 100→10"));
 		Tap("引く");
 		RunUntil(() => Find<MUCostumeGachaCompletionManager>() != null);
 		Call("Skip");
-		RunUntil(() => Find<MUCostumeGachaResult>() != null && Find<MUCostumeGachaResult>().GetComponentsInChildren<MUItemIcon>().Length == 1);
-		Assert.Equal(70, MUGameManager.instance.ownUserData.tacarat);
-		Assert.Equal(owned + 1, MUGameManager.instance.ownUserData.costumes.Count);
-		Assert.Equal(70, (int)ServerUser()["freeTacarat"]);
+		RunUntil(() => Find<MUCostumeGachaResult>() != null && Find<MUCostumeGachaResult>().GetComponentsInChildren<MUItemIcon>().Length == 3);
+		Host.RunSeconds(1f);
+		while (Shows("OK"))
+		{
+			Tap("OK");
+			Host.RunSeconds(1f);
+		}
+		Assert.Equal(10, MUGameManager.instance.ownUserData.tacarat);
+		Assert.True(MUGameManager.instance.ownUserData.costumes.Count > owned);
+		Call("ShowDetailDialog", "Icon1");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("衣装詳細"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		Call("OnPushReturnButton");
+		Host.RunSeconds(1f);
+		Tap("Single");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("タカラットが不足しています"));
+		Assert.Equal(10, (int)ServerUser()["freeTacarat"]);
 	}
 
 	[Fact]
 	public void MakeCostumeSpendsMaterialsShowsTheCompletionAndRefusesARecipeWithoutEnough()
 	{
-		LogIn();
 		Open(MUSceneID.MakeCostume);
 		Call("OnPushMakeCostumeButton");
 		Host.RunSeconds(1f);
@@ -253,7 +197,6 @@ public class CostumeTests : IDisposable
 	[Fact]
 	public void TrainingRaisesStatusAndSpendsEnneUnlocksAStoryThenRefusesPastTheDailyCount()
 	{
-		LogIn();
 		Open(MUSceneID.Training, 1);
 		var list = Find<MUTrainingListView>().GetComponentInChildren<MUUIListViewController>();
 		Assert.Equal(5, list.itemInfosCount);
@@ -285,6 +228,15 @@ public class CostumeTests : IDisposable
 		}
 		Assert.Equal(new[] { "「第2話 約束」が解放されました", "実行可能回数を超えています" }, messages);
 		Assert.Equal(9700, MUGameManager.instance.ownUserData.enne);
+
+		Call("OnPressCastSelectButton");
+		Host.RunSeconds(1f);
+		Call("OnPushRightArrow");
+		Host.RunSeconds(1f);
+		Tap("決定");
+		Host.RunSeconds(1f);
+		Assert.DoesNotContain("Training/_charawindow/_name: 建神 百", Screen());
+		Assert.Equal(7, list.itemInfosCount);
 	}
 
 	/// <summary>An owned costume whose master record (resource "ch" + appearance) is in the master cache.</summary>

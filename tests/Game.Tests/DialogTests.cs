@@ -7,21 +7,15 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class DialogTests : IDisposable
+public class DialogTests : GameRun
 {
-	public DialogTests()
-	{
-		Host.Reset();
-		new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
-	}
-
-	public void Dispose() => Host.Reset();
+	public DialogTests() => new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
 
 	static MUUIButton Button(string id) => (MUUIButton)MUUIButton.GetButton(id);
 
 	static string Label(MUUIButton button) => button.GetComponentInChildren<Text>().text;
 
-	static void Tap(string id) => EventSystem.Tap(Button(id).gameObject);
+	static void TapButton(string id) => EventSystem.Tap(Button(id).gameObject);
 
 	static Text Showing(string text) => Array.Find(Object.FindObjectsOfType<Text>(), t => t.text == text && t.gameObject.activeInHierarchy);
 
@@ -72,7 +66,7 @@ public class DialogTests : IDisposable
 		calls.Clear();
 		MUDialogs.Show("確認", "よろしいですか？", () => calls.Add("ok"), "はい", () => calls.Add("cancel"), "いいえ");
 		Host.RunSeconds(0.5f);
-		Tap("dialogButton1");
+		TapButton("dialogButton1");
 		Host.RunSeconds(1f);
 		Assert.Equal(new[] { "cancel" }, calls);
 		Assert.Null(MUUIButton.GetButton("dialogButton1"));
@@ -126,7 +120,7 @@ public class DialogTests : IDisposable
 		Assert.Equal(4, controller.itemInfosCount);
 		Assert.NotNull(Showing("白"));
 
-		Tap("dialogButton1");
+		TapButton("dialogButton1");
 		Assert.Equal(2, picked);
 		Assert.Equal("緑", pickedInfo.text);
 	}
@@ -152,7 +146,7 @@ public class DialogTests : IDisposable
 		MUDialogs.ShowProgress("ダウンロード", "ダウンロード中です...", out setProgress, () => cancelled = true);
 		Host.RunSeconds(0.5f);
 		Assert.Equal("キャンセル", Label(Button("dialogButton1")));
-		Tap("dialogButton1");
+		TapButton("dialogButton1");
 		Assert.True(cancelled);
 	}
 }

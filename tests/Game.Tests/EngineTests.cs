@@ -71,15 +71,9 @@ public class EngineSetting : ScriptableObject
 	public ApiInfo apiInfo => _apiInfo;
 }
 
-public class EngineTests : IDisposable
+public class EngineTests : GameRun
 {
-	public EngineTests()
-	{
-		Host.Reset();
-		EngineProbe.s_calls.Clear();
-	}
-
-	public void Dispose() => Host.Reset();
+	public EngineTests() => EngineProbe.s_calls.Clear();
 
 	[Fact]
 	public void LifecycleRunsInUnityOrder()
@@ -205,49 +199,42 @@ public class EngineTests : IDisposable
 	[Fact]
 	public void ResourcesLoadsPrefabsAndAssets()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "engine-tests-" + Guid.NewGuid().ToString("N"));
+		string folder = Path.Combine(_data, "Resources");
 		Directory.CreateDirectory(Path.Combine(folder, "Test"));
-		try
-		{
-			File.WriteAllText(Path.Combine(folder, "Test", "Holder.prefab"), string.Join("\n",
-				"# a prefab",
-				"EngineHolder",
-				"	count = 3",
-				"	_names = [\"a\", \"b\"]",
-				"	_info.title = \"hello\"",
-				"	panel = { \"EngineProbe\": {} }",
-				"Body/Face: EngineProbe"));
-			File.WriteAllText(Path.Combine(folder, "Test", "Setting.asset"),
-				"{ \"_flag\": true, \"apiInfo\": { \"_selected\": 1, \"_directions\": [ { \"path\": \"a\" }, { \"path\": \"b\", \"id\": \"x\" } ] } }");
-			Host.AddResourceFolder(folder);
+		File.WriteAllText(Path.Combine(folder, "Test", "Holder.prefab"), string.Join("\n",
+			"# a prefab",
+			"EngineHolder",
+			"	count = 3",
+			"	_names = [\"a\", \"b\"]",
+			"	_info.title = \"hello\"",
+			"	panel = { \"EngineProbe\": {} }",
+			"Body/Face: EngineProbe"));
+		File.WriteAllText(Path.Combine(folder, "Test", "Setting.asset"),
+			"{ \"_flag\": true, \"apiInfo\": { \"_selected\": 1, \"_directions\": [ { \"path\": \"a\" }, { \"path\": \"b\", \"id\": \"x\" } ] } }");
+		Host.AddResourceFolder(folder);
 
-			var prefab = Resources.Load<GameObject>("Test/Holder");
-			Assert.Equal("Holder", prefab.name);
-			Assert.Empty(EngineProbe.s_calls);
-			Assert.Same(prefab, Resources.Load("Test/Holder"));
+		var prefab = Resources.Load<GameObject>("Test/Holder");
+		Assert.Equal("Holder", prefab.name);
+		Assert.Empty(EngineProbe.s_calls);
+		Assert.Same(prefab, Resources.Load("Test/Holder"));
 
-			EngineHolder holder = Object.Instantiate(prefab).GetComponent<EngineHolder>();
-			Assert.Equal(3, holder.count);
-			Assert.Equal(new[] { "a", "b" }, holder.names);
-			Assert.Equal("hello", holder.info.title);
-			Assert.NotNull(holder.panel.GetComponent<EngineProbe>());
-			Assert.NotNull(holder.transform.Find("Body/Face").GetComponent<EngineProbe>());
-			Assert.Equal(3, EngineProbe.s_calls.FindAll(c => c == "Awake").Count);
+		EngineHolder holder = Object.Instantiate(prefab).GetComponent<EngineHolder>();
+		Assert.Equal(3, holder.count);
+		Assert.Equal(new[] { "a", "b" }, holder.names);
+		Assert.Equal("hello", holder.info.title);
+		Assert.NotNull(holder.panel.GetComponent<EngineProbe>());
+		Assert.NotNull(holder.transform.Find("Body/Face").GetComponent<EngineProbe>());
+		Assert.Equal(3, EngineProbe.s_calls.FindAll(c => c == "Awake").Count);
 
-			var setting = Resources.Load<EngineSetting>("Test/Setting");
-			Assert.True(setting.flag);
-			Assert.Equal("b", setting.apiInfo.direction.path);
-			Assert.Equal("x", setting.apiInfo.direction.id);
+		var setting = Resources.Load<EngineSetting>("Test/Setting");
+		Assert.True(setting.flag);
+		Assert.Equal("b", setting.apiInfo.direction.path);
+		Assert.Equal("x", setting.apiInfo.direction.id);
 
-			Assert.Null(Resources.Load<GameObject>("Test/Missing"));
-			Assert.Null(Resources.Load<TextAsset>("Test/Missing"));
-			var sprite = Resources.Load<Sprite>("Art/icon_01");
-			Assert.Equal("icon_01", sprite.name);
-		}
-		finally
-		{
-			Directory.Delete(folder, true);
-		}
+		Assert.Null(Resources.Load<GameObject>("Test/Missing"));
+		Assert.Null(Resources.Load<TextAsset>("Test/Missing"));
+		var sprite = Resources.Load<Sprite>("Art/icon_01");
+		Assert.Equal("icon_01", sprite.name);
 	}
 
 	[Fact]
@@ -262,15 +249,13 @@ public class EngineTests : IDisposable
 	[Fact]
 	public void ScenesLoadFromTheTableOnTheNextFrame()
 	{
-		var loaded = new List<string>();
-		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, m) => loaded.Add(s.name);
 		Host.RegisterScenes("First: EngineHolder\n\tcount = 2\nFirst/Extra: EngineProbe\nSkipped: NoSuchType\n");
 		Assert.False(Host.IsSceneRegistered("Skipped"));
 
 		UnityEngine.SceneManagement.SceneManager.LoadScene("First");
-		Assert.Empty(loaded);
+		Assert.Empty(_scenes);
 		Host.RunFrame();
-		Assert.Equal(new[] { "First" }, loaded);
+		Assert.Equal(new[] { "First" }, _scenes);
 		var holder = Object.FindObjectOfType<EngineHolder>();
 		Assert.Equal("First", holder.name);
 		Assert.Equal(2, holder.count);

@@ -68,18 +68,8 @@ public class FrameworkLooper : MonoBehaviour {}
 
 public class FrameworkTestParam : MUStorageParam<FrameworkTestParam> {}
 
-public class FrameworkTests : IDisposable
+public class FrameworkTests : GameRun
 {
-	static FrameworkTests()
-	{
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MU_DATA")))
-			Environment.SetEnvironmentVariable("MU_DATA", Path.Combine(Path.GetTempPath(), "mu-framework-tests-" + Environment.ProcessId));
-	}
-
-	public FrameworkTests() => Host.Reset();
-
-	public void Dispose() => Host.Reset();
-
 	// JWData
 
 	[Fact]
@@ -469,27 +459,30 @@ public class FrameworkTests : IDisposable
 
 	// MUStorageParam
 
-	[Fact]
-	public void StorageParamsRoundTripEncrypted()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void StorageParamsRoundTripEncryptedAsTheSettingSays(bool encrypt)
 	{
 		Assert.True(Config.EncryptStorage);
-		FrameworkTestParam.Delete("value");
-		FrameworkTestParam.Delete("missing");
+		typeof(UUSetting.AssetBundleSetting).GetField("_encryptStorage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(UUSetting.instance.assetBundleSetting, encrypt);
 		FrameworkTestParam.Write("count", 12);
 		FrameworkTestParam.Write("rate", 0.75f);
-		FrameworkTestParam.Write("on", true);
 		FrameworkTestParam.Write("name", "ゲーム");
 		Assert.Equal(12, FrameworkTestParam.ReadInt("count"));
 		Assert.Equal(0.75f, FrameworkTestParam.ReadFloat("rate"));
-		Assert.True(FrameworkTestParam.ReadIntBool("on"));
 		Assert.True(FrameworkTestParam.Read("name", out string name));
 		Assert.Equal("ゲーム", name);
 
-		string plainPath = FileUtility.GetPersistentFilePath("FrameworkTestParam", "name", false);
-		string path = FileUtility.GetPersistentFilePath("FrameworkTestParam", "name", true);
-		Assert.False(File.Exists(plainPath));
-		Assert.True(File.Exists(path));
-		Assert.DoesNotContain("ゲーム", File.ReadAllText(path));
+		Assert.False(File.Exists(FileUtility.GetPersistentFilePath("FrameworkTestParam", "name", !encrypt)));
+		Assert.False(FrameworkTestParam.ReadIntBool("on"));
+		FrameworkTestParam.Write("on", true);
+		Assert.True(FrameworkTestParam.ReadIntBool("on"));
+		string stored = File.ReadAllText(FileUtility.GetPersistentFilePath("FrameworkTestParam", "name", encrypt));
+		if (encrypt)
+			Assert.DoesNotContain("ゲーム", stored);
+		else
+			Assert.Equal(("ゲーム", "1"), (stored, File.ReadAllText(FileUtility.GetPersistentFilePath("FrameworkTestParam", "on", false))));
 
 		FrameworkTestParam.Delete("name");
 		Assert.False(FrameworkTestParam.Read("name", out name));
@@ -502,30 +495,6 @@ public class FrameworkTests : IDisposable
 		value.value = 9;
 		value.Apply();
 		Assert.Equal(9, new FrameworkTestParam.IntValue("value").value);
-	}
-
-	[Fact]
-	public void StorageParamsRoundTripPlain()
-	{
-		FieldInfo encrypt = typeof(UUSetting.AssetBundleSetting).GetField("_encryptStorage", BindingFlags.Instance | BindingFlags.NonPublic);
-		encrypt.SetValue(UUSetting.instance.assetBundleSetting, false);
-		try
-		{
-			FrameworkTestParam.Delete("flag");
-			FrameworkTestParam.Write("plain", "text 1");
-			Assert.Equal("text 1", File.ReadAllText(FileUtility.GetPersistentFilePath("FrameworkTestParam", "plain", false)));
-			Assert.True(FrameworkTestParam.Read("plain", out string text));
-			Assert.Equal("text 1", text);
-
-			Assert.False(FrameworkTestParam.ReadIntBool("flag"));
-			FrameworkTestParam.Write("flag", true);
-			Assert.Equal("1", File.ReadAllText(FileUtility.GetPersistentFilePath("FrameworkTestParam", "flag", false)));
-			Assert.True(FrameworkTestParam.ReadIntBool("flag"));
-		}
-		finally
-		{
-			encrypt.SetValue(UUSetting.instance.assetBundleSetting, true);
-		}
 	}
 
 	// The job: MUUUTest's update chain

@@ -1,16 +1,13 @@
 // Tests of the server stand-in: the login flow, changes seen by later calls, and the error codes the game handles.
 using System;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
 using Xunit;
 
 public sealed class GameServerFixture : IDisposable
 {
 	public readonly GameServer.Server server = new GameServer.Server();
-	public readonly HttpClient http = new HttpClient();
 	private int _devices;
 
 	public GameServerFixture()
@@ -22,11 +19,7 @@ public sealed class GameServerFixture : IDisposable
 		server.Start(port);
 	}
 
-	public void Dispose()
-	{
-		http.Dispose();
-		server.Stop();
-	}
+	public void Dispose() => server.Stop();
 
 	/// <summary>Posts a call as MUServerApi sends it: the arguments, then appVersion, userId and accessToken.</summary>
 	public JsonObject Call(string api, JsonObject args = null, Session s = null)
@@ -35,8 +28,7 @@ public sealed class GameServerFixture : IDisposable
 		body["appVersion"] = "1.0.0";
 		if (s != null && s.userId != 0) body["userId"] = s.userId.ToString();
 		if (s != null && s.token != null) body["accessToken"] = s.token;
-		HttpResponseMessage response = http.PostAsync(server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result;
-		JsonObject answer = JsonNode.Parse(response.Content.ReadAsStringAsync().Result).AsObject();
+		JsonObject answer = GameRun.Post(server.baseUrl, api, body);
 		string token = (string)(answer["data"] as JsonObject)?["accessToken"];
 		if (s != null && token != null) s.token = token;
 		return answer;

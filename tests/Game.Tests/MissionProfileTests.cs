@@ -12,93 +12,40 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>A job run as the player runs it: own MU_DATA, the scene table, the server stand-in in-process on the port of GameSetting.asset.</summary>
-public abstract class GameJobTest : IDisposable
+/// <summary>The menu screens' jobs: a returning player's device and the server stand-in, moving between scenes as the game does.</summary>
+public abstract class MenuJobTest : GameRun
 {
-	protected readonly List<string> _log = new List<string>();
-	protected readonly List<string> _scenes = new List<string>();
-	protected GameServer.Server _server;
-	private string _data;
-
-	protected GameJobTest()
+	protected MenuJobTest()
 	{
-		NewDevice();
-		StartApp();
 		LocalNotification.Reset();
-		_server = new GameServer.Server();
-		_server.Start(GameServer.Server.PortFromGameSetting());
-	}
-
-	/// <summary>Starts the game afresh, as the player does: nothing kept from an earlier run but the files of MU_DATA.</summary>
-	protected void StartApp()
-	{
-		Host.Reset();
-		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
-
-	/// <summary>A fresh MU_DATA: the game sees a new device.</summary>
-	protected void NewDevice()
-	{
-		_data = Path.Combine(Path.GetTempPath(), "mu-menu-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		Static(typeof(MUUserOptionInfo), "_main", null);
-	}
-
-	protected static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	protected static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	protected JsonObject Call(string api, JsonObject body)
-	{
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result).AsObject();
-	}
-
-	/// <summary>A user created on the server for this device, past the tutorial; its user id.</summary>
-	protected int ReturningPlayer(string name = "テスト")
-	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = name, ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
-		UserCall("Conversion/Check", new JsonObject());
-		return (int)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["userId"];
+		StartServer();
 	}
 
 	/// <summary>A call the user makes elsewhere in the game, before this run logs in again; its code.</summary>
 	protected int UserCall(string api, JsonObject args)
 	{
-		JsonNode login = Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"];
+		JsonNode login = Call("General/Login", new JsonObject())["data"];
 		args["userId"] = ((int)login["userId"]).ToString();
 		args["accessToken"] = (string)login["accessToken"];
 		return (int)Call(api, args)["code"];
 	}
 
-	/// <summary>Opens the scene and logs in there as the title does.</summary>
+	/// <summary>Opens the scene and logs in there as the title does, past the day's first checks.</summary>
 	protected void LogIn(string scene)
 	{
 		_server.loginBonus = false;
+		UserCall("Conversion/Check", new JsonObject());
 		Load(scene);
 		bool done = false;
 		MUGameManager.instance.InitWithAssetBundle((code, policyVersion) => done = true, null);
 		RunUntil(() => done);
+	}
+
+	/// <summary>Logs in, then moves to the scene as the game's buttons do.</summary>
+	protected void Open(MUSceneID scene)
+	{
+		LogIn("Config");
+		ChangeScene(scene);
 	}
 
 	/// <summary>Pages through a first-visit tutorial slide and closes it.</summary>
@@ -107,60 +54,31 @@ public abstract class GameJobTest : IDisposable
 		for (int page = 1; page < pages; page++)
 		{
 			RunUntil(() => Shows(page + "/" + pages));
-			Host.Call("OnPushNextArrow");
+			Call("OnPushNextArrow");
 		}
 		RunUntil(() => Shows(pages + "/" + pages) && Shows("閉じる"));
-		Tap("閉じる");
-	}
-
-	/// <summary>Logs in, then moves to the scene as the game's buttons do.</summary>
-	protected void Open(MUSceneID scene)
-	{
-		LogIn("Config");
-		MUGame.ChangeScene(scene);
-		RunUntil(() => _scenes.Last() == scene.ToString() && !MUGameManager.instance.isTransitioningScene);
-	}
-
-	protected List<string> Screen() => Host.Screen();
-
-	protected bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	protected bool Logged(string part) => _log.Any(line => line.Contains(part));
-
-	protected void RunUntil(Func<bool> done, float seconds = 20f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
+		Press("閉じる");
 	}
 
 	/// <summary>Taps once the dialogs have settled (a hiding dialog still shows its old buttons).</summary>
-	protected void Tap(string name)
+	protected void Press(string name)
 	{
 		Host.RunSeconds(0.5f);
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
+		Tap(name);
 	}
 
-	protected void Load(string scene)
-	{
-		SceneManager.LoadScene(scene);
-		Host.RunSeconds(1f);
-	}
-}
-
-public class MissionProfileTests : GameJobTest
-{
-	private bool Requested(string scene) => _scenes.Contains(scene) || Logged("Scene '" + scene + "' couldn't be loaded");
-
-	private static bool Interactable(string label) => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().First(t => t.text == label).GetComponentInParent<UnityEngine.UI.Button>().interactable;
-
-	private void TypeAndCheck(string field, string text)
+	/// <summary>Types into a field whose change is wired in the editor to its content's OnValueChanged.</summary>
+	protected void TypeAndCheck(string field, string text)
 	{
 		Assert.StartsWith("typed", Host.Type(field, text));
-		Host.Call("OnValueChanged");
+		Call("OnValueChanged");
 	}
 
+	protected static bool Interactable(string label) => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().First(t => t.text == label).GetComponentInParent<UnityEngine.UI.Button>().interactable;
+}
+
+public class MissionProfileTests : MenuJobTest
+{
 	[Fact]
 	public void MissionTabsAcceptOneClaimAllAndJumpToTheMissionsScene()
 	{
@@ -172,25 +90,25 @@ public class MissionProfileTests : GameJobTest
 		Assert.Contains("Mission/Top/Tabs/normal/Badge/Number: 1", Screen());
 		Assert.Equal(2, Screen().Count(line => line.EndsWith("Button/Label: 受け取り")));
 
-		Host.Call("OnPushButton", "受け取り");
+		Call("OnPushButton", "受け取り");
 		RunUntil(() => Shows("課題達成") && !Shows("ログインしよう"));
 		Assert.Contains("Mission/Top/Tabs/normal/Badge/Number: 1", Screen());
-		Tap("OK");
+		Press("OK");
 
-		Host.Call("OnPushAllGetRewardButton");
+		Call("OnPushAllGetRewardButton");
 		RunUntil(() => Shows("課題報酬受け取り"));
 		Assert.Contains(Screen(), line => line.Contains("タカラット × <color=orange>20</color>"));
-		Tap("閉じる");
+		Press("閉じる");
 		RunUntil(() => !Shows("衣装を着替えよう"));
 		Assert.DoesNotContain(Screen(), line => line.Contains("Tabs/normal/Badge"));
-		Host.Call("OnPushAllGetRewardButton");
+		Call("OnPushAllGetRewardButton");
 		RunUntil(() => Shows("達成したミッションがありません"));
-		Tap("閉じる");
+		Press("閉じる");
 
-		Tap("daily");
-		Host.Call("OnPushChangeMissionType", "daily");
+		Press("daily");
+		Call("OnPushChangeMissionType", "daily");
 		RunUntil(() => Shows("トレーニングしよう"));
-		Host.Call("OnPushButton", "チャレンジ");
+		Call("OnPushButton", "チャレンジ");
 		RunUntil(() => Requested("Training"));
 	}
 
@@ -214,7 +132,7 @@ public class MissionProfileTests : GameJobTest
 		UnityEngine.Object.Destroy(menu.gameObject);
 		CloseSlides(2);
 		RunUntil(() => Shows("コード発行"));
-		Tap("コード発行");
+		Press("コード発行");
 		RunUntil(() => Shows("パスワードを入力してください"));
 		string code = Screen().First(line => line.Contains("/Code: ")).Split(": ")[1];
 		Assert.Equal(16, code.Length);
@@ -227,24 +145,23 @@ public class MissionProfileTests : GameJobTest
 		Assert.False(Interactable("設定"));
 		TypeAndCheck("PasswordAgainInput", "password1");
 		Assert.True(Interactable("設定"));
-		Tap("設定");
+		Press("設定");
 		RunUntil(() => Shows("password1") && Shows(code));
 
 		NewDevice();
-		StartApp();
 		Load("Title");
-		Host.Call("OnTakeOver");
+		Call("OnTakeOver");
 		RunUntil(() => Shows("引き継ぎコード入力"));
 		TypeAndCheck("CodeInput", code);
 		TypeAndCheck("PassInput", "password9");
-		Tap("決定");
+		Press("決定");
 		RunUntil(() => Shows("引き継ぎ失敗"));
-		Tap("再入力");
+		Press("再入力");
 		RunUntil(() => Shows("[" + code + "]") && !Shows("引き継ぎ失敗"));
 		TypeAndCheck("PassInput", "password1");
-		Tap("決定");
+		Press("決定");
 		RunUntil(() => Shows("引き継ぎ成功"));
-		Tap("閉じる");
+		Press("閉じる");
 		RunUntil(() => Requested("Home"));
 		Assert.Equal(userId, MUGameManager.instance.ownUserData.userId);
 	}

@@ -1,39 +1,25 @@
 // Tests of the plug-in stand-ins' own rules: the CRI cue list read from the acb bytes, cue time on the frame clock, a tween's end.
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class PluginTests
+public class PluginTests : GameRun
 {
-	[Fact]
-	public void AcbTextGivesItsCuesWithLengths()
+	[Theory]
+	[InlineData("click_loop 1000\r\nbgm_01\t90500\n\n", "click_loop 1000|bgm_01 90500")]
+	[InlineData(new byte[] { 0x40, 0x55, 0x54, 0x46, 0xff, 0xfe, 0x00, 0x0a }, "")]
+	[InlineData(new byte[0], "")]
+	public void AcbTextGivesItsCuesWithLengthsAndOtherBytesNone(object acb, string cues)
 	{
-		CriAtom.AddCueSheet("rhythm", Encoding.UTF8.GetBytes("click_loop 1000\r\nbgm_01\t90500\n\n"), null, null);
-
-		var cues = CriAtom.GetAcb("rhythm").GetCueInfoList();
-
-		Assert.Equal(2, cues.Length);
-		Assert.Equal("click_loop", cues[0].name);
-		Assert.Equal(1000, cues[0].length);
-		Assert.Equal("bgm_01", cues[1].name);
-		Assert.Equal(90500, cues[1].length);
-	}
-
-	[Fact]
-	public void UnknownAcbGivesNoCues()
-	{
-		CriAtom.AddCueSheet("binary", new byte[] { 0x40, 0x55, 0x54, 0x46, 0xff, 0xfe, 0x00, 0x0a }, null, null);
-		CriAtom.AddCueSheet("blank", new byte[0], null, null);
-
-		Assert.Empty(CriAtom.GetAcb("binary").GetCueInfoList());
-		Assert.Empty(CriAtom.GetAcb("blank").GetCueInfoList());
+		CriAtom.AddCueSheet("sheet", acb as byte[] ?? Encoding.UTF8.GetBytes((string)acb), null, null);
+		Assert.Equal(cues, string.Join("|", CriAtom.GetAcb("sheet").GetCueInfoList().Select(c => c.name + " " + c.length)));
 	}
 
 	[Fact]
 	public void CueTimeFollowsTheFrameClockAndEndsAfterItsLength()
 	{
-		Host.Reset();
 		CriAtom.AddCueSheet("se", Encoding.UTF8.GetBytes("tap 1000"), null, null);
 		var player = new CriAtomExPlayer();
 		player.SetCue(CriAtom.GetAcb("se"), "tap");
@@ -50,7 +36,6 @@ public class PluginTests
 	[Fact]
 	public void TweenEndsExactlyOnItsTarget()
 	{
-		Host.Reset();
 		var image = new GameObject("fade").AddComponent<Image>();
 		var tween = uTools.uTweenAlpha.Begin(image.gameObject, 0.5f, 0f, 0.3f, 1f);
 		tween.easeType = uTools.EaseType.easeInQuart;

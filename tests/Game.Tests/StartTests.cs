@@ -1,12 +1,8 @@
 // Tests of the game's start (issue 4): Splash → Title, the title's login flow, support menu and take-over dialog, server errors and the scene history, run as the player runs them, with the server stand-in in-process; then rules of the server client.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,100 +31,12 @@ public class StartTestServerApi : MUServerApi
 	public string SendJson(string json) => JsonToSendJson(json);
 }
 
-public class StartTests : IDisposable
+public class StartTests : GameRun
 {
-	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-start-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly List<string> _log = new List<string>();
-	private readonly List<string> _scenes = new List<string>();
-	private GameServer.Server _server;
-
 	public StartTests()
 	{
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		ResetStatics();
 		StartTestScene.s_started = 0;
-		Host.Reset();
-		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
 		StartServer();
-	}
-
-	public void Dispose()
-	{
-		Host.Reset();
-		_server?.Stop();
-		ResetStatics();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
-
-	/// <summary>The game's caches of the device's paths, id and settings, so each test starts as a fresh install.</summary>
-	private static void ResetStatics()
-	{
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		Static(typeof(MUGameSetting), "s_instance", null);
-	}
-
-	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	/// <summary>A file of the repository, found from this source file's place in it.</summary>
-	private static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	private void StartServer()
-	{
-		_server = new GameServer.Server();
-		_server.Start(GameServer.Server.PortFromGameSetting());
-	}
-
-	private JsonObject Call(string api, JsonObject body)
-	{
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result).AsObject();
-	}
-
-	/// <summary>A user created on the server for the game's device id, as on an earlier day; its user id.</summary>
-	private int ReturningPlayer(int tutorialStep)
-	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", tutorialStep);
-		return (int)Call("General/Login", new JsonObject { ["deviceId"] = MUDeviceId.id })["data"]["userId"];
-	}
-
-	private List<string> Screen() => Host.Screen();
-
-	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	private bool Logged(string part) => _log.Any(line => line.Contains(part));
-
-	/// <summary>The scene was loaded, or its load was asked for while the scene has no root class yet.</summary>
-	private bool Requested(string scene) => _scenes.Contains(scene) || Logged("Scene '" + scene + "' couldn't be loaded");
-
-	private void RunUntil(Func<bool> done, float seconds = 20f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
-	}
-
-	private void Tap(string name)
-	{
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
-	}
-
-	private void Load(string scene)
-	{
-		SceneManager.LoadScene(scene);
-		Host.RunSeconds(1f);
 	}
 
 	[Fact]
@@ -151,7 +59,7 @@ public class StartTests : IDisposable
 		Load("Title");
 		Assert.Contains("Title/_userIdText: Ver." + Application.version, Screen());
 
-		Host.Call("StartGame");
+		Call("StartGame");
 		RunUntil(() => Shows("同意する"));
 		Assert.True(Shows("利用規約"));
 		Tap("同意する");
@@ -164,7 +72,7 @@ public class StartTests : IDisposable
 
 		RunUntil(() => Shows("する"));
 		Assert.Contains(Screen(), line => line.Contains("ファイルサイズ：258B"));
-		Assert.Equal(0, (int)Call("User/Exists", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android" })["code"]);
+		Assert.Equal(0, (int)Call("User/Exists", new JsonObject { ["os"] = "android" })["code"]);
 		Assert.Equal(0, MUStorageParam<MUTutorialParam>.ReadInt("Step", -1));
 		Tap("する");
 		RunUntil(() => Shows("完了"));
@@ -179,12 +87,12 @@ public class StartTests : IDisposable
 	[Fact]
 	public void TitleReturningPlayerLogsInAndGoesHomeThenShowsTheId()
 	{
-		int userId = ReturningPlayer(2);
+		int userId = ReturningPlayer();
 		_server.loginBonus = false;
 		Load("Title");
 		Assert.DoesNotContain(Screen(), line => line.Contains("ID "));
 
-		Host.Call("StartGame");
+		Call("StartGame");
 		RunUntil(() => Requested("Home"));
 		Assert.Equal(userId, MUGameManager.instance.ownUserData.userId);
 		Assert.Equal(10000, MUGameManager.instance.ownUserData.enne);
@@ -197,24 +105,24 @@ public class StartTests : IDisposable
 	public void TitleSupportMenuDownloadsClearsTheCacheAndOpensTakeOver()
 	{
 		Load("Title");
-		Host.Call("OnPushMenuButton");
+		Call("OnPushMenuButton");
 		RunUntil(() => Shows("キャッシュ削除"));
 		Assert.True(Shows("一括ダウンロード") && Shows("お問い合わせ"));
 
-		Host.Call("OnDownload");
+		Call("OnDownload");
 		RunUntil(() => Shows("する"));
 		Tap("する");
 		RunUntil(() => Shows("完了"));
 		Tap("完了");
 		RunUntil(() => _scenes.Count(scene => scene == "Title") == 2 && !MUGameManager.instance.isTransitioningScene);
-		Host.Call("OnPushMenuButton");
+		Call("OnPushMenuButton");
 		RunUntil(() => Shows("キャッシュ削除"));
-		Host.Call("OnDownload");
+		Call("OnDownload");
 		RunUntil(() => Shows("全てダウンロード済みです"));
 		Tap("OK");
 		Assert.True(MUAssetBundleInfos.ExistsStorage());
 
-		Host.Call("OnCacheClear");
+		Call("OnCacheClear");
 		RunUntil(() => Shows("キャッシュ削除しますか？"));
 		Tap("はい");
 		RunUntil(() => Shows("キャッシュが削除されました"));
@@ -222,7 +130,7 @@ public class StartTests : IDisposable
 		Assert.Equal(0, MUStorageParam<MUGameParam>.ReadInt("CacheClear", 0));
 		Tap("OK");
 
-		Host.Call("OnTakeOver");
+		Call("OnTakeOver");
 		RunUntil(() => Shows("引き継ぎコード入力"));
 	}
 
@@ -232,7 +140,7 @@ public class StartTests : IDisposable
 		_server.Stop();
 		_server = null;
 		Load("Title");
-		Host.Call("StartGame");
+		Call("StartGame");
 		RunUntil(() => Shows("リトライ"));
 		Assert.True(Shows("通信エラー (-1)"));
 
@@ -244,7 +152,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void AnExpiredSessionLogsInAgainAndRetries()
 	{
-		ReturningPlayer(2);
+		ReturningPlayer();
 		Load("Title");
 		int loginCode = -9;
 		MUGameManager.instance.Init((code, policy) => loginCode = code);
@@ -268,8 +176,7 @@ public class StartTests : IDisposable
 		Assert.Equal(1, StartTestScene.s_started);
 
 		MUGameManager manager = MUGameManager.instance;
-		manager.ChangeScene(MUSceneID.Config);
-		RunUntil(() => manager.currentScene == MUSceneID.Config);
+		ChangeScene(MUSceneID.Config);
 		Assert.True(manager.CanGoBackToPrevScene());
 
 		Assert.True(manager.GoBackToPrevScene());

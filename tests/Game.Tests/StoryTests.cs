@@ -31,8 +31,7 @@ public class StoryTests : IDisposable
 {
 	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-story-tests-" + Guid.NewGuid().ToString("N"));
 	private readonly List<string> _log = new List<string>();
-	private readonly List<string> _scenes = new List<string>();
-	private readonly GameServer.Server _server = new GameServer.Server();
+	private GameServer.Server _server = new GameServer.Server();
 
 	public StoryTests()
 	{
@@ -43,7 +42,6 @@ public class StoryTests : IDisposable
 		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
 		Host.Reset();
 		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
 		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
 		Host.RegisterScene("AdventurePart", typeof(StoryTestScene));
 		Host.RegisterScene("ActionPart", typeof(StoryTestScene));
@@ -67,6 +65,21 @@ public class StoryTests : IDisposable
 			if (File.Exists(Path.Combine(dir.FullName, relative)))
 				return Path.Combine(dir.FullName, relative);
 		throw new FileNotFoundException(relative);
+	}
+
+	/// <summary>Restarts the server on a copy of its data changed by edit (file name → its JSON).</summary>
+	private void RestartServer(Action<Dictionary<string, JsonNode>> edit)
+	{
+		_server.Stop();
+		string dir = Path.Combine(_data, "server");
+		Directory.CreateDirectory(dir);
+		var files = Directory.GetFiles(Path.GetDirectoryName(FindUp("stubs/GameServer/data/misc.json")), "*.json").ToDictionary(f => Path.GetFileNameWithoutExtension(f), f => JsonNode.Parse(File.ReadAllText(f)));
+		edit(files);
+		foreach (var file in files)
+			File.WriteAllText(Path.Combine(dir, file.Key + ".json"), file.Value.ToJsonString());
+		_server = new GameServer.Server(dir);
+		_server.Start(GameServer.Server.PortFromGameSetting());
+		_server.loginBonus = false;
 	}
 
 	private JsonNode Call(string api, JsonObject body)
@@ -199,6 +212,222 @@ public class StoryTests : IDisposable
 	public void StoryRegularPicksSingerAndPerformerShowsMissionsAndStartsTheShowWithTickets()
 	{
 		Open(MUSceneID.StoryRegular);
-		Assert.True(false, string.Join("\n", Screen()) + "\nLOG\n" + string.Join("\n", _log));
+		Assert.True(Shows("はじまりの歌 EASY") && Shows("水のワルツ NORMAL"));
+		Assert.Equal("紗曲 なな瀬", Shown("StoryRegular/_topMenuCanvas/_singerName"));
+		Tap("水のワルツ NORMAL");
+		Assert.Equal("NORMAL", Shown("StoryRegular/_topMenuCanvas/_musicUnit/_difficulty"));
+		Assert.Equal("幻芭 ゆら", Shown("StoryRegular/_topMenuCanvas/_singerName"));
+		Tap("はじまりの歌 EASY");
+
+		Call("OnPushSelectSingerActor");
+		RunUntil(() => Shows("シンガー選択"));
+		Tap("黒憧 ましろ");
+		Tap("決定");
+		Host.RunSeconds(1f);
+		Assert.Equal("黒憧 ましろ", Shown("StoryRegular/_topMenuCanvas/_singerName"));
+		Assert.Equal("<stage_013>", Shown("StoryRegular/_topMenuCanvas/_musicUnit/_stagePhoto"));
+		Host.RunSeconds(1f);
+
+		Call("OnPushSelectMusic");
+		RunUntil(() => Shown("StoryRegular/_uiCanvas/_sceneLabel") == "<label_selectcast>");
+		Host.RunSeconds(1f);
+		Assert.Equal("建神 百", Shown("StoryRegular/_selectCastCanvas/_performerName"));
+		Assert.Equal("ステージ仲間 ケン", Shown("StoryRegular/_selectCastCanvas/_singerName"));
+		Assert.Equal("112", Shown("StoryRegular/_selectCastCanvas/_rhythm"));
+
+		Call("OnPushSelectCastActor");
+		RunUntil(() => Shows("パフォーマー選択"));
+		Host.RunSeconds(1f);
+		Call("OnPushRightArrow");
+		Host.RunSeconds(1f);
+		Tap("決定");
+		Host.RunSeconds(1f);
+		string performer = Shown("StoryRegular/_selectCastCanvas/_performerName");
+		Assert.NotEqual("建神 百", performer);
+
+		Call("OnPushShowStatusDetailButton");
+		RunUntil(() => Shows("ステータス詳細"));
+		Assert.Equal(performer, Shown("StoryRegular/_uiCanvas/_uiMenu/MUContentDialog(Clone)/Window/Content/MUSelectPerformanceStatusDetailDialogContent(Clone)/_performerName"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		Call("OnPushMusicMission");
+		RunUntil(() => Shows("達成報酬獲得"), 30f);
+		Assert.True(Shows("50コンボ以上達成") && Shows("1回プレイ"));
+		Assert.Equal(7, Have(11));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		Call("OnPushSelectCastButton");
+		RunUntil(() => Shows("公演確認"));
+		Assert.True(Shows("チケット 5 → 4"));
+		Tap("公演スタート");
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
+		var start = (MUACStartData)StoryTestScene.s_data;
+		Assert.Equal(1, start.repertoireId);
+		Assert.Equal(MUStageDifficulty.Type.Easy, start.difficulty);
+		Assert.Equal("はじまりの歌", start.stageDisplayName);
+		Assert.Equal(4, start.singerId);
+		Assert.Equal("stage_013", start.stageName);
+		Assert.Equal("ステージ仲間 ケン", start.singerOwnerName);
+		Assert.Equal(performer, MUChara.Infos.GetName((int)start.performerId));
+	}
+
+	[Fact]
+	public void StoryRehearsalAndEventReachTheStartOfAShowWithTheirSingers()
+	{
+		Open(MUSceneID.StoryRehearsal);
+		Assert.True(Shows("はじまりの歌 EASY") && Shows("水のワルツ NORMAL"));
+		Assert.Null(Shown("StoryRehearsal/_topMenuCanvas/_singerName"));
+		Call("OnPushSelectMusic");
+		RunUntil(() => Shown("StoryRehearsal/_uiCanvas/_sceneLabel") == "<label_selectcast>");
+		Host.RunSeconds(1f);
+		Assert.Equal("建神 百", Shown("StoryRehearsal/_selectCastCanvas/_performerName"));
+		Call("OnPushSelectCastButton");
+		RunUntil(() => Shows("公演確認"));
+		Tap("公演スタート");
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
+		var rehearsal = (MUACStartData)StoryTestScene.s_data;
+		Assert.Equal(3, rehearsal.repertoireId);
+		Assert.Equal(0, rehearsal.singerId);
+		Assert.Equal("stage_011", rehearsal.stageName);
+
+		MUGameManager.instance.ChangeScene(MUSceneID.StoryEvent);
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEvent && !MUGameManager.instance.isTransitioningScene);
+		Host.RunSeconds(1f);
+		Assert.True(Shows("響くメロディ EASY"));
+		Assert.Equal("立歌 響", Shown("StoryEvent/_topMenuCanvas/_singerName"));
+		Call("OnPushBoostItem");
+		RunUntil(() => Shows("イベントブースト確認"));
+		Assert.True(Shows("ブーストドリンク ×1  イベントポイントが増える"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+
+		Call("OnPushEarlyUpdateActor");
+		Call("OnPushSelectMusic");
+		RunUntil(() => Shown("StoryEvent/_uiCanvas/_sceneLabel") == "<label_selectcast>");
+		Host.RunSeconds(1f);
+		Assert.Equal("立歌 響", Shown("StoryEvent/_selectCastCanvas/_singerName"));
+		Assert.Equal(15, UnityEngine.Object.FindObjectOfType<MUStoryEventActor>().GetSingerId());
+		Call("OnPushSelectCastButton");
+		RunUntil(() => Shows("公演確認"));
+		Tap("公演スタート");
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
+		var show = (MUACStartData)StoryTestScene.s_data;
+		Assert.Equal(5, show.repertoireId);
+		Assert.Equal(15, show.singerId);
+		Assert.Equal(1, show.eventRenditionId);
+		Assert.Equal(MUSinger.Type.Npc, show.singerType);
+	}
+
+	[Fact]
+	public void WaitingRoomPlaysVoicesAndMusicAndChangesTheCast()
+	{
+		Open(MUSceneID.WaitingRoom);
+		Assert.Equal(2, UnityEngine.Object.FindObjectOfType<MUWaitingRoom3D>().GetActorId());
+		Call("OnPushPlayVoice");
+		Host.RunSeconds(2f);
+		Assert.True(Shows("ごきげんよう") && Shows("おつかれさま"));
+		Assert.Null(Host.Find("Buttons/Voice"));
+		Call("OnPush", "ごきげんよう");
+		Host.RunSeconds(1.5f);
+		Assert.True(MUGameManager.instance.PlayVoicePlaying());
+		Assert.True(Shows("<icon_stop>") && Shows("00:01/00:03"));
+		Host.RunSeconds(3f);
+		Assert.False(Shows("<icon_stop>"));
+
+		Call("OnPushReturn");
+		Host.RunSeconds(2f);
+		Call("OnPushPlayMusic");
+		Host.RunSeconds(2f);
+		Assert.True(Shows("月夜のセレナーデ"));
+		Call("OnPush", "月夜のセレナーデ");
+		Host.RunSeconds(1f);
+		Assert.Equal("music_003", MUGameManager.instance.audioBGM.clip.name);
+		Assert.True(MUGameManager.instance.audioBGM.isPlaying);
+		Call("OnPushClearButton");
+		Host.RunSeconds(2f);
+
+		Call("OnPushChangeCast");
+		RunUntil(() => Shows("キャラ選択"));
+		Host.RunSeconds(1f);
+		Assert.True(Shows("建神 百") && Shows("<wr_cast_waon>"));
+		Assert.False(Shows("布袋 はつ飛"));
+		Tap("狛守 和音");
+		Call("OnPushCast", "_lvc");
+		Tap("決定");
+		Host.RunSeconds(5f);
+		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<MUWaitingRoom3D>().GetActorId());
+		Call("OnPushPlayVoice");
+		Host.RunSeconds(2f);
+		Assert.True(Shows("こんにちは"));
+		Assert.False(Shows("ごきげんよう"));
+	}
+
+	[Fact]
+	public void ShowsAreRefusedWithoutTicketsAndEventsOutsideTheirPeriod()
+	{
+		RestartServer(data =>
+		{
+			data["misc"]["start"]["ticket"] = 0;
+			data["stories"]["eventRendition"]["endDate"] = "2021-01-01 00:00:00";
+		});
+		Open(MUSceneID.StoryRegular);
+		Call("OnPushSelectCastButton");
+		RunUntil(() => Shows("公演確認"));
+		Tap("公演スタート");
+		RunUntil(() => Shows("チケット不足"));
+		Tap("チケット購入へ");
+		RunUntil(() => Shows("チケットショップ"));
+		Assert.True(Shows("チケット 1枚  タカラット×5"));
+		Assert.Equal(MUSceneID.StoryRegular, MUGameManager.instance.currentScene);
+
+		MUGameManager.instance.ChangeScene(MUSceneID.StoryEvent);
+		RunUntil(() => Shows("イベント開催期間外"));
+		Host.RunSeconds(1f);
+		Assert.Single(Screen(), line => line.EndsWith(": イベント開催期間外"));
+		Assert.False(Shows("響くメロディ EASY"));
+
+		MUGameManager.instance.ChangeScene(MUSceneID.StoryEventTop);
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEventTop && Shows("イベント開催期間外"));
+		Assert.False(Shows("響のステージ 前編"));
+	}
+
+	[Fact]
+	public void RepertoiresReadTheirSingersPerformersStagesAndTheLastPlay()
+	{
+		var data = PRITALIX.JWData.CreateWithJsonString<MUSelectPerformanceJWData.RepertoireListData>(
+			"{\"repertoireList\": [{\"repertoireId\": 1, \"starAttr\": \"mizu\", \"singerList\": \"3,4\", \"performerList\": [1, 2], \"music\": {\"title\": \"曲\", \"stageList\": [{\"difficulty\": \"normal\", \"cost\": 2, \"stageResource\": [{\"singerId\": 3, \"resourceId\": \"stage_1\"}]}]}}, {\"repertoireId\": 2, \"singerList\": \"\"}],"
+			+ " \"logData\": {\"repertoireId\": 2, \"performerId\": 6, \"singerId\": 0}}");
+		var first = data.repertoireList[0];
+		Assert.Equal(new List<int> { 3, 4 }, first.GetSingerList());
+		Assert.Equal(new List<int> { 1, 2 }, first.GetPerformerList());
+		Assert.Equal(MUStarAttr.Mizu, first.starAttr);
+		Assert.Equal(MUStageDifficulty.Type.Normal, first.music.stageList[0].difficulty);
+		Assert.Equal("stage_1", first.music.stageList[0].stageResourceList[0].resourceId);
+		Assert.Empty(data.repertoireList[1].GetSingerList());
+		Assert.Empty(data.repertoireList[1].GetPerformerList());
+		Assert.Equal(6, data.logData.performerId);
+
+		var npc = PRITALIX.JWData.CreateWithJsonString<MUSelectPerformanceJWData.PlayNPCSingerData>("{\"singerId\": 15, \"costumes\": [900913153], \"singerType\": \"npc\"}");
+		Assert.Equal("15", npc.singerId);
+		Assert.Equal(MUSinger.Type.Npc, npc.singerType);
+	}
+
+	[Fact]
+	public void TradeRowsOfOneCharacterListSoldOutLastAndNeedTheirPriceAndStock()
+	{
+		var rows = new List<MUTradeData.ListItemInfo>();
+		foreach (var (actor, price, stock, bought) in new[] { (1, 5, 1, 1), (1, 10, 3, 0), (6, 5, 1, 0), (1, 40, 2, 0) })
+		{
+			var row = new MUTradeData.ListItemInfo { actorid = actor, itemvalue = price, itemcount = stock, buycount = bought, itemname = actor + "/" + price };
+			row.SetTradeable(30);
+			rows.Add(row);
+		}
+		var sorted = new GameObject("sort").AddComponent<MUTradeItemSortFilter>().GetSortFilterdItems(rows, 30, 1).Cast<MUTradeData.ListItemInfo>().ToList();
+		Assert.Equal(new[] { "1/10", "1/40", "1/5" }, sorted.Select(r => r.itemname));
+		Assert.Equal(new[] { true, false, false }, sorted.Select(r => r.istradeable));
 	}
 }

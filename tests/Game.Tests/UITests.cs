@@ -22,15 +22,9 @@ public class UIDownOnly : MonoBehaviour, IPointerDownHandler
 	public void OnPointerDown(PointerEventData eventData) => UIRecorder.s_calls.Add(name + ".down");
 }
 
-public class UITests : IDisposable
+public class UITests : GameRun
 {
-	public UITests()
-	{
-		Host.Reset();
-		UIRecorder.s_calls.Clear();
-	}
-
-	public void Dispose() => Host.Reset();
+	public UITests() => UIRecorder.s_calls.Clear();
 
 	static GameObject Child(GameObject parent, string name)
 	{
