@@ -10,6 +10,7 @@ using PRITALIX;
 public class MUStoryEventTopManager : MUScene
 {
 	[SerializeField] private GameObject _dialogRoot;
+	[SerializeField] private MUUIMenuRef _uiMenuRef;
 	[SerializeField] private Text _eventName;
 	[SerializeField] private Text _term;
 	[SerializeField] private Text _point;
@@ -73,7 +74,9 @@ public class MUStoryEventTopManager : MUScene
 				{
 					_rankingReward.SetRankingInfo(_reward, true);
 				}
-				completion();
+				var requests = new List<UUResources.IRequest>();
+				_uiMenuRef.AddResourcesRequests(requests);
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), result => completion(), pv => progress(0.5f + pv * 0.5f));
 			});
 		});
 	}

@@ -101,14 +101,18 @@ namespace GameServer
 			
 			// ---- actors and costumes ----
 			Api("Actor/List", c => O("list", A("actors", "profiles").Select(p => O("actorId", p["actorId"], "idx", p["idx"], "unlocked", p["unlocked"] != null ? ToInt(p["unlocked"]) : 1, "name", p["name"]))));
-			Api("CastList/ActorMainList", c => O("list", A("actors", "profiles").Select(p =>
+			Api("CastList/ActorMainList", c =>
 			{
-				JsonObject o = Clone(p);
-				o["unlocked"] = p["unlocked"] != null ? ToInt(p["unlocked"]) : 1;
-				o["favor"] = Favor(c.user, ToInt(p["actorId"]));
-				o["unread"] = 0;
-				return (JsonNode)o;
-			})));
+				Count(c.user, "cast");
+				return O("list", A("actors", "profiles").Select(p =>
+				{
+					JsonObject o = Clone(p);
+					o["unlocked"] = p["unlocked"] != null ? ToInt(p["unlocked"]) : 1;
+					o["favor"] = Favor(c.user, ToInt(p["actorId"]));
+					o["unread"] = 0;
+					return (JsonNode)o;
+				}));
+			});
 			Api("Costume/UserList", c => O(
 				"list", c.user.costumes.Values,
 				"master", c.user.costumes.Keys.Select(id => Costume(id)).Where(m => m != null)));

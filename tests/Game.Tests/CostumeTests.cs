@@ -33,18 +33,23 @@ public class CostumeTests : GameRun
 			ReturningPlayer();
 		}
 		ChangeScene(scene, data, MUSceneTransitionType.QuickStar);
-		while (Shows("閉じる") || Shows("次へ"))
+		for (int page = 0; page < 5 && Screen().Any(line => line.Contains("MUTutorialSlideDialog(Clone)/Window/Page")); page++)
 		{
-			Tap(Shows("次へ") ? "次へ" : "閉じる");
+			if (Shows("閉じる"))
+				Tap("閉じる");
+			else
+				Call("OnPushNextArrow");
 			Host.RunSeconds(1f);
 		}
+		Assert.DoesNotContain(Screen(), line => line.Contains("MUTutorialSlideDialog(Clone)"));
 	}
 
 	private static T Find<T>() where T : Component => Object.FindObjectOfType<T>();
 
+	/// <summary>Taps the list's row at the index (rows share one name, so the tap goes to the row itself).</summary>
 	private static void Select(MUUIListViewController list, int index)
 	{
-		list.GetComponentsInChildren<MUUIListItemView>()[index].GetComponent<Button>().onClick.Invoke();
+		UnityEngine.EventSystems.EventSystem.Tap(list.GetComponentsInChildren<MUUIListItemView>()[index].gameObject);
 		Host.RunFrame();
 	}
 
