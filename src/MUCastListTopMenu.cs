@@ -23,7 +23,7 @@ public class MUCastListTopMenu : MUBaseCanvas
 		foreach (var pair in PRIVITRACharacterID.characterID)
 		{
 			int id = pair.Key;
-			requests.Add(new UUResources.Request<Texture2D>("actor2d/" + PRIVITRACharacterID.characterDefaultPrefabID[id], r =>
+			requests.Add(new UUResources.Request<Texture2D>("actor2d/thumbnail/" + PRIVITRACharacterID.characterDefaultPrefabID[id], r =>
 			{
 				if (r.asset != null)
 				{

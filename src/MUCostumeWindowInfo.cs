@@ -24,7 +24,6 @@ public class MUCostumeWindowInfo : MUUIListItemView
 		public CostumeWindowInfo(MUCostumeData data)
 		{
 			basedata = data;
-			_text = data.name;
 		}
 	}
 

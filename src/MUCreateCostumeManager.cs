@@ -14,7 +14,7 @@ public class MUCreateCostumeManager : MUScene
 	[SerializeField] MUCostumeGachaResult _resultCanvas;
 	[SerializeField] GameObject _showPrefab;
 
-	public static MUCreateCostume_CHANGE_CANVAS _currentCanvas;
+	static MUCreateCostume_CHANGE_CANVAS _currentCanvas;
 	static MUCreateCostume_CHANGE_CANVAS _setCanvas;
 	static bool _isChangeAction;
 	static System.Action _action;
@@ -55,7 +55,7 @@ public class MUCreateCostumeManager : MUScene
 				UUResources.RequestGroup.LoadGroup(requests.ToArray(), r =>
 				{
 					_topMenuCanvas._changeActor = _characterCanvas.ChangeActor;
-					_topMenuCanvas.GachaWindowInit(OnPushGacha, _seriesList, costumeId => _characterCanvas.ChangeActor(new List<int> { costumeId }), data is int ? (int)data : -1);
+					_topMenuCanvas.GachaWindowInit(OnPushGacha, _seriesList, costumeId => _characterCanvas.ChangeActor(new List<int> { costumeId }));
 					_uiCanvas.UpdateSceneLabel("CreateCostume");
 					_isChangeAction = false;
 					_currentCanvas = MUCreateCostume_CHANGE_CANVAS.TOP_MENU;

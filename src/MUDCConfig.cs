@@ -54,18 +54,21 @@ public class MUDCConfig : MUDialogContent {
 	}
 
 	/// <summary>
-	/// プッシュ通知はローカル通知の各種類にも反映する.
+	/// タイミング調整の値もここで保存する. プッシュ通知を切り替えるとローカル通知の各種類も切り替える.
 	/// </summary>
 	public void OnOk() {
 		MUAudioBGM.Apply();
 		MUAudioSE.Apply();
 		MUAudioVoice.Apply();
+		MUACConfig.RhythmOffset.Apply();
 		MUGameSetting.ScreenFixed = _screenFixed.isOn;
+		if (_pushNotification.isOn != MUGameSetting.PushNotification) {
+			foreach (var type in new OptionType[] { OptionType.REMOTE_NOTICE, OptionType.FARM_NOTICE, OptionType.QUEST_NOTICE }) {
+				MUUserOptionInfo.main.SetOption(type, _pushNotification.isOn);
+			}
+		}
 		MUGameSetting.PushNotification = _pushNotification.isOn;
 		MUGameSetting.Apply();
-		foreach (var type in new OptionType[] { OptionType.REMOTE_NOTICE, OptionType.FARM_NOTICE, OptionType.QUEST_NOTICE }) {
-			MUUserOptionInfo.main.SetOption(type, _pushNotification.isOn);
-		}
 		MUUserOptionInfo.main.lowQualityActive = _lowQuality.isOn;
 		MUUserOptionInfo.UpdateOption();
 	}

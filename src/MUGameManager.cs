@@ -228,9 +228,9 @@ public class MUGameManager : MonoBehaviour
 	{
 		get
 		{
-			// Count - 2 is the entry before the newest; it is null when fewer than two entries
-			// exist. The name must parse as an MUSceneID or Enum.Parse throws.
-			MUGameManager.SceneTransitionHistory sceneTransitionHistory = UUExt.SafeGet<MUGameManager.SceneTransitionHistory>(this._sceneTransitionHistories, this._sceneTransitionHistories.Count - 2);
+			// The entry before the current position; it is null at the first entry. The name must
+			// parse as an MUSceneID or Enum.Parse throws.
+			MUGameManager.SceneTransitionHistory sceneTransitionHistory = UUExt.SafeGet<MUGameManager.SceneTransitionHistory>(this._sceneTransitionHistories, this._historyPosition - 1);
 			return ( sceneTransitionHistory != null ) ? ((MUSceneID)Enum.Parse(typeof(MUSceneID), sceneTransitionHistory.name)) : MUSceneID.Invalid;
 		}
 	}

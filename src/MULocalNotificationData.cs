@@ -69,6 +69,7 @@ public class MULocalNotificationData : PRITALIX.JWData
     {
         proc.Property( "notifiyType" , ref _notifiType , 0 );
         proc.Property( "notifiyId" , ref _notifiId , 0 );
+        proc.Property( "fireTime" , ref _fireTime , default(System.DateTime) );
         proc.Property( "message" , ref _message , string.Empty );
         proc.Property( "notification" , ref _notification , false );
         proc.Property( "badgeNumber" , ref _badgeNumber , 0 );

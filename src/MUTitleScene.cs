@@ -57,7 +57,7 @@ public class MUTitleScene : MUScene {
 		UpdateAppInfo();
 
 		//ローカル通知初期化
-		LocalNotificationManager.Init();
+		MULocalNotificationManager.Init();
 	}
 
 	private void UpdateAppInfo() {

@@ -14,7 +14,7 @@ public class CostumeTests : GameRun
 	{
 		var errors = _errors.ToList();
 		base.Dispose();
-		Assert.DoesNotContain(errors, line => line.Contains("Exception"));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 
 	/// <summary>The player's data as the server keeps it (a login of its own, at the end of a test).</summary>
@@ -24,13 +24,17 @@ public class CostumeTests : GameRun
 		return Call("Actor/Status", new JsonObject { ["accessToken"] = token })["data"];
 	}
 
-	/// <summary>A returning player (the server in-process) opens the scene as the game's menus do, logging in on the way; first-visit tutorial slides are closed.</summary>
+	/// <summary>A returning player (the server in-process) logs in at the title, then opens the scene as the game's menus do; first-visit tutorial slides are closed.</summary>
 	private void Open(MUSceneID scene, object data = null)
 	{
 		if (_server == null)
 		{
 			StartServer();
 			ReturningPlayer();
+			Load("Title");
+			int code = -9;
+			MUGameManager.instance.Init((c, policy) => code = c);
+			RunUntil(() => code == 0);
 		}
 		ChangeScene(scene, data, MUSceneTransitionType.QuickStar);
 		for (int page = 0; page < 5 && Screen().Any(line => line.Contains("MUTutorialSlideDialog(Clone)/Window/Page")); page++)

@@ -21,6 +21,13 @@ public abstract class MenuJobTest : GameRun
 		StartServer();
 	}
 
+	public override void Dispose()
+	{
+		var errors = _errors.ToList();
+		base.Dispose();
+		Assert.DoesNotContain(errors, line => line.Contains("Exception"));
+	}
+
 	/// <summary>A call the user makes elsewhere in the game, before this run logs in again; its code.</summary>
 	protected int UserCall(string api, JsonObject args)
 	{
@@ -118,8 +125,86 @@ public class MissionProfileTests : MenuJobTest
 		int userId = ReturningPlayer();
 		Open(MUSceneID.Profile);
 		CloseSlides(2);
-		RunUntil(() => Shows("ID:" + userId));
-		Assert.Fail(string.Join("\n", Screen()) + string.Join("\n", _log));
+		RunUntil(() => Shows("ID:" + userId) && Shows("テスト"));
+		Assert.True(Shows("<ch1001001101>") && Shows("111"));
+
+		Call("OnPushSelectCastActorButton");
+		RunUntil(() => Shows("お気に入り選択"));
+		Call("OnPushRightArrow");
+		Host.RunSeconds(1f);
+		Press("設定");
+		RunUntil(() => MUGameManager.instance.ownUserData.favoriteActorId != MUChara.ID.Momo);
+		MUChara.ID favorite = MUGameManager.instance.ownUserData.favoriteActorId;
+		Assert.Equal((int)favorite, (int)Call("General/Login", new JsonObject())["data"]["favoriteActorId"]);
+		RunUntil(() => Shows(string.Format("<ch{0}001{0:D3}101>", (int)favorite)));
+
+		Call("OnPushChangeName");
+		RunUntil(() => Shows("[テスト]"));
+		Assert.StartsWith("typed", Host.Type("NameInput", ""));
+		Assert.False(Interactable("変更する"));
+		Assert.StartsWith("typed", Host.Type("NameInput", "ばか"));
+		Press("変更する");
+		RunUntil(() => Shows("不適切な表現が含まれています。"));
+		Press("OK");
+		Call("OnPushChangeName");
+		RunUntil(() => Shows("[テスト]"));
+		Assert.StartsWith("typed", Host.Type("NameInput", "ミライ"));
+		Press("変更する");
+		RunUntil(() => Shows("　　　プレイヤー名を変更しました　　　") && Shows("ミライ"));
+		Press("OK");
+
+		Call("OnPushEditComment");
+		RunUntil(() => Shows("変更する"));
+		Assert.StartsWith("typed", Host.Type("CommentInput", "よろしくお願いします"));
+		Press("変更する");
+		RunUntil(() => Shows("　　　編集完了しました　　　") && Shows("[よろしくお願いします]"));
+		Press("OK");
+
+		Press("Costume1");
+		RunUntil(() => Shows("衣装詳細"));
+	}
+
+	private void SearchId(string id)
+	{
+		Call("OnPushSearchButton");
+		RunUntil(() => Shows("自分のID:" + MUGameManager.instance.ownUserData.userId));
+		Assert.StartsWith("typed", Host.Type("IdInput", id));
+		Press("検索");
+	}
+
+	[Fact]
+	public void FriendSearchesAnIdShowsTheCardFollowsAndUnfollowsAndListsBoth()
+	{
+		ReturningPlayer();
+		Open(MUSceneID.Friend);
+		CloseSlides(2);
+		RunUntil(() => Shown("Friend/Top/Follower/Count") == "2");
+		Assert.Equal("0", Shown("Friend/Top/Follow/Count"));
+		Assert.True(Shows("プレイヤーがいません"));
+		Call("OnPushFollowerListButton");
+		RunUntil(() => Shows("ミナト") && Shows("ハル"));
+
+		SearchId("999");
+		RunUntil(() => Shows("ID:999 のプレイヤーは見つかりませんでした"));
+		Press("OK");
+		SearchId("200002");
+		RunUntil(() => Shows("しおり") && Shows("和音推しです"));
+		Assert.Equal("フォローする", Shown("Friend/Detail/FollowButton/Text"));
+		Assert.Equal("5", Shown("Friend/Detail/Rank"));
+		Call("OnPushFollowButton");
+		RunUntil(() => Shows("しおりさんをフォローしました"));
+		Press("OK");
+		RunUntil(() => Shown("Friend/Detail/FollowButton/Text") == "フォローを外す" && Shown("Friend/Top/Follow/Count") == "1");
+
+		Call("OnPushReturnButton");
+		Call("OnPushFollowListButton");
+		RunUntil(() => Shows("しおり") && !Shows("ミナト"));
+		Press("しおり");
+		RunUntil(() => Shows("和音推しです"));
+		Call("OnPushFollowButton");
+		RunUntil(() => Shows("しおりさんのフォローを外しました"));
+		Press("OK");
+		RunUntil(() => Shown("Friend/Top/Follow/Count") == "0" && Shown("Friend/Detail/FollowButton/Text") == "フォローする");
 	}
 
 	[Fact]
@@ -164,6 +249,45 @@ public class MissionProfileTests : MenuJobTest
 		Press("閉じる");
 		RunUntil(() => Requested("Home"));
 		Assert.Equal(userId, MUGameManager.instance.ownUserData.userId);
+	}
+}
+
+public class MenuRuleTests
+{
+	[Fact]
+	public void MissionDataReadsKindsScenesAndCategoriesAndTheTopListsCompletedFirst()
+	{
+		var data = PRITALIX.JWData.CreateWithJsonString<MUMissionJWData.MissionDataManager>(@"{""completion"": ""done"", ""missionList"": {""normal"": [
+			{""missionId"": 1, ""count"": 0, ""max"": 2, ""achievedCount"": 0, ""jumpFor"": ""Training"", ""missionType"": ""normal"", ""reward"": {""contentKind"": ""takaratto"", ""num"": 5}},
+			{""missionId"": 2, ""count"": 2, ""max"": 2, ""achievedCount"": 1, ""jumpFor"": ""Nowhere"", ""missionType"": ""normal"", ""reward"": {""contentKind"": ""rmaterial"", ""num"": 1}}],
+			""daily"": [], ""weekly"": [], ""limited"": []}}");
+		List<MUMissionJWData.MissionData> normal = data.missionDataList.GetMissionData("normal (UnityEngine.UI.Toggle)");
+		Assert.Equal(new[] { 1, 2 }, normal.Select(m => m.missionId));
+		Assert.Equal(MUItemData.ItemType.Takaratto, normal[0].rewardData.contentKind);
+		Assert.Equal(MUItemData.ItemType.rMaterial, normal[1].rewardData.contentKind);
+		Assert.Equal(MUSceneID.Training, normal[0].jumpFor);
+		Assert.Equal(default(MUSceneID), normal[1].jumpFor);
+		Assert.Empty(data.missionDataList.GetMissionData("daily"));
+		Assert.Null(data.missionDataList.GetMissionData("monthly"));
+
+		var manager = new MUMissionTop.MissionManager();
+		manager.UpdateMission(normal, "normal");
+		manager.UpdateMission(new List<MUMissionJWData.MissionData>(), "normal (UnityEngine.UI.Toggle)");
+		Assert.Same(normal, manager.GetMissionList("normal"));
+		Assert.Null(manager.GetMissionList("daily"));
+	}
+
+	[Fact]
+	public void TakeOverInputNeedsASixteenCharacterCodeAndAnEightCharacterPassword()
+	{
+		Host.Reset();
+		var content = new GameObject("content").AddComponent<MUDCInheritingData>();
+		foreach (var (code, pass, ok) in new[] { ("0123456789ABCDEF", "pass1234", true), ("0123456789ABCDE", "pass1234", false), ("0123456789ABCDEF", "pass123", false), ("", "pass1234", false) })
+		{
+			content.SetContent(code, pass);
+			Assert.Equal(ok, content.decidebuttonActive());
+		}
+		Host.Reset();
 	}
 }
 
