@@ -62,11 +62,6 @@ public class MUACActorController : MUActorController
 		get { return transform.position + Vector3.up * CenterHeight; }
 	}
 
-	public bool isHolding
-	{
-		get { return _hold != null; }
-	}
-
 	public static MUActSlot GetSlot(MUActAttr attr)
 	{
 		return s_slots[(int)attr];

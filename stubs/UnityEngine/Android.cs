@@ -23,8 +23,6 @@ namespace UnityEngine
 		internal AndroidJavaObject(string className, string path) : this(className, new object[] { path }) { }
 
 		public void Dispose() { }
-		public IntPtr GetRawObject() => IntPtr.Zero;
-		public IntPtr GetRawClass() => IntPtr.Zero;
 
 		public void Call(string methodName, params object[] args) => Answer(methodName, args, typeof(void), false);
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => Cast<ReturnType>(Answer(methodName, args, typeof(ReturnType), false));
@@ -33,7 +31,6 @@ namespace UnityEngine
 		public FieldType Get<FieldType>(string fieldName) => Cast<FieldType>(Answer(fieldName, null, typeof(FieldType), false));
 		public FieldType GetStatic<FieldType>(string fieldName) => Cast<FieldType>(Answer(fieldName, null, typeof(FieldType), true));
 		public void Set<FieldType>(string fieldName, FieldType val) => Answer(fieldName, new object[] { val }, typeof(void), false);
-		public void SetStatic<FieldType>(string fieldName, FieldType val) => Answer(fieldName, new object[] { val }, typeof(void), true);
 
 		static T Cast<T>(object value)
 		{
@@ -136,11 +133,5 @@ namespace UnityEngine
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className) { }
-	}
-
-	public class AndroidJavaProxy
-	{
-		public readonly string javaInterface;
-		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
 	}
 }

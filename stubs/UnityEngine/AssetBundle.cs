@@ -9,8 +9,6 @@ namespace UnityEngine
 		static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
 		readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
-		public bool isStreamedSceneAssetBundle => false;
-
 		static AssetBundle Open(string name)
 		{
 			var bundle = new AssetBundle { name = name };
@@ -26,8 +24,6 @@ namespace UnityEngine
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => Request(LoadFromFile(path));
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Request(LoadFromMemory(binary));
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) => Request(LoadFromMemory(binary));
-		public static AssetBundle[] GetAllLoadedAssetBundles() => s_loaded.ToArray();
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) => s_loaded.Clear();
 
 		static AssetBundleCreateRequest Request(AssetBundle bundle)
 		{
@@ -37,7 +33,6 @@ namespace UnityEngine
 		}
 
 		public bool Contains(string name) => true;
-		public string[] GetAllAssetNames() => new List<string>(_assets.Keys).ToArray();
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
@@ -85,6 +80,5 @@ namespace UnityEngine
 	public class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get; internal set; }
-		public Object[] allAssets => asset == null ? new Object[0] : new[] { asset };
 	}
 }

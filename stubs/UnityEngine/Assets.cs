@@ -4,24 +4,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Shadowmap, RGB565, ARGB4444, ARGB1555, Default }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-	public enum AudioClipLoadType { DecompressOnLoad, CompressedInMemory, Streaming }
 	public enum SpriteMeshType { FullRect, Tight }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
-		public float mipMapBias { get; set; }
-		public Vector2 texelSize => new Vector2(width == 0 ? 0f : 1f / width, height == 0 ? 0f : 1f / height);
 	}
 
 	public class Texture2D : Texture
@@ -40,11 +33,6 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-		public int mipmapCount => 1;
-		public bool isReadable => true;
-
-		public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
-		public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
 
 		Color[] Pixels => _pixels != null && _pixels.Length == width * height ? _pixels : (_pixels = new Color[width * height]);
 
@@ -81,7 +69,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void LoadRawTextureData(byte[] data) { }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
@@ -98,26 +85,6 @@ namespace UnityEngine
 			this.format = format;
 			return Resize(width, height);
 		}
-
-		public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? Pixels[y * width + x] : Color.clear;
-		public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height)
-				Pixels[y * width + x] = color;
-		}
-
-		public Color[] GetPixels() => (Color[])Pixels.Clone();
-		public void SetPixels(Color[] colors) => Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length));
-		public Color32[] GetPixels32() => Array.ConvertAll(Pixels, c => (Color32)c);
-		public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
-		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public byte[] EncodeToPNG() => new byte[0];
-		public byte[] EncodeToJPG() => new byte[0];
-		public byte[] EncodeToJPG(int quality) => new byte[0];
-		public byte[] GetRawTextureData() => new byte[0];
 	}
 
 	public class RenderTexture : Texture
@@ -136,22 +103,15 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
-		public int antiAliasing { get; set; } = 1;
 		public bool isPowerOfTwo { get; set; }
-		public bool useMipMap { get; set; }
 		public bool Create() => true;
 		public void Release() { }
-		public bool IsCreated() => true;
-		public void DiscardContents() { }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Vector4 border { get; private set; }
@@ -195,13 +155,6 @@ namespace UnityEngine
 		public int frequency { get; internal set; } = 44100;
 		public int channels { get; internal set; } = 2;
 		public int samples => (int)(length * frequency);
-		public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-		public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
-		public bool preloadAudioData => true;
-		public bool loadInBackground => false;
-		public bool LoadAudioData() => true;
-		public bool UnloadAudioData() => true;
-		public bool GetData(float[] data, int offsetSamples) => true;
 		public bool SetData(float[] data, int offsetSamples) => true;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
@@ -212,23 +165,9 @@ namespace UnityEngine
 
 	public sealed class Shader : Object
 	{
-		static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
-
 		public static Shader Find(string name) => new Shader { name = name };
 
-		public static int PropertyToID(string name)
-		{
-			if (!s_ids.TryGetValue(name, out int id))
-				s_ids[name] = id = s_ids.Count + 1;
-			return id;
-		}
-
-		public bool isSupported => true;
-		public int maximumLOD { get; set; } = -1;
 		public int renderQueue => 2000;
-		public static void SetGlobalFloat(string name, float value) { }
-		public static void SetGlobalColor(string name, Color value) { }
-		public static void SetGlobalTexture(string name, Texture value) { }
 	}
 
 	public class Material : Object
@@ -258,57 +197,29 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-		public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-		public int passCount => 1;
-		public string[] shaderKeywords { get => new List<string>(_keywords).ToArray(); set { _keywords.Clear(); _keywords.UnionWith(value); } }
 
 		T Get<T>(string name, T fallback) => _properties.TryGetValue(name, out object v) && v is T t ? t : fallback;
 		static string Key(int id) => "#" + id;
 
-		public bool HasProperty(string name) => true;
-		public bool HasProperty(int nameID) => true;
 		public void SetFloat(string name, float value) => _properties[name] = value;
 		public void SetFloat(int nameID, float value) => _properties[Key(nameID)] = value;
 		public float GetFloat(string name) => Get(name, 0f);
 		public float GetFloat(int nameID) => Get(Key(nameID), 0f);
-		public void SetInt(string name, int value) => _properties[name] = (float)value;
 		public int GetInt(string name) => (int)Get(name, 0f);
 		public void SetColor(string name, Color value) => _properties[name] = value;
 		public void SetColor(int nameID, Color value) => _properties[Key(nameID)] = value;
 		public Color GetColor(string name) => Get(name, Color.white);
 		public Color GetColor(int nameID) => Get(Key(nameID), Color.white);
-		public void SetVector(string name, Vector4 value) => _properties[name] = value;
-		public Vector4 GetVector(string name) => Get(name, Vector4.zero);
 		public void SetTexture(string name, Texture value) => _properties[name] = value;
 		public void SetTexture(int nameID, Texture value) => _properties[Key(nameID)] = value;
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public Texture GetTexture(int nameID) => Get<Texture>(Key(nameID), null);
-		public void SetTextureOffset(string name, Vector2 value) => _properties[name + "_ST_offset"] = value;
-		public Vector2 GetTextureOffset(string name) => Get(name + "_ST_offset", Vector2.zero);
-		public void SetTextureScale(string name, Vector2 value) => _properties[name + "_ST_scale"] = value;
-		public Vector2 GetTextureScale(string name) => Get(name + "_ST_scale", Vector2.one);
-		public void SetMatrix(string name, Matrix4x4 value) => _properties[name] = value;
-		public void EnableKeyword(string keyword) => _keywords.Add(keyword);
-		public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
-		public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
 		public bool SetPass(int pass) => true;
-
-		public void CopyPropertiesFromMaterial(Material mat)
-		{
-			foreach (var kv in mat._properties)
-				_properties[kv.Key] = kv.Value;
-		}
 	}
 
 	public sealed class AnimationEvent
 	{
-		public string functionName;
 		public float time;
-		public float floatParameter;
-		public int intParameter;
-		public string stringParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public sealed class AnimationClip : Object
@@ -318,16 +229,12 @@ namespace UnityEngine
 		public float length { get; set; }
 		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
-		public bool isLooping => wrapMode == WrapMode.Loop;
 		public AnimationEvent[] events { get => _events.ToArray(); set { _events.Clear(); _events.AddRange(value); } }
 		public void AddEvent(AnimationEvent evt) => _events.Add(evt);
 	}
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips => new AnimationClip[0];
-
 		internal virtual void Bind(Animator animator) { }
 		internal virtual void Step(Animator animator, float deltaTime) { }
 		internal virtual void OnParameterChanged(Animator animator, int nameHash) { }
@@ -374,15 +281,10 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector4[] tangents { get; set; } = new Vector4[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Bounds bounds { get; set; }
-		public int vertexCount => vertices.Length;
-		public int subMeshCount { get; set; } = 1;
 
 		public void Clear()
 		{
@@ -395,37 +297,5 @@ namespace UnityEngine
 
 		public void Clear(bool keepVertexLayout) => Clear();
 		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-		public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
-		public void SetTriangles(int[] triangles, int submesh) => this.triangles = triangles;
-		public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
-		public int[] GetTriangles(int submesh) => triangles;
-		public void MarkDynamic() { }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0)
-			{
-				bounds = default;
-				return;
-			}
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices)
-				b.Encapsulate(v);
-			bounds = b;
-		}
-	}
-
-	public sealed class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-		public bool dynamic => true;
-		public int fontSize => 16;
-		public int lineHeight => 16;
-		public string[] fontNames { get; set; } = new string[0];
-		public Material material { get; set; }
-		public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname);
-		public static string[] GetOSInstalledFontNames() => new string[0];
 	}
 }

@@ -85,8 +85,6 @@ namespace UnityEngine
 		internal bool _started;
 		internal bool _hasCoroutines;
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) => Debug.Log(message);
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Runtime.StartCoroutine(this, routine, null);
@@ -105,12 +103,9 @@ namespace UnityEngine
 			return routine == null ? null : Runtime.StartCoroutine(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-
 		public void StopCoroutine(IEnumerator routine) => Runtime.StopCoroutines(this, c => c._root == routine);
 		public void StopCoroutine(Coroutine routine) => Runtime.StopCoroutines(this, c => c == routine);
 		public void StopCoroutine(string methodName) => Runtime.StopCoroutines(this, c => c._methodName == methodName);
-		public void StopAllCoroutines() => Runtime.StopCoroutines(this, c => true);
 
 		public void Invoke(string methodName, float time) => Runtime.AddInvoke(this, methodName, time, -1f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.AddInvoke(this, methodName, time, repeatRate);

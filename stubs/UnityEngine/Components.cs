@@ -4,24 +4,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
 		public int pixelWidth => (int)(Screen.width * rect.width);
 		public int pixelHeight => (int)(Screen.height * rect.height);
-		public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
 		public float aspect { get; set; } = (float)Screen.width / Screen.height;
 
 		public static Camera main
@@ -36,20 +29,6 @@ namespace UnityEngine
 		}
 
 		public static Camera current => main;
-
-		public static Camera[] allCameras
-		{
-			get
-			{
-				var list = new List<Camera>();
-				foreach (Object o in Runtime.AllObjects(typeof(Camera), false))
-					if (((Camera)o)._enabled)
-						list.Add((Camera)o);
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount => allCameras.Length;
 
 		public void Render() { }
 
@@ -85,7 +64,6 @@ namespace UnityEngine
 
 		public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 		public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-		public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
@@ -95,8 +73,6 @@ namespace UnityEngine
 			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
 			return new Ray(transform.position, far - transform.position);
 		}
-
-		public Ray ViewportPointToRay(Vector3 position) => ScreenPointToRay(ViewportToScreenPoint(position));
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -120,19 +96,14 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public int priority { get; set; } = 128;
-		public float spatialBlend { get; set; }
-		public float panStereo { get; set; }
-		public bool ignoreListenerPause { get; set; }
 		public bool isPlaying => (_playing || _oneShot > 0) && !_paused;
 		public float time { get => (float)_time; set => _time = value; }
-		public int timeSamples { get => clip == null ? 0 : (int)(_time * clip.frequency); set => _time = clip == null ? 0 : (double)value / clip.frequency; }
 
 		internal override void OnAttached() => Runtime.AddTicking(this);
 
 		public void Play() => Play(0.0);
 		public void Play(ulong delay) => Play(delay / 44100.0);
 		public void PlayDelayed(float delay) => Play((double)delay);
-		public void PlayScheduled(double time) => Play(0.0);
 
 		void Play(double delay)
 		{
@@ -144,8 +115,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale) => _oneShot = Math.Max(_oneShot, clip != null && pitch > 0f ? clip.length / pitch : 0f);
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 
 		public void Stop()
 		{
@@ -188,27 +157,16 @@ namespace UnityEngine
 		public float length;
 		public float speed;
 		public float speedMultiplier;
-		public int tagHash;
 		public bool loop;
 
 		public int nameHash => fullPathHash;
-		public bool IsName(string name) => Animator.StringToHash(name) == shortNameHash || Animator.StringToHash(name) == fullPathHash;
-		public bool IsTag(string tag) => Animator.StringToHash(tag) == tagHash;
 	}
-
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-		public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
 	}
 
 	public sealed class Animator : Behaviour
@@ -230,13 +188,7 @@ namespace UnityEngine
 		}
 
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
 		public bool isInitialized => _controller != null && _gameObject != null && _gameObject.activeInHierarchy;
-		public bool hasBoundPlayables => _controller != null;
-		public int layerCount => 1;
-		public bool keepAnimatorControllerStateOnDisable { get; set; }
 
 		internal override void OnAttached() => Runtime.AddTicking(this);
 		internal override void OnTick(float dt) => _controller?.Step(this, dt * speed);
@@ -278,23 +230,11 @@ namespace UnityEngine
 		public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
 		public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
 		public void Play(int stateNameHash, int layer, float normalizedTime) => _controller?.Play(this, stateNameHash, layer, normalizedTime);
-		public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, 0f);
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateName, layer, normalizedTimeOffset);
-		public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateHashName, layer, normalizedTimeOffset);
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, 0f);
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => _controller?.GetCurrentState(this, layerIndex) ?? default;
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => _controller?.GetNextState(this, layerIndex) ?? default;
 		public bool IsInTransition(int layerIndex) => _controller != null && _controller.IsInTransition(this, layerIndex);
 		public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
-		public float GetLayerWeight(int layerIndex) => layerIndex == 0 ? 1f : 0f;
-		public void SetLayerWeight(int layerIndex, float weight) { }
-
-		public T GetBehaviour<T>() where T : StateMachineBehaviour
-		{
-			T[] all = GetBehaviours<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
 
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
 		{
@@ -306,7 +246,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void Rebind() => _controller?.Bind(this);
 		public void Update(float deltaTime) => _controller?.Step(this, deltaTime);
 	}
 
@@ -329,7 +268,6 @@ namespace UnityEngine
 		AnimationState _playing;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying => _playing != null;
 
@@ -338,12 +276,9 @@ namespace UnityEngine
 		internal override void OnAttached() => Runtime.AddTicking(this);
 
 		public void AddClip(AnimationClip clip, string newName) => _states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
-		public void RemoveClip(string clipName) => _states.Remove(clipName);
-		public int GetClipCount() => _states.Count;
 		public bool IsPlaying(string name) => _playing != null && _playing.name == name;
 
 		public bool Play() => clip != null ? Play(clip.name) : false;
-		public bool Play(PlayMode mode) => Play();
 
 		public bool Play(string animation)
 		{
@@ -360,13 +295,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play(string animation, PlayMode mode) => Play(animation);
-		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) => Play(animation);
-		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers) { Play(animation); return this[animation]; }
 		public void Stop() => _playing = null;
 		public void Stop(string name) { if (IsPlaying(name)) _playing = null; }
 		public void Sample() { }
-		public void Rewind() { if (_playing != null) _playing.time = 0f; }
 
 		internal override void OnTick(float dt)
 		{
@@ -382,9 +313,6 @@ namespace UnityEngine
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
 	public class Renderer : Component
 	{
 		Material _instance;
@@ -392,11 +320,6 @@ namespace UnityEngine
 		bool _enabled = true;
 
 		public bool enabled { get => _enabled; set => _enabled = value; }
-		public bool isVisible => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool receiveShadows { get; set; } = true;
 		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		public Material sharedMaterial
@@ -440,17 +363,12 @@ namespace UnityEngine
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
-		public float GetBlendShapeWeight(int index) => 0f;
-		public void SetBlendShapeWeight(int index, float value) { }
 	}
 
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; }
 	}
 
@@ -458,20 +376,6 @@ namespace UnityEngine
 	{
 		public float time { get; set; } = 5f;
 		public void Clear() { }
-	}
-
-	public sealed class LineRenderer : Renderer
-	{
-		Vector3[] _positions = new Vector3[0];
-		public int positionCount { get => _positions.Length; set => Array.Resize(ref _positions, value); }
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
-		public bool useWorldSpace { get; set; } = true;
-		public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-		public Vector3 GetPosition(int index) => _positions[index];
-		public void SetPositions(Vector3[] positions) => _positions = (Vector3[])positions.Clone();
 	}
 
 	public sealed class ParticleSystemRenderer : Renderer { }
@@ -488,8 +392,6 @@ namespace UnityEngine
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
 		public int fontSize { get; set; }
-		public float characterSize { get; set; } = 1f;
-		public Font font { get; set; }
 	}
 
 	public sealed class Projector : Behaviour
@@ -497,16 +399,6 @@ namespace UnityEngine
 		public Material material { get; set; }
 		public float orthographicSize { get; set; } = 10f;
 		public bool orthographic { get; set; }
-	}
-
-	public enum LightType { Spot, Directional, Point, Area }
-
-	public sealed class Light : Behaviour
-	{
-		public LightType type { get; set; } = LightType.Point;
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
 	}
 
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
@@ -526,7 +418,6 @@ namespace UnityEngine
 			public Color startColor { get => _ps.startColor; set => _ps.startColor = value; }
 			public float startSize { get => _ps.startSize; set => _ps.startSize = value; }
 			public float startLifetime { get => _ps.startLifetime; set => _ps.startLifetime = value; }
-			public float simulationSpeed { get => _ps.playbackSpeed; set => _ps.playbackSpeed = value; }
 			public bool playOnAwake { get => _ps.playOnAwake; set => _ps.playOnAwake = value; }
 		}
 
@@ -537,14 +428,9 @@ namespace UnityEngine
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 		public float playbackSpeed { get; set; } = 1f;
 		public float time { get => (float)_time; set => _time = value; }
 		public bool isPlaying => _playing && !_paused;
-		public bool isPaused => _paused;
-		public bool isStopped => !_playing;
-		public bool isEmitting => isPlaying;
-		public int particleCount => 0;
 
 		internal override void OnAttached() => Runtime.AddTicking(this);
 
@@ -594,9 +480,5 @@ namespace UnityEngine
 
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
-		public void Simulate(float t, bool withChildren = true, bool restart = true) => _time = restart ? t : _time + t;
-		public void Emit(int count) { }
-		public bool IsAlive() => _playing;
-		public bool IsAlive(bool withChildren) => _playing;
 	}
 }

@@ -55,33 +55,6 @@ namespace UnityEngine
 		public override bool keepWaiting => !_predicate();
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> _predicate;
-		public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-		public override bool keepWaiting => _predicate();
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		double _until = -1;
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (_until < 0)
-					_until = Runtime.s_unscaledTime + waitTime;
-				if (Runtime.s_unscaledTime < _until - 1e-9)
-					return true;
-				_until = -1;
-				return false;
-			}
-		}
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		Action<AsyncOperation> _completed;

@@ -5,38 +5,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Unknown = 42 }
 	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
 
 	public static class Time
 	{
-		static float s_fixedDeltaTime = (float)Runtime.FrameSeconds;
-
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime => (float)(Runtime.FrameSeconds * timeScale);
-		public static float unscaledDeltaTime => (float)Runtime.FrameSeconds;
-		public static float smoothDeltaTime => deltaTime;
-		public static float fixedDeltaTime { get => s_fixedDeltaTime; set => s_fixedDeltaTime = value; }
-		public static float fixedUnscaledDeltaTime => s_fixedDeltaTime;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float time => (float)Runtime.s_time;
-		public static float fixedTime => (float)Runtime.s_time;
-		public static float unscaledTime => (float)Runtime.s_unscaledTime;
 		public static float realtimeSinceStartup => (float)Runtime.s_unscaledTime;
-		public static float timeSinceLevelLoad => (float)(Runtime.s_time - SceneManagement.SceneManager.s_loadTime);
 		public static int frameCount => Runtime.s_frame;
-		public static int captureFramerate { get; set; }
 	}
 
 	public static class Application
@@ -63,25 +42,14 @@ namespace UnityEngine
 		}
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static bool isPlaying => true;
-		public static bool isFocused => true;
 		public static string version { get; set; } = "1.0.0";
-		public static string unityVersion => "5.6.0f3";
 		public static string bundleIdentifier => identifier;
 		public static string identifier => "jp.co.weltavan.mu";
-		public static string productName => "MU";
-		public static string companyName => "Weltavan";
 		public static string persistentDataPath => Dir("files");
 		public static string temporaryCachePath => Dir("cache");
 		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
-		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
 		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static bool isQuitting { get; private set; }
 
@@ -113,45 +81,21 @@ namespace UnityEngine
 	{
 		public static int width => 1920;
 		public static int height => 1080;
-		public static float dpi => 320f;
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
-		public static Rect safeArea => new Rect(0f, 0f, width, height);
-		public static void SetResolution(int width, int height, bool fullscreen) { }
-	}
-
-	public struct Resolution
-	{
-		public int width;
-		public int height;
-		public int refreshRate;
 	}
 
 	public static class SystemInfo
 	{
 		public static string deviceModel => "Stand-in Android device";
-		public static string deviceName => Environment.MachineName;
-		public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
-		public static DeviceType deviceType => DeviceType.Handheld;
 		public static string operatingSystem => "Android OS 7.0 / API-24";
-		public static int systemMemorySize => 4096;
-		public static int graphicsMemorySize => 1024;
-		public static int processorCount => Environment.ProcessorCount;
-		public static string graphicsDeviceName => "Stand-in GPU";
-		public static bool supportsVibration => false;
-		public static int maxTextureSize => 4096;
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
-
 		static void Write(LogType type, string text, string stack = "")
 		{
 			string prefix = type == LogType.Log ? "[log] " : type == LogType.Warning ? "[warning] " : "[error] ";
@@ -195,11 +139,5 @@ namespace UnityEngine
 		}
 
 		public static void Assert(bool condition, object message, Object context) => Assert(condition, message);
-		public static void AssertFormat(bool condition, string format, params object[] args) => Assert(condition, string.Format(format, args));
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 	}
 }

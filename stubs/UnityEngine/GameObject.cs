@@ -63,8 +63,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool isLive => _transform.root.gameObject._scene != null;
-
 		public void SetActive(bool value)
 		{
 			if (_activeSelf == value || _destroyed)
@@ -99,9 +97,8 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && !r.IsAbstract && GetComponent(r) == null)
-						AddRaw(r);
+				if (!req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null)
+					AddRaw(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			return c;
@@ -332,15 +329,5 @@ namespace UnityEngine
 						list.Add(t._gameObject);
 			return list.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			return go;
-		}
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

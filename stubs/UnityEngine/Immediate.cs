@@ -5,20 +5,13 @@ namespace UnityEngine
 {
 	public static class GL
 	{
-		public const int TRIANGLES = 4;
 		public const int TRIANGLE_STRIP = 5;
-		public const int QUADS = 7;
-		public const int LINES = 1;
 		public static bool invertCulling { get; set; }
 		public static bool wireframe { get; set; }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
 		public static void Color(Color c) { }
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
 	}
 
 	public sealed class GUILayoutOption { }
@@ -37,8 +30,6 @@ namespace UnityEngine
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
 		public static void Space(float pixels) { }
 		public static GUILayoutOption Width(float width) => new GUILayoutOption();
 		public static GUILayoutOption Height(float height) => new GUILayoutOption();

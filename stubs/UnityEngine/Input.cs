@@ -5,47 +5,31 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Period = 46, Slash = 47,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		None = 0, Tab = 9, Return = 13, Space = 32, Period = 46, Slash = 47,
+		Alpha8 = 56,
 		Backslash = 92, Underscore = 95, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
 	{
 		internal static Vector3 s_mousePosition;
 		public static Vector3 mousePosition => s_mousePosition;
-		public static bool anyKey => false;
 		public static bool anyKeyDown => false;
 		public static int touchCount => 0;
-		public static bool touchSupported => true;
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static Touch[] touches => new Touch[0];
-		public static Vector3 acceleration => Vector3.zero;
-		public static Touch GetTouch(int index) => throw new System.ArgumentOutOfRangeException(nameof(index));
 		internal static int s_pressFrame = -1;
 		public static bool GetMouseButton(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKey(string name) => false;
 		public static bool GetKeyDown(KeyCode key) => false;
 		public static bool GetKeyDown(string name) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
 		public static bool GetButton(string buttonName) => false;
-		public static bool GetButtonDown(string buttonName) => false;
-		public static float GetAxis(string axisName) => 0f;
 	}
 
 	public struct LayerMask
@@ -58,19 +42,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) => mask._mask;
 		public static implicit operator LayerMask(int intVal) => new LayerMask { _mask = intVal };
 		public static int NameToLayer(string layerName) => System.Array.IndexOf(s_names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Length ? s_names[layer] : "";
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer >= 0)
-					mask |= 1 << layer;
-			}
-			return mask;
-		}
 	}
 
 	public struct RaycastHit
@@ -80,7 +51,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
 	}
 
 	public struct RaycastHit2D
@@ -102,7 +72,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction) => false;
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => new RaycastHit[0];
 	}
 
 	public static class Physics2D
@@ -149,21 +118,13 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
-		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 	}
 
 	public sealed class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-	}
-
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
 	}
 
 	public sealed class CapsuleCollider : Collider
@@ -174,54 +135,15 @@ namespace UnityEngine
 		public int direction { get; set; } = 1;
 	}
 
-	public sealed class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-	}
-
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
 		public bool OverlapPoint(Vector2 point) => false;
-	}
-
-	public sealed class BoxCollider2D : Collider2D
-	{
-		public Vector2 size { get; set; } = Vector2.one;
-	}
-
-	public sealed class CircleCollider2D : Collider2D
-	{
-		public float radius { get; set; } = 0.5f;
 	}
 
 	public sealed class EdgeCollider2D : Collider2D
 	{
 		Vector2[] _points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 		public Vector2[] points { get => (Vector2[])_points.Clone(); set => _points = (Vector2[])value.Clone(); }
-		public int pointCount => _points.Length;
-		public float edgeRadius { get; set; }
-	}
-
-	public class Rigidbody : Component
-	{
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
-		public void AddForce(Vector3 force) { }
-		public void MovePosition(Vector3 position) => transform.position = position;
-		public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-	}
-
-	public class Rigidbody2D : Component
-	{
-		public Vector2 velocity { get; set; }
-		public bool isKinematic { get; set; }
-		public float gravityScale { get; set; } = 1f;
-		public void AddForce(Vector2 force) { }
-		public void MovePosition(Vector2 position) => transform.position = position;
 	}
 }

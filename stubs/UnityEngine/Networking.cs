@@ -93,12 +93,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) => _fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-		{
-			_multipart = true;
-			_fields.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-		}
-
 		public Dictionary<string, string> headers => new Dictionary<string, string>
 		{
 			["Content-Type"] = _multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded",
@@ -166,18 +160,13 @@ namespace UnityEngine
 		public string url { get; }
 		public bool isDone => _answer != null;
 		public float progress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public int bytesDownloaded => _answer?.body.Length ?? 0;
 		public override bool keepWaiting => !isDone;
 		public string error => _answer?.error;
 		public byte[] bytes => _answer?.body ?? new byte[0];
 		public int size => bytes.Length;
 		public string text => Encoding.UTF8.GetString(bytes);
-		public Dictionary<string, string> responseHeaders => _answer?.headers ?? new Dictionary<string, string>();
 		public AssetBundle assetBundle => isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null;
-		public AudioClip audioClip => GetAudioClip();
-		public AudioClip GetAudioClip(bool threeD = false, bool stream = false) => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
-		public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => GetAudioClip();
+		public AudioClip audioClip => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
 
 		public Texture2D texture
 		{
@@ -189,15 +178,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Texture2D textureNonReadable => texture;
-		public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
 		public void Dispose() => s_pending.Remove(this);
 
 		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
 		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
 	}
-
-	public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
 }
 
 namespace UnityEngine.Networking
@@ -262,7 +247,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
 		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbCREATE = "CREATE";
 		public const string kHttpVerbDELETE = "DELETE";
 
 		static readonly List<UnityWebRequest> s_pending = new List<UnityWebRequest>();
@@ -288,30 +272,16 @@ namespace UnityEngine.Networking
 		public Uri uri { get => new Uri(url); set => url = value.ToString(); }
 		public string method { get; set; }
 		public int timeout { get; set; }
-		public bool chunkedTransfer { get; set; }
-		public bool useHttpContinue { get; set; } = true;
-		public int redirectLimit { get; set; } = 32;
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
-		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-		public bool disposeUploadHandlerOnDispose { get; set; } = true;
 		public bool isDone => _answer != null;
-		public bool isModifiable => _task == null;
 		public long responseCode => _answer?.code ?? 0;
 		public string error => _answer == null ? null : _answer.error;
 		public bool isNetworkError => _answer != null && _answer.code == 0 && _answer.error != null;
 		public bool isHttpError => _answer != null && _answer.code >= 400;
-		public bool isError => isNetworkError;
 		public Result result => _answer == null ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success;
-		public float downloadProgress => isDone ? 1f : _task == null ? -1f : 0f;
-		public float uploadProgress => isDone ? 1f : _task == null ? -1f : 0f;
-		public ulong downloadedBytes => (ulong)(_answer?.body.Length ?? 0);
-		public ulong uploadedBytes => (ulong)(uploadHandler?.data?.Length ?? 0);
 
 		public void SetRequestHeader(string name, string value) => _headers[name] = value;
-		public string GetRequestHeader(string name) => _headers.TryGetValue(name, out string v) ? v : null;
-		public string GetResponseHeader(string name) => _answer != null && _answer.headers.TryGetValue(name.ToUpperInvariant(), out string v) ? v : null;
-		public Dictionary<string, string> GetResponseHeaders() => _answer?.headers;
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -341,15 +311,6 @@ namespace UnityEngine.Networking
 		}
 
 		internal static void Reset() => s_pending.Clear();
-
-		public void Abort()
-		{
-			if (_answer != null || _task == null)
-				return;
-			s_pending.Remove(this);
-			_answer = new HttpAnswer { error = "Request aborted" };
-			_operation.Finish();
-		}
 
 		public void Dispose() => s_pending.Remove(this);
 

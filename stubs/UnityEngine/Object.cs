@@ -8,14 +8,8 @@ namespace UnityEngine
 	public enum HideFlags
 	{
 		None = 0,
-		HideInHierarchy = 1,
 		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
 		DontSave = 52,
-		HideAndDontSave = 61,
 	}
 
 	public class Object
@@ -67,9 +61,6 @@ namespace UnityEngine
 				return;
 			Runtime.DestroyNow(obj);
 		}
-
-		public static void DestroyObject(Object obj) => Destroy(obj);
-		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -51,7 +51,6 @@ namespace UnityEngine
 
 		static T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 
-		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static int GetInt(string key) => Get(key, 0);

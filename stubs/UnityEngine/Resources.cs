@@ -171,8 +171,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
 			var list = new List<Object>(Runtime.AllObjects(type, true));
@@ -256,8 +254,6 @@ namespace UnityEngine
 					}
 				}
 		}
-
-		public void SetDirty() { }
 	}
 
 	public class TextAsset : Object
@@ -278,7 +274,6 @@ namespace UnityEngine
 		}
 
 		public byte[] bytes => _bytes;
-		public long dataSize => _bytes.Length;
 		public override string ToString() => text;
 	}
 }

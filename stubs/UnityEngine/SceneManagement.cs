@@ -6,7 +6,6 @@ using UnityEngine.Events;
 namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
-	public enum UnloadSceneOptions { None, UnloadAllEmbeddedSceneObjects }
 
 	internal sealed class SceneData
 	{
@@ -38,8 +37,6 @@ namespace UnityEngine.SceneManagement
 		public string path => _data == null ? "" : "Assets/Scenes/" + _data.name + ".unity";
 		public int buildIndex => _data?.buildIndex ?? -1;
 		public bool isLoaded => _data != null && _data.isLoaded;
-		public bool isDirty => false;
-		public int rootCount => _data?.roots.Count ?? 0;
 		public bool IsValid() => _data != null && !_data.unloaded;
 		public GameObject[] GetRootGameObjects() => _data == null ? new GameObject[0] : _data.roots.ToArray();
 
@@ -97,35 +94,12 @@ namespace UnityEngine.SceneManagement
 
 		internal static bool IsRegistered(string name) => s_table.ContainsKey(name);
 
-		public static int sceneCount => s_loaded.Count;
-		public static int sceneCountInBuildSettings => s_order.Count;
-
 		public static Scene GetActiveScene() => new Scene(s_active);
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.isLoaded || scene.data == s_dontDestroy)
-				return false;
-			Scene old = GetActiveScene();
-			s_active = scene.data;
-			activeSceneChanged?.Invoke(old, scene);
-			return true;
-		}
-
-		public static Scene GetSceneAt(int index) => new Scene(s_loaded[index]);
 
 		public static Scene GetSceneByName(string name)
 		{
 			foreach (SceneData s in s_loaded)
 				if (s.name == name)
-					return new Scene(s);
-			return default;
-		}
-
-		public static Scene GetSceneByPath(string scenePath)
-		{
-			foreach (SceneData s in s_loaded)
-				if (new Scene(s).path == scenePath)
 					return new Scene(s);
 			return default;
 		}
@@ -246,15 +220,6 @@ namespace UnityEngine.SceneManagement
 			var op = new SceneUnloadOperation(scene);
 			Runtime.AddOperation(op);
 			return op;
-		}
-
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			if (go._transform._parent != null || !scene.isLoaded)
-				return;
-			go._scene?.roots.Remove(go);
-			go._scene = scene.data;
-			scene.data.roots.Add(go);
 		}
 
 		internal static void ProcessPending()

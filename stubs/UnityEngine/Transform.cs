@@ -73,14 +73,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 		public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-				vector = t._localRotation * Vector3.Scale(t._localScale, vector);
-			return vector;
-		}
 
 		public Vector3 InverseTransformVector(Vector3 vector)
 		{
@@ -90,12 +82,6 @@ namespace UnityEngine
 		}
 
 		static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
 
 		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -207,12 +193,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in _children.ToArray())
-				child.SetParent(null);
-		}
-
 		public Transform Find(string name)
 		{
 			Transform t = this;
@@ -234,23 +214,7 @@ namespace UnityEngine
 
 		public Transform FindChild(string name) => Find(name);
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-				if (t == parent)
-					return true;
-			return false;
-		}
-
 		List<Transform> Siblings => _parent != null ? _parent._children : null;
-
-		public int GetSiblingIndex()
-		{
-			if (_parent != null)
-				return _parent._children.IndexOf(this);
-			SceneData scene = _gameObject._scene;
-			return scene == null ? 0 : scene.roots.IndexOf(_gameObject);
-		}
 
 		public void SetSiblingIndex(int index)
 		{
@@ -294,7 +258,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
 
 		Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
 		Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
@@ -386,15 +349,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			int i = (int)axis;
-			Vector2 parentSize = HasRectParent ? ParentRect.size : Vector2.zero;
-			Vector2 sd = _sizeDelta;
-			sd[i] = size - parentSize[i] * (_anchorMax[i] - _anchorMin[i]);
-			_sizeDelta = sd;
-		}
-
 		public void GetLocalCorners(Vector3[] fourCornersArray)
 		{
 			Rect r = rect;
@@ -410,8 +364,6 @@ namespace UnityEngine
 			for (int i = 0; i < 4; i++)
 				fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
 		}
-
-		public void ForceUpdateRectTransforms() { }
 
 		internal override void CopyFrom(Transform src)
 		{

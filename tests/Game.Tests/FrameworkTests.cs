@@ -1,6 +1,5 @@
 // Tests of the game's framework: JWData, SafeValue, the UUUpdate family, loops and delays on the frame clock, MUStorageParam, and the MUUUTest job.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

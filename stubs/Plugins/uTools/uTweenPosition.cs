@@ -3,23 +3,10 @@ using UnityEngine;
 
 namespace uTools
 {
-	public class uTweenPosition : uTweener
+	public class uTweenPosition : uTweenVector3<uTweenPosition>
 	{
-		Vector3 _from;
-		Vector3 _to;
-
-		public static uTweenPosition Begin(GameObject go, Vector3 from, Vector3 to, float duration, float delay = 0f)
+		protected override void Apply(Vector3 value)
 		{
-			var tween = Get<uTweenPosition>(go);
-			tween._from = from;
-			tween._to = to;
-			tween.Play(duration, delay);
-			return tween;
-		}
-
-		protected override void OnUpdate(float factor, bool isFinished)
-		{
-			var value = isFinished ? _to : _from + (_to - _from) * factor;
 			transform.localPosition = value;
 		}
 	}

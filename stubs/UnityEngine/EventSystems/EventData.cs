@@ -14,21 +14,14 @@ namespace UnityEngine.EventSystems
 		readonly EventSystem _eventSystem;
 
 		public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
-
-		public GameObject selectedObject
-		{
-			get => _eventSystem != null ? _eventSystem.currentSelectedGameObject : null;
-			set { if (_eventSystem != null) _eventSystem.SetSelectedGameObject(value, this); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		public enum InputButton { Left = 0, Right = 1 }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; pointerId = -1; }
 
-		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
 		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
@@ -37,9 +30,7 @@ namespace UnityEngine.EventSystems
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }
@@ -55,7 +46,5 @@ namespace UnityEngine.EventSystems
 				_pointerPress = value;
 			}
 		}
-
-		public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
 	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public GameObject currentSelectedGameObject => _currentSelected;
 		public bool alreadySelecting => _selectionGuard;
 
 		protected override void Awake() { base.Awake(); _allSystems.Add(this); }
@@ -43,9 +42,6 @@ namespace UnityEngine.EventSystems
 			_currentSelected = selected;
 			_selectionGuard = false;
 		}
-
-		public bool IsPointerOverGameObject() => false;
-		public bool IsPointerOverGameObject(int pointerId) => false;
 
 		public static void Tap(GameObject go) => Tap(go, go != null ? (Vector2)go.transform.position : Vector2.zero);
 

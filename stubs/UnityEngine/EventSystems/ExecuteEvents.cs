@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
 		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
 		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
-		public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
 		static bool ShouldSendToComponent<T>(Component component) where T : IEventSystemHandler
 			=> component is T && (!(component is Behaviour behaviour) || behaviour.isActiveAndEnabled);

@@ -9,6 +9,5 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() => isActiveAndEnabled;
-		public bool IsDestroyed() => this == null;
 	}
 }

@@ -34,7 +34,6 @@ namespace UnityEngine.Events
 			_calls?.Clear();
 			_snapshot = null;
 		}
-		public int GetPersistentEventCount() => 0;
 	}
 
 	[Serializable]

@@ -29,20 +29,11 @@ namespace UnityEngine
 			Encapsulate(bounds.center - bounds.extents);
 			Encapsulate(bounds.center + bounds.extents);
 		}
-		public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 a = min, b = max, c = bounds.min, d = bounds.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-		}
 		public bool Contains(Vector3 point)
 		{
 			Vector3 a = min, b = max;
 			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
 		}
-		public Vector3 ClosestPoint(Vector3 point) => Vector3.Min(Vector3.Max(point, min), max);
-		public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
 		public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
 		public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);

@@ -54,23 +54,9 @@ namespace UnityEngine
 		public static Matrix4x4 zero => new Matrix4x4();
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
-				return r;
-			}
-		}
 		public Matrix4x4 inverse => Inverse(this);
-		public bool isIdentity => this == identity;
 
 		public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-		public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
 		public Vector3 MultiplyPoint(Vector3 point)
 		{
@@ -80,14 +66,6 @@ namespace UnityEngine
 			float w = 1f / (m30 * point.x + m31 * point.y + m32 * point.z + m33);
 			return new Vector3(x * w, y * w, z * w);
 		}
-		public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
-			m00 * point.x + m01 * point.y + m02 * point.z + m03,
-			m10 * point.x + m11 * point.y + m12 * point.z + m13,
-			m20 * point.x + m21 * point.y + m22 * point.z + m23);
-		public Vector3 MultiplyVector(Vector3 vector) => new Vector3(
-			m00 * vector.x + m01 * vector.y + m02 * vector.z,
-			m10 * vector.x + m11 * vector.y + m12 * vector.z,
-			m20 * vector.x + m21 * vector.y + m22 * vector.z);
 
 		public static Matrix4x4 Translate(Vector3 vector)
 		{
@@ -111,7 +89,6 @@ namespace UnityEngine
 			};
 		}
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
-		public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
 		public static Matrix4x4 Inverse(Matrix4x4 m)
 		{
 			float[] a = new float[16], inv = new float[16];

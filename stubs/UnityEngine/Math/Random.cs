@@ -37,23 +37,6 @@ namespace UnityEngine
 			if (min > max) return (int)(min - Next() % (uint)((long)min - max));
 			return min;
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, Mathf.PI * 2f), radius = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-			}
-		}
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f), angle = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(1f - z * z);
-				return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-			}
-		}
-		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
 		public static Quaternion rotation
 		{
 			get
@@ -63,6 +46,5 @@ namespace UnityEngine
 				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
 			}
 		}
-		public static Quaternion rotationUniform => rotation;
 	}
 }

@@ -4,23 +4,16 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		[SerializeField] Type m_Type;
-		[SerializeField] bool m_PreserveAspect;
-		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
-		[SerializeField] bool m_FillClockwise = true;
 		[System.NonSerialized] Sprite _overrideSprite;
 
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
 		public Sprite overrideSprite { get => _overrideSprite != null ? _overrideSprite : m_Sprite; set => _overrideSprite = value; }
 		public Type type { get => m_Type; set => m_Type = value; }
-		public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
-		public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-		public bool fillClockwise { get => m_FillClockwise; set => m_FillClockwise = value; }
 
 		public override void SetNativeSize()
 		{

@@ -14,11 +14,9 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Horizontal = true;
 		[SerializeField] bool m_Vertical = true;
 		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-		[SerializeField] RectTransform m_Viewport;
 		[NonSerialized] Vector2 _normalizedPosition = new Vector2(0f, 1f);
 
 		public RectTransform content { get => m_Content; set => m_Content = value; }
-		public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
 		public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
 		public bool vertical { get => m_Vertical; set => m_Vertical = value; }
 		public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
@@ -33,9 +31,6 @@ namespace UnityEngine.UI
 				m_OnValueChanged.Invoke(value);
 			}
 		}
-		public float horizontalNormalizedPosition { get => _normalizedPosition.x; set => normalizedPosition = new Vector2(value, _normalizedPosition.y); }
 		public float verticalNormalizedPosition { get => _normalizedPosition.y; set => normalizedPosition = new Vector2(_normalizedPosition.x, value); }
-
-		public virtual void StopMovement() { velocity = Vector2.zero; }
 	}
 }

@@ -18,14 +18,11 @@ namespace UnityEngine.UI
 		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
 		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-		public int numberOfSteps { get => m_NumberOfSteps; set => m_NumberOfSteps = value; }
 		public float value
 		{
 			get => m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value;
 			set => Set(value);
 		}
-
-		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
 		void Set(float input, bool sendCallback = true)
 		{

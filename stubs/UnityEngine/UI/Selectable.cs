@@ -12,14 +12,12 @@ namespace UnityEngine.UI
 		[SerializeField] Color m_PressedColor;
 		[SerializeField] Color m_DisabledColor;
 		[SerializeField] float m_ColorMultiplier;
-		[SerializeField] float m_FadeDuration;
 
 		public Color normalColor { get => m_NormalColor; set => m_NormalColor = value; }
 		public Color highlightedColor { get => m_HighlightedColor; set => m_HighlightedColor = value; }
 		public Color pressedColor { get => m_PressedColor; set => m_PressedColor = value; }
 		public Color disabledColor { get => m_DisabledColor; set => m_DisabledColor = value; }
 		public float colorMultiplier { get => m_ColorMultiplier; set => m_ColorMultiplier = value; }
-		public float fadeDuration { get => m_FadeDuration; set => m_FadeDuration = value; }
 
 		public static ColorBlock defaultColorBlock => new ColorBlock
 		{
@@ -28,7 +26,6 @@ namespace UnityEngine.UI
 			m_PressedColor = new Color32(200, 200, 200, 255),
 			m_DisabledColor = new Color32(200, 200, 200, 128),
 			m_ColorMultiplier = 1f,
-			m_FadeDuration = 0.1f,
 		};
 	}
 

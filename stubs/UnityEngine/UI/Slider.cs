@@ -18,19 +18,11 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 		public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
 		public virtual float value
 		{
 			get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
 			set => Set(value);
 		}
-		public float normalizedValue
-		{
-			get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-			set => this.value = Mathf.Lerp(minValue, maxValue, value);
-		}
-
-		public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
 		protected virtual void Set(float input, bool sendCallback = true)
 		{

@@ -20,8 +20,6 @@ namespace UnityEngine.UI
 		}
 		public int fontSize { get => m_FontSize; set => m_FontSize = value; }
 		public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-		public bool supportRichText { get => m_RichText; set => m_RichText = value; }
-		public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
 
 		public virtual float preferredWidth
 		{

@@ -32,19 +32,5 @@ namespace UnityEngine.UI
 		public void UnregisterToggle(Toggle toggle) => _toggles.Remove(toggle);
 
 		public bool AnyTogglesOn() => _toggles.Exists(t => t.isOn);
-
-		public IEnumerable<Toggle> ActiveToggles() => _toggles.FindAll(t => t.isOn);
-
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool oldAllowSwitchOff = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (Toggle t in _toggles.ToArray())
-			{
-				if (sendCallback) t.isOn = false;
-				else t.SetIsOnWithoutNotify(false);
-			}
-			m_AllowSwitchOff = oldAllowSwitchOff;
-		}
 	}
 }
