@@ -62,7 +62,6 @@ namespace UnityEngine.SceneManagement
 		static readonly List<(string name, LoadSceneMode mode)> s_pending = new List<(string, LoadSceneMode)>();
 		static SceneData s_active;
 		static SceneData s_dontDestroy;
-		internal static double s_loadTime;
 
 		static SceneManager() => Reset();
 
@@ -77,7 +76,6 @@ namespace UnityEngine.SceneManagement
 			s_loaded.Clear();
 			s_pending.Clear();
 			s_dontDestroy = null;
-			s_loadTime = 0;
 			sceneLoaded = null;
 			sceneUnloaded = null;
 			activeSceneChanged = null;
@@ -243,7 +241,6 @@ namespace UnityEngine.SceneManagement
 			{
 				Scene old = GetActiveScene();
 				s_active = scene;
-				s_loadTime = Runtime.s_time;
 				activeSceneChanged?.Invoke(old, new Scene(scene));
 			}
 			GameObject root = Prefab.Build(name, s_table[name], null);

@@ -1,104 +1,35 @@
 // Tests of the home (issue 5): the home scene with its header, actors, balloons, notice, how-to, login bonus, present box, main menu and shop, run as the player runs them from the title, with the server stand-in in-process; then rules of its parts.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class HomeTests : IDisposable
+public class HomeTests : GameRun
 {
-	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-home-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly List<string> _log = new List<string>();
-	private readonly List<string> _scenes = new List<string>();
-	private readonly GameServer.Server _server = new GameServer.Server();
-
-	public HomeTests()
-	{
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		Host.Reset();
-		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		SceneManager.sceneLoaded += (scene, mode) => _scenes.Add(scene.name);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
-		_server.Start(GameServer.Server.PortFromGameSetting());
-	}
-
-	public void Dispose()
-	{
-		UnityPurchaseLib.Billing.SetPaidForTest(false);
-		Host.Reset();
-		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
-
-	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	private static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	private JsonObject Call(string api, JsonObject body)
-	{
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result).AsObject();
-	}
-
-	private List<string> Screen() => Host.Screen();
-
-	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	private bool Logged(string part) => _log.Any(line => line.Contains(part));
-
-	private bool Requested(string scene) => _scenes.Contains(scene) || Logged("Scene '" + scene + "' couldn't be loaded");
-
-	private void RunUntil(Func<bool> done, float seconds = 20f)
-	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
-	}
-
-	private void Tap(string name)
-	{
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
-	}
-
-	private void Called(string method, string name = null)
-	{
-		Assert.NotEmpty(Host.Call(method, name));
-		Host.RunFrame();
-	}
+	public HomeTests() => StartServer();
 
 	private MUOwnUserData user => MUGameManager.instance.ownUserData;
 
 	private MUHomeActor Actor(int charaId) => UnityEngine.Object.FindObjectsOfType<MUHomeActor>().FirstOrDefault(a => a.charaId == charaId);
 
-	/// <summary>A returning player (tutorial done) starts the game from the title and reaches the home with its actors loaded; the first-visit slide and the day's notice are closed unless kept.</summary>
-	private void GoHome(bool loginBonus = false, bool keepIntro = false)
+	/// <summary>A returning player (tutorial done) starts the game from the title; the home's first-visit slide is marked seen unless kept.</summary>
+	private void StartGame(bool keepIntro = false)
 	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
+		ReturningPlayer();
 		if (!keepIntro)
 			PRITALIX.FileUtility.WritePersistentString("TutorialSlide", MUTutorialSlide.SlideType.Home.ToString(), "1", true, false);
-		_server.loginBonus = loginBonus;
-		SceneManager.LoadScene("Title");
-		Host.RunSeconds(1f);
-		Called("StartGame");
+		Load("Title");
+		Call("StartGame");
+	}
+
+	/// <summary>Without a login bonus due, the player reaches the home from the title with its actors loaded; the day's notice is closed unless the intro is kept.</summary>
+	private void GoHome(bool keepIntro = false)
+	{
+		_server.loginBonus = false;
+		StartGame(keepIntro);
 		RunUntil(() => SceneManager.GetActiveScene().name == "Home" && Actor(1) != null && Actor(1).actor != null && Actor(1).appearance.costumeSeparate == 1);
 		if (!keepIntro)
 		{
@@ -109,7 +40,7 @@ public class HomeTests : IDisposable
 	}
 
 	[Fact]
-	public void HomeShowsTheHeaderBadgesActorsAndBannerThenTheSlideAndTheNotice()
+	public void HomeShowsTheHeaderBadgesActorsAndBannerThenTheSlideTheNoticeOnceADayAndTheHowTo()
 	{
 		GoHome(keepIntro: true);
 		Assert.Equal("Home", SceneManager.GetActiveScene().name);
@@ -132,13 +63,22 @@ public class HomeTests : IDisposable
 		Assert.Contains(Screen(), line => line.StartsWith("Home/Header/Status/TicketNext: あと 00:"));
 
 		RunUntil(() => Shows("1/3"));
-		Called("OnPushNextArrow");
+		Call("OnPushNextArrow");
 		Host.RunSeconds(1f);
-		Called("OnPushNextArrow");
+		Call("OnPushNextArrow");
 		RunUntil(() => Shows("閉じる"));
 		Tap("閉じる");
 		RunUntil(() => Shows("今日は表示しない"));
 		Assert.True(Shows("お知らせ"));
+		Assert.Contains(Screen(), line => line.EndsWith("OnceADay: (off)"));
+		Tap("閉じる");
+		Host.RunSeconds(1f);
+		Assert.True(MUStorageParam<MUConfigParam>.ReadIntBool("InfoOnceADayReaded", false));
+		Assert.False(Shows("今日は表示しない"));
+
+		Call("OnHowto");
+		RunUntil(() => Shows("遊び方"));
+		Assert.True(Shows("ホーム画面の遊び方") && Shows("ミッションについて"));
 	}
 
 	[Fact]
@@ -166,42 +106,14 @@ public class HomeTests : IDisposable
 
 		Tap("momo");
 		RunUntil(() => Shows("レッスン"));
-		Called("OnTraining");
+		Call("OnTraining");
 		RunUntil(() => Requested("Training"));
-	}
-
-	[Fact]
-	public void TheNoticeOpensOnceADayAndTheHowToListsTheTopics()
-	{
-		GoHome(keepIntro: true);
-		RunUntil(() => Shows("1/3"));
-		Called("OnPushNextArrow");
-		Host.RunSeconds(1f);
-		Called("OnPushNextArrow");
-		RunUntil(() => Shows("閉じる"));
-		Tap("閉じる");
-		RunUntil(() => Shows("今日は表示しない"));
-		Assert.True(Logged("page/info") || Shows("お知らせ"));
-		Assert.Contains(Screen(), line => line.EndsWith("OnceADay: (off)"));
-		Tap("閉じる");
-		Host.RunSeconds(1f);
-		Assert.True(MUStorageParam<MUConfigParam>.ReadIntBool("InfoOnceADayReaded", false));
-		Assert.False(Shows("今日は表示しない"));
-
-		Called("OnHowto");
-		RunUntil(() => Shows("遊び方"));
-		Assert.True(Shows("ホーム画面の遊び方") && Shows("ミッションについて"));
 	}
 
 	[Fact]
 	public void ALoginBonusDueShowsTheBonusDayAndItemsThenHomeWithTheFriendBonus()
 	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["deviceId"] = MUDeviceId.id, ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
-		PRITALIX.FileUtility.WritePersistentString("TutorialSlide", MUTutorialSlide.SlideType.Home.ToString(), "1", true, false);
-		SceneManager.LoadScene("Title");
-		Host.RunSeconds(1f);
-		Called("StartGame");
+		StartGame();
 		RunUntil(() => SceneManager.GetActiveScene().name == "LoginBonus" && Shows("ログインボーナスをお受け取りください"));
 		Assert.Contains("LoginBonus/Period: 毎日", Screen());
 		Assert.Contains("LoginBonus/Day: <day_1>", Screen());
@@ -224,7 +136,7 @@ public class HomeTests : IDisposable
 	public void ThePresentBoxReceivesOneAndAllAndRefusesWhatIsOverTheLimit()
 	{
 		GoHome();
-		Called("OnPresent");
+		Call("OnPresent");
 		RunUntil(() => Shows("受け取る"));
 		Assert.True(Shows("エンヌ") && Shows("タカラット") && Shows("布") && Shows("無期限"));
 
@@ -263,25 +175,25 @@ public class HomeTests : IDisposable
 		GoHome();
 		Tap("MenuTab");
 		OpenMenu();
-		Called("OnTakarattoInfo");
+		Call("OnTakarattoInfo");
 		RunUntil(() => Shows("所持タカラット"));
 		Assert.True(Shows("100"));
 		OpenMenu();
-		Called("OnHelp");
+		Call("OnHelp");
 		RunUntil(() => Screen().Any(line => line.EndsWith("Title/Label: ヘルプ")));
 		OpenMenu();
-		Called("OnContactUs");
+		Call("OnContactUs");
 		Assert.True(Logged("Application.OpenURL: mailto:support@mail.publisher.example?subject="));
-		Called("OnVariousList");
+		Call("OnVariousList");
 		RunUntil(() => Shows("特定商取引法に基づく表記"));
-		Called("OnPressSCPButton");
+		Call("OnPressSCPButton");
 		RunUntil(() => Screen().Any(line => line.EndsWith("Title/Label: 特定商取引法")));
 		OpenMenu();
-		Called("OnTitle");
+		Call("OnTitle");
 		RunUntil(() => Shows("タイトル画面へ戻りますか？"));
 		Tap("いいえ");
 		OpenMenu();
-		Called("OnTitle");
+		Call("OnTitle");
 		RunUntil(() => Shows("タイトル画面へ戻りますか？"));
 		Tap("はい");
 		RunUntil(() => SceneManager.GetActiveScene().name == "Title");
@@ -298,7 +210,7 @@ public class HomeTests : IDisposable
 		GoHome();
 		Tap("MenuTab");
 		OpenMenu();
-		Called(button);
+		Call(button);
 		RunUntil(() => Requested(scene));
 	}
 

@@ -3,13 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -27,103 +22,65 @@ public class StoryTestScene : MUScene
 	}
 }
 
-public class StoryTests : IDisposable
+public class StoryTests : GameRun
 {
-	private readonly string _data = Path.Combine(Path.GetTempPath(), "mu-story-tests-" + Guid.NewGuid().ToString("N"));
-	private readonly List<string> _log = new List<string>();
-	private GameServer.Server _server = new GameServer.Server();
-
 	public StoryTests()
 	{
-		Environment.SetEnvironmentVariable("MU_DATA", _data);
-		foreach (string field in new[] { "_internalFilesPath", "_internalCachePath", "_externalFilesPath", "_externalCachePath" })
-			Static(typeof(PRITALIX.AndroidUtil), field, null);
-		Static(typeof(MUDeviceId), "_id", null);
-		Static(typeof(MUAssetBundleInfos), "s_latestIncludeNumber", -1);
-		Host.Reset();
-		Application.logMessageReceived += (text, stack, type) => _log.Add(text);
-		Host.RegisterScenes(File.ReadAllText(FindUp("stubs/Player/scenes.prefab")));
 		Host.RegisterScene("AdventurePart", typeof(StoryTestScene));
 		Host.RegisterScene("ActionPart", typeof(StoryTestScene));
 		StoryTestScene.s_data = null;
-		_server.Start(GameServer.Server.PortFromGameSetting());
-		_server.loginBonus = false;
 	}
 
-	public void Dispose()
+	/// <summary>A copy of the server's data changed by edit (file name → its JSON), on this device; its folder.</summary>
+	private string ServerData(Action<Dictionary<string, JsonNode>> edit)
 	{
-		Host.Reset();
-		_server.Stop();
-		try { Directory.Delete(_data, true); } catch (IOException) { }
-	}
-
-	private static void Static(Type type, string name, object value) => type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, value);
-
-	private static string FindUp(string relative, [CallerFilePath] string source = "")
-	{
-		for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(source)); dir != null; dir = dir.Parent)
-			if (File.Exists(Path.Combine(dir.FullName, relative)))
-				return Path.Combine(dir.FullName, relative);
-		throw new FileNotFoundException(relative);
-	}
-
-	/// <summary>Restarts the server on a copy of its data changed by edit (file name → its JSON).</summary>
-	private void RestartServer(Action<Dictionary<string, JsonNode>> edit)
-	{
-		_server.Stop();
-		string dir = Path.Combine(_data, "server");
-		Directory.CreateDirectory(dir);
+		string dir = Directory.CreateDirectory(Path.Combine(_data, "server")).FullName;
 		var files = Directory.GetFiles(Path.GetDirectoryName(FindUp("stubs/GameServer/data/misc.json")), "*.json").ToDictionary(f => Path.GetFileNameWithoutExtension(f), f => JsonNode.Parse(File.ReadAllText(f)));
 		edit(files);
 		foreach (var file in files)
 			File.WriteAllText(Path.Combine(dir, file.Key + ".json"), file.Value.ToJsonString());
-		_server = new GameServer.Server(dir);
-		_server.Start(GameServer.Server.PortFromGameSetting());
-		_server.loginBonus = false;
+		return dir;
 	}
 
-	private JsonNode Call(string api, JsonObject body)
-	{
-		body["deviceId"] = MUDeviceId.id;
-		using (var http = new HttpClient())
-			return JsonNode.Parse(http.PostAsync(_server.baseUrl + "api/method/" + api, new StringContent(body.ToJsonString(), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result);
-	}
-
-	/// <summary>Logs in a player who has finished the tutorial, then opens the scene from the game's own ChangeScene.</summary>
+	/// <summary>Logs in a player who has finished the tutorial (on the server as it is unless already started), then opens the scene from the game's own ChangeScene.</summary>
 	private void Open(MUSceneID scene, object data = null)
 	{
-		Assert.Equal(0, (int)Call("User/Create", new JsonObject { ["os"] = "android", ["name"] = "テスト", ["inviteCode"] = "" })["code"]);
-		MUStorageParam<MUTutorialParam>.Write("Step", 2);
-		SceneManager.LoadScene("Title");
-		Host.RunFrame();
-		MUGameManager.instance.ChangeScene(scene, data);
-		RunUntil(() => MUGameManager.instance.currentScene == scene && !MUGameManager.instance.isTransitioningScene);
+		if (_server == null)
+			StartServer();
+		_server.loginBonus = false;
+		ReturningPlayer();
+		Load("Title");
+		ChangeScene(scene, data);
+	}
+
+	/// <summary>From the story scene's music to its cast selection.</summary>
+	private void SelectCast(string scene)
+	{
+		Call("OnPushSelectMusic");
+		RunUntil(() => Shown(scene + "/_uiCanvas/_sceneLabel") == "<label_selectcast>");
 		Host.RunSeconds(1f);
 	}
 
-	private List<string> Screen() => Host.Screen();
-
-	private bool Shows(string text) => Screen().Any(line => line.EndsWith(": " + text));
-
-	private string Shown(string path) => Screen().Where(line => line.StartsWith(path + ": ")).Select(line => line.Substring(path.Length + 2)).FirstOrDefault();
-
-	private void RunUntil(Func<bool> done, float seconds = 20f)
+	/// <summary>Confirms the show, the confirmation showing the text, and starts it.</summary>
+	private void StartShow(string shown = "公演確認")
 	{
-		for (int frames = (int)(seconds * 60); frames > 0 && !done(); frames--)
-			Host.RunFrame();
-		Assert.True(done(), "not reached; the screen shows:\n" + string.Join("\n", Screen()) + "\nlog:\n" + string.Join("\n", _log.TakeLast(20)));
+		Call("OnPushSelectCastButton");
+		RunUntil(() => Shows("公演確認") && Shows(shown));
+		Tap("公演スタート");
 	}
 
-	private void Tap(string name)
+	/// <summary>The data the action part was opened with, once it has.</summary>
+	private MUACStartData ShowStarted()
 	{
-		Assert.StartsWith("tapped", Host.Tap(name));
-		Host.RunFrame();
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
+		return (MUACStartData)StoryTestScene.s_data;
 	}
 
-	private void Call(string method, string name = null)
+	/// <summary>The data the novel player was opened with, once it has.</summary>
+	private MUCharacterStoryManager.SetupData NovelStarted()
 	{
-		Assert.NotEmpty(Host.Call(method, name));
-		Host.RunFrame();
+		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart);
+		return (MUCharacterStoryManager.SetupData)StoryTestScene.s_data;
 	}
 
 	private int Have(int itemId)
@@ -183,8 +140,7 @@ public class StoryTests : IDisposable
 		Assert.Equal(MUSceneID.StoryEventTop, MUGameManager.instance.currentScene);
 
 		Tap("響のステージ 前編");
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart);
-		var setup = (MUCharacterStoryManager.SetupData)StoryTestScene.s_data;
+		var setup = NovelStarted();
 		Assert.Equal(0, setup.characterID);
 		Assert.Equal("event_001", setup.storyValue);
 		Assert.Equal("901", setup.novelNo);
@@ -200,8 +156,7 @@ public class StoryTests : IDisposable
 
 		Tap("第1話 はじまり");
 		Call("OnSelectedListItem", "_listViewController");
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.AdventurePart);
-		var setup = (MUCharacterStoryManager.SetupData)StoryTestScene.s_data;
+		var setup = NovelStarted();
 		Assert.Equal(1, setup.characterID);
 		Assert.Equal("momo_001", setup.storyValue);
 		Assert.Equal("第1話 はじまり", setup.name);
@@ -228,9 +183,7 @@ public class StoryTests : IDisposable
 		Assert.Equal("<stage_013>", Shown("StoryRegular/_topMenuCanvas/_musicUnit/_stagePhoto"));
 		Host.RunSeconds(1f);
 
-		Call("OnPushSelectMusic");
-		RunUntil(() => Shown("StoryRegular/_uiCanvas/_sceneLabel") == "<label_selectcast>");
-		Host.RunSeconds(1f);
+		SelectCast("StoryRegular");
 		Assert.Equal("建神 百", Shown("StoryRegular/_selectCastCanvas/_performerName"));
 		Assert.Equal("ステージ仲間 ケン", Shown("StoryRegular/_selectCastCanvas/_singerName"));
 		Assert.Equal("112", Shown("StoryRegular/_selectCastCanvas/_rhythm"));
@@ -260,12 +213,8 @@ public class StoryTests : IDisposable
 		Tap("閉じる");
 		Host.RunSeconds(1f);
 
-		Call("OnPushSelectCastButton");
-		RunUntil(() => Shows("公演確認"));
-		Assert.True(Shows("チケット 5 → 4"));
-		Tap("公演スタート");
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
-		var start = (MUACStartData)StoryTestScene.s_data;
+		StartShow("チケット 5 → 4");
+		var start = ShowStarted();
 		Assert.Equal(1, start.repertoireId);
 		Assert.Equal(MUStageDifficulty.Type.Easy, start.difficulty);
 		Assert.Equal("はじまりの歌", start.stageDisplayName);
@@ -281,22 +230,15 @@ public class StoryTests : IDisposable
 		Open(MUSceneID.StoryRehearsal);
 		Assert.True(Shows("はじまりの歌 EASY") && Shows("水のワルツ NORMAL"));
 		Assert.Null(Shown("StoryRehearsal/_topMenuCanvas/_singerName"));
-		Call("OnPushSelectMusic");
-		RunUntil(() => Shown("StoryRehearsal/_uiCanvas/_sceneLabel") == "<label_selectcast>");
-		Host.RunSeconds(1f);
+		SelectCast("StoryRehearsal");
 		Assert.Equal("建神 百", Shown("StoryRehearsal/_selectCastCanvas/_performerName"));
-		Call("OnPushSelectCastButton");
-		RunUntil(() => Shows("公演確認"));
-		Tap("公演スタート");
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
-		var rehearsal = (MUACStartData)StoryTestScene.s_data;
+		StartShow();
+		var rehearsal = ShowStarted();
 		Assert.Equal(3, rehearsal.repertoireId);
 		Assert.Equal(0, rehearsal.singerId);
 		Assert.Equal("stage_011", rehearsal.stageName);
 
-		MUGameManager.instance.ChangeScene(MUSceneID.StoryEvent);
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.StoryEvent && !MUGameManager.instance.isTransitioningScene);
-		Host.RunSeconds(1f);
+		ChangeScene(MUSceneID.StoryEvent);
 		Assert.True(Shows("響くメロディ EASY"));
 		Assert.Equal("立歌 響", Shown("StoryEvent/_topMenuCanvas/_singerName"));
 		Call("OnPushBoostItem");
@@ -306,16 +248,11 @@ public class StoryTests : IDisposable
 		Host.RunSeconds(1f);
 
 		Call("OnPushEarlyUpdateActor");
-		Call("OnPushSelectMusic");
-		RunUntil(() => Shown("StoryEvent/_uiCanvas/_sceneLabel") == "<label_selectcast>");
-		Host.RunSeconds(1f);
+		SelectCast("StoryEvent");
 		Assert.Equal("立歌 響", Shown("StoryEvent/_selectCastCanvas/_singerName"));
 		Assert.Equal(15, UnityEngine.Object.FindObjectOfType<MUStoryEventActor>().GetSingerId());
-		Call("OnPushSelectCastButton");
-		RunUntil(() => Shows("公演確認"));
-		Tap("公演スタート");
-		RunUntil(() => MUGameManager.instance.currentScene == MUSceneID.ActionPart);
-		var show = (MUACStartData)StoryTestScene.s_data;
+		StartShow();
+		var show = ShowStarted();
 		Assert.Equal(5, show.repertoireId);
 		Assert.Equal(15, show.singerId);
 		Assert.Equal(1, show.eventRenditionId);
@@ -369,15 +306,13 @@ public class StoryTests : IDisposable
 	[Fact]
 	public void ShowsAreRefusedWithoutTicketsAndEventsOutsideTheirPeriod()
 	{
-		RestartServer(data =>
+		StartServer(ServerData(data =>
 		{
 			data["misc"]["start"]["ticket"] = 0;
 			data["stories"]["eventRendition"]["endDate"] = "2021-01-01 00:00:00";
-		});
+		}));
 		Open(MUSceneID.StoryRegular);
-		Call("OnPushSelectCastButton");
-		RunUntil(() => Shows("公演確認"));
-		Tap("公演スタート");
+		StartShow();
 		RunUntil(() => Shows("チケット不足"));
 		Tap("チケット購入へ");
 		RunUntil(() => Shows("チケットショップ"));

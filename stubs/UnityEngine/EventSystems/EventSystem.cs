@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems.EventSystem, selection and the host's taps and drags (down, up, click, drag as Unity's input module sends them).
+// Stand-in for the Unity engine: UnityEngine.EventSystems.EventSystem and the host's taps and drags (down, up, click, drag as Unity's input module sends them).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -7,9 +7,6 @@ namespace UnityEngine.EventSystems
 	{
 		static readonly List<EventSystem> _enabledSystems = new List<EventSystem>();
 		static readonly List<EventSystem> _allSystems = new List<EventSystem>();
-
-		[System.NonSerialized] GameObject _currentSelected;
-		[System.NonSerialized] bool _selectionGuard;
 
 		public static EventSystem current
 		{
@@ -23,25 +20,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool alreadySelecting => _selectionGuard;
-
 		protected override void Awake() { base.Awake(); _allSystems.Add(this); }
 		protected override void OnEnable() { base.OnEnable(); _enabledSystems.Add(this); }
 		protected override void OnDisable() { _enabledSystems.Remove(this); base.OnDisable(); }
 		protected override void OnDestroy() { _allSystems.Remove(this); base.OnDestroy(); }
-
-		public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
-		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-		{
-			if (_selectionGuard)
-			{
-				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
-				return;
-			}
-			_selectionGuard = true;
-			_currentSelected = selected;
-			_selectionGuard = false;
-		}
 
 		public static void Tap(GameObject go) => Tap(go, go != null ? (Vector2)go.transform.position : Vector2.zero);
 

@@ -7,26 +7,16 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		[Serializable]
-		public class SubmitEvent : UnityEvent<string> { }
-		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> { }
 
 		[SerializeField] protected Text m_TextComponent;
 		[SerializeField] protected string m_Text = "";
-		[SerializeField] int m_CharacterLimit;
-		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] protected Graphic m_Placeholder;
 
 		public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
 		public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public int characterLimit
-		{
-			get => m_CharacterLimit;
-			set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text); }
-		}
 
 		public string text
 		{
@@ -37,7 +27,6 @@ namespace UnityEngine.UI
 		void SetText(string value)
 		{
 			value ??= "";
-			if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
 			if (m_Text == value) return;
 			m_Text = value;
 			UpdateLabel();
@@ -64,7 +53,6 @@ namespace UnityEngine.UI
 				return;
 			}
 			this.text = text;
-			m_OnEndEdit.Invoke(m_Text);
 		}
 	}
 }

@@ -68,17 +68,9 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		public virtual void Select()
-		{
-			EventSystem es = EventSystem.current;
-			if (es == null || es.alreadySelecting) return;
-			es.SetSelectedGameObject(gameObject);
-		}
-
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left) return;
-			if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
 			isPointerDown = true;
 		}
 

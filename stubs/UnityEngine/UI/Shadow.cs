@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 	public class Shadow : BaseMeshEffect
 	{
 		[SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-		[SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
 
 		public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
 	}
