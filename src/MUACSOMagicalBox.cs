@@ -10,8 +10,6 @@ public class MUACSOMagicalBox : MUACStageElement
 
 	public override ElementType elementType { get { return ElementType.MagicalBox; } }
 
-	public MagicalBoxRareLevel rareLevel { get { return _rareLevel; } }
-
 	public void Init(MUBounds1 bounds, float y, MagicalBoxRareLevel rareLevel)
 	{
 		transform.SetLocalPositionXY(bounds.min, y);

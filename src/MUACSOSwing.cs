@@ -16,8 +16,6 @@ public class MUACSOSwing : MUACStageElement
 
 	public override float length { get { return _length; } }
 
-	public float swing { get { return _data.swing; } }
-
 	public void Init(MUBounds1 bounds, float y, RTSwingData data)
 	{
 		transform.SetLocalPositionXY(bounds.min, y);

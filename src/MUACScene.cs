@@ -61,8 +61,6 @@ public class MUACScene : MUScene
 
 	public MUMusicTime musicTime { get { return _musicTime; } }
 
-	public SectionController sectionController { get { return _sectionController; } }
-
 	public bool isPlaying { get { return _isPlaying; } }
 
 	public override string bgmName { get { return null; } }

@@ -24,7 +24,6 @@ namespace MUShopJWData
 		public int price { get { return _price; } }
 
 		private string _priceType = string.Empty;
-		public string priceType { get { return _priceType; } }
 
 		private string _productId = string.Empty;
 		public string productId { get { return _productId; } }

@@ -23,7 +23,6 @@ public class MUUIPager : MonoBehaviour
 		}
 
 		public string imageUrl { get { return _imageUrl; } }
-		public string category { get { return _category; } }
 		public Texture texture { get { return _texture; } set { _texture = value; } }
 	}
 

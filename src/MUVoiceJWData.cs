@@ -13,7 +13,6 @@ namespace MUVoiceJWData
 		public int actorId { get { return _actorId; } }
 
 		private string _situation = string.Empty;
-		public string situation { get { return _situation; } }
 
 		private string _resourceId = string.Empty;
 		public string resourceId { get { return _resourceId; } }

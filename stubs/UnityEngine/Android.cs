@@ -24,13 +24,10 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		public void Call(string methodName, params object[] args) => Answer(methodName, args, typeof(void), false);
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => Cast<ReturnType>(Answer(methodName, args, typeof(ReturnType), false));
-		public void CallStatic(string methodName, params object[] args) => Answer(methodName, args, typeof(void), true);
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Cast<ReturnType>(Answer(methodName, args, typeof(ReturnType), true));
 		public FieldType Get<FieldType>(string fieldName) => Cast<FieldType>(Answer(fieldName, null, typeof(FieldType), false));
 		public FieldType GetStatic<FieldType>(string fieldName) => Cast<FieldType>(Answer(fieldName, null, typeof(FieldType), true));
-		public void Set<FieldType>(string fieldName, FieldType val) => Answer(fieldName, new object[] { val }, typeof(void), false);
 
 		static T Cast<T>(object value)
 		{

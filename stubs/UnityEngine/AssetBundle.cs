@@ -17,12 +17,8 @@ namespace UnityEngine
 		}
 
 		public static AssetBundle LoadFromFile(string path) => System.IO.File.Exists(path) ? Open(System.IO.Path.GetFileName(path)) : null;
-		public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
 		public static AssetBundle LoadFromMemory(byte[] binary) => binary == null ? null : Open("");
-		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) => LoadFromMemory(binary);
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) => Request(LoadFromFile(path));
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => Request(LoadFromFile(path));
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) => Request(LoadFromMemory(binary));
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) => Request(LoadFromMemory(binary));
 
 		static AssetBundleCreateRequest Request(AssetBundle bundle)
@@ -32,9 +28,7 @@ namespace UnityEngine
 			return request;
 		}
 
-		public bool Contains(string name) => true;
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
 		public Object LoadAsset(string name, Type type)
 		{
@@ -49,19 +43,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-		public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
-
-		public AssetBundleRequest LoadAssetAsync(string name, Type type)
-		{
-			var request = new AssetBundleRequest { asset = LoadAsset(name, type) };
-			Runtime.AddOperation(request);
-			return request;
-		}
-
-		public Object[] LoadAllAssets() => new List<Object>(_assets.Values).ToArray();
 		public T[] LoadAllAssets<T>() where T : Object => new T[0];
-		public Object[] LoadAllAssets(Type type) => new Object[0];
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -75,10 +57,5 @@ namespace UnityEngine
 	public class AssetBundleCreateRequest : AsyncOperation
 	{
 		public AssetBundle assetBundle { get; internal set; }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
 	}
 }

@@ -6,15 +6,12 @@ namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Shadowmap, RGB565, ARGB4444, ARGB1555, Default }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum SpriteMeshType { FullRect, Tight }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -68,28 +65,10 @@ namespace UnityEngine
 			}
 			return false;
 		}
-
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-		public bool Resize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			this.format = format;
-			return Resize(width, height);
-		}
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture() { }
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
@@ -115,8 +94,6 @@ namespace UnityEngine
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Vector4 border { get; private set; }
-		public bool packed => false;
-		public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
 		internal Sprite()
 		{
@@ -155,7 +132,6 @@ namespace UnityEngine
 		public int frequency { get; internal set; } = 44100;
 		public int channels { get; internal set; } = 2;
 		public int samples => (int)(length * frequency);
-		public bool SetData(float[] data, int offsetSamples) => true;
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -166,8 +142,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		public static Shader Find(string name) => new Shader { name = name };
-
-		public int renderQueue => 2000;
 	}
 
 	public class Material : Object
@@ -199,21 +173,11 @@ namespace UnityEngine
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
 		T Get<T>(string name, T fallback) => _properties.TryGetValue(name, out object v) && v is T t ? t : fallback;
-		static string Key(int id) => "#" + id;
 
-		public void SetFloat(string name, float value) => _properties[name] = value;
-		public void SetFloat(int nameID, float value) => _properties[Key(nameID)] = value;
-		public float GetFloat(string name) => Get(name, 0f);
-		public float GetFloat(int nameID) => Get(Key(nameID), 0f);
-		public int GetInt(string name) => (int)Get(name, 0f);
 		public void SetColor(string name, Color value) => _properties[name] = value;
-		public void SetColor(int nameID, Color value) => _properties[Key(nameID)] = value;
 		public Color GetColor(string name) => Get(name, Color.white);
-		public Color GetColor(int nameID) => Get(Key(nameID), Color.white);
 		public void SetTexture(string name, Texture value) => _properties[name] = value;
-		public void SetTexture(int nameID, Texture value) => _properties[Key(nameID)] = value;
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
-		public Texture GetTexture(int nameID) => Get<Texture>(Key(nameID), null);
 		public bool SetPass(int pass) => true;
 	}
 
@@ -227,10 +191,7 @@ namespace UnityEngine
 		readonly List<AnimationEvent> _events = new List<AnimationEvent>();
 
 		public float length { get; set; }
-		public float frameRate { get; set; } = 60f;
-		public WrapMode wrapMode { get; set; }
 		public AnimationEvent[] events { get => _events.ToArray(); set { _events.Clear(); _events.AddRange(value); } }
-		public void AddEvent(AnimationEvent evt) => _events.Add(evt);
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -250,7 +211,6 @@ namespace UnityEngine
 		readonly Dictionary<string, AnimationClip> _overrides = new Dictionary<string, AnimationClip>();
 
 		public AnimatorOverrideController() { }
-		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public int overridesCount => _overrides.Count;
@@ -284,7 +244,6 @@ namespace UnityEngine
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Bounds bounds { get; set; }
 
 		public void Clear()
 		{
@@ -296,6 +255,5 @@ namespace UnityEngine
 		}
 
 		public void Clear(bool keepVertexLayout) => Clear();
-		public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
 	}
 }

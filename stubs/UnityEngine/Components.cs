@@ -10,7 +10,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
 		public int pixelWidth => (int)(Screen.width * rect.width);
@@ -27,8 +26,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		public static Camera current => main;
 
 		public void Render() { }
 
@@ -77,7 +74,6 @@ namespace UnityEngine
 
 	public sealed class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
 		public static bool pause { get; set; }
 	}
 
@@ -95,7 +91,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public int priority { get; set; } = 128;
 		public bool isPlaying => (_playing || _oneShot > 0) && !_paused;
 		public float time { get => (float)_time; set => _time = value; }
 
@@ -113,7 +108,6 @@ namespace UnityEngine
 			_playing = clip != null;
 		}
 
-		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale) => _oneShot = Math.Max(_oneShot, clip != null && pitch > 0f ? clip.length / pitch : 0f);
 
 		public void Stop()
@@ -208,20 +202,14 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 		public void SetTrigger(int id) { _triggers.Add(id); Changed(id); }
-		public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-		public void ResetTrigger(int id) => _triggers.Remove(id);
 		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
 		public void SetBool(int id, bool value) { _bools[id] = value; Changed(id); }
-		public bool GetBool(string name) => GetBool(StringToHash(name));
 		public bool GetBool(int id) => _bools.TryGetValue(id, out bool v) && v;
 		public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
 		public void SetInteger(int id, int value) { _ints[id] = value; Changed(id); }
 		public int GetInteger(string name) => GetInteger(StringToHash(name));
 		public int GetInteger(int id) => _ints.TryGetValue(id, out int v) ? v : 0;
-		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
 		public void SetFloat(int id, float value) { _floats[id] = value; Changed(id); }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
-		public float GetFloat(string name) => GetFloat(StringToHash(name));
 		public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
 
 		public void Play(string stateName) => Play(StringToHash(stateName), -1, float.NegativeInfinity);
@@ -233,8 +221,6 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => _controller?.GetCurrentState(this, layerIndex) ?? default;
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => _controller?.GetNextState(this, layerIndex) ?? default;
-		public bool IsInTransition(int layerIndex) => _controller != null && _controller.IsInTransition(this, layerIndex);
-		public int GetLayerIndex(string layerName) => layerName == "Base Layer" ? 0 : -1;
 
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour
 		{
@@ -249,70 +235,6 @@ namespace UnityEngine
 		public void Update(float deltaTime) => _controller?.Step(this, deltaTime);
 	}
 
-	public sealed class AnimationState
-	{
-		public string name;
-		public AnimationClip clip;
-		public float speed = 1f;
-		public float time;
-		public float weight;
-		public bool enabled;
-		public WrapMode wrapMode;
-		public float length => clip != null ? clip.length : 0f;
-		public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
-	}
-
-	public sealed class Animation : Behaviour, IEnumerable<AnimationState>
-	{
-		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
-		AnimationState _playing;
-
-		public AnimationClip clip { get; set; }
-		public WrapMode wrapMode { get; set; }
-		public bool isPlaying => _playing != null;
-
-		public AnimationState this[string name] => _states.TryGetValue(name, out AnimationState s) ? s : null;
-
-		internal override void OnAttached() => Runtime.AddTicking(this);
-
-		public void AddClip(AnimationClip clip, string newName) => _states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
-		public bool IsPlaying(string name) => _playing != null && _playing.name == name;
-
-		public bool Play() => clip != null ? Play(clip.name) : false;
-
-		public bool Play(string animation)
-		{
-			if (!_states.TryGetValue(animation, out AnimationState s))
-			{
-				if (clip == null || clip.name != animation)
-					return false;
-				AddClip(clip, animation);
-				s = _states[animation];
-			}
-			s.time = 0f;
-			s.enabled = true;
-			_playing = s;
-			return true;
-		}
-
-		public void Stop() => _playing = null;
-		public void Stop(string name) { if (IsPlaying(name)) _playing = null; }
-		public void Sample() { }
-
-		internal override void OnTick(float dt)
-		{
-			if (_playing == null)
-				return;
-			_playing.time += dt * _playing.speed;
-			WrapMode mode = _playing.wrapMode != WrapMode.Default ? _playing.wrapMode : wrapMode;
-			if (_playing.time >= _playing.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever)
-				_playing = null;
-		}
-
-		public IEnumerator<AnimationState> GetEnumerator() => _states.Values.GetEnumerator();
-		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-	}
-
 	public class Renderer : Component
 	{
 		Material _instance;
@@ -320,7 +242,6 @@ namespace UnityEngine
 		bool _enabled = true;
 
 		public bool enabled { get => _enabled; set => _enabled = value; }
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
 		public Material sharedMaterial
 		{
@@ -391,14 +312,11 @@ namespace UnityEngine
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
-		public int fontSize { get; set; }
 	}
 
 	public sealed class Projector : Behaviour
 	{
 		public Material material { get; set; }
-		public float orthographicSize { get; set; } = 10f;
-		public bool orthographic { get; set; }
 	}
 
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
@@ -415,19 +333,12 @@ namespace UnityEngine
 			internal MainModule(ParticleSystem ps) { _ps = ps; }
 			public float duration { get => _ps.duration; set => _ps.duration = value; }
 			public bool loop { get => _ps.loop; set => _ps.loop = value; }
-			public Color startColor { get => _ps.startColor; set => _ps.startColor = value; }
-			public float startSize { get => _ps.startSize; set => _ps.startSize = value; }
-			public float startLifetime { get => _ps.startLifetime; set => _ps.startLifetime = value; }
-			public bool playOnAwake { get => _ps.playOnAwake; set => _ps.playOnAwake = value; }
 		}
 
 		public MainModule main => new MainModule(this);
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
-		public float startSize { get; set; } = 1f;
-		public float startLifetime { get; set; } = 5f;
 		public float playbackSpeed { get; set; } = 1f;
 		public float time { get => (float)_time; set => _time = value; }
 		public bool isPlaying => _playing && !_paused;

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		internal readonly MonoBehaviour _owner;
 		internal readonly IEnumerator _root;
-		internal readonly string _methodName;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal bool _done;
 		internal WaitKind _wait;
@@ -22,11 +21,10 @@ namespace UnityEngine
 		internal double _until;
 		internal object _waitOn;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			_owner = owner;
 			_root = root;
-			_methodName = methodName;
 			_stack.Push(root);
 		}
 	}
@@ -62,20 +60,7 @@ namespace UnityEngine
 
 		public bool isDone => _isDone;
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (_isDone)
-					value?.Invoke(this);
-				else
-					_completed += value;
-			}
-			remove { _completed -= value; }
-		}
 
 		internal virtual bool Step()
 		{

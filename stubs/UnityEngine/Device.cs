@@ -50,7 +50,6 @@ namespace UnityEngine
 		public static string temporaryCachePath => Dir("cache");
 		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 		public static int targetFrameRate { get; set; } = -1;
-		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static bool isQuitting { get; private set; }
 
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
@@ -108,36 +107,15 @@ namespace UnityEngine
 		public static void Log(object message) => Write(LogType.Log, Text(message));
 		public static void Log(object message, Object context) => Log(message);
 		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-		public static void LogFormat(Object context, string format, params object[] args) => LogFormat(format, args);
 		public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-		public static void LogWarningFormat(Object context, string format, params object[] args) => LogWarningFormat(format, args);
 		public static void LogError(object message) => Write(LogType.Error, Text(message));
-		public static void LogError(object message, Object context) => LogError(message);
 		public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-		public static void LogErrorFormat(Object context, string format, params object[] args) => LogErrorFormat(format, args);
 
 		public static void LogException(Exception exception)
 		{
 			string stack = exception.StackTrace ?? "";
 			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + (stack.Length > 0 ? "\n" + stack : ""), stack);
 		}
-
-		public static void LogException(Exception exception, Object context) => LogException(exception);
-
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-				Write(LogType.Assert, "Assertion failed");
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-				Write(LogType.Assert, Text(message));
-		}
-
-		public static void Assert(bool condition, object message, Object context) => Assert(condition, message);
 	}
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
-		public bool CompareTag(string tag) => this.tag == tag;
 		public Scene scene => new Scene(_transform.root.gameObject._scene);
 
 		public bool activeSelf => _activeSelf;
@@ -145,44 +143,18 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components)
-				if (c.GetType().Name == type || c.GetType().FullName == type)
-					return c;
-			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
-
 		public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), false, true, 0));
-		public Component[] GetComponents(Type type) => Collect(type, false, true, 0).ToArray();
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive) => First(Collect(type, includeInactive, false, 1));
 
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Cast<T>(Collect(typeof(T), includeInactive, false, 1));
-		public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Collect(type, includeInactive, false, 1).ToArray();
 
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
 		public Component GetComponentInParent(Type type, bool includeInactive) => First(Collect(type, includeInactive, false, -1));
-
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive) => Cast<T>(Collect(typeof(T), includeInactive, false, -1));
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
 
 		static Component First(List<Component> list) => list.Count > 0 ? list[0] : null;
 
@@ -226,10 +198,6 @@ namespace UnityEngine
 					list.Add(c);
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (Runtime.SendMessage(this, methodName, value) == 0 && options == SendMessageOptions.RequireReceiver)
@@ -243,25 +211,6 @@ namespace UnityEngine
 				n += Runtime.SendMessage(t._gameObject, methodName, value);
 			if (n == 0 && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			int n = Broadcast(this, methodName, value);
-			if (n == 0 && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-		static int Broadcast(GameObject go, string methodName, object value)
-		{
-			if (!go.activeInHierarchy)
-				return 0;
-			int n = Runtime.SendMessage(go, methodName, value);
-			foreach (Transform child in go._transform._children.ToArray())
-				n += Broadcast(child._gameObject, methodName, value);
-			return n;
 		}
 
 		public static GameObject Find(string name)

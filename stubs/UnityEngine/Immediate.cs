@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Color(Color c) { }
 	}
 
 	public sealed class GUILayoutOption { }
@@ -30,8 +29,5 @@ namespace UnityEngine
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void Space(float pixels) { }
-		public static GUILayoutOption Width(float width) => new GUILayoutOption();
-		public static GUILayoutOption Height(float height) => new GUILayoutOption();
 	}
 }

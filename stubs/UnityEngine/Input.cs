@@ -12,12 +12,6 @@ namespace UnityEngine
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public struct Touch
-	{
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
 	public static class Input
 	{
 		internal static Vector3 s_mousePosition;
@@ -28,8 +22,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
 		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyDown(string name) => false;
-		public static bool GetButton(string buttonName) => false;
 	}
 
 	public struct LayerMask
@@ -48,9 +40,7 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public struct RaycastHit2D
@@ -59,27 +49,17 @@ namespace UnityEngine
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
 		public Collider2D collider { get; set; }
-		public Transform transform => collider?.transform;
 		public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = -5;
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction) => false;
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { hitInfo = default; return false; }
 	}
 
 	public static class Physics2D
 	{
-		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 		public static Collider2D OverlapPoint(Vector2 point) => null;
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask) => null;
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end) => Linecast(start, end, Physics.DefaultRaycastLayers);
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => Cast(start, end - start, 1f, layerMask);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask = -5) => Cast(origin, direction.normalized, distance, layerMask);
@@ -118,7 +98,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 	}
 
 	public sealed class BoxCollider : Collider
@@ -132,13 +111,11 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
 	}
 
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		public bool OverlapPoint(Vector2 point) => false;
 	}
 
 	public sealed class EdgeCollider2D : Collider2D

@@ -84,48 +84,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WWWForm
-	{
-		readonly List<(string name, byte[] data, string file, string mime)> _fields = new List<(string, byte[], string, string)>();
-		bool _multipart;
-		readonly string _boundary = "----stand-in-boundary-7a1c";
-
-		public void AddField(string fieldName, string value) => _fields.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-
-		public Dictionary<string, string> headers => new Dictionary<string, string>
-		{
-			["Content-Type"] = _multipart ? "multipart/form-data; boundary=\"" + _boundary + "\"" : "application/x-www-form-urlencoded",
-		};
-
-		public byte[] data
-		{
-			get
-			{
-				if (!_multipart)
-				{
-					var parts = new List<string>();
-					foreach (var f in _fields)
-						parts.Add(Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)));
-					return Encoding.UTF8.GetBytes(string.Join("&", parts));
-				}
-				var ms = new MemoryStream();
-				foreach (var f in _fields)
-				{
-					string head = "--" + _boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\""
-						+ (f.file != null ? "; filename=\"" + f.file + "\"\r\nContent-Type: " + f.mime : "") + "\r\n\r\n";
-					byte[] h = Encoding.UTF8.GetBytes(head);
-					ms.Write(h, 0, h.Length);
-					ms.Write(f.data, 0, f.data.Length);
-					ms.Write(new byte[] { 13, 10 }, 0, 2);
-				}
-				byte[] end = Encoding.UTF8.GetBytes("--" + _boundary + "--\r\n");
-				ms.Write(end, 0, end.Length);
-				return ms.ToArray();
-			}
-		}
-	}
-
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly List<WWW> s_pending = new List<WWW>();
@@ -134,8 +92,6 @@ namespace UnityEngine
 		HttpAnswer _answer;
 
 		public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" }) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -144,7 +100,6 @@ namespace UnityEngine
 			s_pending.Add(this);
 		}
 
-		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) => new WWW(url);
 
 		internal static void CompletePending()
@@ -179,9 +134,6 @@ namespace UnityEngine
 		}
 
 		public void Dispose() => s_pending.Remove(this);
-
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
 	}
 }
 
@@ -201,26 +153,7 @@ namespace UnityEngine.Networking
 		public void Dispose() { }
 	}
 
-	public sealed class DownloadHandlerBuffer : DownloadHandler
-	{
-		public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
-	}
-
-	public sealed class DownloadHandlerTexture : DownloadHandler
-	{
-		public DownloadHandlerTexture() { }
-		public DownloadHandlerTexture(bool readable) { }
-		public Texture2D texture { get; private set; }
-
-		internal override void Receive(byte[] bytes, string url)
-		{
-			base.Receive(bytes, url);
-			texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) };
-			texture.LoadImage(bytes);
-		}
-
-		public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-	}
+	public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
 	public class UploadHandler : IDisposable
 	{
@@ -246,8 +179,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbGET = "GET";
 		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbDELETE = "DELETE";
 
 		static readonly List<UnityWebRequest> s_pending = new List<UnityWebRequest>();
 
@@ -269,13 +200,10 @@ namespace UnityEngine.Networking
 		}
 
 		public string url { get; set; }
-		public Uri uri { get => new Uri(url); set => url = value.ToString(); }
 		public string method { get; set; }
 		public int timeout { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
 		public UploadHandler uploadHandler { get; set; }
-		public bool isDone => _answer != null;
-		public long responseCode => _answer?.code ?? 0;
 		public string error => _answer == null ? null : _answer.error;
 		public bool isNetworkError => _answer != null && _answer.code == 0 && _answer.error != null;
 		public bool isHttpError => _answer != null && _answer.code >= 400;
@@ -296,8 +224,6 @@ namespace UnityEngine.Networking
 			return _operation;
 		}
 
-		public AsyncOperation Send() => SendWebRequest();
-
 		internal static void CompletePending()
 		{
 			UnityWebRequest[] pending = s_pending.ToArray();
@@ -314,35 +240,6 @@ namespace UnityEngine.Networking
 
 		public void Dispose() => s_pending.Remove(this);
 
-		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-		public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
 		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-		public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-		public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
-
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			byte[] data = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData));
-			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(data) { contentType = "application/x-www-form-urlencoded" });
-		}
-
-		public static UnityWebRequest Post(string uri, WWWForm formData)
-		{
-			var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
-			foreach (var kv in formData.headers)
-				request.SetRequestHeader(kv.Key, kv.Value);
-			return request;
-		}
-
-		public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-		{
-			var form = new WWWForm();
-			foreach (var kv in formFields)
-				form.AddField(kv.Key, kv.Value);
-			return Post(uri, form);
-		}
-
-		public static string EscapeURL(string s) => WWW.EscapeURL(s);
-		public static string UnEscapeURL(string s) => WWW.UnEscapeURL(s);
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public enum HideFlags
 	{
 		None = 0,
-		HideInInspector = 2,
 		DontSave = 52,
 	}
 
@@ -75,16 +74,9 @@ namespace UnityEngine
 			SceneManagement.SceneManager.MoveToDontDestroyOnLoad(go);
 		}
 
-		public static Object Instantiate(Object original) => Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, (position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, false, (position, rotation));
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, (position, rotation));
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, false, (position, rotation));
 
 		static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose)
 		{
@@ -120,7 +112,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
 		public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 
 		public static Object FindObjectOfType(Type type, bool includeInactive)
@@ -139,7 +130,5 @@ namespace UnityEngine
 				list.Add((T)o);
 			return list.ToArray();
 		}
-
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(Runtime.AllObjects(type, false)).ToArray();
 	}
 }

@@ -118,15 +118,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			Object[] all = LoadAll(path, typeof(T));
-			var result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-				result[i] = (T)all[i];
-			return result;
-		}
-
 		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -154,9 +145,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var request = new ResourceRequest(path, type);
@@ -170,17 +158,6 @@ namespace UnityEngine
 			Runtime.AddOperation(op);
 			return op;
 		}
-
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			var list = new List<Object>(Runtime.AllObjects(type, true));
-			foreach (Object o in s_cache.Values)
-				if (type.IsInstanceOfType(o) && o)
-					list.Add(o);
-			return list.ToArray();
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o);
 	}
 
 	public class ResourceRequest : AsyncOperation
@@ -219,20 +196,12 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = TypeResolver.Find(className);
-			return t == null ? null : CreateInstance(t);
-		}
-
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = CreateRaw(type);
 			Awaken(so);
 			return so;
 		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
 		internal static ScriptableObject CreateRaw(Type type)
 		{
@@ -260,8 +229,6 @@ namespace UnityEngine
 	{
 		readonly byte[] _bytes;
 
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { _bytes = bytes; }
 
 		public string text

@@ -269,7 +269,7 @@ namespace UnityEngine
 			return n;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -281,7 +281,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine(owner, routine, methodName);
+			var c = new Coroutine(owner, routine);
 			owner._hasCoroutines = true;
 			s_coroutines.Add(c);
 			Resume(c);
@@ -408,7 +408,6 @@ namespace UnityEngine
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method) => s_invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		internal static bool IsInvoking(MonoBehaviour owner, string method) => s_invokes.Exists(i => i.owner == owner && (method == null || i.method == method));
 
 		static void RunInvokes()
 		{
@@ -454,7 +453,7 @@ namespace UnityEngine
 				mb._started = true;
 				MethodInfo start = MessagesOf(mb.GetType()).Start;
 				if (Call(mb, start) is IEnumerator routine && !mb._destroyed)
-					StartCoroutine(mb, routine, "Start");
+					StartCoroutine(mb, routine);
 			}
 		}
 

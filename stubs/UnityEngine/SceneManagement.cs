@@ -35,17 +35,9 @@ namespace UnityEngine.SceneManagement
 		public int handle => _data?.handle ?? 0;
 		public string name => _data?.name;
 		public string path => _data == null ? "" : "Assets/Scenes/" + _data.name + ".unity";
-		public int buildIndex => _data?.buildIndex ?? -1;
 		public bool isLoaded => _data != null && _data.isLoaded;
 		public bool IsValid() => _data != null && !_data.unloaded;
 		public GameObject[] GetRootGameObjects() => _data == null ? new GameObject[0] : _data.roots.ToArray();
-
-		public void GetRootGameObjects(List<GameObject> rootGameObjects)
-		{
-			rootGameObjects.Clear();
-			if (_data != null)
-				rootGameObjects.AddRange(_data.roots);
-		}
 
 		public static bool operator ==(Scene lhs, Scene rhs) => lhs._data == rhs._data;
 		public static bool operator !=(Scene lhs, Scene rhs) => lhs._data != rhs._data;
@@ -110,8 +102,6 @@ namespace UnityEngine.SceneManagement
 			return default;
 		}
 
-		static string NameOf(int index) => index >= 0 && index < s_order.Count ? s_order[index] : "#" + index;
-
 		static bool Check(string name)
 		{
 			if (name != null && s_table.ContainsKey(name))
@@ -121,17 +111,12 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			if (Check(sceneName))
 				s_pending.Add((sceneName, mode));
 		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -159,19 +144,6 @@ namespace UnityEngine.SceneManagement
 				if (!allowSceneActivation)
 					return false;
 				Load(_name, _mode);
-				Finish();
-				return true;
-			}
-		}
-
-		sealed class SceneUnloadOperation : AsyncOperation
-		{
-			readonly SceneData _scene;
-			internal SceneUnloadOperation(SceneData scene) { _scene = scene; }
-
-			internal override bool Step()
-			{
-				Unload(_scene);
 				Finish();
 				return true;
 			}
@@ -205,19 +177,6 @@ namespace UnityEngine.SceneManagement
 				return false;
 			}
 			return true;
-		}
-
-		public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadAsync(scene.data);
-		public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadAsync(GetSceneByName(sceneName).data);
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadAsync(GetSceneByBuildIndex(sceneBuildIndex).data);
-
-		static AsyncOperation UnloadAsync(SceneData scene)
-		{
-			if (!CanUnload(scene))
-				return null;
-			var op = new SceneUnloadOperation(scene);
-			Runtime.AddOperation(op);
-			return op;
 		}
 
 		internal static void ProcessPending()

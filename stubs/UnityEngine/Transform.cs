@@ -36,23 +36,11 @@ namespace UnityEngine
 			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
 
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 m = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
-				return _parent == null ? m : _parent.localToWorldMatrix * m;
-			}
-		}
-
-		public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
 		public Vector3 TransformPoint(Vector3 position)
 		{
@@ -61,8 +49,6 @@ namespace UnityEngine
 			return position;
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			if (_parent != null)
@@ -70,24 +56,12 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(_localRotation) * (position - _localPosition), _localScale);
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			if (_parent != null)
-				vector = _parent.InverseTransformVector(vector);
-			return Divide(Quaternion.Inverse(_localRotation) * vector, _localScale);
-		}
 
 		static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 
-		public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-		public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-		public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 
 		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
@@ -101,16 +75,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-				localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-			else
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -119,8 +83,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-		public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
@@ -257,8 +219,6 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Axis { Horizontal, Vertical }
-
 		Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
 		Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
 		Vector2 _pivot = new Vector2(0.5f, 0.5f);
@@ -267,17 +227,6 @@ namespace UnityEngine
 		public Vector2 anchorMin { get => _anchorMin; set => SetAnchors(value, _anchorMax); }
 		public Vector2 anchorMax { get => _anchorMax; set => SetAnchors(_anchorMin, value); }
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-
-		public Vector2 pivot
-		{
-			get => _pivot;
-			set
-			{
-				Vector2 keep = anchoredPosition;
-				_pivot = value;
-				anchoredPosition = keep;
-			}
-		}
 
 		void SetAnchors(Vector2 min, Vector2 max)
 		{

@@ -1,13 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.EventSystems event data (BaseEventData, PointerEventData).
 namespace UnityEngine.EventSystems
 {
-	public abstract class AbstractEventData
-	{
-		protected bool m_Used;
-		public virtual bool used => m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual void Reset() { m_Used = false; }
-	}
+	public abstract class AbstractEventData { }
 
 	public class BaseEventData : AbstractEventData
 	{

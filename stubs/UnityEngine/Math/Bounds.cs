@@ -10,8 +10,6 @@ namespace UnityEngine
 		Vector3 m_Center;
 		Vector3 m_Extents;
 
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-
 		public Vector3 center { get => m_Center; set => m_Center = value; }
 		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
 		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
@@ -22,17 +20,6 @@ namespace UnityEngine
 		{
 			m_Extents = (max - min) * 0.5f;
 			m_Center = min + m_Extents;
-		}
-		public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
-		public bool Contains(Vector3 point)
-		{
-			Vector3 a = min, b = max;
-			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
 		}
 
 		public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;

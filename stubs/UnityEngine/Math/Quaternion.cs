@@ -67,7 +67,6 @@ namespace UnityEngine
 			}
 			set { this = Euler(value); }
 		}
-		public Quaternion normalized => Normalize(this);
 
 		static float NormalizeAngle(float a)
 		{
@@ -76,20 +75,12 @@ namespace UnityEngine
 			return a >= 360f ? 0f : a;
 		}
 
-		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-		public void Normalize() { this = Normalize(this); }
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float mag = (float)Math.Sqrt(Dot(q, q));
 			return mag < Mathf.Epsilon ? identity : new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
 		}
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);

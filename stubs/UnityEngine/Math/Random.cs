@@ -37,14 +37,5 @@ namespace UnityEngine
 			if (min > max) return (int)(min - Next() % (uint)((long)min - max));
 			return min;
 		}
-		public static Quaternion rotation
-		{
-			get
-			{
-				float u1 = value, u2 = Range(0f, Mathf.PI * 2f), u3 = Range(0f, Mathf.PI * 2f);
-				float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-			}
-		}
 	}
 }

@@ -14,9 +14,6 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-		public Rect(Rect source) : this(source.m_XMin, source.m_YMin, source.m_Width, source.m_Height) { }
-
-		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
 		public float x { get => m_XMin; set => m_XMin = value; }
 		public float y { get => m_YMin; set => m_YMin = value; }
@@ -35,10 +32,6 @@ namespace UnityEngine
 		public float yMin { get => m_YMin; set { float oldYMax = yMax; m_YMin = value; m_Height = oldYMax - m_YMin; } }
 		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
 		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
-
-		public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
-		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		public bool Contains(Vector3 point) => Contains((Vector2)point);
 
 		public static bool operator ==(Rect lhs, Rect rhs) => lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin && lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
 		public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);

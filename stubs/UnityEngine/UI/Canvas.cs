@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
 
-		public static void ForceUpdateCanvases() => SendWillRenderCanvases();
 		internal static void SendWillRenderCanvases() => willRenderCanvases?.Invoke();
 	}
 }

@@ -33,12 +33,9 @@ namespace UnityEngine.UI
 		public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
 		public virtual Texture mainTexture => null;
 		public RectTransform rectTransform => _rectTransform != null ? _rectTransform : _rectTransform = GetComponent<RectTransform>();
-		public Canvas canvas => GetComponentInParent<Canvas>();
 
 		public virtual void SetNativeSize() { }
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-	}
+	public abstract class MaskableGraphic : Graphic { }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 		[SerializeField] protected Graphic m_Placeholder;
 
 		public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-		public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public string text

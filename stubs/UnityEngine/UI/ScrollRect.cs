@@ -19,8 +19,6 @@ namespace UnityEngine.UI
 		public RectTransform content { get => m_Content; set => m_Content = value; }
 		public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
 		public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-		public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public Vector2 velocity { get; set; }
 		public Vector2 normalizedPosition
 		{
 			get => _normalizedPosition;

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
 		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
 		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
-		public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
 		public float value
 		{

@@ -31,16 +31,12 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
-		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 
 		protected bool isPointerDown { get; set; }
 
-		public Transition transition { get => m_Transition; set => m_Transition = value; }
 		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 		public Graphic targetGraphic

@@ -4,11 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public abstract class BaseMeshEffect : UIBehaviour
-	{
-		[NonSerialized] Graphic _graphic;
-		protected Graphic graphic => _graphic != null ? _graphic : _graphic = GetComponent<Graphic>();
-	}
+	public abstract class BaseMeshEffect : UIBehaviour { }
 
 	public class Shadow : BaseMeshEffect
 	{
@@ -16,6 +12,4 @@ namespace UnityEngine.UI
 
 		public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; }
 	}
-
-	public class Outline : Shadow { }
 }
