@@ -50,6 +50,7 @@ namespace UnityEngine
 		public static string temporaryCachePath => Dir("cache");
 		public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 		public static int targetFrameRate { get; set; } = -1;
+		public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
 		public static bool isQuitting { get; private set; }
 
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

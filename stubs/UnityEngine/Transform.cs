@@ -58,6 +58,8 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
+		public Matrix4x4 worldToLocalMatrix => new Matrix4x4(InverseTransformPoint);
+
 		static Vector3 Divide(Vector3 v, Vector3 s) => new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 
 		public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
