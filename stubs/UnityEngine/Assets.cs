@@ -213,7 +213,6 @@ namespace UnityEngine
 		public AnimatorOverrideController() { }
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public int overridesCount => _overrides.Count;
 
 		public AnimationClip this[string name]
 		{

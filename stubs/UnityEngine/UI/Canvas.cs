@@ -7,10 +7,6 @@ namespace UnityEngine
 		public delegate void WillRenderCanvases();
 		public static event WillRenderCanvases willRenderCanvases;
 
-		[SerializeField] bool m_OverrideSorting;
-
-		public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
-
 		internal static void SendWillRenderCanvases() => willRenderCanvases?.Invoke();
 	}
 }
