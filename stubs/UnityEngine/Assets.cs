@@ -16,8 +16,6 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] _pixels;
-
 		public Texture2D() { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
@@ -30,8 +28,6 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-
-		Color[] Pixels => _pixels != null && _pixels.Length == width * height ? _pixels : (_pixels = new Color[width * height]);
 
 		public bool LoadImage(byte[] data) => LoadImage(data, false);
 
@@ -79,12 +75,9 @@ namespace UnityEngine
 			this.format = format;
 		}
 
-		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTextureFormat format { get; set; }
 		public bool isPowerOfTwo { get; set; }
-		public bool Create() => true;
-		public void Release() { }
 	}
 
 	public sealed class Sprite : Object
@@ -108,9 +101,6 @@ namespace UnityEngine
 		}
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
 		{
@@ -129,14 +119,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; internal set; }
-		public int frequency { get; internal set; } = 44100;
-		public int channels { get; internal set; } = 2;
-		public int samples => (int)(length * frequency);
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-		}
 	}
 
 	public sealed class Shader : Object
@@ -181,17 +163,9 @@ namespace UnityEngine
 		public bool SetPass(int pass) => true;
 	}
 
-	public sealed class AnimationEvent
-	{
-		public float time;
-	}
-
 	public sealed class AnimationClip : Object
 	{
-		readonly List<AnimationEvent> _events = new List<AnimationEvent>();
-
 		public float length { get; set; }
-		public AnimationEvent[] events { get => _events.ToArray(); set { _events.Clear(); _events.AddRange(value); } }
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -202,7 +176,6 @@ namespace UnityEngine
 		internal virtual void Play(Animator animator, int stateNameHash, int layer, float normalizedTime) { }
 		internal virtual AnimatorStateInfo GetCurrentState(Animator animator, int layer) => default;
 		internal virtual AnimatorStateInfo GetNextState(Animator animator, int layer) => default;
-		internal virtual bool IsInTransition(Animator animator, int layer) => false;
 		internal virtual StateMachineBehaviour[] GetBehaviours(Animator animator) => new StateMachineBehaviour[0];
 	}
 
@@ -220,39 +193,19 @@ namespace UnityEngine
 			set => _overrides[name] = value;
 		}
 
-		public AnimationClip this[AnimationClip clip]
-		{
-			get => this[clip.name];
-			set => this[clip.name] = value;
-		}
-
 		internal override void Bind(Animator animator) => runtimeAnimatorController?.Bind(animator);
 		internal override void Step(Animator animator, float deltaTime) => runtimeAnimatorController?.Step(animator, deltaTime);
 		internal override void OnParameterChanged(Animator animator, int nameHash) => runtimeAnimatorController?.OnParameterChanged(animator, nameHash);
 		internal override void Play(Animator animator, int stateNameHash, int layer, float normalizedTime) => runtimeAnimatorController?.Play(animator, stateNameHash, layer, normalizedTime);
 		internal override AnimatorStateInfo GetCurrentState(Animator animator, int layer) => runtimeAnimatorController?.GetCurrentState(animator, layer) ?? default;
 		internal override AnimatorStateInfo GetNextState(Animator animator, int layer) => runtimeAnimatorController?.GetNextState(animator, layer) ?? default;
-		internal override bool IsInTransition(Animator animator, int layer) => runtimeAnimatorController?.IsInTransition(animator, layer) ?? false;
 		internal override StateMachineBehaviour[] GetBehaviours(Animator animator) => runtimeAnimatorController?.GetBehaviours(animator) ?? new StateMachineBehaviour[0];
 	}
 
 	public sealed class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public int[] triangles { get; set; } = new int[0];
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			normals = new Vector3[0];
-			uv = new Vector2[0];
-			colors = new Color[0];
-			triangles = new int[0];
-		}
-
-		public void Clear(bool keepVertexLayout) => Clear();
 	}
 }

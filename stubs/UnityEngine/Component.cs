@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public GameObject gameObject => _gameObject;
 		public Transform transform => _gameObject?._transform;
-		public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 		public bool CompareTag(string tag) => _gameObject.tag == tag;
 
 		internal override string GetName() => _gameObject != null ? _gameObject.name : base.GetName();

@@ -72,10 +72,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class AudioListener : Behaviour
-	{
-		public static bool pause { get; set; }
-	}
+	public sealed class AudioListener : Behaviour { }
 
 	public sealed class AudioSource : Behaviour
 	{
@@ -97,7 +94,6 @@ namespace UnityEngine
 		internal override void OnAttached() => Runtime.AddTicking(this);
 
 		public void Play() => Play(0.0);
-		public void Play(ulong delay) => Play(delay / 44100.0);
 		public void PlayDelayed(float delay) => Play((double)delay);
 
 		void Play(double delay)
@@ -213,10 +209,6 @@ namespace UnityEngine
 		public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
 
 		public void Play(string stateName) => Play(StringToHash(stateName), -1, float.NegativeInfinity);
-		public void Play(string stateName, int layer) => Play(StringToHash(stateName), layer, float.NegativeInfinity);
-		public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
-		public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
-		public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
 		public void Play(int stateNameHash, int layer, float normalizedTime) => _controller?.Play(this, stateNameHash, layer, normalizedTime);
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => _controller?.GetCurrentState(this, layerIndex) ?? default;
@@ -231,8 +223,6 @@ namespace UnityEngine
 						list.Add(t);
 			return list.ToArray();
 		}
-
-		public void Update(float deltaTime) => _controller?.Step(this, deltaTime);
 	}
 
 	public class Renderer : Component
@@ -272,9 +262,6 @@ namespace UnityEngine
 				_instance = value;
 			}
 		}
-
-		public Material[] sharedMaterials { get => (Material[])_shared.Clone(); set { _shared = (Material[])value.Clone(); _instance = null; } }
-		public Material[] materials { get { _ = material; return (Material[])_shared.Clone(); } set => sharedMaterials = value; }
 	}
 
 	public sealed class MeshRenderer : Renderer { }
@@ -290,28 +277,20 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Vector2 size { get; set; }
 	}
 
-	public sealed class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-		public void Clear() { }
-	}
+	public sealed class TrailRenderer : Renderer { }
 
 	public sealed class ParticleSystemRenderer : Renderer { }
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh _mesh;
 		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get => _mesh ??= sharedMesh ?? new Mesh(); set => _mesh = sharedMesh = value; }
 	}
 
 	public sealed class TextMesh : Component
 	{
 		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.white;
 	}
 
 	public sealed class Projector : Behaviour
@@ -327,20 +306,10 @@ namespace UnityEngine
 		bool _playing;
 		bool _paused;
 
-		public struct MainModule
-		{
-			readonly ParticleSystem _ps;
-			internal MainModule(ParticleSystem ps) { _ps = ps; }
-			public float duration { get => _ps.duration; set => _ps.duration = value; }
-			public bool loop { get => _ps.loop; set => _ps.loop = value; }
-		}
-
-		public MainModule main => new MainModule(this);
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
 		public Color startColor { get; set; } = Color.white;
 		public float playbackSpeed { get; set; } = 1f;
-		public float time { get => (float)_time; set => _time = value; }
 		public bool isPlaying => _playing && !_paused;
 
 		internal override void OnAttached() => Runtime.AddTicking(this);
@@ -388,8 +357,5 @@ namespace UnityEngine
 			foreach (ParticleSystem ps in Tree(withChildren))
 				ps._paused = ps._playing;
 		}
-
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
 	}
 }

@@ -106,7 +106,6 @@ namespace UnityEngine
 		static string Text(object message) => message == null ? "Null" : message.ToString();
 
 		public static void Log(object message) => Write(LogType.Log, Text(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
 		public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));

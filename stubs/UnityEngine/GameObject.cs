@@ -40,10 +40,8 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public Scene scene => new Scene(_transform.root.gameObject._scene);
 
 		public bool activeSelf => _activeSelf;
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 
 		public bool activeInHierarchy
 		{

@@ -28,18 +28,11 @@ namespace UnityEngine
 	{
 		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
-		int _mask;
-
-		public int value { get => _mask; set => _mask = value; }
-		public static implicit operator int(LayerMask mask) => mask._mask;
-		public static implicit operator LayerMask(int intVal) => new LayerMask { _mask = intVal };
 		public static int NameToLayer(string layerName) => System.Array.IndexOf(s_names, layerName);
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public Collider collider { get; set; }
 	}
 
@@ -100,11 +93,7 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 	}
 
-	public sealed class BoxCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
-	}
+	public sealed class BoxCollider : Collider { }
 
 	public sealed class CapsuleCollider : Collider
 	{

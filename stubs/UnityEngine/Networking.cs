@@ -118,8 +118,6 @@ namespace UnityEngine
 		public override bool keepWaiting => !isDone;
 		public string error => _answer?.error;
 		public byte[] bytes => _answer?.body ?? new byte[0];
-		public int size => bytes.Length;
-		public string text => Encoding.UTF8.GetString(bytes);
 		public AssetBundle assetBundle => isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null;
 		public AudioClip audioClip => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
 
@@ -143,7 +141,6 @@ namespace UnityEngine.Networking
 	{
 		byte[] _data;
 		public bool isDone { get; private set; }
-		public byte[] data => _data;
 		public string text => _data == null ? null : Encoding.UTF8.GetString(_data);
 		internal virtual void Receive(byte[] bytes, string url)
 		{
@@ -176,8 +173,6 @@ namespace UnityEngine.Networking
 	{
 		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
-		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbHEAD = "HEAD";
 		public const string kHttpVerbPOST = "POST";
 
 		static readonly List<UnityWebRequest> s_pending = new List<UnityWebRequest>();
@@ -186,10 +181,6 @@ namespace UnityEngine.Networking
 		Task<HttpAnswer> _task;
 		HttpAnswer _answer;
 		UnityWebRequestAsyncOperation _operation;
-
-		public UnityWebRequest() : this(null, kHttpVerbGET) { }
-		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
-		public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
 
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 		{
@@ -207,7 +198,6 @@ namespace UnityEngine.Networking
 		public string error => _answer == null ? null : _answer.error;
 		public bool isNetworkError => _answer != null && _answer.code == 0 && _answer.error != null;
 		public bool isHttpError => _answer != null && _answer.code >= 400;
-		public Result result => _answer == null ? Result.InProgress : isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : Result.Success;
 
 		public void SetRequestHeader(string name, string value) => _headers[name] = value;
 
@@ -239,7 +229,5 @@ namespace UnityEngine.Networking
 		internal static void Reset() => s_pending.Clear();
 
 		public void Dispose() => s_pending.Remove(this);
-
-		public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 	}
 }

@@ -34,13 +34,10 @@ namespace UnityEngine.SceneManagement
 		internal SceneData data => _data;
 		public int handle => _data?.handle ?? 0;
 		public string name => _data?.name;
-		public string path => _data == null ? "" : "Assets/Scenes/" + _data.name + ".unity";
 		public bool isLoaded => _data != null && _data.isLoaded;
 		public bool IsValid() => _data != null && !_data.unloaded;
 		public GameObject[] GetRootGameObjects() => _data == null ? new GameObject[0] : _data.roots.ToArray();
 
-		public static bool operator ==(Scene lhs, Scene rhs) => lhs._data == rhs._data;
-		public static bool operator !=(Scene lhs, Scene rhs) => lhs._data != rhs._data;
 		public bool Equals(Scene other) => _data == other._data;
 		public override bool Equals(object other) => other is Scene s && Equals(s);
 		public override int GetHashCode() => handle;
@@ -94,14 +91,6 @@ namespace UnityEngine.SceneManagement
 			return default;
 		}
 
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (SceneData s in s_loaded)
-				if (s.buildIndex == buildIndex)
-					return new Scene(s);
-			return default;
-		}
-
 		static bool Check(string name)
 		{
 			if (name != null && s_table.ContainsKey(name))
@@ -151,10 +140,6 @@ namespace UnityEngine.SceneManagement
 
 		[Obsolete("Use SceneManager.UnloadSceneAsync.")]
 		public static bool UnloadScene(Scene scene) => UnloadNow(scene.data);
-		[Obsolete("Use SceneManager.UnloadSceneAsync.")]
-		public static bool UnloadScene(string sceneName) => UnloadNow(GetSceneByName(sceneName).data);
-		[Obsolete("Use SceneManager.UnloadSceneAsync.")]
-		public static bool UnloadScene(int sceneBuildIndex) => UnloadNow(GetSceneByBuildIndex(sceneBuildIndex).data);
 
 		static bool UnloadNow(SceneData scene)
 		{

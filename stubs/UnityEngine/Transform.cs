@@ -39,8 +39,6 @@ namespace UnityEngine
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
 		public Vector3 TransformPoint(Vector3 position)
 		{
@@ -177,8 +175,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string name) => Find(name);
-
-		List<Transform> Siblings => _parent != null ? _parent._children : null;
 
 		public void SetSiblingIndex(int index)
 		{

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Random, Unity's xorshift128 generator with a fixed start seed so runs repeat.
-using System;
-
 namespace UnityEngine
 {
 	public static class Random
@@ -18,8 +16,6 @@ namespace UnityEngine
 			_z = _y * 1812433253u + 1u;
 			_w = _z * 1812433253u + 1u;
 		}
-		[Obsolete("Deprecated. Use InitState() function or Random.state property instead.")]
-		public static int seed { get => _seed; set => InitState(value); }
 
 		static uint Next()
 		{

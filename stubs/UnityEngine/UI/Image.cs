@@ -6,13 +6,11 @@ namespace UnityEngine.UI
 		public enum Type { Simple, Sliced, Tiled, Filled }
 
 		[SerializeField] Sprite m_Sprite;
-		[SerializeField] Type m_Type;
 		[SerializeField] float m_FillAmount = 1f;
 		[System.NonSerialized] Sprite _overrideSprite;
 
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
 		public Sprite overrideSprite { get => _overrideSprite != null ? _overrideSprite : m_Sprite; set => _overrideSprite = value; }
-		public Type type { get => m_Type; set => m_Type = value; }
 		public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
 		public override void SetNativeSize()

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
 		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 		[NonSerialized] Vector2 _normalizedPosition = new Vector2(0f, 1f);
 
-		public RectTransform content { get => m_Content; set => m_Content = value; }
 		public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
 		public bool vertical { get => m_Vertical; set => m_Vertical = value; }
 		public Vector2 normalizedPosition

@@ -11,12 +11,10 @@ namespace UnityEngine.UI
 
 		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] float m_Value;
-		[SerializeField] float m_Size = 0.2f;
 		[SerializeField] int m_NumberOfSteps;
 		[SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
 		public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
-		public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
 		public float value
 		{
 			get => m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value;

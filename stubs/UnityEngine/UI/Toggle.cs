@@ -14,12 +14,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_IsOn;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
-		public ToggleGroup group
-		{
-			get => m_Group;
-			set => SetToggleGroup(value, true);
-		}
-
 		public bool isOn
 		{
 			get => m_IsOn;
