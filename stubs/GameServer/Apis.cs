@@ -44,7 +44,6 @@ namespace GameServer
 			Api("User/CancelBan", c =>
 			{
 				if (!_devices.ContainsKey(c.Str("deviceId") ?? "")) return Fail(c, USER_NOT_EXISTS);
-				if (forcedCode == 304) forcedCode = 0;
 				return null;
 			}, false);
 			Api("General/Login", c =>

@@ -96,12 +96,6 @@ namespace GameServer
 		/// <summary>Whether the first LoginBonus/Get of a day gives the bonus (code 0) rather than 800.</summary>
 		public bool loginBonus { get; set; } = true;
 		
-		/// <summary>
-		/// When set to 100 (maintenance), 200 (forced update), 304 (ban caution) or 305 (ban), every
-		/// call answers it with its message; User/CancelBan lifts a 304.
-		/// </summary>
-		public int forcedCode { get; set; }
-		
 		public void Start(int port_)
 		{
 			port = port_;
@@ -296,7 +290,7 @@ namespace GameServer
 			
 			Call c = new Call { body = body };
 			c.user = Auth(body, out c.authCode);
-			JsonNode data = forcedCode != 0 && name != "User/CancelBan" ? Forced(c) : run(c) ?? new JsonObject();
+			JsonNode data = run(c) ?? new JsonObject();
 			JsonObject answer = O("code", c.code, "data", data, "time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 			
 			foreach (KeyValuePair<string, JsonNode> kv in c.root.ToList())
@@ -306,19 +300,6 @@ namespace GameServer
 			}
 			
 			return answer.ToJsonString(s_json);
-		}
-		
-		private JsonNode Forced(Call c)
-		{
-			c.code = forcedCode;
-			c.root["msg"] = forcedCode == 100 ? "ただいまメンテナンス中です。" : forcedCode == 200 ? "新しいバージョンのアプリがあります。" : "ご利用を制限しています。";
-			
-			if (forcedCode == 200)
-			{
-				c.root["url"] = baseUrl + "page/store";
-			}
-			
-			return new JsonObject();
 		}
 		
 		/// <summary>

@@ -46,13 +46,6 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> _predicate;
-		public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-		public override bool keepWaiting => !_predicate();
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		Action<AsyncOperation> _completed;

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float deltaTime => (float)(Runtime.FrameSeconds * timeScale);
 		public static float time => (float)Runtime.s_time;
 		public static float realtimeSinceStartup => (float)Runtime.s_unscaledTime;
-		public static int frameCount => Runtime.s_frame;
 	}
 
 	public static class Application

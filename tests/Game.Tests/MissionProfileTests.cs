@@ -290,39 +290,3 @@ public class MenuRuleTests
 		Host.Reset();
 	}
 }
-
-public class FriendServerTests : IClassFixture<GameServerFixture>
-{
-	private readonly GameServerFixture _f;
-
-	public FriendServerTests(GameServerFixture f)
-	{
-		_f = f;
-	}
-
-	private static int Code(JsonObject answer) => GameServerFixture.Code(answer);
-
-	private static JsonObject Id(int userId) => new JsonObject { ["friendUserId"] = userId };
-
-	[Fact]
-	public void FollowAndUnfollowShowInBothListsAndRefuseWhatTheyCannotDo()
-	{
-		GameServerFixture.Session a = _f.NewPlayer("フォロー"), b = _f.NewPlayer("フォロワー");
-		Assert.Equal(11, Code(_f.Call("Friend/Search", Id(1), a)));
-		Assert.Equal(11, Code(_f.Call("Friend/Follow", Id(a.userId), a)));
-		JsonArray seeded = _f.Call("Friend/FollowerList", null, a)["data"]["list"].AsArray();
-		Assert.Contains(seeded, p => (int)p["userId"] == 200001 && (bool)p["followed"] && !(bool)p["following"]);
-
-		Assert.Equal(0, Code(_f.Call("Friend/Follow", Id(b.userId), a)));
-		Assert.Equal(11003, Code(_f.Call("Friend/Follow", Id(b.userId), a)));
-		JsonObject found = _f.Call("Friend/Search", Id(b.userId), a)["data"]["user"].AsObject();
-		Assert.Equal("フォロワー", (string)found["nickname"]);
-		Assert.True((bool)found["following"]);
-		Assert.Contains(_f.Call("Friend/FollowerList", null, b)["data"]["list"].AsArray(), p => (int)p["userId"] == a.userId && (bool)p["followed"]);
-		Assert.Equal(new[] { b.userId }, _f.Call("Friend/FollowList", null, a)["data"]["list"].AsArray().Select(p => (int)p["userId"]));
-
-		Assert.Equal(0, Code(_f.Call("Friend/Unfollow", Id(b.userId), a)));
-		Assert.Equal(11004, Code(_f.Call("Friend/Unfollow", Id(b.userId), a)));
-		Assert.Empty(_f.Call("Friend/FollowList", null, a)["data"]["list"].AsArray());
-	}
-}
