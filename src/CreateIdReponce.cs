@@ -1,5 +1,7 @@
 using UnityEngine;
 
+namespace Weltavan.ServerApi.SApis.MUServerApisInheritingData
+{
 /// <summary>
 /// Response holding the id returned by the server under key "id".
 /// </summary>
@@ -22,4 +24,5 @@ public class CreateIdReponce : PRITALIX.JWData
 	}
 	
 	
+}
 }

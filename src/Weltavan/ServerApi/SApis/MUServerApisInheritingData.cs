@@ -12,28 +12,6 @@ namespace Weltavan.ServerApi.SApis.MUServerApisInheritingData
 		}
 	}
 	
-	/// <summary>
-	/// CreateId's answer: the new take-over code, under "id".
-	/// </summary>
-	public class CreateIdReponce : PRITALIX.JWData
-	{
-		private string _pid;
-		
-		public CreateIdReponce()
-		{
-		}
-		
-		public string pid
-		{
-			get { return _pid; }
-		}
-		
-		protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
-		{
-			proc.Property("id", ref _pid);
-		}
-	}
-	
 	public class TakeOverData : SApi
 	{
 		private TakeOverSendData _data;
