@@ -217,7 +217,7 @@ public class MUACSOMarkHold : MUACStageElement
         var scene = MUACScene.instance;
         var actor = scene.actor;
         _markHold.onHit -= OnHitHoldMark;
-        // A hit below Bad counts as a miss, so the release mark is missed right away and no hold
+        // A hit below Good counts as a miss, so the release mark is missed right away and no hold
         // starts.
         if (hitLevel < MUNotesHitLevel.Good)
         {

@@ -1030,7 +1030,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject
         // request group
         return new UUResources.RequestGroup(requests.ToArray(), (res) =>
         {
-            // Any result other than Finished discards the whole set and passes null to completion.
+            // Any result other than Success discards the whole set and passes null to completion.
             if (res.code != UUResources.ResultCode.Success)
             {
                 // failed

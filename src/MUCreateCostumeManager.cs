@@ -172,6 +172,11 @@ public class MUCreateCostumeManager : MUScene
 			}
 			var own = MUGameManager.instance.ownUserData;
 			own.freeTacarat = result.freeTacarat;
+			if (button.isFirstFree)
+			{
+				button.isFirstFree = false;
+				_topMenuCanvas.GachaWindowInit(OnPushGacha, _seriesList, costumeId => _characterCanvas.ChangeActor(new List<int> { costumeId }), _topMenuCanvas.GetCurrentGachaOrderNo());
+			}
 			if (button.itemData != null && result.itemData != null)
 			{
 				button.itemData.have = result.itemData.have;

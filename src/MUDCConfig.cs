@@ -42,7 +42,7 @@ public class MUDCConfig : MUDialogContent {
 		_seMute.isOn = _mutes[1];
 		_voiceMute.isOn = _mutes[2];
 		_screenFixed.isOn = MUGameSetting.ScreenFixed;
-		_pushNotification.isOn = MUGameSetting.PushNotification;
+		_pushNotification.isOn = MUUserOptionInfo.main.remoteNoticeActive;
 		_lowQuality.isOn = MUUserOptionInfo.main.lowQualityActive;
 
 		_bgmVolume.onValueChanged.AddListener(value => MUAudioBGM.BaseVolume = value);
@@ -54,7 +54,7 @@ public class MUDCConfig : MUDialogContent {
 	}
 
 	/// <summary>
-	/// タイミング調整の値もここで保存する. プッシュ通知を切り替えるとローカル通知の各種類も切り替える.
+	/// タイミング調整の値もここで保存する. プッシュ通知のスイッチで通知の各種類を切り替える.
 	/// </summary>
 	public void OnOk() {
 		MUAudioBGM.Apply();
@@ -62,10 +62,8 @@ public class MUDCConfig : MUDialogContent {
 		MUAudioVoice.Apply();
 		MUACConfig.RhythmOffset.Apply();
 		MUGameSetting.ScreenFixed = _screenFixed.isOn;
-		if (_pushNotification.isOn != MUGameSetting.PushNotification) {
-			foreach (var type in new OptionType[] { OptionType.REMOTE_NOTICE, OptionType.FARM_NOTICE, OptionType.QUEST_NOTICE }) {
-				MUUserOptionInfo.main.SetOption(type, _pushNotification.isOn);
-			}
+		foreach (var type in new OptionType[] { OptionType.REMOTE_NOTICE, OptionType.FARM_NOTICE, OptionType.QUEST_NOTICE }) {
+			MUUserOptionInfo.main.SetOption(type, _pushNotification.isOn);
 		}
 		MUGameSetting.PushNotification = _pushNotification.isOn;
 		MUGameSetting.Apply();

@@ -140,7 +140,13 @@ namespace GameServer
 			});
 			
 			// ---- costume gacha ----
-			Api("CostumeGacha/SeriesList", c => O("seriesList", A("costumes", "gachaSeries").Select(g => (JsonNode)Clone(g, "lineup", "materialGroupId"))));
+			Api("CostumeGacha/SeriesList", c => O("seriesList", A("costumes", "gachaSeries").Select(g =>
+			{
+				JsonObject series = Clone(g, "lineup", "materialGroupId");
+				foreach (JsonNode button in series["gachaButtonList"].AsArray())
+					button["isFirstFree"] = (bool)button["isFirstFree"] && !c.user.gachaDrawn.Contains(ToInt(button["gachaId"]));
+				return (JsonNode)series;
+			})));
 			Api("CostumeGacha/Draw", c =>
 			{
 				User u = c.user;

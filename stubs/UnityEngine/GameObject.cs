@@ -244,15 +244,15 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static GameObject FindActive(GameObject go, string name)
+		internal static GameObject FindActive(GameObject go, string name, Func<GameObject, bool> hit = null)
 		{
 			if (!go.activeInHierarchy)
 				return null;
-			if (go.name == name)
+			if (go.name == name && (hit == null || hit(go)))
 				return go;
 			foreach (Transform child in go._transform._children)
 			{
-				GameObject found = FindActive(child._gameObject, name);
+				GameObject found = FindActive(child._gameObject, name, hit);
 				if (found != null)
 					return found;
 			}

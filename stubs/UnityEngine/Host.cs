@@ -78,11 +78,11 @@ namespace UnityEngine
 
 		public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / Runtime.FrameSeconds - 1e-6));
 
-		public static GameObject Find(string name)
+		public static GameObject Find(string name, Func<GameObject, bool> hit = null)
 		{
 			foreach (GameObject root in SceneManager.AllRoots(true))
 			{
-				GameObject found = GameObject.FindActive(root, name);
+				GameObject found = GameObject.FindActive(root, name, hit);
 				if (found != null)
 					return found;
 			}
@@ -91,7 +91,7 @@ namespace UnityEngine
 
 		public static string Tap(string name)
 		{
-			GameObject go = Find(name) ?? FindShowing(name);
+			GameObject go = Find(name, g => g.GetComponent<Graphic>()?.raycastTarget != false) ?? FindShowing(name);
 			if (go == null)
 				return "no active object named " + name;
 			Guard(() => EventSystem.Tap(go));

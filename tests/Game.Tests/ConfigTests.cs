@@ -57,8 +57,8 @@ public class ConfigTests : MenuJobTest
 		Load("Title");
 		Assert.Equal(scheduled.id, Assert.Single(LocalNotification.scheduled).id);
 
-		SwitchPushNotification();
-		Assert.Single(LocalNotification.scheduled);
+		Load("Config");
+		Assert.Contains("Config/Options/Scroll/Content/PushNotification: (on)", Screen());
 		SwitchPushNotification();
 		Assert.Empty(LocalNotification.scheduled);
 		Assert.Contains(scheduled.id, LocalNotification.cancelled);

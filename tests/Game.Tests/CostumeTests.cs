@@ -127,6 +127,10 @@ public class CostumeTests : GameRun
 		MUHomeActor favorite = Object.FindObjectsOfType<MUHomeActor>().First(a => a.favoriteActor);
 		Assert.Equal(new ulong[] { 1001001201, 1001001301 }, new[] { favorite.appearances[0].id, favorite.appearances[1].id });
 		Assert.Equal(new JsonArray(1004, 1005).ToJsonString(), ServerUser()["actors"].AsArray().First(a => (int)a["actorId"] == 1)["costumes"].ToJsonString());
+
+		Open(MUSceneID.EditCostume, 1);
+		Call("OnPressChangeCloth", "Bottoms");
+		Assert.True(Shows("スタンダードボトムス") && Shows("<icon_costume_worn>"));
 	}
 
 	[Fact]
@@ -168,6 +172,22 @@ public class CostumeTests : GameRun
 		Host.RunSeconds(1f);
 		Assert.True(Shows("タカラットが不足しています"));
 		Assert.Equal(10, (int)ServerUser()["freeTacarat"]);
+
+		Tap("閉じる");
+		Call("OnPushNextGachaWindow");
+		Host.RunSeconds(1f);
+		Tap("Single");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("タカラットを0個使って1回引きますか？\\n所持 10→10"));
+		Tap("引く");
+		RunUntil(() => Find<MUCostumeGachaCompletionManager>() != null);
+		Call("Skip");
+		RunUntil(() => Shows("<ui_label_result>"));
+		Call("OnPushReturnButton");
+		Host.RunSeconds(1f);
+		Tap("Single");
+		Host.RunSeconds(1f);
+		Assert.True(Shows("タカラットが不足しています"));
 	}
 
 	[Fact]

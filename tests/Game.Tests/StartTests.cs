@@ -66,8 +66,8 @@ public class StartTests : GameRun
 		RunUntil(() => Shows("プレイヤー名入力"));
 		Button decide = UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.text == "決定").GetComponentInParent<Button>();
 		Assert.False(decide.interactable);
-		Assert.StartsWith("typed", Host.Type("NameInput", "テスト"));
-		Assert.True(decide.interactable);
+		Assert.StartsWith("typed", Host.Type("NameInput", "テストテストテストテスト"));
+		Assert.True(decide.interactable && Shows("[テストテストテストテ]"));
 		Tap("決定");
 
 		RunUntil(() => Shows("する"));

@@ -13,6 +13,7 @@ namespace UnityEngine.UI
 		[SerializeField] protected string m_Text = "";
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] protected Graphic m_Placeholder;
+		[SerializeField] int m_CharacterLimit;
 
 		public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
@@ -26,6 +27,7 @@ namespace UnityEngine.UI
 		void SetText(string value)
 		{
 			value ??= "";
+			if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
 			if (m_Text == value) return;
 			m_Text = value;
 			UpdateLabel();
