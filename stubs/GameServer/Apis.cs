@@ -43,7 +43,9 @@ namespace GameServer
 			}, false);
 			Api("User/CancelBan", c =>
 			{
-				if (!_devices.ContainsKey(c.Str("deviceId") ?? "")) return Fail(c, USER_NOT_EXISTS);
+				User u;
+				if (!_devices.TryGetValue(c.Str("deviceId") ?? "", out u)) return Fail(c, USER_NOT_EXISTS);
+				cautionUsers.Remove(u.id);
 				return null;
 			}, false);
 			Api("General/Login", c =>

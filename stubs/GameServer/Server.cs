@@ -82,6 +82,7 @@ namespace GameServer
 			}
 			
 			policyVersion = (int)M("misc")["policyVersion"];
+			cautionUsers = new HashSet<int>(M("misc")["ban"]["caution"].AsArray().Select(ToInt));
 			BuildPacks();
 			Register();
 		}
@@ -95,6 +96,9 @@ namespace GameServer
 		
 		/// <summary>Whether the first LoginBonus/Get of a day gives the bonus (code 0) rather than 800.</summary>
 		public bool loginBonus { get; set; } = true;
+		
+		/// <summary>The user ids whose requests answer 304 until User/CancelBan (misc.json's ban.caution).</summary>
+		public HashSet<int> cautionUsers { get; }
 		
 		public void Start(int port_)
 		{
@@ -290,7 +294,7 @@ namespace GameServer
 			
 			Call c = new Call { body = body };
 			c.user = Auth(body, out c.authCode);
-			JsonNode data = run(c) ?? new JsonObject();
+			JsonNode data = Gate(name, c) ?? run(c) ?? new JsonObject();
 			JsonObject answer = O("code", c.code, "data", data, "time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 			
 			foreach (KeyValuePair<string, JsonNode> kv in c.root.ToList())
@@ -300,6 +304,50 @@ namespace GameServer
 			}
 			
 			return answer.ToJsonString(s_json);
+		}
+		
+		/// <summary>
+		/// What misc.json switches on for every API: maintenance (100), an appVersion below
+		/// appUpgrade.minAppVersion (200 with the store url), and the user ids under ban.stop (305) or
+		/// under caution (304, but for User/CancelBan); null lets the API run.
+		/// </summary>
+		private JsonNode Gate(string name, Call c)
+		{
+			JsonNode misc = M("misc"), ban = misc["ban"];
+			User u = c.user;
+			Version min, app;
+			
+			if (u == null)
+			{
+				_devices.TryGetValue(c.Str("deviceId") ?? "", out u);
+			}
+			
+			if ((bool)misc["maintenance"]["on"])
+			{
+				c.root["msg"] = S(misc["maintenance"]["msg"]);
+				return Fail(c, 100);
+			}
+			
+			if (Version.TryParse(S(misc["appUpgrade"]["minAppVersion"]), out min) && Version.TryParse(c.Str("appVersion"), out app) && min > app)
+			{
+				c.root["msg"] = S(misc["appUpgrade"]["msg"]);
+				c.root["url"] = S(misc["appUpgrade"]["url"]);
+				return Fail(c, 200);
+			}
+			
+			if (u != null && ban["stop"].AsArray().Any(id => ToInt(id) == u.id))
+			{
+				c.root["msg"] = S(ban["stopMsg"]);
+				return Fail(c, 305);
+			}
+			
+			if (u != null && cautionUsers.Contains(u.id) && name != "User/CancelBan")
+			{
+				c.root["msg"] = S(ban["cautionMsg"]);
+				return Fail(c, 304);
+			}
+			
+			return null;
 		}
 		
 		/// <summary>

@@ -102,6 +102,23 @@ public class StartTests : GameRun
 	}
 
 	[Fact]
+	public void AUserUnderCautionPromisesAndTheNextLoginGoesThrough()
+	{
+		_server.cautionUsers.Add(ReturningPlayer());
+		_server.loginBonus = false;
+		Load("Title");
+		Call("StartGame");
+		RunUntil(() => Shows("約束する"));
+		Assert.True(Shows("ご利用制限中") && !Requested("Home"));
+
+		Tap("約束する");
+		RunUntil(() => Shows("ご利用制限解除"));
+		Tap("OK");
+		Call("StartGame");
+		RunUntil(() => Requested("Home"));
+	}
+
+	[Fact]
 	public void TitleSupportMenuDownloadsClearsTheCacheAndOpensTakeOver()
 	{
 		Load("Title");
