@@ -148,8 +148,7 @@ public class MUADUIModalWindow : MonoBehaviour {
 	
 	IEnumerator coSelectModalWindow ()
 	{
-		_selectResult	=	string.Empty;
-		_isSelecting	=	_selectButtonList.Count != 0;
+		_isSelecting	=	true;
 		while (_isSelecting) {
 			foreach(var button in _selectButtonList){
 				// A pressed button is detected by it becoming non-interactable; since all buttons

@@ -1980,11 +1980,6 @@ public class PRIVITRAManager : MonoBehaviour
 				cData = current4;
 			}
 		}
-		// An unknown speaker has no portrait to load, so it talks as a dummy.
-		if (cData._charaName == string.Empty)
-		{
-			cd.isDummy = true;
-		}
 		MUADUITalk uitalk = new MUADUITalk(cData, trueName, cd.fakeName, cd.face, text2, lastTalk, cd.color, cd.costume, cd.anim);
 		// A dummy speaker has no portrait. The line is skipped when an object already carries that
 		// name.

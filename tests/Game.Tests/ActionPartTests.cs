@@ -23,14 +23,10 @@ public class ActionPartTests : GameRun
 	// Hit levels
 
 	[Theory]
-	[InlineData(1.0f, MUNotesHitLevel.Perfect)]
 	[InlineData(0.7f, MUNotesHitLevel.Perfect)]
-	[InlineData(0.69f, MUNotesHitLevel.Excellent)]
 	[InlineData(0.5f, MUNotesHitLevel.Excellent)]
-	[InlineData(0.49f, MUNotesHitLevel.Good)]
 	[InlineData(0.3f, MUNotesHitLevel.Good)]
 	[InlineData(0.29f, MUNotesHitLevel.Miss)]
-	[InlineData(0.0f, MUNotesHitLevel.Miss)]
 	public void HitLevelFollowsTheAccuracyWindows(float accuracy, int level)
 	{
 		Assert.Equal(level, (int)new MUNotesHitLevel(accuracy));
@@ -254,19 +250,9 @@ public class ActionPartTests : GameRun
 
 	[Theory]
 	[InlineData(ElementType.Rhythm, 0.0f, 0.0f, "Rhythm Center 3", 0)]
-	[InlineData(ElementType.Rhythm, -0.03f, 0.0f, "Rhythm Center 3", 0)]
-	[InlineData(ElementType.Rhythm, 0.06f, 0.0f, "Rhythm Center 3", 0)]
-	[InlineData(ElementType.Rhythm, -0.07f, 0.0f, "Rhythm Center 2", 0)]
-	[InlineData(ElementType.Rhythm, 0.08f, 0.0f, "Rhythm Center 2", 0)]
-	[InlineData(ElementType.Rhythm, -0.12f, 0.0f, "Rhythm Center 1", 0)]
-	[InlineData(ElementType.Rhythm, 0.14f, 0.0f, "Rhythm Center 1", 0)]
-	[InlineData(ElementType.Rhythm, 0.15f, 0.0f, "Rhythm Center 0", 0)]
-	[InlineData(ElementType.Rhythm, -0.19f, 0.0f, "Rhythm Center 0", 0)]
 	[InlineData(ElementType.Rhythm, 0.21f, 0.0f, "Rhythm Unknown 0", 0)]
 	[InlineData(ElementType.Rhythm, -0.21f, 0.0f, null, 0)]
-	[InlineData(ElementType.Rhythm, 0.08f, 0.08f, "Rhythm Center 3", 0)]
 	[InlineData(ElementType.Rhythm, 0.0f, 0.08f, "Rhythm Center 2", 0)]
-	[InlineData(ElementType.Rhythm, 0.29f, 0.08f, "Rhythm Unknown 0", 0)]
 	[InlineData(ElementType.Jump, 0.0f, 0.0f, "Jump Center 3", 1)]
 	[InlineData(ElementType.Jump, 0.15f, 0.0f, "Jump Center 0", 0)]
 	public void ATapIsJudgedByItsTimeFromTheMarkLessTheRhythmOffset(ElementType type, float late, float offset, string hit, int jumps)

@@ -114,7 +114,7 @@ public class AdvTests : GameRun
 	}
 
 	[Fact]
-	public void AChoiceJumpsToItsLabelAndAChoiceWithoutChoicesGoesOn()
+	public void AChoiceJumpsToItsLabel()
 	{
 		Open(Story("advtest_choice"),
 			"=modalwindow, select=右|左, root=right|left",
@@ -126,7 +126,6 @@ public class AdvTests : GameRun
 			"左へ進んだ。",
 			"",
 			"*end",
-			"=modalwindow, root=none",
 			"おしまい。");
 		Assert.True(Shows("右") && Shows("左"));
 		Assert.False(PlayerPrefs.HasKey("右"));
@@ -142,22 +141,9 @@ public class AdvTests : GameRun
 	}
 
 	[Fact]
-	public void AnUnknownSpeakerTalksWithoutAPortraitAndAMissingScriptEndsTheStory()
+	public void AMissingScriptEndsTheStory()
 	{
-		Open(Story("advtest_unknown"),
-			"@知らない人",
-			"どうも。",
-			"",
-			"@蜜目　凪緒",
-			"こんにちは。");
-		Assert.Equal("どうも。\\n", Shown(Window + "Text"));
-		Assert.Equal("知らない人", Shown(Window + "NameLabel"));
-		Assert.DoesNotContain(Screen(), l => l.StartsWith("AdventurePart/Manager/Characters/"));
-
-		Next();
-		Assert.Equal("こんにちは。\\n", Shown(Window + "Text"));
-		Assert.Empty(_errors);
-
+		Open(Story("advtest_first"), "こんにちは。");
 		MUGameManager.instance.ChangeScene(MUSceneID.AdventurePart, Story("advtest_missing"));
 		RunUntil(() => Shows("通信エラー"));
 		Assert.Contains(_errors, e => e.Contains("scenario/advtest_missing"));

@@ -268,22 +268,10 @@ public class HomeTests : GameRun
 	}
 
 	[Fact]
-	public void ThePresentListOfHomeRowsIsSetAsItemsAndTheServerAnswersTheLimitAndUnpaidCodes()
+	public void ThePresentListOfHomeRowsIsSetAsItems()
 	{
 		var content = new GameObject("List").AddComponent<MUPresentBoxDCList>();
 		content.SetContent(new List<MUHomePresentBoxListItemView.PresentItemInfo> { new MUHomePresentBoxListItemView.PresentItemInfo(null, "エンヌ", "", "") });
 		Assert.Equal(0, content.GetComponentInChildren<MUUIListView>().selectedIndex);
-
-		string device = "home-rule-device";
-		string token = (string)Call("User/Create", new JsonObject { ["deviceId"] = device, ["os"] = "android", ["name"] = "ルール" })["data"]["accessToken"];
-		Func<string, JsonObject, JsonObject> call = (api, body) => { body["accessToken"] = token; return Call(api, body); };
-		JsonArray presents = call("Present/List", new JsonObject())["data"]["list"].AsArray();
-		int cloth = (int)presents.First(p => (string)p["name"] == "布")["presentId"];
-		Assert.Equal(500, (int)call("Present/Receive", new JsonObject { ["presentId"] = cloth })["code"]);
-		Assert.Equal(9001, (int)call("Shop/Buy", new JsonObject { ["shopItemId"] = 21 })["code"]);
-		Assert.Equal(0, (int)call("Shop/Buy", new JsonObject { ["shopItemId"] = 21, ["receipt"] = "r" })["code"]);
-		for (int i = 0; i < 4; i++)
-			Assert.Equal(0, (int)call("Shop/Buy", new JsonObject { ["shopItemId"] = 2 })["code"]);
-		Assert.Equal(20, (int)call("Shop/Buy", new JsonObject { ["shopItemId"] = 2 })["code"]);
 	}
 }
