@@ -81,6 +81,10 @@ static class Program
 				Host.RunFrame();
 			}
 			break;
+		case "key":
+			Console.WriteLine(arg1 == null ? "usage: key NAME" : Host.Key(arg1));
+			Host.RunFrame();
+			break;
 		case "call":
 			if (arg1 == null)
 				Console.WriteLine("usage: call METHOD [NAME]");
@@ -101,7 +105,7 @@ static class Program
 		case "quit":
 			return false;
 		default:
-			Console.WriteLine("unknown command: " + words[0] + " (wait, tap, drag, call, type, screen, quit)");
+			Console.WriteLine("unknown command: " + words[0] + " (wait, tap, drag, key, call, type, screen, quit)");
 			break;
 		}
 		return true;

@@ -26,6 +26,7 @@ namespace UnityEngine
 			AssetBundle.Reset();
 			Application.Reset();
 			Input.s_mousePosition = Vector3.zero;
+			Input.s_keyFrame = -1;
 		}
 
 		public static void AddResourceFolder(string path) => Resources.s_folders.Add(path);
@@ -136,6 +137,15 @@ namespace UnityEngine
 				return "no active InputField named " + name;
 			Guard(() => field.Type(text));
 			return "typed into " + PathOf(go);
+		}
+
+		public static string Key(string name)
+		{
+			if (!Enum.TryParse(name, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
+				return "no KeyCode named " + name;
+			Input.s_key = key;
+			Input.s_keyFrame = Runtime.s_frame + 1;
+			return "pressed " + key;
 		}
 
 		static void Guard(Action action)

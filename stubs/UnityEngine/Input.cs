@@ -16,12 +16,14 @@ namespace UnityEngine
 	{
 		internal static Vector3 s_mousePosition;
 		public static Vector3 mousePosition => s_mousePosition;
-		public static bool anyKeyDown => false;
+		internal static KeyCode s_key;
+		internal static int s_keyFrame = -1;
+		public static bool anyKeyDown => Runtime.s_frame == s_keyFrame;
 		public static int touchCount => 0;
 		internal static int s_pressFrame = -1;
 		public static bool GetMouseButton(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
 		public static bool GetMouseButtonDown(int button) => button == 0 && Runtime.s_frame == s_pressFrame;
-		public static bool GetKeyDown(KeyCode key) => false;
+		public static bool GetKeyDown(KeyCode key) => key == s_key && Runtime.s_frame == s_keyFrame;
 	}
 
 	public struct LayerMask

@@ -259,17 +259,46 @@ public class AdvTests : GameRun
 		var shown = new Dictionary<string, List<string>>();
 		foreach (string name in new[] { "MUDTestScene", "MenuTest", "TestTalk", "UUTestAssetBundle", "TestTouchPosition", "Particle", "DrawLines", "SampleInfo",
 			"MUMainMenu", "MUSDCharacter", "MUBaseScene", "ButtonLog", "MUKeyEvent", "UIMoveController", "UIMoveControllerPointer", "UICutinButton", "BGController",
-			"MUDGenPrefab", "TweenView", "Example01Scene", "Example02Scene", "Example03Scene", "MyScrollViewScene", "UUUICarouselPager", "MUIcon" })
+			"MUDGenPrefab", "TweenView", "Example01Scene", "Example02Scene", "Example03Scene", "MyScrollViewScene", "UUUICarouselPager", "MUIcon", "MUActorViewer", "MUUIMainMenuManager" })
 		{
 			Assert.True(Host.IsSceneRegistered(name) || Host.RegisterScene(name, name), name);
 			SceneManager.LoadScene(name);
 			Host.RunSeconds(2f);
+			shown[name] = Screen();
 			if (name == "TestTouchPosition")
 			{
 				Tap("TestTouchPosition");
 				Assert.Single(GameObject.FindObjectOfType<TestTouchPosition>().GetComponentsInChildren<Transform>(), t => t.name == "_particlePrefab(Clone)");
 			}
-			shown[name] = Screen();
+			if (name == "MUMainMenu")
+			{
+				MUSDCharacter speaker = GameObject.FindObjectsOfType<MUSDCharacter>().Single(c => Shown("MUMainMenu/Character") == "<" + c.charID + "_normal>");
+				Assert.Contains(Shown("MUMainMenu/Window/_text"), speaker.talkList);
+			}
+			if (name == "Example02Scene" || name == "Example03Scene")
+			{
+				Tap("Cell 2");
+				Tap("Cell 4");
+				Assert.Equal(Enumerable.Range(2, 5).Select(i => "Cell " + i), Screen().Select(l => l.Substring(l.IndexOf(": ") + 2)));
+			}
+			if (name == "MUKeyEvent" || name == "MenuTest" || name == "MUActorViewer")
+			{
+				int down = 0;
+				GameObject.FindObjectOfType<MUKeyEvent>()?.onDown.AddListener(() => down++);
+				foreach (string key in new[] { "Return", "Space", "Period" })
+				{
+					Assert.StartsWith("pressed", Host.Key(key));
+					Host.RunSeconds(0.5f);
+				}
+				Assert.Equal(name == "MUKeyEvent" ? 1 : 0, down);
+				if (name == "MUActorViewer")
+					Assert.Equal((1, MUActor.MotionID.ActLeft), (GameObject.FindObjectOfType<MUActorViewer>().actor.appearance.chara, GameObject.FindObjectOfType<MUActorViewer>().motion));
+			}
+			if (name == "MUUIMainMenuManager")
+			{
+				Call("OnPush", "会話テスト");
+				RunUntil(() => _scenes.Last() == "MenuTest");
+			}
 			Assert.True(_errors.Count == 0, name + ": " + string.Join("\n", _errors));
 		}
 		Assert.Contains("MenuTest/Window/_text: あああああああ", shown["MenuTest"]);
@@ -277,7 +306,10 @@ public class AdvTests : GameRun
 		Assert.Contains("UUTestAssetBundle/_progressText: 1.000", shown["UUTestAssetBundle"]);
 		Assert.Contains(shown["UUTestAssetBundle"], l => l.StartsWith("UUTestAssetBundle/_resultText: " + _server.baseUrl + "files/debug/upload/voice/voi_001_0001 "));
 		Assert.Contains("SampleInfo: [http://itween.pixelplacement.com]", shown["SampleInfo"]);
-		Assert.Contains("MUMainMenu/Window/_text: こんにちは", shown["MUMainMenu"]);
+		Assert.Equal(3, _log.Count(l => l == "anger"));
+		Assert.Equal(new[] { "Example01Scene/ScrollView/Slot2/message: Cell 0", "Example01Scene/ScrollView/Slot3/message: Cell 1" }, shown["Example01Scene"]);
+		Assert.Contains("MyScrollViewScene/ScrollView/Slot4/message: Cell 2", shown["MyScrollViewScene"]);
+		Assert.Contains("MUUIMainMenuManager/Characters/SD/momo: <momo>", shown["MUUIMainMenuManager"]);
 		Assert.Contains("TweenView/_easeName: linear", shown["TweenView"]);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the FancyScrollView plug-in: FancyScrollView<TData, TContext>, a scroll view that shows its data in its child cells.
+// Stand-in for the FancyScrollView plug-in: FancyScrollView<TData, TContext>, a scroll view whose child cells span the view and show the data around the scroll position, that position in the middle.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,10 +27,12 @@ public class FancyScrollView<TData, TContext> : MonoBehaviour where TContext : c
 	{
 		_currentPosition = position;
 		var cells = GetComponentsInChildren<FancyScrollViewCell<TData, TContext>>(true);
-		for (int i = 0; i < cells.Length; i++)
+		int first = Mathf.CeilToInt(position - cells.Length / 2f);
+		for (int n = 0; n < cells.Length; n++)
 		{
-			var cell = cells[i];
-			if (i >= cellData.Count)
+			var cell = cells[n];
+			int i = first + n;
+			if (i < 0 || i >= cellData.Count)
 			{
 				cell.SetVisible(false);
 				continue;
@@ -39,7 +41,7 @@ public class FancyScrollView<TData, TContext> : MonoBehaviour where TContext : c
 			cell.SetContext(context);
 			cell.UpdateContent(cellData[i]);
 			cell.SetVisible(true);
-			cell.UpdatePosition(i - position);
+			cell.UpdatePosition(0.5f + (i - position) / cells.Length);
 		}
 	}
 }
