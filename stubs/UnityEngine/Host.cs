@@ -94,6 +94,14 @@ namespace UnityEngine
 			GameObject go = Find(name) ?? FindShowing(name);
 			if (go == null)
 				return "no active object named " + name;
+			Collider collider = go.GetComponentInChildren<Collider>();
+			Camera camera = collider != null ? Array.Find(go.transform.root.GetComponentsInChildren<Camera>(), c => c.enabled) : null;
+			if (camera != null)
+			{
+				Vector2 point = camera.WorldToScreenPoint(collider.transform.TransformPoint(collider.Center));
+				Guard(() => EventSystem.Tap(EventSystem.GraphicAt(point) ?? collider.gameObject, point));
+				return "tapped " + PathOf(go) + " at " + point;
+			}
 			Guard(() => EventSystem.Tap(go));
 			return "tapped " + PathOf(go);
 		}

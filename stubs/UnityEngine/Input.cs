@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no device input: taps and drags come from the host through EventSystems; a tap holds mouse button 0 down for the next frame, a drag moves the mouse position), physics queries (2D ray and line casts hit edge colliders; the rest hit nothing), LayerMask.
+// Stand-in for the Unity engine: Input (no device input: taps and drags come from the host through EventSystems; a tap holds mouse button 0 down for the next frame, a drag moves the mouse position), physics queries (3D rays hit box and capsule colliders; 2D ray and line casts hit edge colliders, points box colliders), LayerMask.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -47,12 +47,39 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
+		/// <summary>The nearest active, enabled collider that the ray enters, each tested in its own transform's space.</summary>
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			hitInfo = default;
+			float best = float.PositiveInfinity;
+			foreach (Object o in Runtime.AllObjects(typeof(Collider), false))
+			{
+				var c = (Collider)o;
+				Vector3 origin = c.transform.InverseTransformPoint(ray.m_Origin);
+				float t = c.enabled ? c.Cast(origin, c.transform.InverseTransformPoint(ray.m_Origin + ray.direction) - origin) : -1f;
+				if (t >= 0f && t < best)
+				{
+					best = t;
+					hitInfo = new RaycastHit { collider = c };
+				}
+			}
+			return hitInfo.collider != null;
+		}
 	}
 
 	public static class Physics2D
 	{
-		public static Collider2D OverlapPoint(Vector2 point) => null;
+		public static Collider2D OverlapPoint(Vector2 point)
+		{
+			foreach (Object o in Runtime.AllObjects(typeof(BoxCollider2D), false))
+			{
+				var c = (BoxCollider2D)o;
+				Vector2 p = (Vector2)c.transform.InverseTransformPoint(point) - c.offset;
+				if (c.enabled && Mathf.Abs(p.x) <= c.size.x * 0.5f && Mathf.Abs(p.y) <= c.size.y * 0.5f)
+					return c;
+			}
+			return null;
+		}
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => Cast(start, end - start, 1f, layerMask);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask = -5) => Cast(origin, direction.normalized, distance, layerMask);
@@ -88,23 +115,86 @@ namespace UnityEngine
 		}
 	}
 
-	public class Collider : Component
+	public abstract class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
+		internal abstract Vector3 Center { get; }
+
+		/// <summary>How many lengths of dir (local space) from origin the ray enters this collider, or -1.</summary>
+		internal abstract float Cast(Vector3 origin, Vector3 dir);
+
+		/// <summary>The entry root of a t² + 2b t + c = 0, or -1.</summary>
+		internal static float Entry(float a, float b, float c)
+		{
+			float d = b * b - a * c;
+			float t = a > 0f && d >= 0f ? (-b - Mathf.Sqrt(d)) / a : -1f;
+			return t >= 0f ? t : -1f;
+		}
 	}
 
-	public sealed class BoxCollider : Collider { }
+	public sealed class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		internal override Vector3 Center => center;
+
+		internal override float Cast(Vector3 origin, Vector3 dir)
+		{
+			Vector3 lo = center - size * 0.5f - origin, hi = center + size * 0.5f - origin;
+			float near = 0f, far = float.PositiveInfinity;
+			Slab(lo.x, hi.x, dir.x, ref near, ref far);
+			Slab(lo.y, hi.y, dir.y, ref near, ref far);
+			Slab(lo.z, hi.z, dir.z, ref near, ref far);
+			return near > 0f && near <= far ? near : -1f;
+		}
+
+		static void Slab(float lo, float hi, float d, ref float near, ref float far)
+		{
+			if (d == 0f)
+			{
+				if (lo > 0f || hi < 0f)
+					far = -1f;
+				return;
+			}
+			near = Mathf.Max(near, Mathf.Min(lo / d, hi / d));
+			far = Mathf.Min(far, Mathf.Max(lo / d, hi / d));
+		}
+	}
 
 	public sealed class CapsuleCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
+		internal override Vector3 Center => center;
+
+		/// <summary>Along the Y axis: the side of the cylinder between the end spheres, then the spheres.</summary>
+		internal override float Cast(Vector3 origin, Vector3 dir)
+		{
+			float half = Mathf.Max(height * 0.5f - radius, 0f);
+			Vector3 p = origin - center;
+			float best = Entry(dir.x * dir.x + dir.z * dir.z, p.x * dir.x + p.z * dir.z, p.x * p.x + p.z * p.z - radius * radius);
+			if (best >= 0f && Mathf.Abs(p.y + dir.y * best) > half)
+				best = -1f;
+			foreach (float y in new[] { -half, half })
+			{
+				Vector3 q = p - new Vector3(0f, y, 0f);
+				float t = Entry(Vector3.Dot(dir, dir), Vector3.Dot(q, dir), Vector3.Dot(q, q) - radius * radius);
+				if (t >= 0f && (best < 0f || t < best))
+					best = t;
+			}
+			return best;
+		}
 	}
 
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = Vector2.one;
 	}
 
 	public sealed class EdgeCollider2D : Collider2D

@@ -391,7 +391,7 @@ namespace UnityEngine
 				var c = current as Component;
 				if (c == null && owner != null && !t.IsAbstract)
 				{
-					c = NewChild(owner, name).AddRaw(t);
+					c = (owner._transform.Find(name)?._gameObject ?? NewChild(owner, name)).AddRaw(t);
 					if (c != null && !(c is Transform))
 						Fill(c);
 				}

@@ -111,6 +111,18 @@ public class HomeTests : GameRun
 	}
 
 	[Fact]
+	public void TappingAnActorSelectsItAndTheCameraMovesToIt()
+	{
+		GoHome();
+		MUHomeActor actor = UnityEngine.Object.FindObjectsOfType<MUHomeActor>().First(a => a.positionNo == 3);
+		Tap("Position3");
+		RunUntil(() => Shows("レッスン"));
+		Host.RunSeconds(1.5f);
+		Assert.Equal(3, UnityEngine.Object.FindObjectOfType<MUHomeActorLayout>().selectedPositionNo);
+		Assert.True(Vector3.Distance(UnityEngine.Object.FindObjectOfType<MUHome3DController2>().cameraPosition, actor.lookAtPosition) < 4.1f);
+	}
+
+	[Fact]
 	public void ALoginBonusDueShowsTheBonusDayAndItemsThenHomeWithTheFriendBonus()
 	{
 		StartGame();

@@ -36,6 +36,7 @@ namespace UnityEngine.EventSystems
 				return;
 			}
 			Input.s_pressFrame = Runtime.s_frame + 1;
+			Input.s_mousePosition = screenPosition;
 			EventSystem es = current;
 			PointerEventData ped = new PointerEventData(es)
 			{
@@ -98,6 +99,21 @@ namespace UnityEngine.EventSystems
 			ped.dragging = false;
 			ped.pointerPress = null;
 			ped.pointerDrag = null;
+		}
+
+		/// <summary>The topmost active raycast-target Graphic whose rect holds the screen point (screen and canvas units are one), newest root first; else null.</summary>
+		public static GameObject GraphicAt(Vector2 point)
+		{
+			foreach (GameObject root in SceneManagement.SceneManager.AllRoots(true))
+			{
+				GameObject top = null;
+				foreach (UI.Graphic g in root.GetComponentsInChildren<UI.Graphic>())
+					if (g.enabled && g.raycastTarget && g.rectTransform.rect.Contains(g.transform.InverseTransformPoint(point)) && TapBlockedReason(g.gameObject) == null)
+						top = g.gameObject;
+				if (top != null)
+					return top;
+			}
+			return null;
 		}
 
 		static string TapBlockedReason(GameObject go)

@@ -31,6 +31,8 @@ namespace UnityEngine
 		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
 		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
 
+		internal bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+
 		public static bool operator ==(Rect lhs, Rect rhs) => lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin && lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
 		public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
 
