@@ -102,7 +102,7 @@ namespace UnityEngine.EventSystems
 		}
 
 		/// <summary>The topmost active raycast-target Graphic whose rect holds the screen point (screen and canvas units are one), newest root first; else null.</summary>
-		public static GameObject GraphicAt(Vector2 point)
+		internal static GameObject GraphicAt(Vector2 point)
 		{
 			foreach (GameObject root in SceneManagement.SceneManager.AllRoots(true))
 			{
