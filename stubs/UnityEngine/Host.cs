@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the host's side of the player (scene table, frames, reset, and the typed input: tap, drag, type, call, screen).
+// Stand-in for the Unity engine: the host's side of the player (scene table, frames, reset, and the typed input: tap, drag, key, type, call, screen).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no device input: taps and drags come from the host through EventSystems; a tap holds mouse button 0 down for the next frame, a drag moves the mouse position), physics queries (3D rays hit box and capsule colliders; 2D ray and line casts hit edge colliders, points box colliders), LayerMask.
+// Stand-in for the Unity engine: Input (no device input: taps and drags come from the host through EventSystems, a key pressed by the host is down for the next frame; a tap holds mouse button 0 down for the next frame, a drag moves the mouse position), physics queries (3D rays hit box and capsule colliders; 2D ray and line casts hit edge colliders, points box colliders), LayerMask.
 using System.Collections.Generic;
 
 namespace UnityEngine
