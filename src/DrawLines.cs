@@ -19,7 +19,7 @@ public class DrawLines : MonoBehaviour {
 
 	void DrawTile(){
 		
-		// Wireframe is reset after drawing but culling inversion stays on.
+		// Wireframe and culling inversion are reset after drawing.
 		GL.invertCulling = true;
 		GL.wireframe = true;
 		lineMat.SetPass(0);
@@ -47,6 +47,7 @@ public class DrawLines : MonoBehaviour {
 		}
 
 		GL.wireframe = false;
+		GL.invertCulling = false;
 
 	}
 
