@@ -310,7 +310,11 @@ public class MUACSORope : MUACStageElement
         if (_getOnAvatar != null)
         {
             _getOnAvatar.onJumped -= OnJumped;
-            MUACScene.instance.playData.onGetMark -= OnGetMark;
+            var playData = MUACScene.instance.playData;
+            if (playData != null)
+            {
+                playData.onGetMark -= OnGetMark;
+            }
             MUACScene.instance.actor.EndRopeRun(this);
             if (trueOff)
             {
