@@ -220,7 +220,7 @@ public class MUADUITalk
 	{
 		//tagの始まりと終わりの判別
 		//引数のindexは(<)を指している
-		string text = str.Substring (index, str.Length - (index + 1));
+		string text = str.Substring (index, str.Length - index);
 		int end = text.IndexOf ('>') + 1;
 		//end	:commandの長さを知るために取得
 		//<b>だったら3, <color=#fff>だったら15
@@ -233,6 +233,10 @@ public class MUADUITalk
 		}
 		//indexを(<b>を除く)文字[b]の一つ先に進める
 		end += index;
+		//文末のタグなら、最後の文字(>)を指して返す
+		if (end >= str.Length) {
+			return end - 1;
+		}
 
 		//次の文字が<だったら、
 		if (str [end] == '<') {
