@@ -409,10 +409,12 @@ public class MUActor : MUMonoBehaviourWithTimeObject
 
                 var length = clip.length * count;
                 // With forcedTime the playback speed is scaled so count repeats fill forcedTime:
-                // 1.5s clip, count 2, forcedTime 1.5 gives a start speed of 2.0.
+                // 1.5s clip, count 2, forcedTime 1.5 gives a playback speed of 2.0.
+                var speed = 1.0f;
                 if (0f < forcedTime)
                 {
                     _prevAnimatorSpeed = length / forcedTime;
+                    speed = _prevAnimatorSpeed;
                     length = forcedTime;
                 }
                 else
@@ -425,7 +427,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject
                         {
                             // ForcedSetMotion bypasses SetMotion, which refuses to change motion
                             // while _motionLoop is set.
-                            ForcedSetMotion(playMotion, 1.0f);
+                            ForcedSetMotion(playMotion, speed);
                         }),
                         UUUpdateWait.New(length + endOffset)
                     },
@@ -1659,18 +1661,18 @@ public class MUActor : MUMonoBehaviourWithTimeObject
         var dict = o.GetOverrideDictionary();
 
         var es = motionInfos;
-        foreach (var kv in dict)
+        foreach (var key in new List<MotionID>(dict.Keys))
         {
             var clips = new List<AnimationClip>();
 
             // Reads back, for each motion, the clip currently assigned to each of its override
             // names.
-            OverrideMotionProc(es.Get(kv.Key), dict[kv.Key].clips, (name, clip) =>
+            OverrideMotionProc(es.Get(key), dict[key].clips, (name, clip) =>
             {
                 clips.Add(aoc[name]);
             });
 
-            dict[kv.Key] = new MotionClips(clips);
+            dict[key] = new MotionClips(clips);
         }
         return dict;
     }
@@ -1765,7 +1767,7 @@ public class MUActor : MUMonoBehaviourWithTimeObject
 
         void WriteMulti(OverrideMotionDictionary dict, MotionID id, ref MotionClips clips)
         {
-            dict.SafeSet(id, clips, true);
+            dict.SafeSet(id, clips ?? new MotionClips(), true);
         }
 
         void ReadMulti(OverrideMotionDictionary dict, MotionID id, ref MotionClips clips)
