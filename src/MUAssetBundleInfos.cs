@@ -564,8 +564,12 @@ public class MUAssetBundleInfos : PRITALIX.JWData
     )
     {
         string rootDir = FileUtility.GetPersistentFilePath(DeviceInfo.assetBundleDirectory, Config.EncryptStorage);
-        // Finds every stored pack record. A missing root directory would throw here, before the
-        // first yield.
+        // Finds every stored pack record. A missing root directory means there is nothing to list.
+        if (!Directory.Exists(rootDir))
+        {
+            if (completion != null) completion(true);
+            yield break;
+        }
         var filePaths = Directory.GetFiles(rootDir, "*.uupk.uuabi", SearchOption.AllDirectories);
 
         float time = UnityEngine.Time.realtimeSinceStartup;
