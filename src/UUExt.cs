@@ -33,8 +33,7 @@ public static class UUExt
 		return 0;
 	}
 	/// <summary>
-	/// Parses with the current culture's number format, so "1.5" may fail where the decimal mark is
-	/// a comma and give defaultValue.
+	/// Parses with the invariant number format ("1.5"), whatever the device's culture.
 	/// </summary>
 	public static float
 	SafeParseFloat(
@@ -42,7 +41,7 @@ public static class UUExt
 		float       defaultValue = 0
 	) {
 		float n;
-		if (float.TryParse( s, out n ))
+		if (float.TryParse( s, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out n ))
 			return n;
 		return defaultValue;
 	}
