@@ -71,16 +71,20 @@ public class MUBatchDownload {
 					setProgress(1.0f);
 					//画面遷移しちゃうから消さなくてもいい
 					progressDialog.Hide();
+					completion();
 					break;
 				case UUResources.ResultCode.Cancel:
 					MUDialogs.Show(title, "キャンセルされました", () => {
+						completion();
 					});
 					break;
 				default:
 					break;
 				}
 			}, pv => {
-				setProgress(pv);
+				if (setProgress != null) {
+					setProgress(pv);
+				}
 			});
 		} else {
 			MUBatchDownloadScene.SetupData sd = new MUBatchDownloadScene.SetupData(packInfos, completion);
