@@ -54,9 +54,9 @@ public static class MUByteSize
 		// 端数表示用の処理.
 		//----------------------
 		ulong	intPart = unitInt;
-		// The fraction is the leftover bytes shown as their leading digits, not a true decimal.
-		// For example 1500 gives 1 KB remainder 476, shown as "1.47KB".
-		ulong	fracPart = value - (intPart * unitFrac);
+		// The fraction is the leftover as hundredths of the unit, truncated.
+		// For example 1500 gives 1 KB remainder 476, shown as "1.46KB".
+		ulong	fracPart = (value - (intPart * unitFrac)) * 100 / unitFrac;
 
 		string fracString = null;
 		{
@@ -64,21 +64,21 @@ public static class MUByteSize
 			if(intPart < 10)
 			{
 				// Below 10 two fraction digits are shown, below 100 one, and from 100 up none.
-				fracString = fracPart.ToString();
+				fracString = fracPart.ToString("00");
 				
 				if(!string.IsNullOrEmpty(fracString))
 				{
-					fracString = fracPart.ToString().Substring(0, (fracString.Length > 2) ? 2 : fracString.Length);
+					fracString = fracString.Substring(0, (fracString.Length > 2) ? 2 : fracString.Length);
 				}
 			}
 			else
 			if(intPart < 100)
 			{
-				fracString = fracPart.ToString();
+				fracString = fracPart.ToString("00");
 				
 				if(!string.IsNullOrEmpty(fracString))
 				{
-					fracString = fracPart.ToString().Substring(0, (fracString.Length > 1) ? 1 : fracString.Length);
+					fracString = fracString.Substring(0, (fracString.Length > 1) ? 1 : fracString.Length);
 				}
 			}
 			else
@@ -86,7 +86,7 @@ public static class MUByteSize
 				fracString = null;
 			}
 			
-			// With no leftover, 2048 shows as "2.0KB" because "0" is not empty.
+			// With no leftover, 2048 shows as "2.00KB" because "00" is not empty.
 			if(string.IsNullOrEmpty(fracString))
 			{
 				return string.Format("{0:#,0}{1}", intPart, unitKey);
