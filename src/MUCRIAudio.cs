@@ -92,7 +92,7 @@ public class MUCRIAudio<T> : MUCRIAudioHandler where T : MUCRIAudioHandler
 	private static void Write()
 	{
 		string value = s_mute ? "1" : "0";
-		value	+= ("," + s_baseVolume.ToString());
+		value	+= ("," + s_baseVolume.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		MUStorageParam<MUConfigParam>.Write(StorageName, value);
 	}
 	private static void Read()
