@@ -132,7 +132,7 @@ public class MUCRIAudioHandler : UUMonoBehaviour
 		onChangedMute -= OnChangedMute;
 		// Cleanup can run twice, from an explicit call and again from OnDestroy, so each step
 		// checks its state before acting.
-		if( _acbData != null && CriAtom.CueSheetsAreLoading )
+		if( _acbData != null )
 		{
 			CriAtom.RemoveCueSheet( _acbData.name );
 		}
