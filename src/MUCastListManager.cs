@@ -183,11 +183,15 @@ public class MUCastListManager : MUScene
 						if( seatData.showCanvas == MUCastListManager.MUCastList_CHANGE_CANVAS.SELECT_CAST )
 						{
 							// For SELECT_CAST, completion is handed to CreateSpineData, so scene
-							// setup only finishes once the model is built; for TOP_MENU completion
-							// is never called.
+							// setup only finishes once the model is built; other screens complete
+							// straight away.
 							_actorCanvas.ShowActor(false, seatData.characterId);
 							_selectCastCanvas.SetActorImageActive(true);
 							_selectCastCanvas.CreateSpineData( seatData.characterId, completion);
+						}
+						else
+						{
+							completion();
 						}
 						
 						ShowCanvas(GetCanvas(_currentCanvas));
