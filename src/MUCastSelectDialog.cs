@@ -51,8 +51,8 @@ public class MUCastSelectDialog : MUDialog {
 
 		bool hasCloseType = false;
 		if (buttonInfos != null) {
-			// Close-type entries create no button, yet the array keeps the full length, so its
-			// unused slots stay null.
+			// Close-type entries create no button, so the array is trimmed to the buttons made
+			// once they are all added.
 			_buttons = new MUDialogButton[buttonInfos.Length];
 
 			foreach(ButtonInfo buttonInfo in buttonInfos)
@@ -76,6 +76,7 @@ public class MUCastSelectDialog : MUDialog {
 				}
 			}
 
+			Array.Resize(ref _buttons, buttonIdx);
 			float buttonMargin = 75f;
 			// Example: two buttons of width 200 give 75 + 400 = 475. The row starts at -237.5,
 			// which puts the centres at -137.5 and 137.5.
