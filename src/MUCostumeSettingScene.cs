@@ -182,6 +182,10 @@ public class MUCostumeSettingScene : MUScene
         // Earlier marks are cleared first, so only ids in this list end up selected.
         for (var i = 0; i < costumeids.Count; i++)
         {
+            if (costumeids[i] == 0)
+            {
+                continue;
+            }
             info.costumes.FirstOrDefault(id => id.basedata.id == costumeids[i]).isSelect = true;
         }
 
@@ -647,7 +651,7 @@ public class MUCostumeSettingScene : MUScene
                 }
                 else
                 {
-                    costume = da.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetBottoms(actorid)).basedata;
+                    costume = (da.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetBottoms(actorid)) ?? costumes.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetBottoms(actorid))).basedata;
                 }
             }
             else
@@ -659,7 +663,7 @@ public class MUCostumeSettingScene : MUScene
                 }
                 else
                 {
-                    costume = da.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetTops(actorid)).basedata;
+                    costume = (da.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetTops(actorid)) ?? costumes.FirstOrDefault(id => id.basedata.appearanceId == MUCostumeSettingDefaultCostume.GetTops(actorid))).basedata;
                 }
             }
 
