@@ -127,6 +127,7 @@ public class MUCryptography
 
 	public static string AesEncryptString(string sourceString)	//utf8
 	{
+		aes.GenerateIV ();
 		ICryptoTransform transform = aes.CreateEncryptor (aes.Key, aes.IV);
 		byte[] sourceBytes = Encoding.UTF8.GetBytes (sourceString);
 		byte[] encryptedBytes = transform.TransformFinalBlock (sourceBytes, 0, sourceBytes.Length);
