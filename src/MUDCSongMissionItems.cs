@@ -72,11 +72,11 @@ public class MUDCSongMissionItem : MonoBehaviour
 
     /// <summary>
     /// Returns false, adding nothing, unless the mission is newly achieved, so the caller only adds
-    /// stagger delay for animated items. Must not be called on a slot with no mission.
+    /// stagger delay for animated items. A slot with no mission also returns false.
     /// </summary>
     public bool AddNewGetAnimation(List<UUUpdate> list, float delay)
     {
-        if (!_missionData.isNewGet) return false;
+        if (_missionData == null || !_missionData.isNewGet) return false;
 
         var fx = UUExt.AddChild<ParticleSystem>(this.transform, _prefabAchiEx);
 
@@ -122,7 +122,7 @@ public class MUDCSongMissionItem : MonoBehaviour
 
     public void GetNewGetRewardMissions(List<MURepertoireMissionData.MissionData> list)
     {
-        if (_missionData.isNewGet)
+        if (_missionData != null && _missionData.isNewGet)
         {
             list.Add(_missionData);
         }
