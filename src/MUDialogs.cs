@@ -458,9 +458,9 @@ public class MUDialogs
                                                                             okAction(content.editName);
                                                                         }
                                                                     });
-        // Starts disabled; only a text change turns it on, so setting editName below may leave it
-        // off until the user types.
-        okButtonInfo.SetActive(false);
+        // Starts enabled only when a non-empty default name is given; later text changes update
+        // it through the handler below.
+        okButtonInfo.SetActive(!string.IsNullOrEmpty(defaultName));
         content.editName = defaultName;
         // The handler is attached after the default name is set, unlike ShowEditUserName which
         // attaches it first.
@@ -553,8 +553,8 @@ public class MUDialogs
         content.SetContent(res.arr, res.iteminfo);
 
         MUContentDialog contentDialog = MUContentDialog.GetContentDialog(false, true);
-        // completion is passed on as null, so the caller's completion is never called.
-        contentDialog.ShowWithButton("フレンドボーナス", content, okAction, "閉じる", cancelAction, null, null);
+        // completion is passed on to the dialog.
+        contentDialog.ShowWithButton("フレンドボーナス", content, okAction, "閉じる", cancelAction, null, completion);
     }
 
     #endregion
