@@ -87,8 +87,9 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 
 				iconList[0].SetActive(true);
 				iconList[0].SetCostumeIconForAppearanceID(data.friendData.costumeInfoList[0].appearanceId);
-				// AddListener only appends, so calling UpdateInfo again on the same card stacks
-				// listeners and one tap opens the dialog once per call.
+				// AddListener only appends, so earlier listeners are cleared first and one tap opens
+				// the dialog once.
+				iconList[0].button.onClick.RemoveAllListeners();
 				iconList[0].button.onClick.AddListener(() => {
 					var dialogContent = MUCommonCostumeInfoDialogContent.GetContent();
 					dialogContent.SetContentInMasterData(data.friendData.costumeInfoList[0], true);
@@ -109,6 +110,8 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 				iconList[1].SetActive(true);
 				iconList[0].SetCostumeIconForAppearanceID(data.friendData.costumeInfoList[0].appearanceId);
 				iconList[1].SetCostumeIconForAppearanceID(data.friendData.costumeInfoList[1].appearanceId);
+				iconList[0].button.onClick.RemoveAllListeners();
+				iconList[1].button.onClick.RemoveAllListeners();
 				iconList[0].button.onClick.AddListener(() => {
 					var dialogContent = MUCommonCostumeInfoDialogContent.GetContent();
 					dialogContent.SetContentInMasterData(data.friendData.costumeInfoList[0], true);
@@ -149,7 +152,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 
 		/// <summary>
 		/// Same layout as the FriendInfo overload; see there for the empty-list and
-		/// listener-stacking rules.
+		/// listener rules.
 		/// </summary>
 		public void UpdateInfo(MUFriendJWData.FollowerData data, MUCostumeSettingJWData.CostumeSettingSeriesList seriesList) 
 		{
@@ -163,6 +166,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 
 				iconList[0].SetActive(true);
 				iconList[0].SetCostumeIconForAppearanceID(data.costumeInfoList[0].appearanceId);
+				iconList[0].button.onClick.RemoveAllListeners();
 				iconList[0].button.onClick.AddListener(() => {
 					var dialogContent = MUCommonCostumeInfoDialogContent.GetContent();
 					dialogContent.SetContentInMasterData(data.costumeInfoList[0], true);
@@ -182,6 +186,8 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 				iconList[1].SetActive(true);
 				iconList[0].SetCostumeIconForAppearanceID(data.costumeInfoList[0].appearanceId);
 				iconList[1].SetCostumeIconForAppearanceID(data.costumeInfoList[1].appearanceId);
+				iconList[0].button.onClick.RemoveAllListeners();
+				iconList[1].button.onClick.RemoveAllListeners();
 				iconList[0].button.onClick.AddListener(() => {
 					var dialogContent = MUCommonCostumeInfoDialogContent.GetContent();
 					dialogContent.SetContentInMasterData(data.costumeInfoList[0], true);
@@ -270,13 +276,13 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 				costumeDataList.Add (costumeData);
 			}
 		}
-		// Any count other than one, including zero, takes the two-costume branch and indexes 0 and
-		// 1, so fewer than two valid costumes throws there.
+		// Two or more valid costumes take the two-costume branch and index 0 and 1; with none
+		// the actor is left as it is.
 		if(costumeDataList.Count == 1) {
 			var e = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			e.chara = costumeDataList[0].actorid;
 			_actor.appearance = e;
-		} else {
+		} else if(costumeDataList.Count > 1) {
 			var appearances = new MUActorAppearances();
 			var elements = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			var elements2 = new MUActorAppearance.Elements(costumeDataList[1].appearanceId);
@@ -327,7 +333,7 @@ public class MUFriendPlayerDetail : MUBaseCanvas {
 			var e = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			e.chara = costumeDataList[0].actorid;
 			_actor.appearance = e;
-		} else {
+		} else if(costumeDataList.Count > 1) {
 			var appearances = new MUActorAppearances();
 			var elements = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			var elements2 = new MUActorAppearance.Elements(costumeDataList[1].appearanceId);
