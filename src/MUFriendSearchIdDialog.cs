@@ -10,8 +10,7 @@ public class MUFriendSearchIdDialog : MUDialog {
 	private MUDialogButton[] _buttons;
 
 	/// <summary>
-	/// int.Parse throws on empty, non-numeric or out-of-range input, and that exception escapes
-	/// from the search button's action.
+	/// int.Parse throws on empty, non-numeric or out-of-range input.
 	/// </summary>
 	public int inputUserId {
 		get { return int.Parse(_input.text); }
@@ -28,8 +27,9 @@ public class MUFriendSearchIdDialog : MUDialog {
 		// Shows the user's own ID so it can be given to others.
 		_myUserId.text = "自分のID:" + MUGameManager.instance.ownUserData.userId.ToString ();
 		var changeButtonAction = new System.Action(() => {
-			if (changeAction != null) {
-				changeAction(inputUserId);
+			int userId;
+			if (changeAction != null && int.TryParse(_input.text, out userId)) {
+				changeAction(userId);
 			}
 		});
 		// The variable names are crossed: closeButtonInfo is the Ok/search button and
@@ -48,8 +48,8 @@ public class MUFriendSearchIdDialog : MUDialog {
 		
 		int buttonIndex = 0;
 		if (buttonInfos != null) {
-			// Sized to all infos, but Close entries are skipped, which would leave null slots that
-			// the width loops below dereference.
+			// Sized to all infos; Close entries are skipped, so the array is trimmed to the buttons
+			// actually added before the width loops below.
 			_buttons = new MUDialogButton[buttonInfos.Length];
 			
 			foreach (ButtonInfo buttonInfo in buttonInfos) {
@@ -66,6 +66,7 @@ public class MUFriendSearchIdDialog : MUDialog {
 				button.buttonId = (isSystemDialog) ? string.Empty : "dialogButton" + buttonIndex;
 			}
 			
+			System.Array.Resize(ref _buttons, buttonIndex);
 			const float BUTTON_MIN_SPACING = 75f;
 			const float BUTTON_HEIGHT = 112f;
 			// Total width is the sum of button widths plus one spacing per gap; for two 200-wide
