@@ -49,7 +49,7 @@ public class MUFriendTouchActor : MUTouchActor
 			var e = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			e.chara = costumeDataList[0].actorid;
 			actor.appearance = e;
-		} else {
+		} else if(costumeDataList.Count >= 2) {
 			var appearances = new MUActorAppearances();
 			var elements = new MUActorAppearance.Elements(costumeDataList[0].appearanceId);
 			var elements2 = new MUActorAppearance.Elements(costumeDataList[1].appearanceId);
