@@ -151,13 +151,16 @@ public class MUGameSetting : ScriptableObject {
     }
 
     /// <summary>
-    /// Writes both values as they stand; if one was never read or set, int.MaxValue is stored and
-    /// later reads as "on".
+    /// Writes each value that was read or set this session; one never loaded is left as stored.
     /// </summary>
     public static void Apply()
     {
-        MUConfigParam.Write("ScreenFixed", s_screenFixed);
-        MUConfigParam.Write("PushNotification", s_pushNotification);
+        if(s_screenFixed != int.MaxValue) {
+            MUConfigParam.Write("ScreenFixed", s_screenFixed);
+        }
+        if(s_pushNotification != int.MaxValue) {
+            MUConfigParam.Write("PushNotification", s_pushNotification);
+        }
     }
 
     /// <summary>
