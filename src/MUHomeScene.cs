@@ -164,7 +164,7 @@ public class MUHomeScene : MUScene
         {
             var isCheckOnceADay = MUStorageParam<MUConfigParam>.ReadIntBool("InfoOnceADay",false);
             var isReadedToday = MUStorageParam<MUConfigParam>.ReadIntBool("InfoOnceADayReaded",false);
-            if (isReadedToday==false || ((isCheckOnceADay==false) && (this._homeData.newInfoFlg == true)))
+            if (isReadedToday==false || ((isCheckOnceADay==false) && (this._homeData != null && this._homeData.newInfoFlg == true)))
             {
                 this.ShowInfo(true, () =>
                 {
@@ -311,7 +311,7 @@ public class MUHomeScene : MUScene
         }
         var pagerinfo = new List<MUUIPager.PageInfo>();
         //set banners into ref list
-        if (this._homeData.carousel.Count > 0)
+        if (this._homeData != null && this._homeData.carousel.Count > 0)
         {
             foreach (var _carouselinfo in this._homeData.carousel)
             {
