@@ -57,7 +57,10 @@ public class MUPresentReceiveDialogContent : MUDialogContent
         {           
             var data_array = MUGameManager.instance.ownUserData.items;
             var test = data_array.FirstOrDefault(t => t.itemId == data.itemId);
-            test.have += data.have;
+            if (test != null)
+            {
+                test.have += data.have;
+            }
 
         }
         else if (data.itemType == MUItemData.ItemType.Money)
