@@ -156,9 +156,9 @@ public class MUPuppetAccessory : MonoBehaviour
 				_color	= acc_.color;
 
 				_requiredAccessories = new List<Info>();
-				// Throws if the source's required list is null, as it is after the three-int
-				// constructor.
-				foreach ( var reqAcc in acc_._requiredAccessories )
+				// A null source list, as left by the three-int constructor, copies as an empty
+				// list.
+				foreach ( var reqAcc in acc_._requiredAccessories ?? new List<Info>() )
 				{
 					_requiredAccessories.Add( reqAcc );
 				}
@@ -168,7 +168,7 @@ public class MUPuppetAccessory : MonoBehaviour
 				_color	= color_;
 
 				_requiredAccessories = new List<Info>();
-				foreach ( var reqAcc in acc_._requiredAccessories )
+				foreach ( var reqAcc in acc_._requiredAccessories ?? new List<Info>() )
 				{
 					// Required pieces with colour 0 follow the chosen colour, e.g. colour 3 turns
 					// (2, 5, 0) into (2, 5, 3); coloured ones are kept as they are.
