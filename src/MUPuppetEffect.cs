@@ -124,11 +124,13 @@ public class MUPuppetEffect : MUMonoBehaviourWithTimeObject {
 		}
 		else
 		{
+			if ( _moveEffect )
 			foreach ( var ps in _moveParticles )
 			{
 				ps.Play();
 			}
 			
+			if ( _footDust )
 			foreach ( var ps in _footDustParticles )
 			{
 				ps.Play();
