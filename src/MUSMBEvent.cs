@@ -55,11 +55,10 @@ public class MUSMBEvent : StateMachineBehaviour
 	{
 		AnimatorStateInfo next = animator.GetNextAnimatorStateInfo( layerIndex );
 		// A zero next-state hash means no transition is running on this layer.
-		if(next.shortNameHash != 0)
 		{
 			// The transition leads into this same state, so only blend progress is reported and
 			// the phase does not advance.
-			if(stateInfo.shortNameHash == next.shortNameHash)
+			if(next.shortNameHash != 0 && stateInfo.shortNameHash == next.shortNameHash)
 			{
 				if( onStateEnterTransition != null )
 				{
