@@ -480,17 +480,16 @@ namespace MUSelectPerformanceJWData
         public List<OtherRank> otherRank { get { return this._otherRank; } }
 
         /// <summary>
-        /// The server sends myRank as a list. Only its first element is kept, so the list must
-        /// contain at least one entry.
+        /// The server sends myRank as a list. Only its first element is kept, and myRank is null
+        /// when the list is empty.
         /// </summary>
         protected override void PropertyProcess(PropertyProcessor proc, PRITALIX.JWData parent)
         {
             List<MyRank> myRankList = new List<MyRank>();
             proc.DataProperty<MyRank>("myRank", ref myRankList, this);
             proc.DataProperty<OtherRank>("list", ref this._otherRank, this);
-            // Indexing at 0 throws ArgumentOutOfRangeException when the myRank list comes back
-            // empty.
-            _myRank = myRankList[0];
+            // myRank stays null when the myRank list comes back empty.
+            _myRank = myRankList.Count > 0 ? myRankList[0] : null;
         }
 
         public class MyRank : PRITALIX.JWData
@@ -723,8 +722,8 @@ namespace MUSelectPerformanceJWData
                     };
                     _eventCostumeDataList = new List<EventCostumeData>()
                     {
-                        _topsData,
-                        _bottomsData
+                        _topsData ?? new EventCostumeData(),
+                        _bottomsData ?? new EventCostumeData()
                     };
                 }
                 else
