@@ -17,9 +17,9 @@ public class MUShake : MonoBehaviour
 	void Update()
 	{
         var deltaTime = Time.deltaTime;
-		// _angle is never advanced, so the phase is just one frame's frequency times deltaTime;
-		// e.g. 3.899 x 0.016 ≈ 0.062 rad.
-		var tmp = _angle + frequency * deltaTime;
+		// _angle advances each frame by frequency times deltaTime;
+		// e.g. 3.899 x 0.016 ≈ 0.062 rad per frame.
+		var tmp = _angle += frequency * deltaTime;
         transform.localPosition = new Vector3(
             amplitude.x * UnityEngine.Mathf.Sin(tmp.x),
             amplitude.y * UnityEngine.Mathf.Sin(tmp.y),
