@@ -115,7 +115,12 @@ public class MUStorageParam<T> where T : MUStorageParam<T> {
 
         public void Apply() {
             // Apply writes the default if the value was never read or set.
-            Write( _name, _value == null ? _defaultValue : _value.Value );
+            VT v = _value == null ? _defaultValue : _value.Value;
+            if( v is bool ) {
+                Write( _name, (bool)(object)v );
+            } else {
+                Write( _name, v );
+            }
         }
     }
 
