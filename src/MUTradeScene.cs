@@ -66,10 +66,14 @@ public class MUTradeScene : MUScene
 			GettemData (selecttype);
 			//所持メダル取得
 			var item = MUGameManager.instance.ownUserData.items.FirstOrDefault (t => t.itemType == MUItemData.ItemType.Medal);
-			// Throws if the user holds no medal item, since FirstOrDefault returns null here;
-			// UpdateListContent handles that case.
-			_havemedal.text = item.have.ToString ();
-			havemedal = item.have;
+			// FirstOrDefault returns null if the user holds no medal item; the previous count is
+			// kept then, as in UpdateListContent.
+			if (item == null) {
+				_havemedal.text = havemedal.ToString ();
+			} else {
+				_havemedal.text = item.have.ToString ();
+				havemedal = item.have;
+			}
 			var requests = new List<UUResources.IRequest> ();
 			_background.AddResourcesRequests(requests);
 			_uiMenuRef.AddResourcesRequests(requests);
