@@ -135,6 +135,7 @@ public class MUTrainingListView : MonoBehaviour
         List<UUResources.IRequest> reqs = new List<UUResources.IRequest>();
         // Clears old rows first so nothing stale stays visible while the images load.
         _listview.SetItemInfos(null);
+        _isopeninneritem = false;
         List<MUUIListItemView.Info> infos = new List<MUUIListItemView.Info>();
         for (int i = 0; i < currenttrainingdata.Count; i++)
         {
@@ -185,6 +186,8 @@ public class MUTrainingListView : MonoBehaviour
                 var inneritems = GetInnerItem(info, reqs);
 
                 infos.Add(info);
+                innerindex = infos.Count;
+                innercount = inneritems.Count;
 
                 infos.AddRange(inneritems);
                 _isopeninneritem = true;
