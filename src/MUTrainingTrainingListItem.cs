@@ -112,6 +112,10 @@ public class MUTrainingTrainingListItem : MUUIListItemView
             {
                 _countObj.SetActive(false);
             }
+            else
+            {
+                _countObj.SetActive(true);
+            }
 
 
             
