@@ -264,8 +264,8 @@ public class MUTutorialSlideDialog : MUDialog
 
         if (buttonInfos != null)
         {
-            // The array is sized to all entries, so a Close entry would leave a null slot that the
-            // width loops read.
+            // The array is sized to all entries first, then trimmed to the buttons actually made
+            // before the width loops read it.
             _buttons = new MUDialogButton[buttonInfos.Length]; // 一旦領域を確保
             foreach (var buttonInfo in buttonInfos)
             {
@@ -290,6 +290,7 @@ public class MUTutorialSlideDialog : MUDialog
                     }
                 }
             }
+            Array.Resize(ref _buttons, buttonIndex);
             // ボタンの幅を決めると、それを元に自動で幅が出る
             // それを使ってセンターに配置していきます
             const float interval = 75.0f; // まぁまぁ離した方が良さそうです
