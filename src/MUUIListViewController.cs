@@ -142,7 +142,7 @@ public class MUUIListViewController : MonoBehaviour
     
     public void SetItemInfos<T>(List<T> value) where T : MUUIListItemView.Info
     {
-        _itemInfos = value as List<MUUIListItemView.Info>;
+        _itemInfos = value != null ? value.ConvertAll(info => (MUUIListItemView.Info)info) : null;
         UpdateSettings();
     }
 
