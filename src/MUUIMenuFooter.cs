@@ -164,11 +164,14 @@ public class MUUIMenuFooter : MonoBehaviour
     /// <param name="duration">時間</param>
     public void Fade(float value,float duration, Action<bool> completion = null)
     {
-        // With no alpha animation component this does nothing, and the completion callback never
-        // runs.
+        // With no alpha animation component the completion callback runs at once.
         if (_alphaAnimation != null)
         {
             _alphaAnimation.Fade(value, duration, completion);
+        }
+        else if (completion != null)
+        {
+            completion(true);
         }
     }
 }
