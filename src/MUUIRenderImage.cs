@@ -38,11 +38,15 @@ public class MUUIRenderImage : MonoBehaviour
     void OnDestroy()
     {
         Canvas.willRenderCanvases -= OnWillRenderCanvases;
+        if ( _renderTexture )
+        {
+            Destroy(_renderTexture);
+        }
     }
 
     void OnWillRenderCanvases()
     {
-        if ( !enabled || !_image.enabled )
+        if ( !enabled || !_image.enabled || _renderCamera == null )
         {
             return;
         }
