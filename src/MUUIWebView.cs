@@ -79,6 +79,9 @@ public class MUUIWebView : UUMonoBehaviour {
 		_left = (SCREEN_WIDTH_BASE - (int)size.x) / 2;
 		_bottom = (SCREEN_HEIGHT_BASE - (int)size.y) / 2;
 		_right = (SCREEN_WIDTH_BASE - (int)size.x) / 2;
+		_loadCompleteAction = loadCompleteAction;
+		_closeAction = closeAction;
+		_receivedMessageAction = receivedMessageAction;
 		StartCoroutine (coLoadDirectURL (url));
 	}
 
@@ -239,15 +242,17 @@ public class MUUIWebView : UUMonoBehaviour {
 	/// </summary>
 	private bool OnWebViewShouldClose(UniWebView webView) {
 		if (webView == _uniWebView) {
-			// Destory/Finish web view process
-			webView.Hide(false, UniWebViewTransitionEdge.None, 0.4f, null);
+			if (webView != null) {
+				// Destory/Finish web view process
+				webView.Hide(false, UniWebViewTransitionEdge.None, 0.4f, null);
 
-			// Make sure to dismiss the web view.
-			webView.OnReceivedMessage -= OnReceivedMessage;
-			webView.OnLoadComplete -= OnLoadComplete;
-			webView.OnWebViewShouldClose -= OnWebViewShouldClose;	
-			webView.InsetsForScreenOreitation -= InsetsForScreenOreitation;
-			webView.CleanCache();
+				// Make sure to dismiss the web view.
+				webView.OnReceivedMessage -= OnReceivedMessage;
+				webView.OnLoadComplete -= OnLoadComplete;
+				webView.OnWebViewShouldClose -= OnWebViewShouldClose;	
+				webView.InsetsForScreenOreitation -= InsetsForScreenOreitation;
+				webView.CleanCache();
+			}
 			webView = null;
 			Destroy(webView);
 			Destroy(gameObject);
