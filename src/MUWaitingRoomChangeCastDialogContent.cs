@@ -36,6 +36,7 @@ public class MUWaitingRoomChangeCastDialogContent : MUDialogContent {
 		GetResourcesAction (() => {
 			List<MUUIListItemView.Info> itemInfoList = new List<MUUIListItemView.Info> ();
 			int tmpIndex = 0;
+			bool hibikiUnlocked = false;
 			List<CastStatus> tmpList = new List<CastStatus>();
 			foreach (CastStatus castStatus in _castStatusList) {
 				foreach (MUWaitingRoomJWData.ActorList actorInfo in actorInfoList) {
@@ -46,29 +47,33 @@ public class MUWaitingRoomChangeCastDialogContent : MUDialogContent {
 						}
 
 						// When Hibiki is unlocked with value 1, the list is built only after the
-						// costume master list call, and the scan stops at once.
+						// costume master list call, once the scan has finished.
 						if (castStatus.actorInfo.actorId == (int)MUChara.ID.Hibiki && castStatus.actorInfo.unlocked == 1) {
-							CallCostumeMasterDataApi (() => {
-								// idx subtraction sorts ascending; large idx gaps could overflow
-								// int.
-								tmpList.Sort ((a, b) => a.actorInfo.idx - b.actorInfo.idx);
-								for (int i = 0; i < tmpList.Count; i++) {
-									var castInfo = new MUWaitingRoomCastListItemView.CastInfo (tmpList[i].id, tmpList[i].name, tmpList[i].sp);
-									if (castInfo.id == charaId) {
-										tmpIndex = i;
-									}
-									itemInfoList.Add (castInfo);
-								}
-								_lvc.SetItemInfos (itemInfoList);
-								_lvc.selectedIndex = tmpIndex;
-								_selectedId = charaId;
-							});
-							// Casts later in _castStatusList are not matched or added, so Hibiki's
-							// place in the inspector list decides who appears.
-							return;
+							hibikiUnlocked = true;
 						}
 					}
 				}
+			}
+
+			if (hibikiUnlocked) {
+				CallCostumeMasterDataApi (() => {
+					// idx subtraction sorts ascending; large idx gaps could overflow
+					// int.
+					tmpList.Sort ((a, b) => a.actorInfo.idx - b.actorInfo.idx);
+					for (int i = 0; i < tmpList.Count; i++) {
+						var castInfo = new MUWaitingRoomCastListItemView.CastInfo (tmpList[i].id, tmpList[i].name, tmpList[i].sp);
+						if (castInfo.id == charaId) {
+							tmpIndex = i;
+						}
+						itemInfoList.Add (castInfo);
+					}
+					_lvc.SetItemInfos (itemInfoList);
+					_lvc.selectedIndex = tmpIndex;
+					_selectedId = charaId;
+				});
+				// All casts are matched before the call, so Hibiki's place in the
+				// inspector list does not decide who appears.
+				return;
 			}
 
 			tmpList.Sort ((a, b) => a.actorInfo.idx - b.actorInfo.idx);
