@@ -143,7 +143,7 @@ public class MUWaitingRoomManager : MUScene
             {
                 foreach (MusicData dataB in _soundData.musicList)
                 {
-                    if(dataB.resourceId == result.asset.name)
+                    if(result.asset != null && dataB.resourceId == result.asset.name)
                     {
                         dataB.clip = result.asset;
                     }
@@ -157,7 +157,7 @@ public class MUWaitingRoomManager : MUScene
             {
                 foreach (VoiceData dataB in _soundData.voiceList)
                 {
-                    if (dataB.resourceId == result.asset.name)
+                    if (result.asset != null && dataB.resourceId == result.asset.name)
                     {
                         dataB.clip = result.asset;
                     }
