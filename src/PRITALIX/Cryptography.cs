@@ -171,12 +171,14 @@ namespace PRITALIX
         public static string EncryptStringWithIV(this AesManaged aes, string sourceString)
         {
             var bytes = System.Text.Encoding.UTF8.GetBytes(sourceString);
-            using (var encryptor = aes.CreateEncryptor())
+            var iv = new byte[aes.BlockSize / 8];
+            using (var rng = RandomNumberGenerator.Create()) { rng.GetBytes(iv); }
+            using (var encryptor = aes.CreateEncryptor(aes.Key, iv))
             {
                 var encryptedBytes = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
-                var ivAndEncryptedBytes = new byte[aes.IV.Length + encryptedBytes.Length];
-                Array.Copy(aes.IV, ivAndEncryptedBytes, aes.IV.Length);
-                Array.Copy(encryptedBytes, 0, ivAndEncryptedBytes, aes.IV.Length, encryptedBytes.Length);
+                var ivAndEncryptedBytes = new byte[iv.Length + encryptedBytes.Length];
+                Array.Copy(iv, ivAndEncryptedBytes, iv.Length);
+                Array.Copy(encryptedBytes, 0, ivAndEncryptedBytes, iv.Length, encryptedBytes.Length);
 
                 return Convert.ToBase64String(ivAndEncryptedBytes);
             }
@@ -217,11 +219,13 @@ namespace PRITALIX
 
         public static byte[] EncryptBytes(this AesManaged aes, byte[] bytes)
         {
-            using (var encryptor = aes.CreateEncryptor()) {
+            var iv = new byte[aes.BlockSize / 8];
+            using (var rng = RandomNumberGenerator.Create()) { rng.GetBytes(iv); }
+            using (var encryptor = aes.CreateEncryptor(aes.Key, iv)) {
                 var encryptedBytes = encryptor.TransformFinalBlock(bytes, 0, bytes.Length);
-                var ivAndEncryptedBytes = new byte[aes.IV.Length + encryptedBytes.Length];
-                Array.Copy(aes.IV, ivAndEncryptedBytes, aes.IV.Length);
-                Array.Copy(encryptedBytes, 0, ivAndEncryptedBytes, aes.IV.Length, encryptedBytes.Length);
+                var ivAndEncryptedBytes = new byte[iv.Length + encryptedBytes.Length];
+                Array.Copy(iv, ivAndEncryptedBytes, iv.Length);
+                Array.Copy(encryptedBytes, 0, ivAndEncryptedBytes, iv.Length, encryptedBytes.Length);
 
                 return ivAndEncryptedBytes;
             }
