@@ -379,11 +379,10 @@ public class PRIVITRADebugManager : MUScene
         Debug.Log("AAAAAAAAAAAA");
         Debug.Log("scenario/" + fileName);
         TextAsset textAsset = Resources.Load<TextAsset>("scenario/" + fileName);
-        // Split only on "\n", so lines that end in "\r\n" keep their '\r'. The first-character
-        // checks and the empty-length checks do not remove it.
-        list = new List<string>(textAsset.text.Split(new string[1]
+        // Split on "\r\n" and "\n", so no line keeps a trailing '\r'.
+        list = new List<string>(textAsset.text.Split(new string[2]
         {
-            "\n"
+            "\r\n", "\n"
         }, StringSplitOptions.None));
         _backUplist = new List<string>(list.ToArray());
         return list;
@@ -1092,9 +1091,9 @@ public class PRIVITRADebugManager : MUScene
             }
         });
         bool flag = false;
-        List<string> list = new List<string>(empty.Split(new string[1]
+        List<string> list = new List<string>(empty.Split(new string[2]
         {
-            "\n"
+            "\r\n", "\n"
         }, StringSplitOptions.None));
         foreach (string item in list)
         {
@@ -2252,6 +2251,12 @@ public class PRIVITRADebugManager : MUScene
             yield return StartCoroutine(coCreateCharacter(uitalk, pos));
         }
 
+        if (SearchObject(uitalk.charInfo.name) == null)
+        {
+            _uiTalkWindow.SetActiveButton(true);
+            yield break;
+        }
+
         // With no text, only the face, colour and animation are updated. The speaker is not
         // highlighted and no voice is played.
         if (uitalk.GetBaseTalk().Length == 0)
@@ -2519,11 +2524,11 @@ public class PRIVITRADebugManager : MUScene
             }
         }
 
-        // This waits forever if no loaded prefab matches the costume name. The prefabs are loaded
-        // in Init, so a missing asset will hang here.
-        while (prefab == null)
+        // If no loaded prefab matches the costume name, no character is created. The prefabs are
+        // loaded in Init.
+        if (prefab == null)
         {
-            yield return null;
+            yield break;
         }
 
         Material mat = _uiColorContainer.GetMaterialColor(uitalk.charInfo.colorType);

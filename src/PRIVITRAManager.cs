@@ -143,11 +143,11 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			this._uiTalkOptions.SetLogEnable(false);
 		};
-		// Split is on "\n" only. An empty trailing line becomes an empty entry, which coWork
-		// skips.
+		// Split on "\r\n" and "\n", so no line keeps a trailing '\r'. An empty trailing line
+		// becomes an empty entry, which coWork skips.
 		List<string> list = new List<string>(text.Split(new string[]
 		{
-			"\n"
+			"\r\n", "\n"
 		}, StringSplitOptions.None));
 		this._databaseList = list;
 		this._uiColorContainer = base.GetComponent<PRIVITRAColorContainer>();
@@ -482,8 +482,7 @@ public class PRIVITRAManager : MonoBehaviour
 		List<string> dataList = new List<string>();
 		while (this._databaseList.Count != 0)
 		{
-			// Only ASCII spaces are stripped for this emptiness test. Lines split on "\n" alone
-			// still carry any trailing "\r".
+			// Only ASCII spaces are stripped for this emptiness test.
 			if (this._databaseList[0].Replace(" ", string.Empty).Length == 0)
 			{
 				this._databaseList.RemoveAt(0);
@@ -985,7 +984,7 @@ public class PRIVITRAManager : MonoBehaviour
 		bool flag = false;
 		List<string> list = new List<string>(text.Split(new string[]
 		{
-			"\n"
+			"\r\n", "\n"
 		}, StringSplitOptions.None));
 		foreach (string current in list)
 		{
