@@ -1871,9 +1871,9 @@ public class PRIVITRADebugManager : MUScene
         }
 
         int frameRate = ((Application.targetFrameRate != -1) ? Application.targetFrameRate : 30);
-        // time is truncated to whole seconds before the multiply, so 1.5 s at 30 fps shakes for 30
-        // frames and 0.5 s does not shake at all.
-        int shakeTime = frameRate * (int)time;
+        // The frame count is frameRate*time, truncated: 1.5 s at 30 fps shakes for 45 frames and
+        // 0.5 s for 15.
+        int shakeTime = (int)(frameRate * time);
         int count2 = 0;
         int deg = 0;
         Vector3 originPos = targetObj.transform.localPosition;

@@ -1717,9 +1717,9 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		// A targetFrameRate of -1 (platform default) is treated as 30 fps for the frame count.
 		int frameRate = (Application.targetFrameRate != -1) ? Application.targetFrameRate : 30;
-		// time is truncated to whole seconds before scaling: time=1.5 at 30 fps gives 30 frames,
-		// and time=0.5 gives none.
-		int shakeTime = frameRate * (int)time;
+		// The frame count is frameRate*time, truncated: time=1.5 at 30 fps gives 45 frames,
+		// and time=0.5 gives 15.
+		int shakeTime = (int)((float)frameRate * time);
 		int count = 0;
 		int deg = 0;
 		Vector3 originPos = target.transform.localPosition;
@@ -2118,6 +2118,11 @@ public class PRIVITRAManager : MonoBehaviour
 			uitalk.SetCostume();
 			yield return base.StartCoroutine(this.coCreateCharacter(uitalk, pos));
 		}
+		if (this.SearchObject(uitalk.charInfo.name) == null)
+		{
+			this._uiTalkWindow.SetActiveButton(true);
+			yield break;
+		}
 		// With no spoken text, only face, tint and animation are updated. The talk window and
 		// highlight are left as they were.
 		if (uitalk.GetBaseTalk().Length == 0)
@@ -2377,9 +2382,9 @@ public class PRIVITRAManager : MonoBehaviour
 				prefab = current;
 			}
 		}
-		while (prefab == null)
+		if (prefab == null)
 		{
-			yield return null;
+			yield break;
 		}
 		Material mat = this._uiColorContainer.GetMaterialColor(uitalk.charInfo.colorType);
 		Vector3 pos;
