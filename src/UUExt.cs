@@ -208,7 +208,7 @@ public static class UUExt
 	}
 
 	/// <summary>
-	/// Runs the actions in list order, then always empties the list, whatever clear is. An action
+	/// Runs the actions in list order, then empties the list only when clear is true. An action
 	/// that adds to or removes from this list while it runs makes the foreach throw.
 	/// </summary>
 	public static void
@@ -218,7 +218,8 @@ public static class UUExt
 	) {
 		foreach (var action in actionList)
 			action();
-		actionList.Clear();
+		if (clear)
+			actionList.Clear();
 	}
 
 	public static bool
