@@ -568,7 +568,7 @@ public class UUResources : UUMonoBehaviour
 			// asset.
 			if (_isCancel)
 			{
-				Completion(Result<Object>.NewWithAsset(path, ResultCode.Cancel, null), onCompletion_);
+				Completion(Result<Object>.NewWithAsset(path, ResultCode.Cancel), onCompletion_);
 				return;
 			}
 
@@ -1147,9 +1147,9 @@ public class UUResources : UUMonoBehaviour
 
 						if (Application.isPlaying)
 						{
-							// Add throws if the same path was cached while this load was running.
+							// An entry cached for the same path while this load was running is replaced.
 							// Concurrent loads of one path are not merged here.
-							s_assetCaches.Add(path, new ResourcesAssetCache(request.asset, cacheCategory));
+							s_assetCaches[path] = new ResourcesAssetCache(request.asset, cacheCategory);
 						}
 
 						// A success is delivered one frame later, while a miss is delivered
@@ -1796,7 +1796,7 @@ public class UUResources : UUMonoBehaviour
 						LoadAssetBundleWithInfo(handle, info,
 							(Result<Object> result) =>
 							{
-								completion(result.ConvertType<T>());
+								completion(Result<T>.NewWithAsset(result.path, result.code, result.asset as T));
 							},
 							progress,
 							cacheCategory);
@@ -1945,7 +1945,7 @@ public class UUResources : UUMonoBehaviour
 								// 最終検査
 								if (File.Exists(storagePath))
 								{
-									_DelayActionWithFrameCount(() => LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, pv => progress(0.9f + pv * (1f - 0.9f)), cacheCategory, retryCount));
+									_DelayActionWithFrameCount(() => LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, pv => { if (progress != null) { progress(0.9f + pv * (1f - 0.9f)); } }, cacheCategory, retryCount));
 								}
 								else
 								{
@@ -1990,7 +1990,7 @@ public class UUResources : UUMonoBehaviour
 									// 最終検査
 									if (File.Exists(storagePath))
 									{
-										_DelayActionWithFrameCount(() => LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, pv => progress(0.9f + pv * (1f - 0.9f)), cacheCategory, retryCount));
+										_DelayActionWithFrameCount(() => LoadAssetBundleWithInfoFromStorage(handle, info, storagePath, manifestData, completion, pv => { if (progress != null) { progress(0.9f + pv * (1f - 0.9f)); } }, cacheCategory, retryCount));
 									}
 									else
 									{
@@ -2008,7 +2008,10 @@ public class UUResources : UUMonoBehaviour
 						pv =>
 						{
 							cache.progress = pv;
-							progress(pv * 0.9f);
+							if (progress != null)
+							{
+								progress(pv * 0.9f);
+							}
 						},
 						false);
 				},
@@ -2078,7 +2081,10 @@ public class UUResources : UUMonoBehaviour
 				pv =>
 				{
 					cache.progress = pv;
-					progress(pv);
+					if (progress != null)
+					{
+						progress(pv);
+					}
 				},
 				false);
 		}
@@ -2430,7 +2436,10 @@ public class UUResources : UUMonoBehaviour
 			pv =>
 			{
 				cache.progress = pv;
-				progress(pv);
+				if (progress != null)
+				{
+					progress(pv);
+				}
 			});
 	}
 
@@ -2662,7 +2671,7 @@ public class UUResources : UUMonoBehaviour
 				switch (code)
 				{
 					case ResultCode.Success:
-						completion(code, new SimpleAssetBundleInfo(path, Convert.ToString(bytes)));
+						completion(code, new SimpleAssetBundleInfo(path, bytes.text));
 						break;
 
 					case ResultCode.Cancel:

@@ -118,6 +118,7 @@ namespace UnityEngine
 		public override bool keepWaiting => !isDone;
 		public string error => _answer?.error;
 		public byte[] bytes => _answer?.body ?? new byte[0];
+		public string text => Encoding.UTF8.GetString(bytes);
 		public AssetBundle assetBundle => isDone && error == null ? AssetBundle.LoadFromMemory(bytes) : null;
 		public AudioClip audioClip => new AudioClip { name = Path.GetFileNameWithoutExtension(url) };
 
