@@ -15,6 +15,6 @@ public class iTweenUtil {
 	public static readonly string VALUETO_ONUPDATE			= "onupdate";
 	public static readonly string VALUETO_ONUPDATETARGET	= "onupdatetarget";
 	public static readonly string VALUETO_ONCOMPLETE		= "oncomplete";			//method
-	public static readonly string VALUETO_ONCOMPLETETARGET	= "oncompleteparams";
+	public static readonly string VALUETO_ONCOMPLETETARGET	= "oncompletetarget";
 	public static readonly string VALUETO_IGNORETIMESCALE	= "ignoretimescale";
 }
