@@ -1,4 +1,5 @@
 // Tests of the options (issue 6): the Config scene's volumes and options kept over a restart, cancel, and the rhythm timing scene; run as the player runs them.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,18 @@ public class ConfigTests : MenuJobTest
 		Assert.False(MUAudioVoice.Mute);
 		StartApp();
 		Assert.Equal(0.4f, MUAudioBGM.BaseVolume);
+
+		// A device whose culture writes one half as "0,5" keeps the volume and mute over a restart.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Load("Config");
+			Host.Type("BgmVolume", "0.5");
+			Call("OnOk", "Config");
+			StartApp();
+			Assert.True(MUAudioBGM.BaseVolume == 0.5f && MUAudioSE.Mute);
+		}
+		finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
 	}
 
 	private void SwitchPushNotification()
