@@ -172,6 +172,10 @@ public class HomeTests : GameRun
 		Host.RunSeconds(1f);
 		Tap("一括受け取り");
 		RunUntil(() => Screen().Any(line => line.Contains("受け取れるプレゼントが")));
+
+		var thread = new Dictionary<string, object> { ["itemType"] = "material", ["itemId"] = 12L, ["have"] = 2L, ["name"] = "糸" };
+		MUPresentReceiveDialogContent.GetContent().SetContent(PRITALIX.JWData.Create<MUPresentJWData.PresentItemData>(thread));
+		Assert.True(Shows("糸×2"));
 	}
 
 	private void OpenMenu()
