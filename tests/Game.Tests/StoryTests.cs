@@ -126,6 +126,14 @@ public class StoryTests : GameRun
 	}
 
 	[Fact]
+	public void TradeOpensForAUserWithNoMedalItem()
+	{
+		StartServer(ServerData(data => data["items"]["items"].AsArray().RemoveAt(0)));
+		Open(MUSceneID.Trade);
+		Assert.Equal("0", Shown("Trade/_havemedal"));
+	}
+
+	[Fact]
 	public void EventTopShowsTheStoriesAndRewardsAndOpensAStoryInTheNovelPlayer()
 	{
 		Open(MUSceneID.StoryEventTop);
