@@ -91,6 +91,9 @@ public class AdvTests : GameRun
 			"@狛守　和音",
 			"一緒に帰ろう。",
 			"",
+			"@謎の人",
+			"だれ？",
+			"",
 			"=end");
 		Assert.Equal("放課後の教室。\\n", Shown(Window + "Text"));
 		Assert.Null(Shown(Window + "NameLabel"));
@@ -110,6 +113,8 @@ public class AdvTests : GameRun
 		Assert.Empty(_errors);
 
 		Next();
+		Next(); // a speaker with no portrait does not stop the story
+		Assert.Empty(_errors);
 		RunUntil(() => Requested("Home"));
 	}
 
