@@ -94,6 +94,9 @@ public class AdvTests : GameRun
 			"@謎の人",
 			"だれ？",
 			"",
+			"@建神　百\r",
+			"またあした。\r",
+			"",
 			"=end");
 		Assert.Equal("放課後の教室。\\n", Shown(Window + "Text"));
 		Assert.Null(Shown(Window + "NameLabel"));
@@ -114,6 +117,8 @@ public class AdvTests : GameRun
 
 		Next();
 		Next(); // a speaker with no portrait does not stop the story
+		Assert.Equal("<momo_00100/kihon>", Shown("AdventurePart/Manager/Characters/建神　百")); // lines ending in "\r\n"
+		Next();
 		Assert.Empty(_errors);
 		RunUntil(() => Requested("Home"));
 	}
