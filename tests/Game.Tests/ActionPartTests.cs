@@ -1,4 +1,4 @@
-// Tests of the action part (issue 9): hit levels, score and combo, the music clock, the rhythm offset, the action buttons, stage data building the stage, judging taps against marks, and the show run as the player runs it.
+// Tests of the action part: hit levels, score and combo, the music clock, the rhythm offset, the action buttons, stage data building the stage, judging taps against marks, and the show run as the player runs it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Tests of the novel player (issue 10): the scenario format's rules (command keys, the preload scan, speakers, narration, labels, choices, an unknown speaker, a missing script), the tutorial story, a numbered story and the debug ADV player run as the player runs them with the server stand-in in-process, and the sample and test scenes started by class name.
+// Tests of the novel player: the scenario format's rules (command keys, the preload scan, speakers, narration, labels, choices, an unknown speaker, a missing script), the tutorial story, a numbered story and the debug ADV player run as the player runs them with the server stand-in in-process, and the sample and test scenes started by class name.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Tests of the options (issue 6): the Config scene's volumes and options kept over a restart, cancel, and the rhythm timing scene; run as the player runs them.
+// Tests of the options: the Config scene's volumes and options kept over a restart, cancel, and the rhythm timing scene; run as the player runs them.
 using System.Globalization;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Tests of the cast list, costume setting, costume gacha, make costume and training (issue 7), run as the player runs them with the server stand-in in-process; then the rules of the costume sort and filter and of the output status.
+// Tests of the cast list, costume setting, costume gacha, make costume and training, run as the player runs them with the server stand-in in-process; then the rules of the costume sort and filter and of the output status.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;

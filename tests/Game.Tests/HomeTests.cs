@@ -1,4 +1,4 @@
-// Tests of the home (issue 5): the home scene with its header, actors, balloons, notice, how-to, login bonus, present box, main menu and shop, run as the player runs them from the title, with the server stand-in in-process; then rules of its parts.
+// Tests of the home: the home scene with its header, actors, balloons, notice, how-to, login bonus, present box, main menu and shop, run as the player runs them from the title, with the server stand-in in-process; then rules of its parts.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Tests of the menu screens (issue 6): mission, profile, friend, take-over and notifications, run as the player runs them with the server stand-in in-process; then rules of their data and server calls.
+// Tests of the menu screens: mission, profile, friend, take-over and notifications, run as the player runs them with the server stand-in in-process; then rules of their data and server calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

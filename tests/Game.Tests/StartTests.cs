@@ -1,4 +1,4 @@
-// Tests of the game's start (issue 4): Splash → Title, the title's login flow, support menu and take-over dialog, server errors and the scene history, run as the player runs them, with the server stand-in in-process; then rules of the server client.
+// Tests of the game's start: Splash → Title, the title's login flow, support menu and take-over dialog, server errors and the scene history, run as the player runs them, with the server stand-in in-process; then rules of the server client.
 using System;
 using System.Collections.Generic;
 using System.Linq;

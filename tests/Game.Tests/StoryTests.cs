@@ -1,4 +1,4 @@
-// Tests of the story screens (regular, rehearsal, event and the event top), the waiting room, the trade and the character story (issue 8), run as the player runs them with the server stand-in in-process; then rules where a branch could break.
+// Tests of the story screens (regular, rehearsal, event and the event top), the waiting room, the trade and the character story, run as the player runs them with the server stand-in in-process; then rules where a branch could break.
 using System;
 using System.Collections.Generic;
 using System.IO;
