@@ -1264,7 +1264,7 @@ public class PRIVITRADebugManager : MUScene
                     break;
                 }
 
-                float sinF = Mathf.Sin(0.017453292f * (float)deg) * up;
+                float sinF = Mathf.Sin(Mathf.Deg2Rad * (float)deg) * up;
                 GameObject target = SearchObject(name);
                 if (target == null)
                 {
@@ -1891,7 +1891,7 @@ public class PRIVITRADebugManager : MUScene
 
             // deg moves 90° per frame, so the offset cycles 0, +p, 0, -p. This gives a shake that
             // changes every frame and does not depend on frame time.
-            Vector2 PosXY = new Vector2(Mathf.Sin(0.017453292f * (float)deg) * power.x, Mathf.Sin(0.017453292f * (float)deg) * power.y);
+            Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.y);
             targetObj.localPosition = new Vector3(originPos.x + PosXY.x, originPos.y + PosXY.y, targetObj.localPosition.z);
             deg += 90;
             count2++;

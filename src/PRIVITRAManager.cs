@@ -1134,7 +1134,7 @@ public class PRIVITRAManager : MonoBehaviour
 				{
 					break;
 				}
-				float num = Mathf.Sin(0.017453292f * (float)deg) * up;
+				float num = Mathf.Sin(Mathf.Deg2Rad * (float)deg) * up;
 				GameObject _charInfoObject = this.SearchObject(name);
 				if (_charInfoObject == null)
 				{
@@ -1733,7 +1733,7 @@ public class PRIVITRAManager : MonoBehaviour
 			{
 				yield break;
 			}
-			Vector2 PosXY = new Vector2(Mathf.Sin(0.017453292f * (float)deg) * power.x, Mathf.Sin(0.017453292f * (float)deg) * power.y);
+			Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.y);
 			target.localPosition = new Vector3(originPos.x + PosXY.x, originPos.y + PosXY.y, target.localPosition.z);
 			// Stepping 90 degrees per frame makes sin cycle through 0, 1, 0, -1, so the target
 			// jitters by ±power each frame.
