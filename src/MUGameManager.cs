@@ -650,7 +650,7 @@ public class MUGameManager : MonoBehaviour
 		this._sceneTransitionHistories.Add(new MUGameManager.SceneTransitionHistory(name_, type_, data_, transitionType_));
 		// Keeps at most 20 entries by dropping the oldest; the position is then reset to the last
 		// entry.
-		if (this._sceneTransitionHistories.Count > 20)
+		if (this._sceneTransitionHistories.Count > SceneTransitionHistoryMax)
 		{
 			this._sceneTransitionHistories.RemoveAt(0);
 		}
@@ -1327,7 +1327,7 @@ public class MUGameManager : MonoBehaviour
 			{
 				// Scene loading occupies only the first 5% of the loading bar, so a raw progress
 				// of 0.9 shows as 0.045 here.
-				this._muLoadingScene.progress = this._asyncOperation.progress * 0.05f;
+				this._muLoadingScene.progress = this._asyncOperation.progress * PROGRESSRATE_LoadScene;
 				// With allowSceneActivation false, Unity holds an async load at progress 0.9 until
 				// activation is allowed, so activation is switched on exactly at that value and
 				// isDone can then become true.
@@ -1357,7 +1357,7 @@ public class MUGameManager : MonoBehaviour
 				{
 					// 0.65 is the 0.05 scene-load share plus the 0.6 asset-bundle share that the
 					// progress callback below fills in.
-					this.LoadBGM(0.65000004f, delegate(float sp)
+					this.LoadBGM(PROGRESSRATE_LoadScene + PROGRESSRATE_InitAssetBundle, delegate(float sp)
 					{
 						this.SetupTutorial(sp, delegate(float sp2)
 						{
@@ -1368,14 +1368,14 @@ public class MUGameManager : MonoBehaviour
 				{
 					// Asset-bundle progress maps onto 0.05 to 0.65 of the bar, so pv = 0.5 shows
 					// as 0.35.
-					this._muLoadingScene.progress = 0.05f + pv * 0.6f;
+					this._muLoadingScene.progress = PROGRESSRATE_LoadScene + pv * PROGRESSRATE_InitAssetBundle;
 				}, true);
 			}
 			else
 			{
 				// Without initialization the bar continues straight from the 0.05 scene-load
 				// share.
-				this.LoadBGM(0.05f, delegate(float sp)
+				this.LoadBGM(PROGRESSRATE_LoadScene, delegate(float sp)
 				{
 					this.SetupTutorial(sp, delegate(float sp2)
 					{
@@ -1436,10 +1436,10 @@ public class MUGameManager : MonoBehaviour
 					this._owner.audioBGM.Fade(1f, 2f, null);
 					// BGM loading takes 0.05 of the bar whether or not a clip was loaded on this
 					// path.
-					completion(startProgress + 0.05f);
+					completion(startProgress + PROGRESSRATE_LoadBGM);
 				}, delegate(float pv)
 				{
-					this._muLoadingScene.progress = startProgress + pv * 0.05f;
+					this._muLoadingScene.progress = startProgress + pv * PROGRESSRATE_LoadBGM;
 				}, null, 5);
 				return;
 			}
