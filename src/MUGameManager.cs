@@ -800,27 +800,27 @@ public class MUGameManager : MonoBehaviour
 
 		// Height in UI units when the width is fixed at 1920, e.g. a 2560x1440 screen gives 1080
 		// and a 2048x1536 screen gives 1440.
-		float num = (float)Screen.height * this.ScreenWidth / (float)Screen.width;
+		float visibleHeight = (float)Screen.height * this.ScreenWidth / (float)Screen.width;
 		// Orthographic size is half the visible height.
-		this._orthographicSize = num / 2f;
+		this._orthographicSize = visibleHeight / 2f;
 		this._uiCamera.orthographicSize = this._orthographicSize;
 		// Taller-than-16:9 screens get black bars above and below; at 1440 tall each bar is 180
 		// high.
-		float num2 = (num - this.ScreenHeight) / 2f;
-		if (num2 > 0f)
+		float barHeight = (visibleHeight - this.ScreenHeight) / 2f;
+		if (barHeight > 0f)
 		{
-			GameObject gameObject = new GameObject("_t");
-			Image image = gameObject.AddComponent<Image>();
-			GameObject gameObject2 = new GameObject("_b");
-			Image image2 = gameObject2.AddComponent<Image>();
-			image.color = Color.black;
-			image2.color = Color.black;
-			image.transform.SetParent(this._screenMask);
-			image2.transform.SetParent(this._screenMask);
-			image.transform.localPosition = new Vector2(0f, (num - num2) / 2f);
-			image2.transform.localPosition = new Vector2(0f, (-num + num2) / 2f);
-			image.rectTransform.sizeDelta = new Vector2(this.ScreenWidth, num2);
-			image2.rectTransform.sizeDelta = new Vector2(this.ScreenWidth, num2);
+			GameObject topBar = new GameObject("_t");
+			Image topImage = topBar.AddComponent<Image>();
+			GameObject bottomBar = new GameObject("_b");
+			Image bottomImage = bottomBar.AddComponent<Image>();
+			topImage.color = Color.black;
+			bottomImage.color = Color.black;
+			topImage.transform.SetParent(this._screenMask);
+			bottomImage.transform.SetParent(this._screenMask);
+			topImage.transform.localPosition = new Vector2(0f, (visibleHeight - barHeight) / 2f);
+			bottomImage.transform.localPosition = new Vector2(0f, (-visibleHeight + barHeight) / 2f);
+			topImage.rectTransform.sizeDelta = new Vector2(this.ScreenWidth, barHeight);
+			bottomImage.rectTransform.sizeDelta = new Vector2(this.ScreenWidth, barHeight);
 
 		}
 	}
@@ -854,10 +854,10 @@ public class MUGameManager : MonoBehaviour
 		float rad = PRITALIX.MathExt.ToRad(fov);
 		// Scales the angle by the visible height relative to 1080; before UpdateOrthographicSize
 		// has run the size is NaN, so the original fov is returned.
-		float num = rad * (this._orthographicSize * 2f / this.ScreenHeight);
-		if (!float.IsNaN(num))
+		float scaledRad = rad * (this._orthographicSize * 2f / this.ScreenHeight);
+		if (!float.IsNaN(scaledRad))
 		{
-			return PRITALIX.MathExt.ToDeg(num);
+			return PRITALIX.MathExt.ToDeg(scaledRad);
 		}
 		return fov;
 	}
