@@ -828,11 +828,10 @@ public class MUGameManager : MonoBehaviour
 	public void UpdateResolution(GameObject go, bool includeInactive)
 	{
 		this.UpdateOrthographicSize();
-		Camera[] componentsInChildren = go.GetComponentsInChildren<Camera>(includeInactive);
-		Camera[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Camera[] cameras = go.GetComponentsInChildren<Camera>(includeInactive);
+		for (int i = 0; i < cameras.Length; i++)
 		{
-			Camera cam = array[i];
+			Camera cam = cameras[i];
 			this.UpdateResolution(cam);
 		}
 	}
@@ -965,11 +964,10 @@ public class MUGameManager : MonoBehaviour
 		if (rootGameObjects != null && rootGameObjects.Length > 0)
 		{
 			T t = (T)((object)null);
-			GameObject[] array = rootGameObjects;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < rootGameObjects.Length; i++)
 			{
-				GameObject gameObject = array[i];
-				t = gameObject.GetComponent<T>();
+				GameObject root = rootGameObjects[i];
+				t = root.GetComponent<T>();
 
 				if (t != null)
 				{
