@@ -963,7 +963,7 @@ public class MUGameManager : MonoBehaviour
 		GameObject[] rootGameObjects = scene.GetRootGameObjects();
 		if (rootGameObjects != null && rootGameObjects.Length > 0)
 		{
-			T t = (T)((object)null);
+			T t = null;
 			for (int i = 0; i < rootGameObjects.Length; i++)
 			{
 				GameObject root = rootGameObjects[i];
@@ -975,7 +975,7 @@ public class MUGameManager : MonoBehaviour
 				}
 			}
 		}
-		return (T)((object)null);
+		return null;
 	}
 
 	private void DoChangeScene(string nextSceneName, object data, MUSceneTransitionType transitionType = MUSceneTransitionType.Fade, bool pushHistory = true)
