@@ -1264,7 +1264,7 @@ public class PRIVITRADebugManager : MUScene
                     break;
                 }
 
-                float sinF = Mathf.Sin(Mathf.Deg2Rad * (float)deg) * up;
+                float sinF = Mathf.Sin(Mathf.Deg2Rad * deg) * up;
                 GameObject target = SearchObject(name);
                 if (target == null)
                 {
@@ -1891,7 +1891,7 @@ public class PRIVITRADebugManager : MUScene
 
             // deg moves 90° per frame, so the offset cycles 0, +p, 0, -p. This gives a shake that
             // changes every frame and does not depend on frame time.
-            Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.y);
+            Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * deg) * power.y);
             targetObj.localPosition = new Vector3(originPos.x + PosXY.x, originPos.y + PosXY.y, targetObj.localPosition.z);
             deg += 90;
             count2++;
@@ -2667,13 +2667,13 @@ public class PRIVITRADebugManager : MUScene
         charList.Sort((GameObject a, GameObject b) => (int)a.transform.position.x - (int)b.transform.position.x);
         // Splits the background width into Count+1 equal gaps. For example, width 1920 with two
         // 400-wide characters gives gaps of (1920-400)/3 ≈ 506.7.
-        float distance = (_uiBackGround.GetWidth() - num / 2f * (float)_showCharacter.Count) / (float)(_showCharacter.Count + 1);
+        float distance = (_uiBackGround.GetWidth() - num / 2f * _showCharacter.Count) / (_showCharacter.Count + 1);
         float waitTime = 0.35f;
         for (int i = 1; i <= _showCharacter.Count; i++)
         {
             // Slot i measured from the background's left edge and then shifted so that 0 is the
             // centre. With the numbers above, slot 1 sits at 706.7-100-960 ≈ -353.3.
-            float x = (distance + num / 2f) * (float)i - num / 2f / 2f - _uiBackGround.GetWidth() / 2f;
+            float x = (distance + num / 2f) * i - num / 2f / 2f - _uiBackGround.GetWidth() / 2f;
             GameObject gameObject = charList[i - 1];
             Vector3 toPos = new Vector3(x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
             uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;
@@ -2695,11 +2695,11 @@ public class PRIVITRADebugManager : MUScene
         // This sorts by local x, while coRefreshPosition sorts by world x. Both keep left-to-right
         // order but round to whole units.
         charList.Sort((GameObject a, GameObject b) => (int)a.transform.localPosition.x - (int)b.transform.localPosition.x);
-        float distance = (_uiBackGround.GetWidth() - characterWidth / 2f * (float)_showCharacter.Count) / (float)(_showCharacter.Count + 1);
+        float distance = (_uiBackGround.GetWidth() - characterWidth / 2f * _showCharacter.Count) / (_showCharacter.Count + 1);
         float waitTime = 0.35f;
         for (int i = 1; i <= _showCharacter.Count; i++)
         {
-            float x = (distance + characterWidth / 2f) * (float)i - characterWidth / 2f / 2f - _uiBackGround.GetWidth() / 2f;
+            float x = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - _uiBackGround.GetWidth() / 2f;
             GameObject gameObject = charList[i - 1];
             Vector3 toPos = new Vector3(x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
             uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;

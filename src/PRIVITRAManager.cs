@@ -248,7 +248,7 @@ public class PRIVITRAManager : MonoBehaviour
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{
-						Vector2 vector = new Vector2((float)result.asset.width, (float)result.asset.height);
+						Vector2 vector = new Vector2(result.asset.width, result.asset.height);
 						Sprite sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, vector), Vector2.one / 2f);
 						sprite.name = result.asset.name;
 						this._uiBackGround.bgList.Add(sprite);
@@ -1134,7 +1134,7 @@ public class PRIVITRAManager : MonoBehaviour
 				{
 					break;
 				}
-				float num = Mathf.Sin(Mathf.Deg2Rad * (float)deg) * up;
+				float num = Mathf.Sin(Mathf.Deg2Rad * deg) * up;
 				GameObject _charInfoObject = this.SearchObject(name);
 				if (_charInfoObject == null)
 				{
@@ -1669,7 +1669,7 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		if (sd.isWait)
 		{
-			int num = (int)((float)Application.targetFrameRate * sd.time);
+			int num = (int)(Application.targetFrameRate * sd.time);
 			int num2 = 0;
 			while (num > num2)
 			{
@@ -1719,7 +1719,7 @@ public class PRIVITRAManager : MonoBehaviour
 		int frameRate = (Application.targetFrameRate != -1) ? Application.targetFrameRate : 30;
 		// The frame count is frameRate*time, truncated: time=1.5 at 30 fps gives 45 frames,
 		// and time=0.5 gives 15.
-		int shakeTime = (int)((float)frameRate * time);
+		int shakeTime = (int)(frameRate * time);
 		int count = 0;
 		int deg = 0;
 		Vector3 originPos = target.transform.localPosition;
@@ -1733,7 +1733,7 @@ public class PRIVITRAManager : MonoBehaviour
 			{
 				yield break;
 			}
-			Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * (float)deg) * power.y);
+			Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * deg) * power.y);
 			target.localPosition = new Vector3(originPos.x + PosXY.x, originPos.y + PosXY.y, target.localPosition.z);
 			// Stepping 90 degrees per frame makes sin cycle through 0, 1, 0, -1, so the target
 			// jitters by ±power each frame.
@@ -2513,11 +2513,11 @@ public class PRIVITRAManager : MonoBehaviour
 		charList.Sort((GameObject a, GameObject b) => (int)a.transform.position.x - (int)b.transform.position.x);
 		// Same spacing formula as coUpdateCharacterPos. Width is read from the first shown
 		// character, so all characters are assumed to share one width.
-		float distance = (this._uiBackGround.GetWidth() - characterWidth / 2f * (float)this._showCharacter.Count) / (float)(this._showCharacter.Count + 1);
+		float distance = (this._uiBackGround.GetWidth() - characterWidth / 2f * this._showCharacter.Count) / (this._showCharacter.Count + 1);
 		float waitTime = 0.35f;
 		for (int i = 1; i <= this._showCharacter.Count; i++)
 		{
-			float pos = (distance + characterWidth / 2f) * (float)i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
+			float pos = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
 			GameObject gameObject = charList[i - 1];
 			Vector3 toPos = new Vector3(pos, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 			uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
@@ -2541,11 +2541,11 @@ public class PRIVITRAManager : MonoBehaviour
 		// Even spacing across the background. Example: width 1200, character width 400, 2 shown
 		// gives distance (1200 - 200*2) / 3 = 266.67. The targets are (466.67*1 - 100 - 600) =
 		// -233.33 and (466.67*2 - 700) = 233.33.
-		float distance = (this._uiBackGround.GetWidth() - characterWidth / 2f * (float)this._showCharacter.Count) / (float)(this._showCharacter.Count + 1);
+		float distance = (this._uiBackGround.GetWidth() - characterWidth / 2f * this._showCharacter.Count) / (this._showCharacter.Count + 1);
 		float waitTime = 0.35f;
 		for (int i = 1; i <= this._showCharacter.Count; i++)
 		{
-			float pos = (distance + characterWidth / 2f) * (float)i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
+			float pos = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
 			GameObject gameObject = charList[i - 1];
 			Vector3 toPos = new Vector3(pos, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
 			uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
