@@ -48,12 +48,12 @@ public class MUStoryRehearsalActor : MUBaseCanvas {
 
 		MUActorData _actorData = null;
 
-		int __posfix = MUGameManager.instance.ownUserData.favoriteActorAppearance.chara;
+		int __chara = MUGameManager.instance.ownUserData.favoriteActorAppearance.chara;
 
-		__posfix = _performer.appearance.chara;
+		__chara = _performer.appearance.chara;
 
 
-		MUActor.GetMotions (__posfix, (result) => {
+		MUActor.GetMotions (__chara, (result) => {
 			_performer.actor.SetOverrideMotions (result);
 		});
 
