@@ -454,15 +454,15 @@ public class PRIVITRADebugManager : MUScene
     {
         // The first name gets the highest index and each later one goes one below, so the list is
         // read from front to back.
-        int num = _showCharacter.Count;
+        int siblingIndex = _showCharacter.Count;
         foreach (string name in names)
         {
             foreach (GameObject showCharacter in _showCharacter)
             {
                 if (showCharacter.name == name)
                 {
-                    showCharacter.transform.SetSiblingIndex(num);
-                    num--;
+                    showCharacter.transform.SetSiblingIndex(siblingIndex);
+                    siblingIndex--;
                     break;
                 }
             }
@@ -1829,9 +1829,9 @@ public class PRIVITRADebugManager : MUScene
         {
             // The wait is counted in frames, targetFrameRate × time. When targetFrameRate is -1
             // this is negative, so the loop never runs and there is no wait at all.
-            int time = (int)(Application.targetFrameRate * sd.time);
+            int frames = (int)(Application.targetFrameRate * sd.time);
             int count = 0;
-            while (time > count)
+            while (frames > count)
             {
                 if (_uiTalkOptions.IsFast())
                 {

@@ -357,15 +357,15 @@ public class PRIVITRAManager : MonoBehaviour
 	/// </summary>
 	private void UpdateDrawOrder(List<string> names)
 	{
-		int num = this._showCharacter.Count;
-		foreach (string current in names)
+		int siblingIndex = this._showCharacter.Count;
+		foreach (string name in names)
 		{
-			foreach (GameObject current2 in this._showCharacter)
+			foreach (GameObject showCharacter in this._showCharacter)
 			{
-				if (current2.name == current)
+				if (showCharacter.name == name)
 				{
-					current2.transform.SetSiblingIndex(num);
-					num--;
+					showCharacter.transform.SetSiblingIndex(siblingIndex);
+					siblingIndex--;
 					break;
 				}
 			}
@@ -1669,15 +1669,15 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		if (sd.isWait)
 		{
-			int num = (int)(Application.targetFrameRate * sd.time);
-			int num2 = 0;
-			while (num > num2)
+			int frames = (int)(Application.targetFrameRate * sd.time);
+			int count = 0;
+			while (frames > count)
 			{
 				if (this._uiTalkOptions.IsFast())
 				{
 					break;
 				}
-				num2++;
+				count++;
 				yield return null;
 			}
 		}
