@@ -545,10 +545,9 @@ public class PRIVITRADebugManager : MUScene
 
     private string ReplaceSpace(string text, string targetChar)
     {
-        string text2 = targetChar;
-        for (int i = 0; i < text2.Length; i++)
+        for (int i = 0; i < targetChar.Length; i++)
         {
-            char c = text2[i];
+            char c = targetChar[i];
             text = text.Replace(c.ToString(), " ");
         }
 
@@ -558,10 +557,9 @@ public class PRIVITRADebugManager : MUScene
     public static string ReplaceAny(string str, string targetChar, string convert)
     {
         string text = str;
-        string text2 = targetChar;
-        for (int i = 0; i < text2.Length; i++)
+        for (int i = 0; i < targetChar.Length; i++)
         {
-            char c = text2[i];
+            char c = targetChar[i];
             text = text.Replace(c.ToString(), convert);
         }
 

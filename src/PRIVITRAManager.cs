@@ -449,10 +449,9 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private string ReplaceSpace(string text, string targetChar)
 	{
-		string text2 = targetChar;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < targetChar.Length; i++)
 		{
-			char c = text2[i];
+			char c = targetChar[i];
 			text = text.Replace(c.ToString(), " ");
 		}
 		return text;
@@ -461,10 +460,9 @@ public class PRIVITRAManager : MonoBehaviour
 	public static string ReplaceAny(string str, string targetChar, string convert)
 	{
 		string text = str;
-		string text2 = targetChar;
-		for (int i = 0; i < text2.Length; i++)
+		for (int i = 0; i < targetChar.Length; i++)
 		{
-			char c = text2[i];
+			char c = targetChar[i];
 			text = text.Replace(c.ToString(), convert);
 		}
 		return text;
