@@ -1160,15 +1160,15 @@ public class PRIVITRAManager : MonoBehaviour
 		float waitTime = 1f;
 		foreach (string current in data)
 		{
-			string text = data[0].Replace(" ", string.Empty);
-			List<string> list = new List<string>(text.Split(new char[]
+			string source = data[0].Replace(" ", string.Empty);
+			List<string> keyVal = new List<string>(source.Split(new char[]
 			{
 				'='
 			}));
-			float num;
-			if (list[0] == "time" && float.TryParse(list[1], out num))
+			float result;
+			if (keyVal[0] == "time" && float.TryParse(keyVal[1], out result))
 			{
-				waitTime = num;
+				waitTime = result;
 			}
 			Debug.Log(current);
 		}
