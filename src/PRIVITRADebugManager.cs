@@ -190,9 +190,9 @@ public class PRIVITRADebugManager : MUScene
         _uiColorContainer = GetComponent<PRIVITRAColorContainer>();
     SetReleaceObjects();
         ADBundleData needData = PRIVITRAReadNeedBandleData.ReadResourcesBundleData(_databaseList);
-    List<IRequest> list = new List<IRequest>();
+    List<IRequest> requests = new List<IRequest>();
         _characterPrefabList = new List<GameObject>();
-        List<string> list2 = new List<string>
+        List<string> defaultCostumes = new List<string>
         {
             "momo_00100",
             "ayari_00100",
@@ -210,17 +210,17 @@ public class PRIVITRADebugManager : MUScene
         };
         // Every default costume is added even when the script does not mention it, so that "in"
         // and "char" can always find a prefab.
-        foreach (string item in list2)
+        foreach (string defaultCostume in defaultCostumes)
         {
-            if (!needData.costumeList.Contains(item))
+            if (!needData.costumeList.Contains(defaultCostume))
             {
-                needData.costumeList.Add(item);
+                needData.costumeList.Add(defaultCostume);
             }
         }
 
         foreach (string costume in needData.costumeList)
         {
-            list.Add(new Request<GameObject>(Path.Combine("actor2d", costume), delegate(Result<GameObject> result)
+            requests.Add(new Request<GameObject>(Path.Combine("actor2d", costume), delegate(Result<GameObject> result)
             {
                 if (result.code == ResultCode.Success)
                 {
@@ -236,7 +236,7 @@ public class PRIVITRADebugManager : MUScene
 
         foreach (string bg in needData.backgroundList)
         {
-            list.Add(new Request<Texture2D>(Path.Combine("bg2d", bg), delegate(Result<Texture2D> result)
+            requests.Add(new Request<Texture2D>(Path.Combine("bg2d", bg), delegate(Result<Texture2D> result)
             {
                 if (result.code == ResultCode.Success)
                 {
@@ -258,7 +258,7 @@ public class PRIVITRADebugManager : MUScene
         _voiceList = new List<AudioClip>();
         foreach (string voice in needData.voiceList)
         {
-            list.Add(new Request<AudioClip>(Path.Combine("voice", voice), delegate(Result<AudioClip> result)
+            requests.Add(new Request<AudioClip>(Path.Combine("voice", voice), delegate(Result<AudioClip> result)
             {
                 if (result.code == ResultCode.Success)
                 {
@@ -282,7 +282,7 @@ public class PRIVITRADebugManager : MUScene
         _soundList = new List<AudioClip>();
         foreach (string sound in needData.soundList)
         {
-            list.Add(new Request<AudioClip>(Path.Combine("sound", sound), delegate(Result<AudioClip> result)
+            requests.Add(new Request<AudioClip>(Path.Combine("sound", sound), delegate(Result<AudioClip> result)
             {
                 if (result.code == ResultCode.Success)
                 {
@@ -301,7 +301,7 @@ public class PRIVITRADebugManager : MUScene
             readVoiceData = voiceName;
         }
 
-        RequestGroup.LoadGroup(list.ToArray(), (Result<UnityEngine.Object> ok) => {
+        RequestGroup.LoadGroup(requests.ToArray(), (Result<UnityEngine.Object> ok) => {
         _readVoiceData.gameObject.SetActive(false);
             foreach (Sprite bg in _uiBackGround.bgList)
             {
@@ -340,15 +340,15 @@ public class PRIVITRADebugManager : MUScene
 
     private void CreateView()
     {
-        List<MUUIListItemView.Info> list = new List<MUUIListItemView.Info>();
+        List<MUUIListItemView.Info> infos = new List<MUUIListItemView.Info>();
         foreach (string fileName in _fileNameList)
         {
             MUUIListItemView.Info info = new MUUIListItemView.Info();
             info.text = fileName;
-            list.Add(info);
+            infos.Add(info);
         }
 
-        _listView.SetItemInfos(list);
+        _listView.SetItemInfos(infos);
     }
 
     public void OnPushADVScript()
@@ -375,17 +375,17 @@ public class PRIVITRADebugManager : MUScene
 
     private List<string> ReadFile(string fileName)
     {
-        List<string> list = new List<string>();
+        List<string> lines = new List<string>();
         Debug.Log("AAAAAAAAAAAA");
         Debug.Log("scenario/" + fileName);
         TextAsset textAsset = Resources.Load<TextAsset>("scenario/" + fileName);
         // Split on "\r\n" and "\n", so no line keeps a trailing '\r'.
-        list = new List<string>(textAsset.text.Split(new string[2]
+        lines = new List<string>(textAsset.text.Split(new string[2]
         {
             "\r\n", "\n"
         }, StringSplitOptions.None));
-        _backUplist = new List<string>(list.ToArray());
-        return list;
+        _backUplist = new List<string>(lines.ToArray());
+        return lines;
     }
 
     private void ReadFileName()
@@ -534,8 +534,8 @@ public class PRIVITRADebugManager : MUScene
         // Characters that end a dialogue block or start a command are '/', '@', '=', their
         // full-width forms, and ASCII and full-width spaces. A line starting with a space
         // therefore also ends the block.
-        string value = "/@=＠＝ 　";
-        if (value.IndexOf(c.ToString()) == -1)
+        string markers = "/@=＠＝ 　";
+        if (markers.IndexOf(c.ToString()) == -1)
         {
             return true;
         }

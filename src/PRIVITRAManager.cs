@@ -145,11 +145,11 @@ public class PRIVITRAManager : MonoBehaviour
 		};
 		// Split on "\r\n" and "\n", so no line keeps a trailing '\r'. An empty trailing line
 		// becomes an empty entry, which coWork skips.
-		List<string> list = new List<string>(text.Split(new string[]
+		List<string> lines = new List<string>(text.Split(new string[]
 		{
 			"\r\n", "\n"
 		}, StringSplitOptions.None));
-		this._databaseList = list;
+		this._databaseList = lines;
 		this._uiColorContainer = base.GetComponent<PRIVITRAColorContainer>();
 		this.SetReleaceObjects();
 		this._fixedPositions = new Dictionary<MOVE_POS, Vector3>();
@@ -193,10 +193,10 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private void LoadResources(float startProgress, Action<float> progress, Action completion)
 	{
-		ADBundleData aDBundleData = PRIVITRAReadNeedBandleData.ReadResourcesBundleData(this._databaseList);
-		List<UUResources.IRequest> list = new List<UUResources.IRequest>();
+		ADBundleData needData = PRIVITRAReadNeedBandleData.ReadResourcesBundleData(this._databaseList);
+		List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
 		this._characterPrefabList = new List<GameObject>();
-		List<string> list2 = new List<string>
+		List<string> defaultCostumes = new List<string>
 		{
 			"momo_00100",
 			"ayari_00100",
@@ -212,25 +212,25 @@ public class PRIVITRAManager : MonoBehaviour
 			"hibiki_00100",
 			"mizu_00100"
 		};
-		using (List<string>.Enumerator enumerator = list2.GetEnumerator())
+		using (List<string>.Enumerator enumerator = defaultCostumes.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				string current = enumerator.Current;
+				string defaultCostume = enumerator.Current;
 				// Every default costume is always loaded, in addition to those the script needs.
 				// The names match _defaultCostume built in Init.
-				if (!aDBundleData.costumeList.Contains(current))
+				if (!needData.costumeList.Contains(defaultCostume))
 				{
-					aDBundleData.costumeList.Add(current);
+					needData.costumeList.Add(defaultCostume);
 				}
 			}
 		}
-		using (List<string>.Enumerator enumerator2 = aDBundleData.costumeList.GetEnumerator())
+		using (List<string>.Enumerator enumerator = needData.costumeList.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				string current2 = enumerator2.Current;
-				list.Add(new UUResources.Request<GameObject>(Path.Combine("actor2d", current2), delegate(UUResources.Result<GameObject> result)
+				string costume = enumerator.Current;
+				requests.Add(new UUResources.Request<GameObject>(Path.Combine("actor2d", costume), delegate(UUResources.Result<GameObject> result)
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{
@@ -239,17 +239,17 @@ public class PRIVITRAManager : MonoBehaviour
 				}, null));
 			}
 		}
-		using (List<string>.Enumerator enumerator3 = aDBundleData.backgroundList.GetEnumerator())
+		using (List<string>.Enumerator enumerator = needData.backgroundList.GetEnumerator())
 		{
-			while (enumerator3.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				string current3 = enumerator3.Current;
-				list.Add(new UUResources.Request<Texture2D>(Path.Combine("bg2d", current3), delegate(UUResources.Result<Texture2D> result)
+				string bg = enumerator.Current;
+				requests.Add(new UUResources.Request<Texture2D>(Path.Combine("bg2d", bg), delegate(UUResources.Result<Texture2D> result)
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{
-						Vector2 vector = new Vector2(result.asset.width, result.asset.height);
-						Sprite sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, vector), Vector2.one / 2f);
+						Vector2 size = new Vector2(result.asset.width, result.asset.height);
+						Sprite sprite = Sprite.Create(result.asset, new Rect(Vector2.zero, size), Vector2.one / 2f);
 						sprite.name = result.asset.name;
 						this._uiBackGround.bgList.Add(sprite);
 					}
@@ -257,12 +257,12 @@ public class PRIVITRAManager : MonoBehaviour
 			}
 		}
 		this._voiceList = new List<AudioClip>();
-		using (List<string>.Enumerator enumerator4 = aDBundleData.voiceList.GetEnumerator())
+		using (List<string>.Enumerator enumerator = needData.voiceList.GetEnumerator())
 		{
-			while (enumerator4.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				string current4 = enumerator4.Current;
-				list.Add(new UUResources.Request<AudioClip>(Path.Combine("voice", current4), delegate(UUResources.Result<AudioClip> result)
+				string voice = enumerator.Current;
+				requests.Add(new UUResources.Request<AudioClip>(Path.Combine("voice", voice), delegate(UUResources.Result<AudioClip> result)
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{
@@ -272,12 +272,12 @@ public class PRIVITRAManager : MonoBehaviour
 			}
 		}
 		this._soundList = new List<AudioClip>();
-		using (List<string>.Enumerator enumerator5 = aDBundleData.soundList.GetEnumerator())
+		using (List<string>.Enumerator enumerator = needData.soundList.GetEnumerator())
 		{
-			while (enumerator5.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				string current5 = enumerator5.Current;
-				list.Add(new UUResources.Request<AudioClip>(Path.Combine("sound", current5), delegate(UUResources.Result<AudioClip> result)
+				string sound = enumerator.Current;
+				requests.Add(new UUResources.Request<AudioClip>(Path.Combine("sound", sound), delegate(UUResources.Result<AudioClip> result)
 				{
 					if (result.code == UUResources.ResultCode.Success)
 					{
@@ -287,13 +287,13 @@ public class PRIVITRAManager : MonoBehaviour
 			}
 		}
 		float progressRange = 1f - startProgress;
-		UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate(UUResources.Result<UnityEngine.Object> ok)
+		UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate(UUResources.Result<UnityEngine.Object> ok)
 		{
 			Dictionary<string, AudioClip> dictionary = new Dictionary<string, AudioClip>();
-			foreach (AudioClip current6 in this._soundList)
+			foreach (AudioClip se in this._soundList)
 			{
 				// Dictionary.Add throws on two sound clips with the same name.
-				dictionary.Add(current6.name, current6);
+				dictionary.Add(se.name, se);
 			}
 			this._audioManager.bgm.SetAudioClipDict(dictionary);
 			// Completion is reported before play starts, and coWork begins only after every
@@ -378,12 +378,12 @@ public class PRIVITRAManager : MonoBehaviour
 		// advance the script or cut a voice short.
 		if (Input.GetMouseButtonDown(0))
 		{
-			Camera component = GameObject.Find("Main Camera").GetComponent<Camera>();
+			Camera mainCamera = GameObject.Find("Main Camera").GetComponent<Camera>();
 			Vector3 mousePosition = Input.mousePosition;
 			mousePosition = new Vector3(mousePosition.x, mousePosition.y, 0f);
-			Vector3 vector = component.ScreenToWorldPoint(mousePosition);
-			Debug.Log(vector);
-			Collider2D collider2D = Physics2D.OverlapPoint(vector);
+			Vector3 worldPoint = mainCamera.ScreenToWorldPoint(mousePosition);
+			Debug.Log(worldPoint);
+			Collider2D collider2D = Physics2D.OverlapPoint(worldPoint);
 			if (collider2D == null)
 			{
 				return true;
@@ -443,8 +443,8 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private bool IsText(char c)
 	{
-		string text = "/@=＠＝ 　";
-		return text.IndexOf(c.ToString()) == -1;
+		string markers = "/@=＠＝ 　";
+		return markers.IndexOf(c.ToString()) == -1;
 	}
 
 	private string ReplaceSpace(string text, string targetChar)
