@@ -595,15 +595,15 @@ public class PRIVITRADebugManager : MUScene
             // The first character picks the entry kind. "@"/"＠" starts a character line, "="/"＝"
             // starts a command, "*"/"＊" is a label marker that is skipped during play, and
             // anything else is treated as narration shown in a popup.
-            string text = _databaseList[0][0].ToString();
-            if (text == "@" || text == "＠")
+            string marker = _databaseList[0][0].ToString();
+            if (marker == "@" || marker == "＠")
             {
-                string text2 = _databaseList[0];
+                string header = _databaseList[0];
                 // Replaces every copy of the marker character in the line, not only the first one,
                 // and then splits on ':'. So "@nao, face=x" becomes ["char", "nao, face=x"], and
                 // any later '@' in the same line would turn into another "char:" split.
-                text2 = text2.Replace(text2[0].ToString(), "char:");
-                List<string> collection = new List<string>(text2.Split(':'));
+                header = header.Replace(header[0].ToString(), "char:");
+                List<string> collection = new List<string>(header.Split(':'));
                 dataList = new List<string>(collection);
                 _databaseList.RemoveAt(0);
                 // The lines that follow the header are collected as dialogue until the list runs
@@ -634,7 +634,7 @@ public class PRIVITRADebugManager : MUScene
                     }
                 }
             }
-            else if (text == "=" || text == "＝")
+            else if (marker == "=" || marker == "＝")
             {
                 string command = _databaseList[0];
                 // Only a full-width '＝' is normalised here. Other separators inside the command
@@ -645,14 +645,14 @@ public class PRIVITRADebugManager : MUScene
                 // "pos=left"]. The first item is the command name, and each later item is rebuilt
                 // as "key=value" with surrounding ASCII and full-width spaces trimmed.
                 List<string> tmpList = new List<string>(command.Split(','));
-                foreach (string item7 in tmpList)
+                foreach (string field in tmpList)
                 {
-                    if (item7 == string.Empty)
+                    if (field == string.Empty)
                     {
                         continue;
                     }
 
-                    string tmpStr = item7;
+                    string tmpStr = field;
                     // Trailing spaces are trimmed first and the loop stops once the string is
                     // empty, so the leading-space loop below only runs on a non-empty string that
                     // must contain a non-space character.
@@ -682,18 +682,18 @@ public class PRIVITRADebugManager : MUScene
                 // the same way in coReadData.
                 dataList.Add(ReplaceAny(cList[0], " 　", string.Empty));
                 cList.RemoveAt(0);
-                foreach (string item in cList)
+                foreach (string param in cList)
                 {
                     List<string> container = new List<string>();
-                    List<string> list2 = new List<string>(item.Split('='));
-                    foreach (string item2 in list2)
+                    List<string> keyVal = new List<string>(param.Split('='));
+                    foreach (string part in keyVal)
                     {
-                        if (item2 == string.Empty)
+                        if (part == string.Empty)
                         {
                             continue;
                         }
 
-                        string tmp = item2;
+                        string tmp = part;
                         while (tmp[tmp.Length - 1].ToString() == " " || tmp[tmp.Length - 1].ToString() == "　")
                         {
                             tmp = tmp.Remove(tmp.Length - 1, 1);
@@ -724,7 +724,7 @@ public class PRIVITRADebugManager : MUScene
 
                 _databaseList.RemoveAt(0);
             }
-            else if (text == "*" || text == "＊")
+            else if (marker == "*" || marker == "＊")
             {
                 _databaseList.RemoveAt(0);
                 continue;
@@ -762,9 +762,9 @@ public class PRIVITRADebugManager : MUScene
 
     public void LogOption()
     {
-        bool flag = _uiTalkOptions.IsLog();
-        _uiLog.SetActive(flag);
-        if (flag)
+        bool isLog = _uiTalkOptions.IsLog();
+        _uiLog.SetActive(isLog);
+        if (isLog)
         {
             _uiLog.ResetReadPlace();
         }
@@ -772,9 +772,9 @@ public class PRIVITRADebugManager : MUScene
 
     public void ErrorLogOption()
     {
-        bool flag = !_uiErrorLog.IsActiveSelf();
-        _uiErrorLog.SetActive(flag);
-        if (flag)
+        bool isShow = !_uiErrorLog.IsActiveSelf();
+        _uiErrorLog.SetActive(isShow);
+        if (isShow)
         {
             _uiErrorLog.ResetReadPlace();
         }
@@ -962,12 +962,12 @@ public class PRIVITRADebugManager : MUScene
             yield break;
         }
 
-        string str = ReplaceAny(data[0], "=＝", "=");
-        string str2 = str.Split('=')[1];
-        List<string> nameList = new List<string>(str2.Split('&'));
-        foreach (string item in nameList)
+        string field = ReplaceAny(data[0], "=＝", "=");
+        string names = field.Split('=')[1];
+        List<string> nameList = new List<string>(names.Split('&'));
+        foreach (string name in nameList)
         {
-            Debug.Log(item);
+            Debug.Log(name);
         }
 
         SetColor(nameList, _fadeSpeed, 0f);
@@ -1032,9 +1032,9 @@ public class PRIVITRADebugManager : MUScene
 
     private IEnumerator coReadJumpLabel(List<string> data)
     {
-        foreach (string item in data)
+        foreach (string datum in data)
         {
-            Debug.Log(item);
+            Debug.Log(datum);
         }
 
         data.RemoveAt(0);
@@ -1043,17 +1043,17 @@ public class PRIVITRADebugManager : MUScene
             yield break;
         }
 
-        string text = string.Empty;
+        string labelName = string.Empty;
         foreach (string datum in data)
         {
-            List<string> list = new List<string>(datum.Split('='));
-            if (list.Count == 2 && list[0] == "label")
+            List<string> keyVal = new List<string>(datum.Split('='));
+            if (keyVal.Count == 2 && keyVal[0] == "label")
             {
-                text = list[1];
+                labelName = keyVal[1];
             }
         }
 
-        ReplacePart(text);
+        ReplacePart(labelName);
         _isNext = true;
     }
 
@@ -1077,52 +1077,52 @@ public class PRIVITRADebugManager : MUScene
     /// </summary>
     private void ReplacePart(string rootName)
     {
-        string empty = string.Empty;
+        string scriptText = string.Empty;
         // The text only arrives through the callback. The split below uses it straight away, so
         // this relies on the callback having already run before LoadText returns; if it has not,
-        // empty stays empty and no lines are found.
+        // scriptText stays empty and no lines are found.
         PRIVITRAResources.LoadText(_loadScriptName, delegate(Result<TextAsset> result)
         {
             if (result.code == ResultCode.Success)
             {
-                empty = result.asset.text;
+                scriptText = result.asset.text;
             }
         });
-        bool flag = false;
-        List<string> list = new List<string>(empty.Split(new string[2]
+        bool isFound = false;
+        List<string> lines = new List<string>(scriptText.Split(new string[2]
         {
             "\r\n", "\n"
         }, StringSplitOptions.None));
-        foreach (string item in list)
+        foreach (string line in lines)
         {
-            if (flag)
+            if (isFound)
             {
-                _databaseList.Add(item);
+                _databaseList.Add(line);
                 continue;
             }
 
             // Empty lines are only skipped while searching for the label. Once the label has
             // matched, every line is copied, including blank ones, which coWork then discards.
-            if (item.Length == 0)
+            if (line.Length == 0)
             {
                 continue;
             }
 
-            if (!(item[0].ToString() == "*"))
+            if (!(line[0].ToString() == "*"))
             {
-                if (!(item[0].ToString() == "＊"))
+                if (!(line[0].ToString() == "＊"))
                 {
                     continue;
                 }
             }
 
-            string text = item.Remove(0, 1);
-            if (rootName == text)
+            string label = line.Remove(0, 1);
+            if (rootName == label)
             {
                 // The queue is cleared only when the label is found. If rootName matches nothing,
                 // the existing queue is kept unchanged.
                 _databaseList = new List<string>();
-                flag = true;
+                isFound = true;
             }
         }
     }

@@ -492,22 +492,22 @@ public class PRIVITRAManager : MonoBehaviour
 			else
 			{
 				char c = this._databaseList[0][0];
-				string text = c.ToString();
-				switch (text)
+				string marker = c.ToString();
+				switch (marker)
 				{
 				case "@":
 				case "＠":
 				{
-					string text2 = this._databaseList[0];
+					string header = this._databaseList[0];
 					// string.Replace swaps every occurrence of the marker character in the line,
 					// not just the first, before splitting on ':'. The result is ["char",
 					// names..., ...].
-					text2 = text2.Replace(text2[0].ToString(), "char:");
-					List<string> list = new List<string>(text2.Split(new char[]
+					header = header.Replace(header[0].ToString(), "char:");
+					List<string> collection = new List<string>(header.Split(new char[]
 					{
 						':'
 					}));
-					dataList = new List<string>(list);
+					dataList = new List<string>(collection);
 					this._databaseList.RemoveAt(0);
 					if (this._databaseList.Count != 0 && this._databaseList[0].Length != 0)
 					{
@@ -539,74 +539,74 @@ public class PRIVITRAManager : MonoBehaviour
 					string command = this._databaseList[0];
 					command = command.Replace("＝", "=");
 					command = command.Remove(0, 1);
-					List<string> list2 = new List<string>(command.Split(new char[]
+					List<string> tmpList = new List<string>(command.Split(new char[]
 					{
 						','
 					}));
-					foreach (string item in list2)
+					foreach (string field in tmpList)
 					{
-						if (!(item == string.Empty))
+						if (!(field == string.Empty))
 						{
-							string text3 = item;
-							while (text3[text3.Length - 1].ToString() == " " || text3[text3.Length - 1].ToString() == "　")
+							string tmpStr = field;
+							while (tmpStr[tmpStr.Length - 1].ToString() == " " || tmpStr[tmpStr.Length - 1].ToString() == "　")
 							{
-								text3 = text3.Remove(text3.Length - 1, 1);
-								if (text3.Length == 0)
+								tmpStr = tmpStr.Remove(tmpStr.Length - 1, 1);
+								if (tmpStr.Length == 0)
 								{
 									break;
 								}
 							}
-							if (text3.Length != 0)
+							if (tmpStr.Length != 0)
 							{
-								while (text3[0].ToString() == " " || text3[0].ToString() == "　")
+								while (tmpStr[0].ToString() == " " || tmpStr[0].ToString() == "　")
 								{
-									text3 = text3.Remove(0, 1);
+									tmpStr = tmpStr.Remove(0, 1);
 								}
-								dataList.Add(text3);
+								dataList.Add(tmpStr);
 							}
 						}
 					}
-					List<string> list3 = new List<string>(dataList.ToArray());
+					List<string> cList = new List<string>(dataList.ToArray());
 					dataList.Clear();
-					dataList.Add(PRIVITRAManager.ReplaceAny(list3[0], " 　", string.Empty));
-					list3.RemoveAt(0);
-					foreach (string current in list3)
+					dataList.Add(PRIVITRAManager.ReplaceAny(cList[0], " 　", string.Empty));
+					cList.RemoveAt(0);
+					foreach (string param in cList)
 					{
-						List<string> list4 = new List<string>();
-						List<string> list5 = new List<string>(current.Split(new char[]
+						List<string> container = new List<string>();
+						List<string> keyVal = new List<string>(param.Split(new char[]
 						{
 							'='
 						}));
-						foreach (string current2 in list5)
+						foreach (string part in keyVal)
 						{
-							if (!(current2 == string.Empty))
+							if (!(part == string.Empty))
 							{
-								string text4 = current2;
-								while (text4[text4.Length - 1].ToString() == " " || text4[text4.Length - 1].ToString() == "　")
+								string tmp = part;
+								while (tmp[tmp.Length - 1].ToString() == " " || tmp[tmp.Length - 1].ToString() == "　")
 								{
-									text4 = text4.Remove(text4.Length - 1, 1);
-									if (text4.Length == 0)
+									tmp = tmp.Remove(tmp.Length - 1, 1);
+									if (tmp.Length == 0)
 									{
 										break;
 									}
 								}
-								if (text4.Length != 0)
+								if (tmp.Length != 0)
 								{
-									while (text4[0].ToString() == " " || text4[0].ToString() == "　")
+									while (tmp[0].ToString() == " " || tmp[0].ToString() == "　")
 									{
-										text4 = text4.Remove(0, 1);
+										tmp = tmp.Remove(0, 1);
 									}
-									list4.Add(text4);
+									container.Add(tmp);
 								}
 							}
 						}
 						// Every parameter needs both sides of '='. A field without a value leaves
-						// list4 with one entry, and indexing [1] throws.
-						dataList.Add(list4[0] + "=" + list4[1]);
+						// container with one entry, and indexing [1] throws.
+						dataList.Add(container[0] + "=" + container[1]);
 					}
-					foreach (string current3 in dataList)
+					foreach (string entry in dataList)
 					{
-						Debug.Log(current3);
+						Debug.Log(entry);
 					}
 					this._databaseList.RemoveAt(0);
 					break;
@@ -656,9 +656,9 @@ public class PRIVITRAManager : MonoBehaviour
 
 	public void LogOption()
 	{
-		bool flag = this._uiTalkOptions.IsLog();
-		this._uiLog.SetActive(flag);
-		if (flag)
+		bool isLog = this._uiTalkOptions.IsLog();
+		this._uiLog.SetActive(isLog);
+		if (isLog)
 		{
 			this._uiLog.ResetReadPlace();
 		}
@@ -842,20 +842,20 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		string text = PRIVITRAManager.ReplaceAny(data[0], "=＝", "=");
-		string[] array = text.Split(new char[]
+		string field = PRIVITRAManager.ReplaceAny(data[0], "=＝", "=");
+		string[] keyVal = field.Split(new char[]
 		{
 			'='
 		});
 		// Expects a single "name=a&b" field. Every listed character is highlighted at once.
-		string text2 = array[1];
-		List<string> nameList = new List<string>(text2.Split(new char[]
+		string names = keyVal[1];
+		List<string> nameList = new List<string>(names.Split(new char[]
 		{
 			'&'
 		}));
-		foreach (string current in nameList)
+		foreach (string name in nameList)
 		{
-			Debug.Log(current);
+			Debug.Log(name);
 		}
 		this.SetColor(nameList, this._fadeSpeed, 0f);
 		yield return new WaitForSeconds(this._fadeSpeed);
@@ -873,12 +873,12 @@ public class PRIVITRAManager : MonoBehaviour
 		BriviTia.HideData hd = BriviTia.HideData.CreateHideData(data);
 		// HideData's flag is inverted because SetActive takes visibility: hide=true deactivates.
 		bool isHide = !hd.isHide;
-		foreach (string current in hd.nameList)
+		foreach (string name in hd.nameList)
 		{
-			GameObject gameObject = GameObject.Find(current);
-			if (!(gameObject == null))
+			GameObject targetObj = GameObject.Find(name);
+			if (!(targetObj == null))
 			{
-				gameObject.SetActive(isHide);
+				targetObj.SetActive(isHide);
 			}
 		}
 		this._isNext = true;
@@ -921,8 +921,8 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				string current = enumerator.Current;
-				Debug.Log(current);
+				string datum = enumerator.Current;
+				Debug.Log(datum);
 			}
 		}
 		data.RemoveAt(0);
@@ -931,19 +931,19 @@ public class PRIVITRAManager : MonoBehaviour
 			yield break;
 		}
 		string labelName = string.Empty;
-		foreach (string current2 in data)
+		foreach (string datum in data)
 		{
-			List<string> list = new List<string>(current2.Split(new char[]
+			List<string> keyVal = new List<string>(datum.Split(new char[]
 			{
 				'='
 			}));
 			// Only a label=<name> pair is used. If none is given, an empty label matches no label
 			// line.
-			if (list.Count == 2)
+			if (keyVal.Count == 2)
 			{
-				if (list[0] == "label")
+				if (keyVal[0] == "label")
 				{
-					labelName = list[1];
+					labelName = keyVal[1];
 				}
 			}
 		}
@@ -969,43 +969,43 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private void ReplacePart(string rootName)
 	{
-		string text = string.Empty;
+		string scriptText = string.Empty;
 		// The text is read right after LoadText returns. Only a result delivered within that call
 		// feeds the split below.
 		PRIVITRAResources.LoadText(this._scriptName, delegate(UUResources.Result<TextAsset> result)
 		{
 			if (result.code == UUResources.ResultCode.Success)
 			{
-				text = result.asset.text;
+				scriptText = result.asset.text;
 			}
 		});
-		bool flag = false;
-		List<string> list = new List<string>(text.Split(new string[]
+		bool isFound = false;
+		List<string> lines = new List<string>(scriptText.Split(new string[]
 		{
 			"\r\n", "\n"
 		}, StringSplitOptions.None));
-		foreach (string current in list)
+		foreach (string line in lines)
 		{
-			if (flag)
+			if (isFound)
 			{
-				this._databaseList.Add(current);
+				this._databaseList.Add(line);
 				continue;
 			}
-			if (current.Length == 0)
-			{
-				continue;
-			}
-			if (current[0].ToString() != "*" && current[0].ToString() != "＊")
+			if (line.Length == 0)
 			{
 				continue;
 			}
-			string text2 = current.Remove(0, 1);
+			if (line[0].ToString() != "*" && line[0].ToString() != "＊")
+			{
+				continue;
+			}
+			string label = line.Remove(0, 1);
 			// On the matching label the queue is replaced by every later line, including later
 			// labels, which coWork skips. With no match the current queue is left unchanged.
-			if (rootName == text2)
+			if (rootName == label)
 			{
 				this._databaseList = new List<string>();
-				flag = true;
+				isFound = true;
 			}
 		}
 	}
