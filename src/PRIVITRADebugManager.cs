@@ -1139,8 +1139,8 @@ public class PRIVITRADebugManager : MUScene
     List<string> targetList = new List<string>(em.nameList.ToArray());
         for (int j = targetList.Count - 1; j >= 0; j--)
         {
-            GameObject value = SearchObject(targetList[j]);
-            if (value == null)
+            GameObject targetObj = SearchObject(targetList[j]);
+            if (targetObj == null)
             {
                 targetList.RemoveAt(j);
             }
@@ -1176,9 +1176,9 @@ public class PRIVITRADebugManager : MUScene
 
     private IEnumerator coReadJumpData(List<string> data)
     {
-        foreach (string item in data)
+        foreach (string datum in data)
         {
-            Debug.Log(item);
+            Debug.Log(datum);
         }
 
         data.RemoveAt(0);
@@ -1191,8 +1191,8 @@ public class PRIVITRADebugManager : MUScene
     List<string> jumpList = new List<string>(jd.nameList.ToArray());
     for (int j = jumpList.Count - 1; j >= 0; j--)
         {
-            GameObject value = SearchObject(jumpList[j]);
-            if (value == null)
+            GameObject targetObj = SearchObject(jumpList[j]);
+            if (targetObj == null)
             {
                 jumpList.RemoveAt(j);
             }
@@ -1406,9 +1406,9 @@ public class PRIVITRADebugManager : MUScene
 
         // "loop" is applied only when it parses as a bool, so any other value leaves the current
         // source's loop setting unchanged.
-        if (bool.TryParse(bgmd.loop, out bool result))
+        if (bool.TryParse(bgmd.loop, out bool isLoop))
         {
-            _audioManager.bgm.CurrentAudioSource.loop = result;
+            _audioManager.bgm.CurrentAudioSource.loop = isLoop;
             Debug.Log(bgmd.loop);
         }
 

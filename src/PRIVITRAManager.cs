@@ -1019,11 +1019,11 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		BriviTia.EmotionData ed = BriviTia.EmotionData.CreateEmotionData(data);
 		List<string> targetList = new List<string>(ed.nameList.ToArray());
-		foreach (string current in ed.nameList)
+		foreach (string name in ed.nameList)
 		{
-			if (this.SearchObject(current) == null)
+			if (this.SearchObject(name) == null)
 			{
-				targetList.Remove(current);
+				targetList.Remove(name);
 			}
 		}
 		if (targetList.Count == 0)
@@ -1044,9 +1044,9 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		else
 		{
-			foreach (string current2 in targetList)
+			foreach (string name in targetList)
 			{
-				base.StartCoroutine(this.SearchObject(current2).GetComponent<MUADUICharInfo>().coPlayEmotion(ed.type, ed.delay, this._uiTalkOptions));
+				base.StartCoroutine(this.SearchObject(name).GetComponent<MUADUICharInfo>().coPlayEmotion(ed.type, ed.delay, this._uiTalkOptions));
 			}
 		}
 		this._isNext = ed.isNext;
@@ -1059,8 +1059,8 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				string current = enumerator.Current;
-				Debug.Log(current);
+				string datum = enumerator.Current;
+				Debug.Log(datum);
 			}
 		}
 		data.RemoveAt(0);
@@ -1070,11 +1070,11 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		BriviTia.JumpData jd = BriviTia.JumpData.CreateJumpData(data);
 		List<string> jumpList = new List<string>(jd.nameList.ToArray());
-		foreach (string current2 in jd.nameList)
+		foreach (string name in jd.nameList)
 		{
-			if (this.SearchObject(current2) == null)
+			if (this.SearchObject(name) == null)
 			{
-				jumpList.Remove(current2);
+				jumpList.Remove(name);
 			}
 		}
 		// Nothing plays when no named character is shown or when the jump count is 0.
@@ -1093,9 +1093,9 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		else
 		{
-			foreach (string current3 in jumpList)
+			foreach (string name in jumpList)
 			{
-				base.StartCoroutine(this.coJumpObject(current3, jd.power, jd.count, jd.delay));
+				base.StartCoroutine(this.coJumpObject(name, jd.power, jd.count, jd.delay));
 			}
 		}
 		this._isNext = jd.isNext;
@@ -1116,12 +1116,12 @@ public class PRIVITRAManager : MonoBehaviour
 		// fade-in or highlight started with it.
 		yield return new WaitForSeconds(this._fadeSpeed * 2f);
 		int count = 0;
-		GameObject o = this.SearchObject(name);
-		if (o == null)
+		GameObject targetObj = this.SearchObject(name);
+		if (targetObj == null)
 		{
 			yield break;
 		}
-		float originPosY = o.transform.localPosition.y;
+		float originPosY = targetObj.transform.localPosition.y;
 		do
 		{
 			int deg = 0;
@@ -1132,13 +1132,13 @@ public class PRIVITRAManager : MonoBehaviour
 				{
 					break;
 				}
-				float num = Mathf.Sin(Mathf.Deg2Rad * deg) * up;
+				float sinF = Mathf.Sin(Mathf.Deg2Rad * deg) * up;
 				GameObject _charInfoObject = this.SearchObject(name);
 				if (_charInfoObject == null)
 				{
 					yield break;
 				}
-				_charInfoObject.transform.localPosition = new Vector3(_charInfoObject.transform.localPosition.x, originPosY + num, _charInfoObject.transform.localPosition.z);
+				_charInfoObject.transform.localPosition = new Vector3(_charInfoObject.transform.localPosition.x, originPosY + sinF, _charInfoObject.transform.localPosition.z);
 				add += Time.deltaTime;
 				// deg = elapsed * 720, so half a sine wave (one hop) takes 0.25 s. With count=3
 				// the jump lasts about 0.75 s after the delays.
@@ -1149,7 +1149,7 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		while (counter > count);
 		// The y position is restored even if fast mode cut the hop short.
-		o.transform.localPosition = new Vector3(o.transform.localPosition.x, originPosY, o.transform.localPosition.z);
+		targetObj.transform.localPosition = new Vector3(targetObj.transform.localPosition.x, originPosY, targetObj.transform.localPosition.z);
 		yield break;
 	}
 
@@ -1206,11 +1206,11 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		AudioClip clip = null;
 		// The last clip with a matching name wins. Clip names come from the loaded sound assets.
-		foreach (AudioClip current in this._soundList)
+		foreach (AudioClip se in this._soundList)
 		{
-			if (current.name == name)
+			if (se.name == name)
 			{
-				clip = current;
+				clip = se;
 			}
 		}
 		if (clip == null)
@@ -1266,12 +1266,12 @@ public class PRIVITRAManager : MonoBehaviour
 			this._audioManager.bgm.CurrentAudioSource.UnPause();
 			break;
 		}
-		bool flag;
+		bool isLoop;
 		// loop is applied only when it parses as true or false. Other values leave the loop
 		// setting unchanged.
-		if (bool.TryParse(bgmd.loop, out flag))
+		if (bool.TryParse(bgmd.loop, out isLoop))
 		{
-			this._audioManager.bgm.CurrentAudioSource.loop = flag;
+			this._audioManager.bgm.CurrentAudioSource.loop = isLoop;
 			Debug.Log(bgmd.loop);
 		}
 		this._isNext = true;
@@ -1290,9 +1290,9 @@ public class PRIVITRAManager : MonoBehaviour
 		// Characters fade out alongside the background change, using the background's fade speed.
 		if (bgd.isDeleteChara)
 		{
-			foreach (GameObject current in this._showCharacter)
+			foreach (GameObject unit in this._showCharacter)
 			{
-				nl.Add(current.name);
+				nl.Add(unit.name);
 			}
 			base.StartCoroutine(this.coDeleteUnit(nl, bgd.fadeSpeed));
 		}
