@@ -1523,13 +1523,13 @@ public class PRIVITRADebugManager : MUScene
 
     private Transform GetObject(string name)
     {
-        List<Transform> list = new List<Transform>();
-        GetAllChild(base.transform, list);
-        foreach (Transform item in list)
+        List<Transform> childList = new List<Transform>();
+        GetAllChild(base.transform, childList);
+        foreach (Transform child in childList)
         {
-            if (item.name == name)
+            if (child.name == name)
             {
-                return item;
+                return child;
             }
         }
 
@@ -1561,8 +1561,8 @@ public class PRIVITRADebugManager : MUScene
         text = ReplaceAny(ReplaceAny(text, "=＝", "="), "&＆", "&");
         // Expects "key=a&b&c". Full-width '＝' and '＆' are normalised first, and a missing '='
         // throws on [1].
-        string[] array = new List<string>(text.Split('='))[1].Split('&');
-        List<string> nameList = new List<string>(array);
+        string[] names = new List<string>(text.Split('='))[1].Split('&');
+        List<string> nameList = new List<string>(names);
         UpdateDrawOrder(nameList);
         _isNext = true;
     }
@@ -1605,9 +1605,9 @@ public class PRIVITRADebugManager : MUScene
     {
         data.RemoveAt(0);
         string text = string.Empty;
-        foreach (string item in data)
+        foreach (string line in data)
         {
-            text = text + item + "\n";
+            text = text + line + "\n";
         }
 
         _uiTalkWindow.charaName = string.Empty;
@@ -1630,9 +1630,9 @@ public class PRIVITRADebugManager : MUScene
 
     private IEnumerator coNarrationOption(List<string> data)
     {
-        foreach (string item in data)
+        foreach (string datum in data)
         {
-            Debug.Log(item);
+            Debug.Log(datum);
         }
 
         data.RemoveAt(0);
@@ -1650,16 +1650,16 @@ public class PRIVITRADebugManager : MUScene
             _uiTalkWindow.SetActiveButton(false);
             // '$' marks a line break in narration. The trailing newline added by the loop is
             // removed afterwards, so "a$b" is shown as "a\nb".
-            List<string> list = new List<string>(nd.text.Split('$'));
-            string text = string.Empty;
-            foreach (string item2 in list)
+            List<string> textList = new List<string>(nd.text.Split('$'));
+            string normalText = string.Empty;
+            foreach (string line in textList)
             {
-                text = text + item2 + "\n";
+                normalText = normalText + line + "\n";
             }
 
-            text = text.Remove(text.Length - 1);
+            normalText = normalText.Remove(normalText.Length - 1);
             MUADUITalk uitalk = default(MUADUITalk);
-            uitalk = new MUADUITalk(nd.showName, text);
+            uitalk = new MUADUITalk(nd.showName, normalText);
             yield return null;
             if (!_uiTalkWindow.IsActiveSelf())
             {
@@ -1670,7 +1670,7 @@ public class PRIVITRADebugManager : MUScene
             yield return StartCoroutine(uitalk.coTalkStart(_talkSpeed, _uiTalkWindow, _uiTalkOptions));
             _uiTalkWindow.SetActiveButton(true);
             string name = ((nd.showName == string.Empty) ? string.Empty : nd.showName);
-            _uiLog.GetComponent<MUADUILog>().AddLog(name, text);
+            _uiLog.GetComponent<MUADUILog>().AddLog(name, normalText);
         }
     }
 

@@ -1328,45 +1328,45 @@ public class PRIVITRAManager : MonoBehaviour
 			fd.time = 0f;
 		}
 		List<string> fadeList = new List<string>();
-		foreach (string current in fd.nameList)
+		foreach (string name in fd.nameList)
 		{
 			// Names are looked up first among all descendants, then as the special names "window"
 			// and "screen".
-			Transform @object = this.GetObject(current);
-			if (@object == null)
+			Transform target = this.GetObject(name);
+			if (target == null)
 			{
-				@object = this.GetUniqueNameObject(current);
+				target = this.GetUniqueNameObject(name);
 			}
-			if (!(@object == null))
+			if (!(target == null))
 			{
-				fadeList.Add(@object.name);
+				fadeList.Add(target.name);
 			}
 		}
-		Color white = Color.white;
+		Color endVal = Color.white;
 		// Fade "out" targets alpha 0. Any other type fades to full alpha.
 		if (fd.type == "out")
 		{
-			white = Color.clear;
+			endVal = Color.clear;
 		}
 		if (fd.isWait)
 		{
-			using (List<string>.Enumerator enumerator2 = fadeList.GetEnumerator())
+			using (List<string>.Enumerator enumerator = fadeList.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string current2 = enumerator2.Current;
-					GameObject gameObject = this.GetObject(current2).gameObject;
-					uTweenAlpha.Begin(gameObject, fd.time, 0f, gameObject.GetComponent<Image>().color.a, white.a);
+					string name2 = enumerator.Current;
+					GameObject target2 = this.GetObject(name2).gameObject;
+					uTweenAlpha.Begin(target2, fd.time, 0f, target2.GetComponent<Image>().color.a, endVal.a);
 				}
 			}
 			yield return new WaitForSeconds(fd.time);
 		}
 		else
 		{
-			foreach (string current3 in fadeList)
+			foreach (string name3 in fadeList)
 			{
-				GameObject gameObject2 = this.GetObject(current3).gameObject;
-				uTweenAlpha.Begin(gameObject2, fd.time, 0f, gameObject2.GetComponent<Image>().color.a, white.a);
+				GameObject target3 = this.GetObject(name3).gameObject;
+				uTweenAlpha.Begin(target3, fd.time, 0f, target3.GetComponent<Image>().color.a, endVal.a);
 			}
 		}
 		this._isNext = fd.isNext;
@@ -1379,13 +1379,13 @@ public class PRIVITRAManager : MonoBehaviour
 	/// </summary>
 	private Transform GetObject(string name)
 	{
-		List<Transform> list = new List<Transform>();
-		this.GetAllChild(base.transform, list);
-		foreach (Transform current in list)
+		List<Transform> childList = new List<Transform>();
+		this.GetAllChild(base.transform, childList);
+		foreach (Transform child in childList)
 		{
-			if (current.name == name)
+			if (child.name == name)
 			{
-				return current;
+				return child;
 			}
 		}
 		return null;
@@ -1409,24 +1409,24 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		string text = data[0];
 		text = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(text, "=＝", "="), "&＆", "&");
-		string[] array = new List<string>(text.Split(new char[]
+		string[] names = new List<string>(text.Split(new char[]
 		{
 			'='
 		}))[1].Split(new char[]
 		{
 			'&'
 		});
-		List<string> nl = new List<string>(array);
-		this.UpdateDrawOrder(nl);
+		List<string> nameList = new List<string>(names);
+		this.UpdateDrawOrder(nameList);
 		this._isNext = true;
 		yield break;
 	}
 
 	private void UnLoad()
 	{
-		foreach (GameObject current in this._releaceObjectList)
+		foreach (GameObject releaceObject in this._releaceObjectList)
 		{
-			UnityEngine.Object.Destroy(current);
+			UnityEngine.Object.Destroy(releaceObject);
 		}
 		this._uiTalkWindow = null;
 		this._uiLog = null;
@@ -1465,9 +1465,9 @@ public class PRIVITRAManager : MonoBehaviour
 			yield break;
 		}
 		string text = string.Empty;
-		foreach (string current in data)
+		foreach (string line in data)
 		{
-			text = text + current + "\n";
+			text = text + line + "\n";
 		}
 		this._uiTalkWindow.charaName = string.Empty;
 		this._uiTalkWindow.text = text;
@@ -1502,9 +1502,9 @@ public class PRIVITRAManager : MonoBehaviour
 				'$'
 			}));
 			string normalText = string.Empty;
-			foreach (string current in textList)
+			foreach (string line in textList)
 			{
-				normalText = normalText + current + "\n";
+				normalText = normalText + line + "\n";
 			}
 			normalText = normalText.Remove(normalText.Length - 1, 1);
 			MUADUITalk talkObject = new MUADUITalk(nd.showName, normalText);
@@ -1529,9 +1529,9 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		foreach (string current in data)
+		foreach (string original in data)
 		{
-			string tmp = current.Replace(" ", string.Empty);
+			string tmp = original.Replace(" ", string.Empty);
 			List<string> strs = new List<string>(tmp.Split(new char[]
 			{
 				'='
