@@ -1818,9 +1818,9 @@ public class PRIVITRADebugManager : MUScene
             }
         }
 
-        foreach (string target3 in shakeList)
+        foreach (string name in shakeList)
         {
-            StartCoroutine(coShakeObject(target3, power, sd.time));
+            StartCoroutine(coShakeObject(name, power, sd.time));
         }
 
         if (sd.isWait)
@@ -1872,10 +1872,10 @@ public class PRIVITRADebugManager : MUScene
         // The frame count is frameRate*time, truncated: 1.5 s at 30 fps shakes for 45 frames and
         // 0.5 s for 15.
         int shakeTime = (int)(frameRate * time);
-        int count2 = 0;
+        int count = 0;
         int deg = 0;
         Vector3 originPos = targetObj.transform.localPosition;
-        while (shakeTime > count2)
+        while (shakeTime > count)
         {
             if (_uiTalkOptions.IsFast())
             {
@@ -1892,7 +1892,7 @@ public class PRIVITRADebugManager : MUScene
             Vector2 PosXY = new Vector2(Mathf.Sin(Mathf.Deg2Rad * deg) * power.x, Mathf.Sin(Mathf.Deg2Rad * deg) * power.y);
             targetObj.localPosition = new Vector3(originPos.x + PosXY.x, originPos.y + PosXY.y, targetObj.localPosition.z);
             deg += 90;
-            count2++;
+            count++;
             yield return null;
         }
 
@@ -1910,8 +1910,8 @@ public class PRIVITRADebugManager : MUScene
 
         string text = data[0];
         text = ReplaceAny(ReplaceAny(text, "=＝", "="), "&＆", "&");
-        string[] array = new List<string>(text.Split('='))[1].Split('&');
-        List<string> nl = new List<string>(array);
+        string[] names = new List<string>(text.Split('='))[1].Split('&');
+        List<string> nl = new List<string>(names);
         if (nl.Count == 0)
         {
             yield break;
@@ -1942,8 +1942,8 @@ public class PRIVITRADebugManager : MUScene
         BriviTia.MoveData mv = BriviTia.MoveData.CreateMoveData(data);
         // A number means a relative offset from the current x, and a name (left, center, right)
         // means an absolute slot.
-        bool isVariablePos = float.TryParse(mv.pos, out var result);
-        Vector3 vector = GetPosition(mv.pos);
+        bool isVariablePos = float.TryParse(mv.pos, out var offset);
+        Vector3 moveVec = GetPosition(mv.pos);
         if (_uiTalkOptions.IsFast())
         {
             mv.time = 0f;
@@ -1954,11 +1954,11 @@ public class PRIVITRADebugManager : MUScene
         {
             if (mv.isWait)
             {
-                yield return StartCoroutine(coMoveObject(mv.name, vector, mv.time, isVariablePos));
+                yield return StartCoroutine(coMoveObject(mv.name, moveVec, mv.time, isVariablePos));
             }
             else
             {
-                StartCoroutine(coMoveObject(mv.name, vector, mv.time, isVariablePos));
+                StartCoroutine(coMoveObject(mv.name, moveVec, mv.time, isVariablePos));
             }
         }
 
@@ -1969,20 +1969,20 @@ public class PRIVITRADebugManager : MUScene
     {
         // A number other than zero is used directly as x. "0" falls through to Enum.Parse, which
         // throws, and so does any name that is not a MOVE_POS member.
-        float.TryParse(type, out var result);
-        if (result != 0f)
+        float.TryParse(type, out var x);
+        if (x != 0f)
         {
-            return new Vector3(result, 0f, 0f);
+            return new Vector3(x, 0f, 0f);
         }
 
-        Vector3 value = Vector3.zero;
+        Vector3 fixedPos = Vector3.zero;
         MOVE_POS key = (MOVE_POS)Enum.Parse(typeof(MOVE_POS), type, true);
-        _fixedPositions.TryGetValue(key, out value);
+        _fixedPositions.TryGetValue(key, out fixedPos);
         // The CENTER slot is Vector3.zero, so it ends up in the same final return as everything
         // else.
-        if (value != Vector3.zero)
+        if (fixedPos != Vector3.zero)
         {
-            return value;
+            return fixedPos;
         }
 
         return Vector3.zero;
@@ -2040,8 +2040,8 @@ public class PRIVITRADebugManager : MUScene
     {
         foreach (GameObject showCharacter in _showCharacter)
         {
-            MUCharInfo component = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
-            if (component.name == name)
+            MUCharInfo charInfo = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
+            if (charInfo.name == name)
             {
                 return showCharacter;
             }
@@ -2054,17 +2054,17 @@ public class PRIVITRADebugManager : MUScene
     {
         data.RemoveAt(0);
         // Both the ASCII ',' and the ideographic '、' separate options in the character header.
-        string text = ReplaceAny(data[0], ",、", ",");
-        List<string> list = new List<string>(text.Split(','));
+        string joinNames = ReplaceAny(data[0], ",、", ",");
+        List<string> nameData = new List<string>(joinNames.Split(','));
         List<string> container = new List<string>();
-        foreach (string item in list)
+        foreach (string field in nameData)
         {
-            if (item == string.Empty)
+            if (field == string.Empty)
             {
                 continue;
             }
 
-            string tmpStr = item;
+            string tmpStr = field;
             while (tmpStr[tmpStr.Length - 1].ToString() == " " || tmpStr[tmpStr.Length - 1].ToString() == "　")
             {
                 tmpStr = tmpStr.Remove(tmpStr.Length - 1, 1);
@@ -2100,9 +2100,9 @@ public class PRIVITRADebugManager : MUScene
         string talk = string.Empty;
         if (data.Count != 0)
         {
-            foreach (string item2 in data)
+            foreach (string line in data)
             {
-                talk = talk + item2 + "\n";
+                talk = talk + line + "\n";
             }
         }
 

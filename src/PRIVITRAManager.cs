@@ -1579,11 +1579,11 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		BriviTia.InData ind = BriviTia.InData.CreateInData(data);
 		PRIVITRAManager.PRIVITRACharaData cData = new PRIVITRAManager.PRIVITRACharaData(string.Empty, string.Empty, string.Empty);
-		foreach (PRIVITRAManager.PRIVITRACharaData current in this._charaDataList)
+		foreach (PRIVITRAManager.PRIVITRACharaData charaData in this._charaDataList)
 		{
-			if (current._charaName == ind.trueName)
+			if (charaData._charaName == ind.trueName)
 			{
-				cData = current;
+				cData = charaData;
 			}
 		}
 		// Only names in _charaDataList can enter. Unknown names are ignored.
@@ -1592,19 +1592,19 @@ public class PRIVITRAManager : MonoBehaviour
 			yield break;
 		}
 		Debug.Log(cData._charaName);
-		GameObject @object = this.SearchObject(ind.trueName);
+		GameObject tmpObj = this.SearchObject(ind.trueName);
 		// A character already on stage is not created twice.
-		if (@object != null)
+		if (tmpObj != null)
 		{
 			yield break;
 		}
 		if (ind.costume == string.Empty)
 		{
-			foreach (PRIVITRAManager.PRIVITRACharaData current2 in this._charaDataList)
+			foreach (PRIVITRAManager.PRIVITRACharaData charaData in this._charaDataList)
 			{
-				if (current2._charaName == ind.trueName)
+				if (charaData._charaName == ind.trueName)
 				{
-					ind.costume = current2._defaultCostume;
+					ind.costume = charaData._defaultCostume;
 				}
 			}
 		}
@@ -1649,21 +1649,21 @@ public class PRIVITRAManager : MonoBehaviour
 			power = new Vector3(sd.power, 0f, 0f);
 		}
 		List<string> shakeList = new List<string>();
-		foreach (string current in sd.nameList)
+		foreach (string name in sd.nameList)
 		{
-			Transform @object = this.GetObject(current);
-			if (@object == null)
+			Transform target = this.GetObject(name);
+			if (target == null)
 			{
-				@object = this.GetUniqueNameObject(current);
+				target = this.GetUniqueNameObject(name);
 			}
-			if (!(@object == null))
+			if (!(target == null))
 			{
-				shakeList.Add(@object.name);
+				shakeList.Add(target.name);
 			}
 		}
-		foreach (string current2 in shakeList)
+		foreach (string name in shakeList)
 		{
-			base.StartCoroutine(this.coShakeObject(current2, power, sd.time));
+			base.StartCoroutine(this.coShakeObject(name, power, sd.time));
 		}
 		if (sd.isWait)
 		{
@@ -1752,14 +1752,14 @@ public class PRIVITRAManager : MonoBehaviour
 		}
 		string text = data[0];
 		text = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(text, "=＝", "="), "&＆", "&");
-		string[] array = new List<string>(text.Split(new char[]
+		string[] names = new List<string>(text.Split(new char[]
 		{
 			'='
 		}))[1].Split(new char[]
 		{
 			'&'
 		});
-		List<string> nl = new List<string>(array);
+		List<string> nl = new List<string>(names);
 		if (nl.Count == 0)
 		{
 			yield break;
@@ -1768,9 +1768,9 @@ public class PRIVITRAManager : MonoBehaviour
 		if (nl.Count == 1 && nl[0] == "all")
 		{
 			nl = new List<string>();
-			foreach (GameObject current in this._showCharacter)
+			foreach (GameObject unit in this._showCharacter)
 			{
-				nl.Add(current.name);
+				nl.Add(unit.name);
 			}
 		}
 		yield return base.StartCoroutine(this.coDeleteUnit(nl, 0f));
@@ -1786,15 +1786,15 @@ public class PRIVITRAManager : MonoBehaviour
 			yield break;
 		}
 		BriviTia.MoveData md = BriviTia.MoveData.CreateMoveData(data);
-		float num;
-		bool isVariablePos = float.TryParse(md.pos, out num);
+		float offset;
+		bool isVariablePos = float.TryParse(md.pos, out offset);
 		Vector3 moveVec = this.GetPosition(md.pos);
 		if (this._uiTalkOptions.IsFast())
 		{
 			md.time = 0f;
 		}
-		GameObject @object = this.SearchObject(md.name);
-		if (@object != null)
+		GameObject targetObj = this.SearchObject(md.name);
+		if (targetObj != null)
 		{
 			if (md.isWait)
 			{
@@ -1811,23 +1811,23 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private Vector3 GetPosition(string type)
 	{
-		float num;
-		float.TryParse(type, out num);
+		float x;
+		float.TryParse(type, out x);
 		// A nonzero number is taken as an x value. For moves it is an offset from the current x
 		// (coReadMoveData sets isVariablePos), so pos=-100 shifts the character 100 units left. A
 		// name is matched case-insensitively against MOVE_POS.
-		if (num != 0f)
+		if (x != 0f)
 		{
-			return new Vector3(num, 0f, 0f);
+			return new Vector3(x, 0f, 0f);
 		}
-		Vector3 zero = Vector3.zero;
+		Vector3 fixedPos = Vector3.zero;
 		// An unknown position name makes Enum.Parse throw ArgumentException. A numeric string that
 		// parses to 0 falls through to Enum.Parse, maps to no key and returns Vector3.zero.
 		MOVE_POS key = (MOVE_POS)Enum.Parse(typeof(MOVE_POS), type, true);
-		this._fixedPositions.TryGetValue(key, out zero);
-		if (zero != Vector3.zero)
+		this._fixedPositions.TryGetValue(key, out fixedPos);
+		if (fixedPos != Vector3.zero)
 		{
-			return zero;
+			return fixedPos;
 		}
 		return Vector3.zero;
 	}
@@ -1884,11 +1884,11 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				GameObject current = enumerator.Current;
-				MUCharInfo charInfo = current.GetComponent<MUADUICharInfo>().charInfo;
+				GameObject showCharacter = enumerator.Current;
+				MUCharInfo charInfo = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
 				if (charInfo.name == name)
 				{
-					return current;
+					return showCharacter;
 				}
 			}
 		}
@@ -1897,13 +1897,13 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private IEnumerator coReadCharData(List<string> data, int lastTalk)
 	{
-		int num;
+		int newlineCount;
 		using (List<string>.Enumerator enumerator = data.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				string current = enumerator.Current;
-				Debug.Log(current);
+				string datum = enumerator.Current;
+				Debug.Log(datum);
 			}
 		}
 		data.RemoveAt(0);
@@ -1915,26 +1915,26 @@ public class PRIVITRAManager : MonoBehaviour
 			','
 		}));
 		List<string> nameList = new List<string>();
-		foreach (string current2 in nameData)
+		foreach (string field in nameData)
 		{
-			if (!(current2 == string.Empty))
+			if (!(field == string.Empty))
 			{
-				string text = current2;
-				while (text[text.Length - 1].ToString() == " " || text[text.Length - 1].ToString() == "　")
+				string tmpStr = field;
+				while (tmpStr[tmpStr.Length - 1].ToString() == " " || tmpStr[tmpStr.Length - 1].ToString() == "　")
 				{
-					text = text.Remove(text.Length - 1, 1);
-					if (text.Length == 0)
+					tmpStr = tmpStr.Remove(tmpStr.Length - 1, 1);
+					if (tmpStr.Length == 0)
 					{
 						break;
 					}
 				}
-				if (text.Length != 0)
+				if (tmpStr.Length != 0)
 				{
-					while (text[0].ToString() == " " || text[0].ToString() == "　")
+					while (tmpStr[0].ToString() == " " || tmpStr[0].ToString() == "　")
 					{
-						text = text.Remove(0, 1);
+						tmpStr = tmpStr.Remove(0, 1);
 					}
-					nameList.Add(text);
+					nameList.Add(tmpStr);
 				}
 			}
 		}
@@ -1946,38 +1946,38 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			cd = BriviTia.CharData.CreateCharData(nameList, this._talkSpeed);
 		}
-		string text2 = string.Empty;
+		string talk = string.Empty;
 		if (data.Count != 0)
 		{
-			using (List<string>.Enumerator enumerator3 = data.GetEnumerator())
+			using (List<string>.Enumerator enumerator = data.GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string current3 = enumerator3.Current;
-					text2 += current3;
-					text2 += "\n";
+					string line = enumerator.Current;
+					talk += line;
+					talk += "\n";
 				}
 			}
 		}
-		if (text2 != string.Empty)
+		if (talk != string.Empty)
 		{
-			// num counts newline characters. The trailing newline is trimmed only with two or more
+			// newlineCount counts newline characters. The trailing newline is trimmed only with two or more
 			// lines, so a single line keeps its final "\n".
-			num = text2.Length - text2.Replace("\n", string.Empty).Length;
-			if (num >= 2)
+			newlineCount = talk.Length - talk.Replace("\n", string.Empty).Length;
+			if (newlineCount >= 2)
 			{
-				text2 = text2.Remove(text2.Length - 1, 1);
+				talk = talk.Remove(talk.Length - 1, 1);
 			}
 		}
 		PRIVITRAManager.PRIVITRACharaData cData = new PRIVITRAManager.PRIVITRACharaData(string.Empty, string.Empty, string.Empty);
-		foreach (PRIVITRAManager.PRIVITRACharaData current4 in this._charaDataList)
+		foreach (PRIVITRAManager.PRIVITRACharaData charaData in this._charaDataList)
 		{
-			if (current4._charaName == trueName)
+			if (charaData._charaName == trueName)
 			{
-				cData = current4;
+				cData = charaData;
 			}
 		}
-		MUADUITalk uitalk = new MUADUITalk(cData, trueName, cd.fakeName, cd.face, text2, lastTalk, cd.color, cd.costume, cd.anim);
+		MUADUITalk uitalk = new MUADUITalk(cData, trueName, cd.fakeName, cd.face, talk, lastTalk, cd.color, cd.costume, cd.anim);
 		// A dummy speaker has no portrait. The line is skipped when an object already carries that
 		// name.
 		if (cd.isDummy)
@@ -2017,9 +2017,9 @@ public class PRIVITRAManager : MonoBehaviour
 		// The log shows the alias when one is given, and otherwise the character's real name.
 		// Empty converted text is not logged.
 		string showName = (!(cd.fakeName == string.Empty)) ? cd.fakeName : uitalk.charInfo.name;
-		if (uitalk.ConvertText(text2).Length != 0)
+		if (uitalk.ConvertText(talk).Length != 0)
 		{
-			this._uiLog.GetComponent<MUADUILog>().AddLog(showName, uitalk.ConvertText(text2));
+			this._uiLog.GetComponent<MUADUILog>().AddLog(showName, uitalk.ConvertText(talk));
 		}
 		this._isNext = cd.isNext;
 		yield break;
