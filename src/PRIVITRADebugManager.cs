@@ -2420,8 +2420,8 @@ public class PRIVITRADebugManager : MUScene
         result = new MUCharInfo();
         foreach (GameObject showCharacter in _showCharacter)
         {
-            MUCharInfo component = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
-            if (component.imgID == targetId)
+            MUCharInfo charInfo = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
+            if (charInfo.imgID == targetId)
             {
                 return showCharacter.GetComponent<MUADUICharInfo>().charInfo;
             }

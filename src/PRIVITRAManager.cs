@@ -2082,11 +2082,11 @@ public class PRIVITRAManager : MonoBehaviour
 			showedCharInfo.fakeName = fakeName;
 			if (showedCharInfo.costume == string.Empty)
 			{
-				foreach (PRIVITRAManager.PRIVITRACharaData current in this._charaDataList)
+				foreach (PRIVITRAManager.PRIVITRACharaData charaData in this._charaDataList)
 				{
-					if (current._connectFolder == showedCharInfo.imgID)
+					if (charaData._connectFolder == showedCharInfo.imgID)
 					{
-						showedCharInfo.costume = current._defaultCostume;
+						showedCharInfo.costume = charaData._defaultCostume;
 					}
 				}
 			}
@@ -2125,19 +2125,19 @@ public class PRIVITRAManager : MonoBehaviour
 		// highlight are left as they were.
 		if (uitalk.GetBaseTalk().Length == 0)
 		{
-			MUADUICharInfo component = this.SearchObject(uitalk.charInfo.name).GetComponent<MUADUICharInfo>();
-			Material material = this._uiColorContainer.GetMaterialColor(showedCharInfo.colorType);
+			MUADUICharInfo target2 = this.SearchObject(uitalk.charInfo.name).GetComponent<MUADUICharInfo>();
+			Material mate2 = this._uiColorContainer.GetMaterialColor(showedCharInfo.colorType);
 			if (isFaceChange)
 			{
-				base.StartCoroutine(component.coSetFace(uitalk.charInfo.face, this._fadeSpeed, 0f));
+				base.StartCoroutine(target2.coSetFace(uitalk.charInfo.face, this._fadeSpeed, 0f));
 			}
 			else
 			{
-				base.StartCoroutine(component.coSetMaterial(material));
+				base.StartCoroutine(target2.coSetMaterial(mate2));
 			}
 			if (isAnimChange)
 			{
-				base.StartCoroutine(component.coSetAnim(uitalk.charInfo.anim));
+				base.StartCoroutine(target2.coSetAnim(uitalk.charInfo.anim));
 			}
 			this._uiTalkWindow.SetActiveButton(true);
 			yield break;
@@ -2147,30 +2147,30 @@ public class PRIVITRAManager : MonoBehaviour
 		this.SetColor(uitalk.charInfo.name, this._fadeSpeed, 0f);
 		this.UpdateDrawOrder(uitalk.charInfo.name);
 		yield return new WaitForSeconds(this._fadeSpeed);
-		MUADUICharInfo component2 = this.SearchObject(uitalk.charInfo.name).GetComponent<MUADUICharInfo>();
-		Material material2 = this._uiColorContainer.GetMaterialColor(showedCharInfo.colorType);
+		MUADUICharInfo target = this.SearchObject(uitalk.charInfo.name).GetComponent<MUADUICharInfo>();
+		Material mate3 = this._uiColorContainer.GetMaterialColor(showedCharInfo.colorType);
 		if (isFaceChange)
 		{
-			base.StartCoroutine(component2.coSetFace(uitalk.charInfo.face, this._fadeSpeed, 0f));
+			base.StartCoroutine(target.coSetFace(uitalk.charInfo.face, this._fadeSpeed, 0f));
 		}
 		else
 		{
-			base.StartCoroutine(component2.coSetMaterial(material2));
+			base.StartCoroutine(target.coSetMaterial(mate3));
 		}
 		if (isAnimChange)
 		{
-			base.StartCoroutine(component2.coSetAnim(uitalk.charInfo.anim));
+			base.StartCoroutine(target.coSetAnim(uitalk.charInfo.anim));
 		}
 		if (isShake)
 		{
 			base.StartCoroutine(uitalk.coShake(this._uiTalkWindow.gameObject));
 		}
 		string connectfolder = string.Empty;
-		foreach (PRIVITRAManager.PRIVITRACharaData current2 in this._charaDataList)
+		foreach (PRIVITRAManager.PRIVITRACharaData charaData in this._charaDataList)
 		{
-			if (uitalk.charInfo.name == current2._charaName)
+			if (uitalk.charInfo.name == charaData._charaName)
 			{
-				connectfolder = current2._connectFolder;
+				connectfolder = charaData._connectFolder;
 			}
 		}
 		this._isVoicePlay = true;
@@ -2197,15 +2197,15 @@ public class PRIVITRAManager : MonoBehaviour
 			else
 			{
 				List<AudioClip> clist = new List<AudioClip>();
-				foreach (string current in nameList)
+				foreach (string usevoice in nameList)
 				{
-					foreach (AudioClip current2 in this._voiceList)
+					foreach (AudioClip voice in this._voiceList)
 					{
 						// Voice names are matched case-insensitively, and only the first matching
 						// clip per name is used.
-						if (current.ToLower() == current2.name.ToLower())
+						if (usevoice.ToLower() == voice.name.ToLower())
 						{
-							clist.Add(current2);
+							clist.Add(voice);
 							break;
 						}
 					}
@@ -2278,17 +2278,17 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private MUCharInfo SearchId(string targetId)
 	{
-		MUCharInfo mUCharInfo;
-		mUCharInfo = default(MUCharInfo);
-		foreach (GameObject current in this._showCharacter)
+		MUCharInfo result;
+		result = default(MUCharInfo);
+		foreach (GameObject showCharacter in this._showCharacter)
 		{
-			MUCharInfo charInfo = current.GetComponent<MUADUICharInfo>().charInfo;
+			MUCharInfo charInfo = showCharacter.GetComponent<MUADUICharInfo>().charInfo;
 			if (charInfo.imgID == targetId)
 			{
-				return current.GetComponent<MUADUICharInfo>().charInfo;
+				return showCharacter.GetComponent<MUADUICharInfo>().charInfo;
 			}
 		}
-		return mUCharInfo;
+		return result;
 	}
 
 	private void SetCharaInfo(string targetId, MUCharInfo ci)
@@ -2297,10 +2297,10 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				GameObject current = enumerator.Current;
-				if (current.GetComponent<MUADUICharInfo>().charInfo.imgID == targetId)
+				GameObject showCharacter = enumerator.Current;
+				if (showCharacter.GetComponent<MUADUICharInfo>().charInfo.imgID == targetId)
 				{
-					current.GetComponent<MUADUICharInfo>().charInfo = ci;
+					showCharacter.GetComponent<MUADUICharInfo>().charInfo = ci;
 					break;
 				}
 			}
@@ -2311,17 +2311,17 @@ public class PRIVITRAManager : MonoBehaviour
 	{
 		MUCharInfo ci;
 		ci = default(MUCharInfo);
-		foreach (GameObject current in this._showCharacter)
+		foreach (GameObject obj in this._showCharacter)
 		{
 			// Picks the character whose lastTalkNum is lowest, meaning it spoke or entered least
 			// recently. On ties the later entry in the list wins because the test uses >=.
 			if (ci.imgID == null)
 			{
-				ci = current.GetComponent<MUADUICharInfo>().charInfo;
+				ci = obj.GetComponent<MUADUICharInfo>().charInfo;
 			}
-			else if (ci.lastTalkNum >= current.GetComponent<MUADUICharInfo>().charInfo.lastTalkNum)
+			else if (ci.lastTalkNum >= obj.GetComponent<MUADUICharInfo>().charInfo.lastTalkNum)
 			{
-				ci = current.GetComponent<MUADUICharInfo>().charInfo;
+				ci = obj.GetComponent<MUADUICharInfo>().charInfo;
 			}
 		}
 		yield return base.StartCoroutine(this._characters.transform.FindChild(ci.name).GetComponent<MUADUICharInfo>().coDeleteObject(this._fadeSpeed, 0f));
@@ -2337,15 +2337,15 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			duration = this._fadeSpeed;
 		}
-		foreach (string current in names)
+		foreach (string name in names)
 		{
 			MUCharInfo ci;
 			ci = default(MUCharInfo);
-			foreach (GameObject current2 in this._showCharacter)
+			foreach (GameObject obj in this._showCharacter)
 			{
-				if (current2.GetComponent<MUADUICharInfo>().charInfo.name == current)
+				if (obj.GetComponent<MUADUICharInfo>().charInfo.name == name)
 				{
-					ci = current2.GetComponent<MUADUICharInfo>().charInfo;
+					ci = obj.GetComponent<MUADUICharInfo>().charInfo;
 					break;
 				}
 			}
@@ -2372,12 +2372,12 @@ public class PRIVITRAManager : MonoBehaviour
 			uitalk.SetFace("kihon");
 		}
 		GameObject prefab = null;
-		foreach (GameObject current in this._characterPrefabList)
+		foreach (GameObject asset in this._characterPrefabList)
 		{
 			string costume = uitalk.charInfo.costume;
-			if (current.name == costume)
+			if (asset.name == costume)
 			{
-				prefab = current;
+				prefab = asset;
 			}
 		}
 		if (prefab == null)
@@ -2394,17 +2394,17 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			pos = this.FindEmptyPosition();
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(prefab, pos, Quaternion.identity) as GameObject;
-		gameObject.transform.SetParent(this._characters.transform, false);
-		gameObject.GetComponent<MUADUICharInfo>().Init(uitalk.charInfo, mat);
-		this._showCharacter.Add(gameObject);
+		GameObject obj = UnityEngine.Object.Instantiate(prefab, pos, Quaternion.identity) as GameObject;
+		obj.transform.SetParent(this._characters.transform, false);
+		obj.GetComponent<MUADUICharInfo>().Init(uitalk.charInfo, mat);
+		this._showCharacter.Add(obj);
 		if (this._isAutoMove)
 		{
 			yield return base.StartCoroutine(this.coUpdateCharacterPos());
 		}
 		// Auto layout is applied before the fade-in, so the new character appears at its final
 		// slot.
-		yield return base.StartCoroutine(gameObject.GetComponent<MUADUICharInfo>().coFadeIn(this._fadeSpeed, 0f));
+		yield return base.StartCoroutine(obj.GetComponent<MUADUICharInfo>().coFadeIn(this._fadeSpeed, 0f));
 		yield break;
 	}
 
