@@ -2566,38 +2566,38 @@ public class PRIVITRADebugManager : MUScene
             return new Vector3(0f, 0f);
         }
 
-        List<Vector3> list = new List<Vector3>();
+        List<Vector3> freeSlots = new List<Vector3>();
         MOVE_POS[] values = (MOVE_POS[])Enum.GetValues(typeof(MOVE_POS));
         foreach (MOVE_POS key in values)
         {
-            Vector3 value = Vector3.zero;
-            _fixedPositions.TryGetValue(key, out value);
+            Vector3 fixedPos = Vector3.zero;
+            _fixedPositions.TryGetValue(key, out fixedPos);
             // CENTER equals Vector3.zero, so it is skipped and only LEFT and RIGHT are ever
             // offered as free slots.
-            if (value == Vector3.zero)
+            if (fixedPos == Vector3.zero)
             {
                 continue;
             }
 
-            list.Add(value);
+            freeSlots.Add(fixedPos);
         }
 
-        foreach (GameObject item in _showCharacter)
+        foreach (GameObject showCharacter in _showCharacter)
         {
-            foreach (Vector3 item2 in list)
+            foreach (Vector3 slot in freeSlots)
             {
-                float num = item2.x - item.transform.localPosition.x;
-                if (Mathf.Abs(num) < 120f)
+                float distanceX = slot.x - showCharacter.transform.localPosition.x;
+                if (Mathf.Abs(distanceX) < 120f)
                 {
-                    list.Remove(item2);
+                    freeSlots.Remove(slot);
                     break;
                 }
             }
         }
 
-        if (list.Count != 0)
+        if (freeSlots.Count != 0)
         {
-            return list[0];
+            return freeSlots[0];
         }
 
         _isAutoMove = true;
@@ -2612,10 +2612,10 @@ public class PRIVITRADebugManager : MUScene
             yield break;
         }
 
-        string[] array = data[0].Split('=');
+        string[] keyVal = data[0].Split('=');
         // A value that is not a bool sets _isAutoMove to false, because TryParse writes false when
         // it fails.
-        bool.TryParse(array[1], out _isAutoMove);
+        bool.TryParse(keyVal[1], out _isAutoMove);
         _isNext = true;
     }
 
@@ -2632,9 +2632,9 @@ public class PRIVITRADebugManager : MUScene
             List<string> dataList = new List<string>(original.Split('='));
             // Only "unit=N" with an integer changes the limit. The excess characters are then
             // removed oldest first.
-            if (dataList.Count == 2 && dataList[0] == "unit" && int.TryParse(dataList[1], out int result))
+            if (dataList.Count == 2 && dataList[0] == "unit" && int.TryParse(dataList[1], out int maxUnit))
             {
-                SHOW_MAX_UNIT = result;
+                SHOW_MAX_UNIT = maxUnit;
             }
         }
 
@@ -2646,7 +2646,7 @@ public class PRIVITRADebugManager : MUScene
 
         // The width of the first character is used for every slot, which assumes all sprites are
         // the same width.
-        float num = _showCharacter[0].GetComponent<RectTransform>().sizeDelta.x;
+        float characterWidth = _showCharacter[0].GetComponent<RectTransform>().sizeDelta.x;
         while (_showCharacter.Count > SHOW_MAX_UNIT)
         {
             yield return StartCoroutine(coDeleteOldTalkUnit());
@@ -2665,16 +2665,16 @@ public class PRIVITRADebugManager : MUScene
         charList.Sort((GameObject a, GameObject b) => (int)a.transform.position.x - (int)b.transform.position.x);
         // Splits the background width into Count+1 equal gaps. For example, width 1920 with two
         // 400-wide characters gives gaps of (1920-400)/3 ≈ 506.7.
-        float distance = (_uiBackGround.GetWidth() - num / 2f * _showCharacter.Count) / (_showCharacter.Count + 1);
+        float distance = (_uiBackGround.GetWidth() - characterWidth / 2f * _showCharacter.Count) / (_showCharacter.Count + 1);
         float waitTime = 0.35f;
         for (int i = 1; i <= _showCharacter.Count; i++)
         {
             // Slot i measured from the background's left edge and then shifted so that 0 is the
             // centre. With the numbers above, slot 1 sits at 706.7-100-960 ≈ -353.3.
-            float x = (distance + num / 2f) * i - num / 2f / 2f - _uiBackGround.GetWidth() / 2f;
-            GameObject gameObject = charList[i - 1];
-            Vector3 toPos = new Vector3(x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
-            uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;
+            float x = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - _uiBackGround.GetWidth() / 2f;
+            GameObject chara = charList[i - 1];
+            Vector3 toPos = new Vector3(x, chara.transform.localPosition.y, chara.transform.localPosition.z);
+            uTweenPosition.Begin(chara, chara.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;
         }
 
         _isNext = true;
@@ -2698,9 +2698,9 @@ public class PRIVITRADebugManager : MUScene
         for (int i = 1; i <= _showCharacter.Count; i++)
         {
             float x = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - _uiBackGround.GetWidth() / 2f;
-            GameObject gameObject = charList[i - 1];
-            Vector3 toPos = new Vector3(x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
-            uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;
+            GameObject chara = charList[i - 1];
+            Vector3 toPos = new Vector3(x, chara.transform.localPosition.y, chara.transform.localPosition.z);
+            uTweenPosition.Begin(chara, chara.transform.localPosition, toPos, waitTime, 0f).easeType = EaseType.easeInQuart;
         }
     }
 

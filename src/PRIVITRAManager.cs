@@ -2414,41 +2414,41 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			return new Vector3(0f, 0f, 0f);
 		}
-		List<Vector3> list = new List<Vector3>();
+		List<Vector3> freeSlots = new List<Vector3>();
 		Array values = Enum.GetValues(typeof(MOVE_POS));
 		foreach (MOVE_POS key in values)
 		{
-			Vector3 zero = Vector3.zero;
-			this._fixedPositions.TryGetValue(key, out zero);
+			Vector3 fixedPos = Vector3.zero;
+			this._fixedPositions.TryGetValue(key, out fixedPos);
 			// CENTER sits at (0,0,0), so it is filtered out here with unset keys. Only LEFT (-584)
 			// and RIGHT (584) can be offered as free slots.
-			if (!(zero == Vector3.zero))
+			if (!(fixedPos == Vector3.zero))
 			{
-				list.Add(zero);
+				freeSlots.Add(fixedPos);
 			}
 		}
-		foreach (GameObject current in this._showCharacter)
+		foreach (GameObject showCharacter in this._showCharacter)
 		{
-			foreach (Vector3 current2 in list)
+			foreach (Vector3 slot in freeSlots)
 			{
-				float num2 = current2.x - current.transform.localPosition.x;
+				float distanceX = slot.x - showCharacter.transform.localPosition.x;
 				// A slot counts as taken when any shown character is within 120 units of it on x.
 				// Each character removes at most one slot.
-				if (Mathf.Abs(num2) < 120f)
+				if (Mathf.Abs(distanceX) < 120f)
 				{
-					list.Remove(current2);
+					freeSlots.Remove(slot);
 					break;
 				}
 			}
 		}
 		// With no free slot, automatic layout is switched on and stays on until an automove
 		// command turns it off. Every later entry then goes through coUpdateCharacterPos.
-		if (list.Count == 0)
+		if (freeSlots.Count == 0)
 		{
 			this._isAutoMove = true;
 			return new Vector3(0f, 0f, 0f);
 		}
-		return list[0];
+		return freeSlots[0];
 	}
 
 	private IEnumerator coAutoMove(List<string> data)
@@ -2458,12 +2458,12 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		string[] array = data[0].Split(new char[]
+		string[] keyVal = data[0].Split(new char[]
 		{
 			'='
 		});
 		// Expects "on=true" or similar. A value that does not parse turns auto layout off.
-		bool.TryParse(array[1], out this._isAutoMove);
+		bool.TryParse(keyVal[1], out this._isAutoMove);
 		this._isNext = true;
 		yield break;
 	}
@@ -2475,18 +2475,18 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		foreach (string current in data)
+		foreach (string original in data)
 		{
-			List<string> list = new List<string>(current.Split(new char[]
+			List<string> dataList = new List<string>(original.Split(new char[]
 			{
 				'='
 			}));
-			int num;
+			int maxUnit;
 			// unit=N sets the maximum number of characters shown at once. Excess characters are
 			// removed oldest first.
-			if (list.Count == 2 && list[0] == "unit" && int.TryParse(list[1], out num))
+			if (dataList.Count == 2 && dataList[0] == "unit" && int.TryParse(dataList[1], out maxUnit))
 			{
-				this.SHOW_MAX_UNIT = num;
+				this.SHOW_MAX_UNIT = maxUnit;
 			}
 		}
 		if (this._showCharacter.Count == 0)
@@ -2516,9 +2516,9 @@ public class PRIVITRAManager : MonoBehaviour
 		for (int i = 1; i <= this._showCharacter.Count; i++)
 		{
 			float pos = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
-			GameObject gameObject = charList[i - 1];
-			Vector3 toPos = new Vector3(pos, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
-			uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
+			GameObject chara = charList[i - 1];
+			Vector3 toPos = new Vector3(pos, chara.transform.localPosition.y, chara.transform.localPosition.z);
+			uTweenPosition.Begin(chara, chara.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
 		}
 		this._isNext = true;
 		yield break;
@@ -2544,27 +2544,27 @@ public class PRIVITRAManager : MonoBehaviour
 		for (int i = 1; i <= this._showCharacter.Count; i++)
 		{
 			float pos = (distance + characterWidth / 2f) * i - characterWidth / 2f / 2f - this._uiBackGround.GetWidth() / 2f;
-			GameObject gameObject = charList[i - 1];
-			Vector3 toPos = new Vector3(pos, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
-			uTweenPosition.Begin(gameObject, gameObject.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
+			GameObject chara = charList[i - 1];
+			Vector3 toPos = new Vector3(pos, chara.transform.localPosition.y, chara.transform.localPosition.z);
+			uTweenPosition.Begin(chara, chara.transform.localPosition, toPos, waitTime, 0f).easeType = uTools.EaseType.easeInQuart;
 		}
 		yield break;
 	}
 
 	private void SetColor(string name, float duration, float delay)
 	{
-		foreach (GameObject current in this._showCharacter)
+		foreach (GameObject showCharacter in this._showCharacter)
 		{
-			this._uiColorContainer.UpdateColor(current);
+			this._uiColorContainer.UpdateColor(showCharacter);
 			// The named speaker is highlighted and every other shown character is set to the
 			// non-speaking color.
-			if (current.name == name)
+			if (showCharacter.name == name)
 			{
-				current.GetComponent<MUADUICharInfo>().SetColor(true, duration, delay);
+				showCharacter.GetComponent<MUADUICharInfo>().SetColor(true, duration, delay);
 			}
 			else
 			{
-				current.GetComponent<MUADUICharInfo>().SetColor(false, duration, delay);
+				showCharacter.GetComponent<MUADUICharInfo>().SetColor(false, duration, delay);
 			}
 		}
 	}
@@ -2574,15 +2574,15 @@ public class PRIVITRAManager : MonoBehaviour
 	/// </summary>
 	private void SetColor(List<string> nameList, float duration, float delay)
 	{
-		foreach (GameObject current in this._showCharacter)
+		foreach (GameObject showCharacter in this._showCharacter)
 		{
-			if (this.TryGetObject(nameList, current.name))
+			if (this.TryGetObject(nameList, showCharacter.name))
 			{
-				current.GetComponent<MUADUICharInfo>().SetColor(true, duration, delay);
+				showCharacter.GetComponent<MUADUICharInfo>().SetColor(true, duration, delay);
 			}
 			else
 			{
-				current.GetComponent<MUADUICharInfo>().SetColor(false, duration, delay);
+				showCharacter.GetComponent<MUADUICharInfo>().SetColor(false, duration, delay);
 			}
 		}
 	}
@@ -2593,8 +2593,8 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			while (enumerator.MoveNext())
 			{
-				string current = enumerator.Current;
-				if (targetName == current)
+				string name = enumerator.Current;
+				if (targetName == name)
 				{
 					return true;
 				}
