@@ -390,13 +390,13 @@ public class PRIVITRADebugManager : MUScene
 
     private void ReadFileName()
     {
-        UnityEngine.Object[] array = Resources.LoadAll("scenario");
+        UnityEngine.Object[] scripts = Resources.LoadAll("scenario");
         _fileNameList = new List<string>();
-        UnityEngine.Object[] array2 = array;
-        foreach (UnityEngine.Object @object in array2)
+        UnityEngine.Object[] array2 = scripts;
+        foreach (UnityEngine.Object script in array2)
         {
-            _fileNameList.Add(@object.name);
-            Debug.Log(@object.name);
+            _fileNameList.Add(script.name);
+            Debug.Log(script.name);
         }
 
         CreateView();
@@ -1557,11 +1557,11 @@ public class PRIVITRADebugManager : MUScene
             yield break;
         }
 
-        string text = data[0];
-        text = ReplaceAny(ReplaceAny(text, "=＝", "="), "&＆", "&");
+        string field = data[0];
+        field = ReplaceAny(ReplaceAny(field, "=＝", "="), "&＆", "&");
         // Expects "key=a&b&c". Full-width '＝' and '＆' are normalised first, and a missing '='
         // throws on [1].
-        string[] names = new List<string>(text.Split('='))[1].Split('&');
+        string[] names = new List<string>(field.Split('='))[1].Split('&');
         List<string> nameList = new List<string>(names);
         UpdateDrawOrder(nameList);
         _isNext = true;
@@ -1908,9 +1908,9 @@ public class PRIVITRADebugManager : MUScene
             yield break;
         }
 
-        string text = data[0];
-        text = ReplaceAny(ReplaceAny(text, "=＝", "="), "&＆", "&");
-        string[] names = new List<string>(text.Split('='))[1].Split('&');
+        string field = data[0];
+        field = ReplaceAny(ReplaceAny(field, "=＝", "="), "&＆", "&");
+        string[] names = new List<string>(field.Split('='))[1].Split('&');
         List<string> nl = new List<string>(names);
         if (nl.Count == 0)
         {

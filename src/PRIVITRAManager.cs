@@ -339,13 +339,13 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private void UpdateDrawOrder(string name)
 	{
-		foreach (GameObject current in this._showCharacter)
+		foreach (GameObject showCharacter in this._showCharacter)
 		{
-			if (current.name == name)
+			if (showCharacter.name == name)
 			{
 				// Setting the index to Count puts the character at or past the last slot, so it
 				// draws on top of the others.
-				current.transform.SetSiblingIndex(this._showCharacter.Count);
+				showCharacter.transform.SetSiblingIndex(this._showCharacter.Count);
 				break;
 			}
 		}
@@ -1158,7 +1158,7 @@ public class PRIVITRAManager : MonoBehaviour
 		data.RemoveAt(0);
 		// Defaults to one second. time=<seconds> overrides it.
 		float waitTime = 1f;
-		foreach (string current in data)
+		foreach (string src in data)
 		{
 			string source = data[0].Replace(" ", string.Empty);
 			List<string> keyVal = new List<string>(source.Split(new char[]
@@ -1170,7 +1170,7 @@ public class PRIVITRAManager : MonoBehaviour
 			{
 				waitTime = result;
 			}
-			Debug.Log(current);
+			Debug.Log(src);
 		}
 		this._isNext = true;
 		yield return new WaitForSeconds(waitTime);
@@ -1407,9 +1407,9 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		string text = data[0];
-		text = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(text, "=＝", "="), "&＆", "&");
-		string[] names = new List<string>(text.Split(new char[]
+		string field = data[0];
+		field = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(field, "=＝", "="), "&＆", "&");
+		string[] names = new List<string>(field.Split(new char[]
 		{
 			'='
 		}))[1].Split(new char[]
@@ -1750,9 +1750,9 @@ public class PRIVITRAManager : MonoBehaviour
 		{
 			yield break;
 		}
-		string text = data[0];
-		text = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(text, "=＝", "="), "&＆", "&");
-		string[] names = new List<string>(text.Split(new char[]
+		string field = data[0];
+		field = PRIVITRAManager.ReplaceAny(PRIVITRAManager.ReplaceAny(field, "=＝", "="), "&＆", "&");
+		string[] names = new List<string>(field.Split(new char[]
 		{
 			'='
 		}))[1].Split(new char[]
