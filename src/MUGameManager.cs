@@ -720,10 +720,10 @@ public class MUGameManager : MonoBehaviour
 		}
 		// The entry being left supplies the transition type, so going back replays the effect that
 		// was used to arrive, and pushHistory false keeps the history unchanged.
-		MUGameManager.SceneTransitionHistory sceneTransitionHistory = this._sceneTransitionHistories[this._historyPosition];
+		MUGameManager.SceneTransitionHistory currentHistory = this._sceneTransitionHistories[this._historyPosition];
 		this._historyPosition--;
-		MUGameManager.SceneTransitionHistory sceneTransitionHistory2 = this._sceneTransitionHistories[this._historyPosition];
-		this.ChangeScene(sceneTransitionHistory2.name, sceneTransitionHistory2.data, sceneTransitionHistory.transitionType, false);
+		MUGameManager.SceneTransitionHistory prevHistory = this._sceneTransitionHistories[this._historyPosition];
+		this.ChangeScene(prevHistory.name, prevHistory.data, currentHistory.transitionType, false);
 		return true;
 	}
 
@@ -746,10 +746,10 @@ public class MUGameManager : MonoBehaviour
 			return false;
 		}
 
-		MUGameManager.SceneTransitionHistory sceneTransitionHistory = this._sceneTransitionHistories[this._historyPosition];
+		MUGameManager.SceneTransitionHistory currentHistory = this._sceneTransitionHistories[this._historyPosition];
 		this._historyPosition--;
-		MUGameManager.SceneTransitionHistory sceneTransitionHistory2 = this._sceneTransitionHistories[this._historyPosition];
-		this.ChangeScene(sceneTransitionHistory2.name, data, sceneTransitionHistory.transitionType, false);
+		MUGameManager.SceneTransitionHistory prevHistory = this._sceneTransitionHistories[this._historyPosition];
+		this.ChangeScene(prevHistory.name, data, currentHistory.transitionType, false);
 		return true;
 	}
 
@@ -1385,7 +1385,7 @@ public class MUGameManager : MonoBehaviour
 
 		private void LoadBGM(float startProgress, System.Action<float> completion)
 		{
-			string a = (this._owner.audioBGM.clip != null) ? this._owner.audioBGM.clip.name : null;
+			string currentBgmName = (this._owner.audioBGM.clip != null) ? this._owner.audioBGM.clip.name : null;
 			if (string.IsNullOrEmpty(this._newMUScene.bgmName))
 			{
 				this._owner.EndBgm(2f, delegate
@@ -1399,7 +1399,7 @@ public class MUGameManager : MonoBehaviour
 				completion(startProgress);
 				return;
 			}
-			else if (this._newMUScene.bgmName == a)
+			else if (this._newMUScene.bgmName == currentBgmName)
 			{
 				// The same BGM continues, so its extracted cache is handed back instead of being
 				// unloaded.
@@ -1410,8 +1410,8 @@ public class MUGameManager : MonoBehaviour
 			}
 			else
 			{
-				List<UUResources.IRequest> list = new List<UUResources.IRequest>();
-				MUAudio<MUAudioBGM>.AddResourceRequests(list, this._newMUScene.bgmName, delegate(UUResources.Result<AudioClip> result)
+				List<UUResources.IRequest> requests = new List<UUResources.IRequest>();
+				MUAudio<MUAudioBGM>.AddResourceRequests(requests, this._newMUScene.bgmName, delegate(UUResources.Result<AudioClip> result)
 				{
 					// The old BGM fades out over 2 seconds on a detached source while the new clip
 					// goes into a fresh source, so the two overlap.
@@ -1425,7 +1425,7 @@ public class MUGameManager : MonoBehaviour
 					});
 					this._owner.audioBGM.clip = result.asset;
 				});
-				UUResources.RequestGroup.LoadGroup(list.ToArray(), delegate(UUResources.Result<UnityEngine.Object> result)
+				UUResources.RequestGroup.LoadGroup(requests.ToArray(), delegate(UUResources.Result<UnityEngine.Object> result)
 				{
 					this._owner.audioBGM.loop = true;
 					this._owner.audioBGM.volume = 0f;
