@@ -1095,11 +1095,7 @@ public class MUGameManager : MonoBehaviour
 
 	public void ChangeScene(MUSceneID scene, object data = null, MUSceneTransitionType transitionType = MUSceneTransitionType.Fade, bool pushHistory = true)
 	{
-		MUSceneID scene2 = scene;
-		object data2 = data;
-		MUSceneTransitionType transitionType2 = transitionType;
-		bool pushHistory2 = pushHistory;
-		this.ChangeScene(scene2.ToString(), data2, transitionType2, pushHistory2);
+		this.ChangeScene(scene.ToString(), data, transitionType, pushHistory);
 	}
 
 	private void CancelChangeScene(string nextSceneName, object data = null)
@@ -1113,9 +1109,7 @@ public class MUGameManager : MonoBehaviour
 
 	public void CancelChangeScene(MUSceneID scene, object data = null)
 	{
-		MUSceneID scene2 = scene;
-		object data2 = data;
-		this.CancelChangeScene(scene2.ToString(), data2);
+		this.CancelChangeScene(scene.ToString(), data);
 	}
 
 	private class SceneTransitionHistory

@@ -392,8 +392,7 @@ public class PRIVITRADebugManager : MUScene
     {
         UnityEngine.Object[] scripts = Resources.LoadAll("scenario");
         _fileNameList = new List<string>();
-        UnityEngine.Object[] array2 = scripts;
-        foreach (UnityEngine.Object script in array2)
+        foreach (UnityEngine.Object script in scripts)
         {
             _fileNameList.Add(script.name);
             Debug.Log(script.name);

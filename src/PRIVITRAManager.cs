@@ -1547,12 +1547,11 @@ public class PRIVITRAManager : MonoBehaviour
 
 	private void ChangeTalkPos(string talkpos)
 	{
-		string text = talkpos;
-		if (text != null)
+		if (talkpos != null)
 		{
-			if (!(text == "left"))
+			if (!(talkpos == "left"))
 			{
-				if (text == "center")
+				if (talkpos == "center")
 				{
 					this._uiTalkWindow.Clear();
 					// Center alignment sits at x=0 and left alignment at x=100. Both sit at y=-50,
@@ -1686,14 +1685,13 @@ public class PRIVITRAManager : MonoBehaviour
 	private Transform GetUniqueNameObject(string name)
 	{
 		Transform result = null;
-		string text = name;
-		if (text != null)
+		if (name != null)
 		{
 			// "window" means the talk window and "screen" means the whole manager, for shake and
 			// fade targets.
-			if (!(text == "window"))
+			if (!(name == "window"))
 			{
-				if (text == "screen")
+				if (name == "screen")
 				{
 					result = base.transform;
 				}
