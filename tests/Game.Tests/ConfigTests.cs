@@ -37,6 +37,7 @@ public class ConfigTests : MenuJobTest
 		Assert.Equal(0.4f, MUAudioBGM.BaseVolume);
 
 		// A device whose culture writes one half as "0,5" keeps the volume and mute over a restart.
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
@@ -46,7 +47,7 @@ public class ConfigTests : MenuJobTest
 			StartApp();
 			Assert.True(MUAudioBGM.BaseVolume == 0.5f && MUAudioSE.Mute);
 		}
-		finally { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	private void SwitchPushNotification()
