@@ -188,14 +188,19 @@ public class MUTrainingScene : MUScene
         }
         else
         {
+            int loadingid = charaid;
             UUResources.RequestGroup.LoadGroup(new UUResources.IRequest[] {
             new UUResources.Request<UnityEngine.GameObject>(Getcharaidtopath(charaid), r=> {
                 if (r.code == UUResources.ResultCode.Success)
                 {
-                    // Only successful loads are cached; after a failure the next switch tries
-                    // again.
-                    chara2ds.Add(charaid, r.asset);
-                    _charawindow.SetInfo(actordata, r.asset);
+                    // Only successful loads are cached, under the id they were asked for, and
+                    // shown only while that actor is still the cast; after a failure the next
+                    // switch tries again.
+                    chara2ds[loadingid] = r.asset;
+                    if (loadingid == charaid)
+                    {
+                        _charawindow.SetInfo(actordata, r.asset);
+                    }
                 }
             }) },
             basePath_: "actor2d");
@@ -226,7 +231,7 @@ public class MUTrainingScene : MUScene
     }
 
     /// <summary>
-    /// Asks the server to run the training; the animation plays on completion even when the
+    /// Asks the server to run the training; the animation plays on completion unless the
     /// response code is 8001 and the limit dialog was shown.
     /// </summary>
     public void OnSelectTrainingListItem(MUTrainingJWData.MUTrainingTrainingListItemViewInfo item)
@@ -237,12 +242,14 @@ public class MUTrainingScene : MUScene
         t.trainingid = item.detaildata.trainingId;
         // Kept so the unlocked-story jump opens the coach's story.
         coactid = item.detaildata.coachid;
+        bool countover = false;
         MUServerApi.instance.InvokeWWW(new MUServerApisTraining.TrainingActorExe(t, onResponse: (api, responce) =>
         {
             this.exedata = PRITALIX.JWData.Create<MUTrainingJWData.TrainingExeResponceData>(responce.data);
 
             if (responce.code == 8001)
             {
+                countover = true;
                 MUDialogs.Show("トレーニング実行不可", "実行可能回数を超えています", null, "閉じる",
                     null);
             }
@@ -250,7 +257,10 @@ public class MUTrainingScene : MUScene
         }), onCompletion: () => {
 
 
-            _animation.PlayTrainingAnimation(item);
+            if (!countover)
+            {
+                _animation.PlayTrainingAnimation(item);
+            }
 
         });
     }

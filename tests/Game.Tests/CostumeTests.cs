@@ -244,7 +244,7 @@ public class CostumeTests : GameRun
 			Host.RunSeconds(0.5f);
 			for (int second = 0; second < 10; second++)
 			{
-				messages.AddRange(new[] { "実行可能回数を超えています", "「第2話 約束」が解放されました" }.Where(Shows));
+				messages.AddRange(new[] { "トレーニング結果", "実行可能回数を超えています", "「第2話 約束」が解放されました" }.Where(Shows));
 				if (Shows("閉じる"))
 					Tap("閉じる");
 				Host.RunSeconds(1f);
@@ -255,7 +255,7 @@ public class CostumeTests : GameRun
 				Assert.Equal(111, MUGameManager.instance.ownUserData.GetActorData(1).rhythm);
 			}
 		}
-		Assert.Equal(new[] { "「第2話 約束」が解放されました", "実行可能回数を超えています" }, messages);
+		Assert.Equal(new[] { "トレーニング結果", "トレーニング結果", "「第2話 約束」が解放されました", "トレーニング結果", "実行可能回数を超えています" }, messages);
 		Assert.Equal(9700, MUGameManager.instance.ownUserData.enne);
 
 		Call("OnPressCastSelectButton");
