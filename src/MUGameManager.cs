@@ -983,7 +983,7 @@ public class MUGameManager : MonoBehaviour
 		this._sceneTransition = new MUGameManager.SceneTransition(this);
 		this._sceneTransition.StartTransition(nextSceneName, data, transitionType, pushHistory, delegate
 		{
-			this._currentScene = nextSceneName;
+			this._currentScene = this._sceneTransition.nextSceneName;
 			this._sceneTransition = null;
 		});
 	}
@@ -1202,6 +1202,8 @@ public class MUGameManager : MonoBehaviour
 
 		private string _nextSceneName;
 
+		public string nextSceneName { get { return this._nextSceneName; } }
+
 		private object _data;
 
 		private MUSceneTransitionType _transitionType;
@@ -1251,6 +1253,7 @@ public class MUGameManager : MonoBehaviour
 		{
 			// Transition types without a loading scene fall back to a plain single-mode load with
 			// no history push and no progress.
+			this._nextSceneName = nextSceneName;
 			this._loadingSceneName = GetLoadingSceneName(transitionType);
 			if (this._loadingSceneName == null)
 			{
@@ -1259,7 +1262,6 @@ public class MUGameManager : MonoBehaviour
 				return false;
 			}
 			this._completion = completion;
-			this._nextSceneName = nextSceneName;
 			this._data = data;
 			this._transitionType = transitionType;
 			this._pushHistory = pushHistory;
@@ -1480,8 +1482,8 @@ public class MUGameManager : MonoBehaviour
 
 		/// <summary>
 		/// Only works after the loading scene is up; before that the redirect is dropped. The
-		/// partly loaded target is unloaded and loading restarts with the new name and data,
-		/// keeping the transition type and history flag.
+		/// running load poll is stopped, the target is unloaded if it has loaded, and loading
+		/// restarts with the new name and data, keeping the transition type and history flag.
 		/// </summary>
 		public void ChangeTransition(string nextSceneName, object data)
 		{
@@ -1489,7 +1491,11 @@ public class MUGameManager : MonoBehaviour
 			{
 				return;
 			}
-			SceneManager.UnloadScene(this._newScene);
+			UUUpdate.Stop(ref this._update);
+			if (this._newScene.IsValid())
+			{
+				SceneManager.UnloadScene(this._newScene);
+			}
 			this._newMUScene = null;
 			this._muLoadingScene.CancelTransition();
 			this._nextSceneName = nextSceneName;

@@ -210,6 +210,26 @@ public class StartTests : GameRun
 	}
 
 	[Fact]
+	public void ARedirectWhileTheNextSceneLoadsEndsOnceOnTheNewScene()
+	{
+		Host.RegisterScene("Profile", typeof(StartTestScene));
+		Host.RegisterScene("Config", typeof(StartTestScene));
+		Host.RegisterScene("Friend", typeof(StartTestScene));
+		Load("Profile");
+		MUGameManager manager = MUGameManager.instance;
+		manager.ChangeScene(MUSceneID.Config);
+		RunUntil(() => !SceneManager.GetSceneByName("Profile").IsValid());
+
+		manager.ForcedChangeScene(MUSceneID.Friend);
+		RunUntil(() => !manager.isTransitioningScene);
+		Host.RunSeconds(1f);
+		Assert.Equal(MUSceneID.Friend, manager.currentScene);
+		Assert.False(SceneManager.GetSceneByName("Config").IsValid());
+		Assert.Equal(2, StartTestScene.s_started);
+		Assert.False(Logged("Scene to unload is invalid"));
+	}
+
+	[Fact]
 	public void SendJsonAddsTheVersionAndTheLoggedInUser()
 	{
 		Load("Title");
