@@ -319,12 +319,12 @@ public class MUWaitingRoomListItemView : MUUIListItemView
             else
             {
                 _playing.sprite = _stop;
-                soundData.isPlay = true;
-                soundData.time = 0f;
-                // The new clip starts only after the 0.2 s fade finishes. isPlay is already true
-                // in the meantime, so Update can see the BGM as not playing and reset the row.
+                // The new clip starts only after the 0.2 s fade finishes, and isPlay is set only
+                // then, so Update doesn't see the silent BGM in the meantime and reset the row.
                 MUGameManager.instance.audioBGM.FadeOutAndStop(0.2f, (bool isBool) =>
                 {
+                    soundData.isPlay = true;
+                    soundData.time = 0f;
                     MUGameManager.instance.audioBGM.Play(soundData.musicData.clip, 1f, false, 0f);
                 });
             }

@@ -292,6 +292,12 @@ public class StoryTests : GameRun
 		Host.RunSeconds(1f);
 		Assert.Equal("music_003", MUGameManager.instance.audioBGM.clip.name);
 		Assert.True(MUGameManager.instance.audioBGM.isPlaying);
+		Call("OnPush", "月夜のセレナーデ");
+		Host.RunSeconds(1f);
+		Assert.False(MUGameManager.instance.audioBGM.isPlaying);
+		Call("OnPush", "月夜のセレナーデ");
+		Host.RunSeconds(1f);
+		Assert.True(MUGameManager.instance.audioBGM.isPlaying && Shows("<icon_stop>"));
 		Call("OnPushClearButton");
 		Host.RunSeconds(2f);
 
