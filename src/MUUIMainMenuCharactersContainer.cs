@@ -124,17 +124,19 @@ public class MUUIMainMenuCharactersContainer : MonoBehaviour
 		_isWork = true;
 
 		// Fades out before loading, so the portrait stays invisible during a slow load. A failed
-		// load leaves it hidden and _isWork true.
+		// load keeps the old sprite.
 		var alpha = uTweenAlpha.Begin( _character.gameObject, MOVE_TIME, 0.0f, 1.0f, 0.0f );
 		yield return new WaitForSeconds( MOVE_TIME );
 
 		Sprite sp = null;
+		bool loaded = false;
 		PRIVITRAResources.LoadChara( sdc.charID + "/" + sdc.charID + "_normal", result =>
 		{
 			if ( result.code == ResultCode.Success )
 				sp = result.asset as Sprite;
+			loaded = true;
 		} );
-		while ( sp == null )
+		while ( !loaded )
 			yield return null;
 
 		if ( sp != null )
