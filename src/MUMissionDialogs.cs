@@ -13,6 +13,6 @@ public class MUMissionDialogs:MUDialogs{
 			.ShowWithButton(title: "課題報酬受け取り", content: content,
 				okAction: okAction,
 				okText: "閉じる",
-				cancelAction: null, cancelText: null, completion: null);
+				cancelAction: cancelAction, cancelText: null, completion: completion);
 	}
 }
