@@ -249,7 +249,7 @@ namespace PRITALIX
 
         public static byte[] DecryptBytes(this AesManaged aes, string str)
         {
-            return DecryptBytes(aes, Encoding.UTF8.GetBytes(str));
+            return DecryptBytes(aes, Convert.FromBase64String(str));
         }
 
         public static string EncryptBase64UrlString(this AesManaged aes, string str)
