@@ -208,13 +208,13 @@ public class MUCostumeSettingScene : MUScene
             switch (type)
             {
                 case MUCostumeWindowInfo.CostumeType.Tops:
-                    if (data.basedata.seriesid == info.bottomsseriesid)
+                    if (info.bottomsseriesid != 0 && data.basedata.seriesid == info.bottomsseriesid)
                     {
                         data.isSetBonus = true;
                     }
                     break;
                 case MUCostumeWindowInfo.CostumeType.Bottoms:
-                    if (data.basedata.seriesid == info.topsseriesid)
+                    if (info.topsseriesid != 0 && data.basedata.seriesid == info.topsseriesid)
                     {
                         data.isSetBonus = true;
                     }
