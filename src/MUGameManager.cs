@@ -1482,8 +1482,10 @@ public class MUGameManager : MonoBehaviour
 
 		/// <summary>
 		/// Only works after the loading scene is up; before that the redirect is dropped. The
-		/// running load poll is stopped, the target is unloaded if it has loaded, and loading
-		/// restarts with the new name and data, keeping the transition type and history flag.
+		/// running load poll is stopped and the target is unloaded, once loaded if its load is
+		/// still running (a held load would stall Unity's queue of loads). Loading restarts with
+		/// the new name and data, keeping the transition type and history flag; while the
+		/// loading scene still fades in, its onStart loads the new name instead.
 		/// </summary>
 		public void ChangeTransition(string nextSceneName, object data)
 		{
@@ -1496,11 +1498,29 @@ public class MUGameManager : MonoBehaviour
 			{
 				SceneManager.UnloadScene(this._newScene);
 			}
+			else if (this._asyncOperation != null)
+			{
+				AsyncOperation loading = this._asyncOperation;
+				string loadingSceneName = this._nextSceneName;
+				loading.allowSceneActivation = true;
+				UUExtEventDelegator.Loop(this._owner, UUUpdateAction.New(delegate(float dt)
+				{
+					if (!loading.isDone)
+					{
+						return true;
+					}
+					SceneManager.UnloadScene(SceneManager.GetSceneByName(loadingSceneName));
+					return false;
+				}, null), true);
+			}
 			this._newMUScene = null;
 			this._muLoadingScene.CancelTransition();
 			this._nextSceneName = nextSceneName;
 			this._data = data;
-			this.LoadScene();
+			if (!this._currentScene.IsValid())
+			{
+				this.LoadScene();
+			}
 		}
 	}
 

@@ -227,6 +227,17 @@ public class StartTests : GameRun
 		Assert.False(SceneManager.GetSceneByName("Config").IsValid());
 		Assert.Equal(2, StartTestScene.s_started);
 		Assert.False(Logged("Scene to unload is invalid"));
+
+		// A redirect while the loading scene still fades in.
+		manager.ChangeScene(MUSceneID.Config);
+		RunUntil(() => SceneManager.GetSceneByName("LoadingFade").isLoaded);
+		Host.RunFrame();
+		manager.ForcedChangeScene(MUSceneID.Profile);
+		RunUntil(() => !manager.isTransitioningScene);
+		Host.RunSeconds(1f);
+		Assert.Equal(MUSceneID.Profile, manager.currentScene);
+		Assert.Equal(new[] { "Profile", "LoadingFade", "Config", "Friend", "LoadingFade", "Profile" }, _scenes);
+		Assert.Equal(3, StartTestScene.s_started);
 	}
 
 	[Fact]
